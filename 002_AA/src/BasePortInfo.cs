@@ -1,0 +1,6 @@
+/// <summary>
+/// Port building info that adds no data beyond BuildingInfo.
+/// </summary>
+public class BasePortInfo : BuildingInfo
+{
+}

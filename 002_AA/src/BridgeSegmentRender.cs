@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to AssetPoolItem; all behaviour is inherited.
+/// </summary>
+public class BridgeSegmentRender : AssetPoolItem
+{
+
+}

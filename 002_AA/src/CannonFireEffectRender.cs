@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// WatchtowerRender starts this at the cannon's end when a cannonball fires.
+/// </summary>
+public class CannonFireEffectRender : NonGameEffectRender
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no code; this type is what Get&lt;T&gt; on the asset pool uses.
+/// </summary>
+public class Cliff12Render : AssetPoolItem
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EffectRender; the pool can hand it out by type.
+/// </summary>
+public class CypressTreeShakeRender : EffectRender
+{
+}

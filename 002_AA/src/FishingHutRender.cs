@@ -1,0 +1,9 @@
+/*
+ * Adds nothing to BuildingRender; this building uses the base render behaviour unchanged.
+ */
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class FishingHutRender : BuildingRender {
+
+}

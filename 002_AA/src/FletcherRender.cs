@@ -1,0 +1,6 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class FletcherRender : BuildingRender {
+
+}

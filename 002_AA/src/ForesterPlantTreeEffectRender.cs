@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EffectRender and exists only as its own type.
+/// </summary>
+public class ForesterPlantTreeEffectRender : EffectRender
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Overrides height updating to use UpdateHeightByCollider.
+/// </summary>
+public class HeadquartersUtilityUnitRender : UtilityUnitRender {
+    protected override void UpdateHeight() {
+        UpdateHeightByCollider();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to BuildingRender. All behaviour is inherited.
+/// </summary>
+public class LargeTrainStationRender : BuildingRender {
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to NonGameEffectRender and exists only as its own type.
+/// </summary>
+public class PlaceBuildingDustEffectRender : NonGameEffectRender
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Animal subtype that adds nothing to the base class.
+/// </summary>
+public class Sheep : Animal
+{
+}

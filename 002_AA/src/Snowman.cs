@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Snowman : Flora
+{
+    public override float GetGrowthProgress()
+    {
+        return 1f;
+    }
+}

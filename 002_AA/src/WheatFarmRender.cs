@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses BuildingRender as it is and adds no effects of its own.
+/// </summary>
+public class WheatFarmRender : BuildingRender
+{
+}
