@@ -1,0 +1,41 @@
+// Stand-in for Steamworks.NET's SteamUser and SteamFriends: one local user (named after the OS account); other users are known only by the names the local Workshop recorded.
+using System;
+using UnityEngine;
+
+namespace Steamworks
+{
+    public static class SteamUser
+    {
+        /// <summary>The local user's id: the first individual account in the public universe.</summary>
+        public static CSteamID GetSteamID() { return new CSteamID(76561197960265729ul); }
+
+        public static bool BLoggedOn() { return SteamAPI.IsSteamRunning(); }
+    }
+
+    public static class SteamFriends
+    {
+        public static string GetPersonaName() { return Environment.UserName; }
+
+        /// <summary>The user's name if known, else "[unknown]" as Steam answers before the user's information arrives.</summary>
+        public static string GetFriendPersonaName(CSteamID steamIDFriend)
+        {
+            if (steamIDFriend == SteamUser.GetSteamID()) return GetPersonaName();
+            return SteamUGC.KnownOwnerName(steamIDFriend.m_SteamID) ?? "[unknown]";
+        }
+
+        /// <summary>False when the user's name is already known; true when it was requested, and a
+        /// PersonaStateChange_t follows on the next RunCallbacks (no other names exist locally).</summary>
+        public static bool RequestUserInformation(CSteamID steamIDUser, bool bRequireNameOnly)
+        {
+            if (steamIDUser == SteamUser.GetSteamID() || SteamUGC.KnownOwnerName(steamIDUser.m_SteamID) != null) return false;
+            SteamAPI.PostCallback(new PersonaStateChange_t { m_ulSteamID = steamIDUser.m_SteamID, m_nChangeFlags = EPersonaChange.k_EPersonaChangeName });
+            return true;
+        }
+
+        /// <summary>Headless, there is no overlay to show the page in: the page is written to the log.</summary>
+        public static void ActivateGameOverlayToWebPage(string pchURL, EActivateGameOverlayToWebPageMode eMode = EActivateGameOverlayToWebPageMode.k_EActivateGameOverlayToWebPageMode_Default)
+        {
+            Debug.Log("Steam overlay: " + pchURL);
+        }
+    }
+}
