@@ -1,3 +1,4 @@
+using MiroRix.UI;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -9,11 +10,15 @@ public class StartTests
     public void StartsInMainMenuAndRunsUntilTold()
     {
         TestProgram.Start();
+        Host.RunFrames(30);
 
+        Assert.NotEmpty(Buildings.buildings);
+        Assert.NotEmpty(Items.Get());
         Assert.Equal(CoreManager.Mode.MAIN_MENU, CoreManager.instance.mode);
+        var mainMenu = Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow());
         Assert.Equal(120, Host.RunUntilQuit(120));
 
-        Application.Quit();
+        mainMenu.ClickQuit();
         Assert.Equal(0, Host.RunUntilQuit(120));
     }
 

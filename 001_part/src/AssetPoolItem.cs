@@ -12,16 +12,17 @@ public class AssetPoolItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Parents the item under parent first; isResetPosition puts it at the parent's origin.
+    /// Parents the item under parent, at the parent's origin, shown or hidden as visible says.
     /// </summary>
-    public virtual void Activate(Transform parent, bool isResetPosition = false) {
+    public virtual void Activate(Transform parent, bool visible = true) {
         transform.SetParent(parent, false);
-        if (isResetPosition) {
-            transform.localPosition = Vector3.zero;
-            transform.localRotation = Quaternion.identity;
+        transform.localPosition = Vector3.zero;
+        transform.localRotation = Quaternion.identity;
+        if (visible) {
+            Activate();
+        } else {
+            Deactivate();
         }
-
-        Activate();
     }
 
     public virtual void Deactivate() {

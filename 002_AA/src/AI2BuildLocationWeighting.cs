@@ -1,4 +1,3 @@
-using Logic;
 /// <summary>
 /// weight is the per-pass amount. totalWeight accumulates it until ClearTotalWeight. For example,
 /// weight 3 processed three times gives 9.

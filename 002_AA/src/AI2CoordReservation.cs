@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic;
 /// <summary>
 /// All reservations on one coord. isRoadPathBlocked is true when any entry blocks road paths.
 /// </summary>

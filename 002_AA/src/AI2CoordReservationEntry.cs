@@ -1,4 +1,3 @@
-using Logic;
 /// <summary>
 /// One reason a coord is reserved. The entity is saved by uid, with -1 for none, and resolved after
 /// loading.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic;
 public class AI2JobProcessLog : ISerialisable {
     public AI2Job.Type jobType;
     public int tick;

@@ -1,4 +1,3 @@
-using Logic;
 public class AI2JobProcessLogJobPriority : ISerialisable {
     public AI2Job.Type jobType;
     public int totalPriority;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic;
 /// <summary>
 /// Candidate sheep farm site around baseCoord. Holds the chosen farm footprint, its access path and
 /// its field tiles, plus the coords this site reserves in the owning player's AI.

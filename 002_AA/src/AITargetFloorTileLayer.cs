@@ -1,4 +1,3 @@
-using Logic;
 /// <summary>
 /// A map layer paired with a priority. The layer is saved as a ref and is null after Deserialise
 /// until OnPostDeserialise runs.

@@ -1,4 +1,3 @@
-using Logic;
 public class AITechResearchWeighting : ISerialisable {
     private Player player;
     public TechID techTypeId;

@@ -4,10 +4,8 @@
  * creation runs. Save data stores the state, the two entity uids and a movement timestamp.
  * OnPostDeserialise turns the uids back into references once all entities exist.
  */
-using Snapshot;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 public class Animal : Entity
 {

@@ -31,7 +31,7 @@ public class AnimationTrigger {
   }
 
   public enum Type {
-    Start,
+    Play,
     Stop
   }
 

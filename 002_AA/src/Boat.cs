@@ -11,9 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
-using Snapshot;
 using UnityEngine;
-using UnityEngine.Profiling;
 public class Boat : Entity
 {
 	/// <summary>
@@ -38,9 +36,9 @@ public class Boat : Entity
 		}
 	}
 
-	public BoatInfo GetInfo()
+	public AA.BoatInfo GetInfo()
 	{
-		return base.GetInfo<BoatInfo>();
+		return base.GetInfo<AA.BoatInfo>();
 	}
 
 	public virtual void OnCreation(Player owner, FloorTileLayer layer, FloorIntVector2 direction, Boat.State initialState = Boat.State.UNDER_CONSTRUCTION)

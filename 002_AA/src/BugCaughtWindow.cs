@@ -5,7 +5,6 @@
  * can copy it again later.
  */
 using MiroRix.UI;
-using Dpoch.AsyncHelpers;
 using I2.Loc;
 using System.Collections;
 using System.Collections.Generic;

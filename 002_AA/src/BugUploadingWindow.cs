@@ -3,7 +3,6 @@
  * on click.
  */
 using MiroRix.UI;
-using Dpoch.AsyncHelpers;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TypeID = EntityDataComponent.TypeID;
 
 /// <summary>
 /// A subclass of EntityDataComponentInfo that holds data for buildings with proximity boost capability.

@@ -1,3 +1,5 @@
+using TypeID = EntityDataComponent.TypeID;
+
 /// <summary>
 /// A subclass of EntityStorageDataInfo that defines trade terminal data properties.
 /// Contains ship interval, landing duration, depart duration, dock duration, sales per visit, and floor position/rotation/offset information for the trade terminal component.

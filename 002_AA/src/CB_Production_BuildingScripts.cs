@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using I2.Loc;
 using UnityEngine.Serialization;
+using TypeID = EntityDataComponent.TypeID;
 
 /// <summary>
 /// A subclass of BuildingProductionDataInfo for resource collector buildings.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TypeID = EntityDataComponent.TypeID;
 
 /// <summary>
 /// A subclass of BuildingStorageDataInfo for allied resource exchange incoming type.

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using TypeID = EntityDataComponent.TypeID;
 
 /// <summary>
 /// An ISerialisable class that represents a structure allowance specification.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TypeID = EntityDataComponent.TypeID;
 
 /// <summary>
 /// An ISerialisable class that represents a platform group specification.

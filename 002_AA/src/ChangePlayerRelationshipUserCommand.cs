@@ -1,6 +1,4 @@
-using CedLib;
 using System.Diagnostics;
-using SimpleProfiler = CedLib.SimpleProfiler;
 
 public class ChangePlayerRelationshipUserCommand : UserCommand {
 

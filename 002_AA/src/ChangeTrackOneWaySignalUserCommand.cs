@@ -1,4 +1,3 @@
-using CedLib;
 
 public class ChangeTrackOneWaySignalUserCommand : UserCommand {
 	private int trackUId;

@@ -1,4 +1,3 @@
-using CedLib;
 
 public class ChangeVehicleStopsModificationStateUserCommand : UserCommand {
 

@@ -4,7 +4,6 @@
  * return without changing anything.
  */
 using MiroRix.UI;
-using Dpoch.AsyncHelpers;
 using I2.Loc;
 using System.Collections;
 using System.Collections.Generic;

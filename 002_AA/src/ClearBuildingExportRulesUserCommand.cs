@@ -1,4 +1,3 @@
-using CedLib;
 
 public class ClearBuildingExportRulesUserCommand : UserCommand {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CedLib;
 
 public class ClearPortCallsUserCommand : UserCommand {
 

@@ -1,4 +1,3 @@
-using CedLib;
 
 public class ClearStorageYardsResourcesUserCommand : UserCommand {
 	private int buildingUId;

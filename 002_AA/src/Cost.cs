@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Snapshot;
 public class Cost : ISerialisable
 {
 	public Cost Clone()

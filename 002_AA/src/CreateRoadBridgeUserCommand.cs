@@ -58,7 +58,7 @@ public class CreateRoadBridgeUserCommand : UserCommand
         // the segment results are used afterwards.
         Game.instance.ValidateRoadBridge(player, roadBridgeTypeId, startLayer, endLayer, calculateExcessCost: false, manualHeightChange: heightChange, out int totalCost, out FloorTileLayer finalLayer, ref roadBridgeSegmentLayerResults, ref validityResult);
 
-        if (validityResult.type != ValidityResult.Type.VALID)
+        if (validityResult.type != ValidityResultType.None)
         {
             return false;
         }

@@ -79,6 +79,7 @@ public class CreateTunnelUserCommand : UserCommand {
 	
 	public override int Serialise(byte[] buffer, int offset) {
 		offset = DataEncoder.Encode(tunnelTypeId, buffer, offset);
+		offset = DataEncoder.Encode(rotationIndex, buffer, offset);
 		offset = DataEncoder.EncodeList(coords, buffer, offset);
 		offset = DataEncoder.Encode(baseHeight, buffer, offset);
 		offset = DataEncoder.Encode(ceilingHeight, buffer, offset);
@@ -87,6 +88,7 @@ public class CreateTunnelUserCommand : UserCommand {
 	
 	public override int Deserialise(byte[] buffer, int offset) {
 		offset = DataEncoder.Decode(out tunnelTypeId, buffer, offset);
+		offset = DataEncoder.Decode(out rotationIndex, buffer, offset);
 
 		offset = DataEncoder.DecodeList(out coords, buffer, offset);
 

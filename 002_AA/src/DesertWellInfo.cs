@@ -7,8 +7,8 @@
  * coords all use the same local footprint grid, so moving a tile means updating every list that
  * names it.
  */
-using Game;
 using UnityEngine;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 public class DesertWellInfo : BuildingInfo
 {
@@ -54,7 +54,7 @@ public class DesertWellInfo : BuildingInfo
                         // matchIdHash holds ints. Together with isPassable false, rows 1 and 2
                         // form the solid body of the well.
                         type = Requirement.Type.IsTerrainCategory,
-                        matchIdHash = new() { (int) Terrain.Category.LAND }
+                        matchIdHash = new() { (int) TerrainCategory.Sand }
                     } },
                     isPassable = false,
                 },
@@ -65,7 +65,7 @@ public class DesertWellInfo : BuildingInfo
                     inaccessibleDirections = new(){ FloorIntVector2.EAST },
                     requirements = new() { new Requirement() {
                         type = Requirement.Type.IsTerrainCategory,
-                        matchIdHash = new() { (int) Terrain.Category.LAND }
+                        matchIdHash = new() { (int) TerrainCategory.Sand }
                     } },
                     isPassable = false,
                 },
@@ -76,7 +76,7 @@ public class DesertWellInfo : BuildingInfo
                     inaccessibleDirections = new(){ FloorIntVector2.NORTH, FloorIntVector2.WEST },
                     requirements = new() { new Requirement() {
                         type = Requirement.Type.IsTerrainCategory,
-                        matchIdHash = new() { (int) Terrain.Category.LAND }
+                        matchIdHash = new() { (int) TerrainCategory.Sand }
                     } },
                     isPassable = false,
                 },
@@ -87,7 +87,7 @@ public class DesertWellInfo : BuildingInfo
                     inaccessibleDirections = new(){ FloorIntVector2.NORTH, FloorIntVector2.EAST },
                     requirements = new() { new Requirement() {
                         type = Requirement.Type.IsTerrainCategory,
-                        matchIdHash = new() { (int) Terrain.Category.LAND }
+                        matchIdHash = new() { (int) TerrainCategory.Sand }
                     } },
                     isPassable = false,
                 },

@@ -122,7 +122,7 @@ public class DesertWellRender : WellRender {
                 }
                 //check for sfx
                 if(progressRatio > activeAnimTriggerGrp.currentCheckTrigger.percent + activeAnimTriggerGrp.currentCheckTrigger.round) {
-                    string triggerId = activeAnimTriggerGrp.currentCheckTrigger.id;
+                    AnimationTrigger.ID triggerId = activeAnimTriggerGrp.currentCheckTrigger.id;
                     //
                     if(activeAnimTriggerGrp.currentCheckTrigger.triggerSFX != null) {
                         MasterAudio.PlaySound3DAtVector3AndForget(

@@ -11,11 +11,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
-using Game.Constructions;
-using Game.Info;
 using I2.Loc;
-using Game.Localization;
 using UnityEngine.UI;
 
 #region Mod Info

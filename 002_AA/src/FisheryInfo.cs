@@ -2,7 +2,6 @@
  * Keeps a fishing radius, 100 by default, and saves it before the base BuildingInfo fields,
  * reading it back in the same order. Its load-time OnInit registers nothing.
  */
-using Game;
 using UnityEngine;
 
 public class FisheryInfo : BuildingInfo

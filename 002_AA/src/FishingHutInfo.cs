@@ -7,8 +7,8 @@
  * hut.
  */
 using System;
-using Game;
 using UnityEngine;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 public class FishingHutInfo : BuildingInfo
 {
@@ -43,7 +43,7 @@ public class FishingHutInfo : BuildingInfo
                             // PIER layer with height 12. (0,0) auto-adjusts in the DEFAULT way,
                             // while (-1,0) uses ONLY_DOWN.
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.WATER,
+                            targetId = (int)TerrainId.Water,
                             amount = 1,
                         },
                     },
@@ -60,7 +60,7 @@ public class FishingHutInfo : BuildingInfo
                         new Requirement()
                         {
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.WATER,
+                            targetId = (int)TerrainId.Water,
                             amount = 1,
                         },
                     },
@@ -83,7 +83,7 @@ public class FishingHutInfo : BuildingInfo
                             // and inaccessible from east and north, and it serves as the storage
                             // tile for incoming materials and outgoing fish.
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.GRASS,
+                            targetId = (int)TerrainId.Grass,
                         },
                     },
                     isPassable = false,
@@ -103,7 +103,7 @@ public class FishingHutInfo : BuildingInfo
                             // (-1,1) blocks only the west, links row 0 to the corridor above, and
                             // is the fisher's home tile.
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.GRASS,
+                            targetId = (int)TerrainId.Grass,
                         },
                     },
                     autoAdjustType = BuildingBaseOffset.AutoAdjustType.ONLY_DOWN,
@@ -123,7 +123,7 @@ public class FishingHutInfo : BuildingInfo
                             // (-1,2) blocks west and east, so units pass through it only north or
                             // south.
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.GRASS,
+                            targetId = (int)TerrainId.Grass,
                         },
                     },
                     autoAdjustType = BuildingBaseOffset.AutoAdjustType.ONLY_DOWN,
@@ -144,7 +144,7 @@ public class FishingHutInfo : BuildingInfo
                             // tile. The fisher works from this tile at subY .45, per
                             // fisherWorkingTileOffset.
                             type = Requirement.Type.Terrain_Type,
-                            targetId = (int)TerrainID.GRASS,
+                            targetId = (int)TerrainId.Grass,
                         },
                     },
                     autoAdjustType = BuildingBaseOffset.AutoAdjustType.ONLY_DOWN,

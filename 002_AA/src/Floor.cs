@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
 
-using Pathfinding;
 
 
 public class FloorIntVector2IDComparer : IEqualityComparer<FloorIntVector2>

@@ -122,7 +122,7 @@ public class FrontiersWindowFrontierHeaderRowUI : AssetPoolItem
     }
 
     someTechPreresearchedRowUI.gameObject.SetActive(false);
-    if (serverFrontier.techSettings != null && serverFrontier.techSettings.overrideTechs.Count > 0) {
+    if (serverFrontier.techSettings != null && serverFrontier.techSettings.preresearchedTechIds.Count > 0) {
       someTechPreresearchedRowUI.Init(status == CoreManager.ServerFrontier.Status.ACTIVE ? Color.white : disabledCol);
     }
 

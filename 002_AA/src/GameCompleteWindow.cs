@@ -174,7 +174,7 @@ public class GameCompleteWindow : ProjectRomeWindow {
 		    !Game.instance.isSandbox) {
 
 			// scenario
-			ScenarioSettings.Difficulty scenarioDifficulty = Game.instance.scenarioData.difficulty;
+			ScenarioDifficulty scenarioDifficulty = Game.instance.scenarioData.difficulty;
 			isNewBestScore = false;
 
 			int currentBestScoreTime = ProjectRomeUser.me.GetBestTime( scenarioId, scenarioDifficulty );

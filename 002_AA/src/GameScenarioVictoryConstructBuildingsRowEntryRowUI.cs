@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Row showing one player's progress toward a construct-buildings goal. It is used on its own or

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Section for one construct-buildings condition. It holds a team row per team when teams exist,

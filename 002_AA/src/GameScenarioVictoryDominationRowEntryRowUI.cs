@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Domination row bound to either a player or a team. RefreshState takes the team branch whenever

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Domination team row: a team header plus one domination player row per member.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Player row for a market-contracts condition. Its fields and setup mirror the construct-buildings

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Team row for a market-contracts condition, with nested player rows under playerHolderTfm.

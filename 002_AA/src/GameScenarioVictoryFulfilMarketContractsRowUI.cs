@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using Unity;
 
 /// <summary>
 /// Section for one market-contracts condition. It shows team rows when any team exists, otherwise

@@ -1,4 +1,3 @@
-using Generic;
 using System;
 using System.Collections.Generic;
 using TMPro;

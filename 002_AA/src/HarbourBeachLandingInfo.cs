@@ -339,7 +339,7 @@ public class HarbourBeachLandingInfo : BasePortInfo {
 						ownershipRange = 4,
 						hitPoints = 250,
 						canAttack = true,
-						attackRange = (float)16,
+						attackRange = 16,
 						attackRequirements = new List<Requirement>() {
 							new Requirement() {
 								// Attacking has its own gate, tech 20, separate from construction,

@@ -123,7 +123,7 @@ public class HeadquartersRender : BuildingRender {
         CameraManager.instance.cam.transform.LookAt(targetPos);
 
         // In the tutorial the rocket waits until the story window has opened and then closed.
-        if (Game.instance.scenarioData.scenarioId == ScenarioId.TUTORIAL) {
+        if (Game.instance.scenarioData.scenarioId == ScenarioID.TUTORIAL) {
             WindowManager.instance.OpenWindow<StoryIntroWindow>();
             while (WindowManager.instance.GetCurrentWindow() == null) {
                 yield return null;

@@ -121,7 +121,7 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
                 foreach (var scenarioGame in ResourceSingleton<ScenarioManager>.Instance.GetCoreScenarios())
                 {
                     // Only campaign maps with at least two players are listed.
-                    if (scenarioGame.type == ScenarioGame.Type.Core_CampaignBeyondRome && scenarioGame.scenarioData.players.Count >= 2)
+                    if (scenarioGame.type == ScenarioGame.Type.Core && scenarioGame.scenarioData.players.Count >= 2)
                     {
                         var rowUi = ResourceSingleton<
                                         AssetPoolManager>.Instance

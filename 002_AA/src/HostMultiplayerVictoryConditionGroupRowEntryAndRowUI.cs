@@ -35,7 +35,7 @@ public class HostMultiplayerVictoryConditionGroupRowEntryRowUI : AssetPoolItem
           iconImg.sprite = IconManager.instance.GetSpriteIcon(victoryConditionInfo.typeId);
 		// Edit is hidden for TypeId.None even when buttons are shown. Remove still follows
 		// shouldShowButtons.
-		editBtn.gameObject.SetActive(shouldShowButtons && victoryConditionInfo.typeId != ScenarioVictoryConditionInfo.TypeId.None);
+		editBtn.gameObject.SetActive(shouldShowButtons && victoryConditionInfo.typeId != ScenarioVictoryID.None);
 		removeBtn.gameObject.SetActive(shouldShowButtons);
 		titleTxt.text = victoryConditionInfo.GetDescription();
      }

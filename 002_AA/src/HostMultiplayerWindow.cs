@@ -324,7 +324,7 @@ public class HostMultiplayerWindow : ProjectRomeWindow
             }
 
             HostMultiplayerVictoryConditionGroupRowUI victoryConditionGroupRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<HostMultiplayerVictoryConditionGroupRowUI>();
-            victoryConditionGroupRowUI.Init(multiplayerGameSettings.victoryConditionGroups, victoryConditionGroup, multiplayerGameSettings.timeLimitInMonths > 0);
+            victoryConditionGroupRowUI.Init(multiplayerGameSettings.victoryConditionGroups, victoryConditionGroup, multiplayerGameSettings.timeLimitInMonths > 0, true);
             victoryConditionGroupRowUI.Activate(victoryConditionRowHolderTfm);
             // The row's remove button calls back here.
             victoryConditionGroupRowUI.onRemove += RowUIOnonRemove;

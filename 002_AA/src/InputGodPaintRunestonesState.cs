@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FloorTileData;
 
 /// <summary>
 /// Map-editor mode for placing and removing runestones. A temporary Flora serves as the cursor

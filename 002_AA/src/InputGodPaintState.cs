@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FloorTileData;
 
 /// <summary>
 /// Terrain brush mode. Painting runs every Update between mouse down and mouse up.

@@ -646,7 +646,7 @@ public class InputSelectState : InputBaseState
         if (currentFloorTileLayer == null) return;
 
         // Tiles with unknown fog of war can never be pinned.
-        if (currentFloorTileLayer.parentTile.GetFogOfWar(Player.me) == FoWState.UNKNOWN) return;
+        if (currentFloorTileLayer.parentTile.GetFogOfWar(Player.me) == FloorTile.FogOfWar.UNEXPLORED) return;
 
         if (IsShiftPressed())
         {

@@ -84,7 +84,7 @@ public class ItemInfoStorageBuildingTypeRowUI : AssetPoolItem
                 capacity = building.temporaryStorageData.GetCapacityForItem(itemTypeId);
             }
         }
-        else if (itemCategory != Item.Category.NONE)
+        else if (itemCategory != Item.Category._NONE)
         {
             if (building.outgoingStorageData != null)
             {

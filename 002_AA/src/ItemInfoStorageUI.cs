@@ -103,7 +103,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
         {
             Game.instance.codex.GetBuildingTypesByItemProduction(itemTypeId, buildingTypeAges);
         }
-        else if (itemCategory != Item.Category.NONE)
+        else if (itemCategory != Item.Category._NONE)
         {
             List<ItemID> itemsByCategory = Game.instance.codex.GetItemsByCategory(itemCategory);
             for (int i = itemsByCategory.Count; i-- > 0;)
@@ -142,7 +142,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
             }
 
             // With neither an item nor a category set, no storage buildings are listed.
-            if (itemCategory == Item.Category.NONE)
+            if (itemCategory == Item.Category._NONE)
             {
                 continue;
             }
@@ -255,7 +255,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
                             isMatch = true;
                         }
                     }
-                    else if (itemCategory != Item.Category.NONE)
+                    else if (itemCategory != Item.Category._NONE)
                     {
                         foreach (ItemID categoryItemId in Game.instance.codex.GetItemsByCategory(itemCategory))
                         {
@@ -289,7 +289,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
                             isMatch = true;
                         }
                     }
-                    else if (itemCategory != Item.Category.NONE)
+                    else if (itemCategory != Item.Category._NONE)
                     {
                         foreach (ItemID categoryItemId in Game.instance.codex.GetItemsByCategory(itemCategory))
                         {
@@ -368,7 +368,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
         {
             Player.me.itemQuantityDict.TryGetValue(itemTypeId, out amount);
         }
-        else if (itemCategory != Item.Category.NONE)
+        else if (itemCategory != Item.Category._NONE)
         {
             Player.me.itemCategoryQuantityDict.TryGetValue(itemCategory, out amount);
         }
@@ -397,7 +397,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
             {
                 Player.me.itemQuantityDayHistoryDict.TryGetValue(itemTypeId, out queue);
             }
-            else if (itemCategory != Item.Category.NONE)
+            else if (itemCategory != Item.Category._NONE)
             {
                 Player.me.itemCategoryQuantityDayHistoryDict.TryGetValue(itemCategory, out queue);
             }
@@ -408,7 +408,7 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
             {
                 Player.me.itemQuantityWeekHistoryDict.TryGetValue(itemTypeId, out queue);
             }
-            else if (itemCategory != Item.Category.NONE)
+            else if (itemCategory != Item.Category._NONE)
             {
                 Player.me.itemCategoryQuantityWeekHistoryDict.TryGetValue(itemCategory, out queue);
             }

@@ -5,7 +5,6 @@
  * returns all kept rows to the AssetPoolManager, so the five lists hold exactly the rows currently
  * drawn. InitGame and Open both redraw, and the other lifecycle hooks do nothing.
  */
-using NetworkMessages;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -70,7 +70,7 @@ public class ManageVictoryConditionsWindow : ProjectRomeWindow
 			var groupRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<HostMultiplayerVictoryConditionGroupRowUI>();
 			// Each row is given victoryConditionGroups as its list, whichever list is being
 			// displayed.
-			groupRowUI.Init(victoryConditionGroups: ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups, victoryConditionGroup: group, isTimeLimitVictoryCondition: ProjectRomeUser.me.multiplayerGameSettings.timeLimitInMonths > 0, isEditable: true);
+			groupRowUI.Init(victoryConditionGroups: ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups, victoryConditionGroup: group, isTimeLimit: ProjectRomeUser.me.multiplayerGameSettings.timeLimitInMonths > 0, shouldShowButtons: true);
 			groupRowUI.Activate(victoryConditionRowHolderTfm, true);
 			groupRowUI.onRemove += RowUIOnonRemove;
 			victoryConditionGroupRows.Add(groupRowUI);

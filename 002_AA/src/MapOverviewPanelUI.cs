@@ -65,7 +65,7 @@ public class MapOverviewPanelUI : CorePanelUI
 		ChangeCategory(currentCategory);
 		CameraManager.instance.SetEnabled(isOn: false);
 		OnUpdateIslands();
-		ResourceSingleton<GlobalAssetManager>.Instance.ChangeMapMode(isMapMode: true);
+		ResourceSingleton<GlobalAssetManager>.Instance.ChangeMapMode(isOn: true);
 		helpPanelUI.gameObject.SetActive(value: false);
 		// The help panel opens only the first time the map is opened, and the map is then recorded
 		// as seen.
@@ -122,7 +122,7 @@ public class MapOverviewPanelUI : CorePanelUI
 		{
 			currentSubPanelUI.Close();
 		}
-		ResourceSingleton<GlobalAssetManager>.Instance.ChangeMapMode(isMapMode: false);
+		ResourceSingleton<GlobalAssetManager>.Instance.ChangeMapMode(isOn: false);
 		base.Close();
 		GameUI.instance.CloseMapOverviewPanel(false);
 	}

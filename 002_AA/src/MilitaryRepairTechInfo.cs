@@ -68,7 +68,7 @@ public class MilitaryRepairTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement {
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.REPAIR_1,
+                    targetId = (int)TechID.REPAIR_1,
                 },
             },
             costs = new List<Cost> {
@@ -107,7 +107,7 @@ public class MilitaryRepairTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement {
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.REPAIR_2,
+                    targetId = (int)TechID.REPAIR_2,
                 },
             },
             costs = new List<Cost> {

@@ -60,7 +60,7 @@ public class MiningSpeedTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.MINING_SPEED_1,
+                    targetId = (int)TechID.MINING_SPEED_1,
                 }
             },
             costs = new List<Cost> {
@@ -90,7 +90,7 @@ public class MiningSpeedTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.MINING_SPEED_2,
+                    targetId = (int)TechID.MINING_SPEED_2,
                 }
             },
             costs = new List<Cost> {

@@ -55,7 +55,7 @@ public class MiningTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.MINING_1,
+                    targetId = (int)TechID.MINING_1,
                 }
             },
             costs = new List<Cost> {

@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
 
 /// <summary>
 /// The class derives from BuildingInfo but is never instantiated here; the object registered is a

@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
 
 public class MissionaryOutpostInfo : BuildingInfo
 {

@@ -197,7 +197,7 @@ public class ModBrowserLocalModPanelUI : MonoBehaviour
 
         // If this is a game map you can't publish it, you can't change the visibility
         bool showPublishGroup = ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.STEAM;
-        if(modEntry.type == ModEntry.ModType.GameMap && tabType == ModBrowserWindow.TabType.GameModels)
+        if(modEntry.type == ModEntry.Type.Core)
         {
             showPublishGroup = false;
         }

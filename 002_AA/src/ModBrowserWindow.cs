@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MiroRix.UI;
 using I2.Loc;
-using NETWORK_ENGINE;
 using Steamworks;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;
-using Romp.Common.UI;
 using Steamworks;
 using TMPro;
 using UnityEngine;

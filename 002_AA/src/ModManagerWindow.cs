@@ -8,7 +8,6 @@ using Steamworks;
 using DarkTonic.MasterAudio;
 
 using MiroRix.UI;
-using MiroRix.Common;
 using I2.Loc;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using MiroRix.UI;
 using I2.Loc;
 using TMPro;
-using UISimpleScroller;
 using UnityEngine;
 using UnityEngine.UI;
 

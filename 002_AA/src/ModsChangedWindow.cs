@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MiroRix.Common;
 using MiroRix.Network;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;

@@ -48,7 +48,7 @@ public class MonumentInfo : BuildingInfo {
 								new Cost {type = Cost.Type.ITEM, itemTypeId = ItemID.IRON			, quantity = 20},
 							},
 							requirements = new List<Requirement> {
-								new Requirement { type = Requirement.Type.Tech_Researched, targetId = TechID.Mining },
+								new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.Mining },
 							},
 						},
 					}

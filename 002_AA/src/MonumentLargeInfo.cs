@@ -109,7 +109,7 @@ public class MonumentLargeInfo : BuildingInfo {
 								new Cost {type = Cost.Type.ITEM, itemTypeId = ItemID.GLASS			, quantity = 80},
 							},
 							requirements = new List<Requirement> {
-								new Requirement { type = Requirement.Type.Tech_Researched, targetId = TechID.Plastering },
+								new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.Plastering },
 							},
 						},
 						new BuildingProximityBoostDataInfo {

@@ -54,7 +54,7 @@ public class MonumentMediumInfo : BuildingInfo {
 
 							},
 							requirements = new List<Requirement> {
-								new Requirement { type = Requirement.Type.Tech_Researched, targetId = TechID.Masonry },
+								new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.Masonry },
 							},
 						},
 						new BuildingProximityBoostDataInfo {

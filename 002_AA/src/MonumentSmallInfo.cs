@@ -51,7 +51,7 @@ public class MonumentSmallInfo : BuildingInfo {
 								new Cost {type = Cost.Type.ITEM, itemTypeId = ItemID.STONE			, quantity = 20},
 							},
 							requirements = new List<Requirement> {
-								new Requirement { type = Requirement.Type.Tech_Researched, targetId = TechID.Mining },
+								new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.Mining },
 							},
 						},
 						new BuildingProximityBoostDataInfo {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using MiroRix.Common;
 using MiroRix.Network;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MiroRix.Common;
 using MiroRix.Network;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;

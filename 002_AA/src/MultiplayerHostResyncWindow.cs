@@ -6,7 +6,6 @@ using System.IO;
 using BestHTTP;
 using MiroRix.Network;
 using MiroRix.UI;
-using Colonists.MessageRelay.Models.PrivateEc1;
 using I2.Loc;
 using Newtonsoft.Json;
 using TMPro;

@@ -1,4 +1,3 @@
-using MiroRix.Common;
 using MiroRix.Network;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;

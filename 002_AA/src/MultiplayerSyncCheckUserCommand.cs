@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Compares the unit and item snapshot for one tick, carried in this command, against the snapshot
@@ -55,7 +54,7 @@ public class MultiplayerSyncCheckUserCommand : UserCommand
             return true;
         }
 
-        if(Game.instance.networkMode == NetworkMode.None)
+        if(Game.instance.networkMode == Game.NetworkMode.SINGLE_PLAYER)
         {
             return true;
         }

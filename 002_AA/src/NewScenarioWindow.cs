@@ -18,7 +18,6 @@ using TMPro;
 using I2.Loc;
 using Steamworks;
 using System;
-using UnityEngine.Rendering.PostProcessing;
 
 public class NewScenarioWindow : ProjectRomeWindow
 {

@@ -4,7 +4,6 @@
  * then the amount before handing the remaining buffer to the base class, and Deserialise must read
  * them back in that same order.
  */
-using UI.Indicators;
 using UnityEngine;
 
 public class Notification2MountainNaturalResourceMineVisible : Notification2

@@ -4,7 +4,6 @@
  * type, the group id and the amount, written in that order ahead of the base class's data.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2NaturalResourceGroupAvailable : Notification2
 {

@@ -5,7 +5,6 @@
  * notification.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2NaturalResourceGroupVisible : Notification2
 {

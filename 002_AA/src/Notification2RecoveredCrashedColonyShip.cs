@@ -3,7 +3,6 @@
  * It adds no fields or text of its own, so the base class handles saving and loading.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2RecoveredCrashedColonyShip : Notification2
 {

@@ -3,7 +3,6 @@
  * notification's entity is a RoadBridge and otherwise uses the base icon.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2RoadBridgeCompleted : Notification2
 {

@@ -4,7 +4,6 @@
  * looked up each time the message is built, and the icon comes from the item type.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2TeamStorageContribution : Notification2
 {

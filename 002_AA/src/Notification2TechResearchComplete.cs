@@ -4,7 +4,6 @@
  * the saved tech type and the base entity data.
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2TechResearchComplete : Notification2
 {

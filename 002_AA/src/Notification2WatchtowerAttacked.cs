@@ -5,7 +5,6 @@
  * appears as "unknown player".
  */
 using UnityEngine;
-using UI.Indicators;
 
 public class Notification2WatchtowerAttacked : Notification2
 {

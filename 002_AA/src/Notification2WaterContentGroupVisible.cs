@@ -3,7 +3,6 @@
  * type. That type fills "<fish>" in both title and message, picks the icon, and is the only field
  * saved before the base data.
  */
-using UI.Indicators;
 using UnityEngine;
 
 public class Notification2WaterContentGroupVisible : Notification2

@@ -8,7 +8,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MiroRix.UI;
-using MapEditorSerialisationV4;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -11,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MiroRix;
 using MiroRix.UI;
-using MapEditorSerialisationV4;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using MiroRix.UI.BaseLib;
 using DarkTonic.MasterAudio;
 using I2.Loc;
 using System.Collections;

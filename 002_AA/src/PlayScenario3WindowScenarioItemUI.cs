@@ -1,5 +1,4 @@
 using System;
-using MiroRix.UI.BaseLib;
 using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;

@@ -13,9 +13,7 @@ using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine.UI;
 using Steamworks;
-using DiscordPresence;
 using MiroRix.UI;
-using Game;
 
 public class PlayScenarioDifficultyWindow : ProjectRomeWindow
 {

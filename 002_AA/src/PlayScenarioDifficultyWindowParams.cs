@@ -1,4 +1,3 @@
-using MiroRix.UI.BaseLib;
 using System;
 
 /// <summary>

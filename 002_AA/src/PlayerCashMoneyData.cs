@@ -7,7 +7,6 @@
  * loading.
  */
 using UnityEngine;
-using QuaviDor;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -3,7 +3,6 @@
  * instance is shared by every collection that uses it.
  */
 using UnityEngine;
-using QuaviDor;
 using System.Collections.Generic;
 
 public class PlayerColourIdComparer : IEqualityComparer<PlayerColourId>

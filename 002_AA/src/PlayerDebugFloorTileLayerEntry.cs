@@ -6,7 +6,6 @@
  * exactly the same order, because each call returns the offset where the next field starts.
  */
 using UnityEngine;
-using QuaviDor;
 using System.Collections.Generic;
 using System;
 

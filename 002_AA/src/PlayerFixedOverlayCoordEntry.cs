@@ -4,7 +4,6 @@
  * coordinate are saved, in that order.
  */
 using UnityEngine;
-using QuaviDor;
 
 public class PlayerFixedOverlayCoordEntry : ISerialisable 
 {

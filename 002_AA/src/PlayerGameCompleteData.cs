@@ -3,7 +3,6 @@
  * set; a finalPosition of 0 means not finished and 1 means winner.
  */
 using UnityEngine;
-using QuaviDor;
 
 public class PlayerGameCompleteData : ISerialisable 
 {

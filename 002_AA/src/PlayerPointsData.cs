@@ -3,7 +3,6 @@
  * Increment adds with no bounds, so a negative increment lowers the total.
  */
 using UnityEngine;
-using QuaviDor;
 using System;
 
 public class PlayerPointsData : ISerialisable 

@@ -5,7 +5,6 @@
  * must run after the player manager has loaded all players.
  */
 using UnityEngine;
-using QuaviDor;
 
 public class PlayerRelationship : ISerialisable 
 {

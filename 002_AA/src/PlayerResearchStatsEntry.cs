@@ -2,7 +2,6 @@
  * Records when a player began and finished researching one technology, as game ticks.
  */
 using UnityEngine;
-using QuaviDor;
 
 public class PlayerResearchStatsEntry : ISerialisable 
 {

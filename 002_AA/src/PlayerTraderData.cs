@@ -7,7 +7,6 @@
  * list, so the two must line up.
  */
 using UnityEngine;
-using QuaviDor;
 
 public class PlayerTraderData : ISerialisable 
 {

@@ -6,7 +6,6 @@
  * source runestone and triggers a victory recheck.
  */
 using UnityEngine;
-using QuaviDor;
 using System.Collections.Generic;
 using System;
 

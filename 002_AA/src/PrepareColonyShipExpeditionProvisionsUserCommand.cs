@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Asks a port building to prepare resources for one colony ship expedition.

@@ -1,5 +1,4 @@
 using System.Collections;
-using MiroRix.Common;
 using MiroRix.UI;
 using UnityEngine;
 

@@ -26,6 +26,13 @@ public class RankingsWindowParams : WindowParams
 
 public class RankingsWindow : ProjectRomeWindow
 {
+    /// <summary>Values of RankingsWindowParams.frontierScoreMode.</summary>
+    public static class FrontierScoreMode
+    {
+        public const int BEST_TIME_PLANETFALL = 0;
+        public const int BEST_SCORE_VICTORY = 1;
+    }
+
     public TextMeshProUGUI titleLbl;
     public TextMeshProUGUI headerScoreLbl;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Removes the contribution rule for one item type from an allied trade terminal.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Removes the withdrawal order for one item type from an allied trade terminal.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Removes the export rule from a source building to a target building, marking the removal as

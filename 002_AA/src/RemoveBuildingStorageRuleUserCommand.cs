@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Utility.CoreSystems;
 
 /// <summary>
 /// Removes a storage rule from a building's temporary storage, by item type or, failing that, by

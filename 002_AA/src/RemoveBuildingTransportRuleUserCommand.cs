@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Removes one transport rule from a building in the given direction. The building is held by uid

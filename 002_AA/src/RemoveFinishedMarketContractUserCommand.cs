@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Removes a finished market contract by uid. Process returns exactly what RemoveFinishedContract

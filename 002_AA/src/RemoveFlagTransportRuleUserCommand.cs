@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Removes a transport rule from a flag. When no flag uid is set, it removes the rule from a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Observing command. Process changes no game state and always returns false; it only resolves the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Destroys the road bridge with the stored uid, or returns false when it no longer resolves.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Destroys the track with the stored uid, or returns false when no track resolves.

@@ -57,7 +57,7 @@ public class ResearchSpeedTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.RESEARCH_SPEED_1,
+                    targetId = (int)TechID.RESEARCH_SPEED_1,
                 }
             },
             costs = new List<Cost> {
@@ -87,7 +87,7 @@ public class ResearchSpeedTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.RESEARCH_SPEED_2,
+                    targetId = (int)TechID.RESEARCH_SPEED_2,
                 }
             },
             costs = new List<Cost> {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MiroRix.UI;
-using MiroRix.Language;
 
 using TMPro;
 

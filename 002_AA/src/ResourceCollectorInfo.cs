@@ -8,7 +8,7 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 /// <summary>
 /// The class adds no members of its own; the static method below registers a plain BuildingInfo,

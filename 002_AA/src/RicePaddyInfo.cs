@@ -6,7 +6,6 @@
  * components that apply in every age, and finally the unit spots. Only after all of that is the
  * object added to the list.
  */
-using Game;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -215,7 +214,7 @@ public class RicePaddyInfo : BuildingInfo
                     }
                 });
 
-                dictionary.Add((Game.Age)age, list);
+                dictionary.Add((Age)age, list);
             }
 
             // Replaces any existing age dictionary on the shared definition with the one built
@@ -311,7 +310,7 @@ public class RicePaddyInfo : BuildingInfo
             {
                 new UnitPositionInfo
                 {
-                    unitTypeId = Game.UnitID.DEFAULT_WORKER,
+                    unitTypeId = UnitID.DEFAULT_WORKER,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(1, 1),
@@ -328,7 +327,7 @@ public class RicePaddyInfo : BuildingInfo
 
                 new UnitPositionInfo
                 {
-                    unitTypeId = Game.UnitID.UTILITY,
+                    unitTypeId = UnitID.UTILITY,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(-1, 1),

@@ -5,7 +5,6 @@
  * component tied to road bridges, two storage components that apply in every age, and three unit
  * spots. The finished object is appended to Buildings.buildings last.
  */
-using Game;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -183,7 +182,7 @@ public class RoadBridgeConstructionYardInfo : BuildingInfo
                 {
                     // The builder's home is on (1,1), shifted by subX -0.3, and no work offset is
                     // given.
-                    unitTypeId = Game.UnitID.ROAD_BRIDGE_BUILDER,
+                    unitTypeId = UnitID.ROAD_BRIDGE_BUILDER,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(1, 1),
@@ -194,7 +193,7 @@ public class RoadBridgeConstructionYardInfo : BuildingInfo
 
                 new UnitPositionInfo
                 {
-                    unitTypeId = Game.UnitID.UTILITY,
+                    unitTypeId = UnitID.UTILITY,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(0, 0),
@@ -206,7 +205,7 @@ public class RoadBridgeConstructionYardInfo : BuildingInfo
 
                 new UnitPositionInfo
                 {
-                    unitTypeId = Game.UnitID.UTILITY,
+                    unitTypeId = UnitID.UTILITY,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(0, 0),

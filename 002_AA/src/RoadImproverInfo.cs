@@ -7,9 +7,9 @@
  * appends the object to Buildings.buildings. Every stage writes through an alias of the same
  * object.
  */
-using Game;
 using System.Collections.Generic;
 using UnityEngine;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 public class RoadImproverInfo : BuildingInfo
 {
@@ -353,7 +353,7 @@ public class RoadImproverInfo : BuildingInfo
                 {
                     // The ROAD_LAYER unit's home is the centre of (0,1), and no work offset is
                     // given.
-                    unitTypeId = Game.UnitID.ROAD_LAYER,
+                    unitTypeId = UnitID.ROAD_LAYER,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(0, 1),
@@ -364,7 +364,7 @@ public class RoadImproverInfo : BuildingInfo
 
                 new UnitPositionInfo
                 {
-                    unitTypeId = Game.UnitID.UTILITY,
+                    unitTypeId = UnitID.UTILITY,
                     homeLayerOffset = new FloorIntVector2SubLocation
                     {
                         coord = new FloorIntVector2(0, 0),

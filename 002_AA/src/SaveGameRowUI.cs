@@ -138,7 +138,7 @@ public class SaveGameRowUI : AssetPoolItem
 			}
 			case SaveGameMeta.GameType.Frontier:
 				this.mapTypeIconUI.Init(ScenarioGame.Type.Frontier);
-				((TMP_Text)this.gameInfoLbl).text = ReusableData.FormatString<string, string>("{0}: {1}", I2.Loc.LocalizationManager.GetTranslation("Frontiers", true, 0, true, false, null, null), CustomEnumExt.ToFrontierTitle(saveGameMeta.gameTitle));
+				((TMP_Text)this.gameInfoLbl).text = ReusableData.FormatString<string, string>("{0}: {1}", I2.Loc.LocalizationManager.GetTranslation("Frontiers", true, 0, true, false, null, null), saveGameMeta.gameTitle.ToFrontierTitle());
 				break;
 			case SaveGameMeta.GameType.Random:
 				this.mapTypeIconUI.Init(ScenarioGame.Type.Random);

@@ -207,7 +207,7 @@ public class ScenarioBrowserPanel : MonoBehaviour
                 var victoryConditionStr = this.metaData.victoryConditionStrs[i];
                 var victoryRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<ScenarioManagerPanelVictoryConditionRowUI>();
                 victoryRowUI.Init(victoryConditionStr.victoryConditionInfo, victoryConditionStr.description);
-                victoryRowUI.Activate(this.victoryRowHolderTfm, worldPositionStays: true);
+                victoryRowUI.Activate(this.victoryRowHolderTfm, visible: true);
                 victoryConditionRowUIs.Add(victoryRowUI);
             }
         }
@@ -219,7 +219,7 @@ public class ScenarioBrowserPanel : MonoBehaviour
                 var victoryCondition = this.metaData.victoryConditions[i];
                 var victoryRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<ScenarioManagerPanelVictoryConditionRowUI>();
                 victoryRowUI.Init(victoryCondition, "");
-                victoryRowUI.Activate(this.victoryRowHolderTfm, worldPositionStays: true);
+                victoryRowUI.Activate(this.victoryRowHolderTfm, visible: true);
                 victoryConditionRowUIs.Add(victoryRowUI);
             }
         }

@@ -8,11 +8,8 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using CoreGame;
 using MiroRix.UI;
 using DarkTonic.MasterAudio;
-using ProjectRome;
-using HighScoreShared;
 
 public class ScenarioMenuWindow : ProjectRomeWindow {
 

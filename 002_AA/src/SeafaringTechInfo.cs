@@ -29,7 +29,7 @@ public class SeafaringTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.COMPASS,
+                    targetId = (int)TechID.COMPASS,
                 }
             },
             costs = new List<Cost> {
@@ -57,7 +57,7 @@ public class SeafaringTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement{
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.MAGNET,
+                    targetId = (int)TechID.MAGNET,
                 }
             },
             costs = new List<Cost> {

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using CoreGame;
 using MiroRix.UI;
 
 public class SelectBuildingTypeWindowParams : MiroRix.UI.WindowParams{

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using CoreGame;
 using MiroRix.UI;
 
 public class SelectEntityTypeWindowParams : MiroRix.UI.WindowParams{

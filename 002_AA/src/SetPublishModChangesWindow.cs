@@ -8,7 +8,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiroRix.UI;
-using CoreGame;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.UI;

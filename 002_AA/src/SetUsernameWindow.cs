@@ -15,8 +15,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using MiroRix;
-using ProjectRome;
-using CoreGame;
 
 public class SetUsernameWindowParams : MiroRix.UI.WindowParams
 {

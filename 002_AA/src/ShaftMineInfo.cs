@@ -11,10 +11,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TooltipSystem;
-using Unity.Jobs;
-using Unity.Collections;
-using Components;
 
 /// <summary>
 /// The object registered below is a plain BuildingInfo, not an instance of this class. In the shown

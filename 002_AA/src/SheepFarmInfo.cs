@@ -190,7 +190,7 @@ public class SheepFarmInfo : BuildingInfo
                                 }
                             }
                         },
-                        defaultProductionBalance = 0f,
+                        defaultProductionBalance = 0,
                         itemRequirements = new List<BuildingProductionRequirement>
                         {
                             new BuildingProductionRequirement

@@ -172,7 +172,7 @@ public class SmallTrainStationInfo : BuildingInfo
                         },
                         requirements = new List<Requirement>
                         {
-                            new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechGroup.ENGINEERING },
+                            new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.ENGINEERING_1 },
                             new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.TRAIN_STATION }
                         }
                     },

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.CodeDom.Compiler;
 using System.Linq;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Starts construction of a boat of the given type in one dock of a boatyard building.

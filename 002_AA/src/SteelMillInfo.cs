@@ -79,7 +79,7 @@ public class SteelMillInfo : BuildingInfo
                         },
                         requirements = new List<Requirement>
                         {
-                            new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechGroup.ENGINEERING }
+                            new Requirement { type = Requirement.Type.Tech_Researched, targetId = (int)TechID.ENGINEERING_1 }
                         }
                     },
 

@@ -7,7 +7,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MiroRix.UI;
-using CoreGame;
 using DarkTonic.MasterAudio;
 using I2.Loc;
 using UnityEngine;

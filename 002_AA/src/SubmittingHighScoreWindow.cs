@@ -14,9 +14,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using MiroRix;
-using ProjectRome;
-using HighScoreShared;
-using CoreGame;
 
 public class SubmittingHighScoreWindowParams : MiroRix.UI.WindowParams
 {

@@ -145,7 +145,7 @@ public class TanneryInfo : BuildingInfo
                                     // There is a single output group, with its id cast from 0.
                                     // processTime is 13.5f while displayProcessTime is 15f, a gap
                                     // of 1.5f between the two values.
-                                    id = (ItemStackGroup.Id) 0,
+                                    id = 0,
                                     stacks = new List<ItemStack>
                                     {
                                         new()

@@ -13,7 +13,7 @@ public struct TechGridLine : ISerialisable
 	
 	public int height;
 
-	public TechGridLine (int x, int y, int width, int height)
+	public TechGridLine (int x, int y, int width, int height = 0)
 	{
 		this.x = x;
 		this.y = y;

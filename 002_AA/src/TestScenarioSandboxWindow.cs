@@ -302,7 +302,7 @@ public class TestScenarioSandboxWindow : ProjectRomeWindow
     {
         // Predefined scenarios are classified by ScenarioManager from scenarioId. User maps count
         // as military when they define more than one player, so 2 players gives true.
-        if (sandboxGameSettings.scenarioGameType == ScenarioGame.Type.Predefined)
+        if (sandboxGameSettings.scenarioGameType == ScenarioGame.Type.Core)
         {
             return ResourceSingleton<ScenarioManager>.Instance.IsMilitaryScenario(sandboxGameSettings.scenarioId);
         }

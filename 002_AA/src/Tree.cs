@@ -27,7 +27,7 @@ public class Tree : Flora
         base.OnPostDeserialise();
         // Forestry influence is applied again after load, but only in VERSUS. OnDestroy removes it
         // only in VERSUS, while Plant adds it in every mode.
-        if (Game.instance.mode == GameMode.VERSUS)
+        if (Game.instance.mode == Game.Mode.VERSUS)
         {
             this.OnAddForestryInfluence(true);
         }
@@ -36,7 +36,7 @@ public class Tree : Flora
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        if (Game.instance.mode == GameMode.VERSUS)
+        if (Game.instance.mode == Game.Mode.VERSUS)
         {
             this.OnAddForestryInfluence(false);
         }

@@ -7,7 +7,6 @@
  */
 using DarkTonic.MasterAudio;
 using I2.Loc;
-using NetworkMessages;
 using System.Text;
 using TMPro;
 using UnityEngine;

@@ -11,13 +11,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
-using UnityEngine.Assertions;
-
-using UnityEngine.Analytics;
-using UnityEngine.Analytics.Experimental;
 
 
-using DigitalRuby.Tween;
+
 
 /// <summary>
 /// Equality is plain enum comparison and the hash is the underlying integer, so IDs that compare

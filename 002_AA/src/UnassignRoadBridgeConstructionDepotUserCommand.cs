@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProjectARC.FloorTile;
 
 /// <summary>
 /// Breaks the link between a road bridge and its construction depot, on both sides.

@@ -1,4 +1,3 @@
-using MapLoader;
 using System.Collections.Generic;
 using UnityEngine;
 

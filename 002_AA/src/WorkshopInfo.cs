@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
-using static TopLevelWorld;
-using static GameRenderer;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 /// <summary>
 /// This class only holds the startup hook; the entry it registers is a plain BuildingInfo, not a

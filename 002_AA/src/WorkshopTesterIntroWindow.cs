@@ -1,5 +1,4 @@
 using MiroRix.UI;
-using MiroRix.Utils;
 using Steamworks;
 
 public class WorkshopTesterIntroWindow : ProjectRomeWindow

@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using I2.Loc;
 using Newtonsoft.Json;
-using Technie.PhysicsCreator;
 
 
 

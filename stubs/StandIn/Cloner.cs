@@ -105,6 +105,11 @@ namespace StandIn
                 foreach (DictionaryEntry e in d) nd[e.Key] = e.Value is Object ov && map.TryGetValue(ov, out var mv) ? mv : e.Value;
                 result = nd; return true;
             }
+            if (stubField && value is IEnumerable && value.GetType().IsGenericType && value.GetType().Namespace == "System.Collections.Generic" && !(value is IList))
+            {
+                result = Activator.CreateInstance(value.GetType(), value);
+                return true;
+            }
             if (value == null) return !IsUnserializable(declared);
             if (value is Object o) { result = map.TryGetValue(o, out var m) ? m : o; return true; }
             var t = value.GetType();

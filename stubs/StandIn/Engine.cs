@@ -11,8 +11,8 @@ namespace StandIn
     // Everything the engine keeps between frames. Host.Shutdown replaces it with a fresh one.
     internal sealed class EngineState
     {
-        int m_NextId = 1;
-        public int NextId() => m_NextId++;
+        int m_NextId;
+        public int NextId() => System.Threading.Interlocked.Increment(ref m_NextId);
         public readonly List<GameObject> gameObjects = new List<GameObject>();
         public readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         public readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
@@ -40,6 +40,7 @@ namespace StandIn
         public CursorLockMode cursorLock;
         public bool cursorVisible = true, runInBackground;
         public string clipboard = "";
+        public readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
     }
 
     internal static class Engine
@@ -127,6 +128,11 @@ namespace StandIn
 
         public static Type FindType(string name)
         {
+            if (s.types.TryGetValue(name, out var known)) return known;
+            return s.types[name] = Lookup(name);
+        }
+        static Type Lookup(string name)
+        {
             Type hit = null;
             if (s.game != null) hit = Search(s.game, name);
             hit ??= Search(typeof(Engine).Assembly, name);
@@ -195,7 +201,7 @@ namespace StandIn
                 if (go.m_Destroyed || go.m_IsAsset || (!includeInactive && !go.activeInHierarchy)) continue;
                 if (type == typeof(GameObject) || type == typeof(Object)) { yield return go; continue; }
                 foreach (var c in go.m_Components)
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled)) yield return c;
+                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
         public static int RootIndex(Transform t)

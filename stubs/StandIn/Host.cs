@@ -8,6 +8,9 @@ namespace StandIn
 {
     public static class Host
     {
+        // As in Unity, the load-time methods run once per process, not once per Boot.
+        static readonly HashSet<Assembly> initialised = new HashSet<Assembly>();
+
         // Calls the [RuntimeInitializeOnLoadMethod]s (earliest load type first, BeforeSceneLoad before AfterSceneLoad),
         // then puts the start type on a new GameObject, as the first scene would.
         public static void Boot(Assembly game, string startType = "CoreManager")
@@ -29,6 +32,7 @@ namespace StandIn
                     inits.Add((order, inits.Count, m));
                 }
             inits.Sort((a, b) => a.order != b.order ? a.order.CompareTo(b.order) : a.index.CompareTo(b.index));
+            if (!initialised.Add(game)) inits.Clear();
             foreach (var (_, _, m) in inits)
             {
                 try { m.Invoke(null, null); }

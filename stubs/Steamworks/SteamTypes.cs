@@ -142,6 +142,10 @@ namespace Steamworks
 
     public struct ItemInstalled_t { public AppId_t m_unAppID; public PublishedFileId_t m_nPublishedFileId; }
 
+    public struct GetUserItemVoteResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bVotedUp; public bool m_bVotedDown; }
+
+    public struct SetUserItemVoteResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public bool m_bVoteUp; }
+
     public struct DeleteItemResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; }
 
     public struct AddUGCDependencyResult_t { public EResult m_eResult; public PublishedFileId_t m_nPublishedFileId; public PublishedFileId_t m_nChildPublishedFileId; }

@@ -31,6 +31,7 @@ namespace Steamworks
             public ulong nextId = 1000;
             public List<ulong> subscribed = new List<ulong>();
             public List<ulong> favorites = new List<ulong>();
+            public Dictionary<ulong, bool> votes = new Dictionary<ulong, bool>();
             public Dictionary<ulong, uint> installed = new Dictionary<ulong, uint>();
         }
 
@@ -418,6 +419,39 @@ namespace Steamworks
             if (res == EResult.k_EResultOK) Uninstall(id);
             SaveUser();
             return SteamAPI.PostCallResult(new RemoteStorageUnsubscribePublishedFileResult_t { m_eResult = res, m_nPublishedFileId = nPublishedFileID });
+        }
+
+        /// <summary>The local user's vote on an item, as SetUserItemVote recorded it.</summary>
+        public static SteamAPICall_t GetUserItemVote(PublishedFileId_t nPublishedFileID)
+        {
+            ulong id = nPublishedFileID.m_PublishedFileId;
+            bool voted = User.votes.TryGetValue(id, out bool up);
+            return SteamAPI.PostCallResult(new GetUserItemVoteResult_t
+            {
+                m_eResult = Load(id) == null ? EResult.k_EResultFileNotFound : EResult.k_EResultOK,
+                m_nPublishedFileId = nPublishedFileID,
+                m_bVotedUp = voted && up,
+                m_bVotedDown = voted && !up
+            });
+        }
+
+        /// <summary>Records the local user's vote and moves the item's vote counts with it.</summary>
+        public static SteamAPICall_t SetUserItemVote(PublishedFileId_t nPublishedFileID, bool bVoteUp)
+        {
+            ulong id = nPublishedFileID.m_PublishedFileId;
+            Item item = Load(id);
+            if (item != null)
+            {
+                if (User.votes.TryGetValue(id, out bool was))
+                {
+                    if (was) item.votesUp--; else item.votesDown--;
+                }
+                if (bVoteUp) item.votesUp++; else item.votesDown++;
+                User.votes[id] = bVoteUp;
+                Save(item);
+                SaveUser();
+            }
+            return SteamAPI.PostCallResult(new SetUserItemVoteResult_t { m_eResult = item == null ? EResult.k_EResultFileNotFound : EResult.k_EResultOK, m_nPublishedFileId = nPublishedFileID, m_bVoteUp = bVoteUp });
         }
 
         public static SteamAPICall_t AddItemToFavorites(AppId_t nAppId, PublishedFileId_t nPublishedFileID)

@@ -5,6 +5,11 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 
+namespace UnityEngine.Experimental.Rendering
+{
+    public enum GraphicsFormat { None = 0, R8G8B8_SRGB = 29, R8G8B8A8_SRGB = 8, R8G8B8A8_UNorm = 4 }
+}
+
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
@@ -30,6 +35,9 @@ namespace UnityEngine
     {
         Color32[] m_Pixels;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public Experimental.Rendering.GraphicsFormat graphicsFormat => format == TextureFormat.RGB24 ? Experimental.Rendering.GraphicsFormat.R8G8B8_SRGB : Experimental.Rendering.GraphicsFormat.R8G8B8A8_SRGB;
+        public bool streamingMipmaps => false;
+        public int requestedMipmapLevel { get; set; }
         public bool isReadable => true;
         public Texture2D() : this(2, 2) { }
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
@@ -316,6 +324,7 @@ namespace UnityEngine
     }
 
     // Named property values, shared by Material and MaterialPropertyBlock.
+    [Serializable]
     public class PropertyValues
     {
         internal Dictionary<string, object> m_Values = new Dictionary<string, object>();
@@ -413,6 +422,8 @@ namespace UnityEngine
         public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
+        public Vector2[] uv3 { get; set; } = new Vector2[0];
+        public Vector2[] uv4 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public Bounds bounds { get; set; }
@@ -456,7 +467,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        readonly byte[] m_Bytes;
+        byte[] m_Bytes;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }

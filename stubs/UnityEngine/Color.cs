@@ -6,6 +6,8 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Color : IEquatable<Color>
     {
         public float r, g, b, a;
@@ -67,6 +69,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Color32 : IEquatable<Color32>
     {
         public byte r, g, b, a;

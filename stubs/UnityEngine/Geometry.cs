@@ -5,6 +5,8 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Rect : IEquatable<Rect>
     {
         float m_XMin, m_YMin, m_Width, m_Height;
@@ -39,6 +41,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct RectInt : IEquatable<RectInt>
     {
         public int x, y, width, height;
@@ -62,6 +66,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Bounds : IEquatable<Bounds>
     {
         Vector3 m_Center, m_Extents;

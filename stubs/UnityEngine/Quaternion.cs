@@ -5,6 +5,8 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Quaternion : IEquatable<Quaternion>
     {
         public float x, y, z, w;

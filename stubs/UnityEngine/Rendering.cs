@@ -149,6 +149,7 @@ namespace UnityEngine
         [Serializable]
         public struct Burst { public float time { get; set; } public MinMaxCurve count { get; set; } public Burst(float t, short c) : this() { time = t; count = c; } public Burst(float t, float c) : this() { time = t; count = c; } }
 
+        [Serializable]
         internal sealed class Data
         {
             public float duration = 5f, simulationSpeed = 1f, gravityModifierMultiplier, startDelayMultiplier = 1f;
@@ -258,6 +259,7 @@ namespace UnityEngine
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum AnimationBlendMode { Blend, Additive }
+    [Serializable]
     public sealed class AnimationState
     {
         public AnimationClip clip { get; internal set; }

@@ -5,6 +5,8 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector2 : IEquatable<Vector2>
     {
         public float x, y;
@@ -62,6 +64,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector3 : IEquatable<Vector3>
     {
         public const float kEpsilon = 1E-05f;
@@ -150,6 +154,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector4 : IEquatable<Vector4>
     {
         public float x, y, z, w;
@@ -180,6 +186,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector2Int : IEquatable<Vector2Int>
     {
         public int x, y;
@@ -216,6 +224,8 @@ namespace UnityEngine
     }
 
     [Serializable]
+    // As Unity writes it: its fields only.
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public struct Vector3Int : IEquatable<Vector3Int>
     {
         public int x, y, z;

@@ -1,18 +1,22 @@
-// Stand-in for Unity's player executable: loads the game's scripts, boots them as the first scene
-// would, and runs frames until Application.Quit() (or --frames N).
+// Stand-in for Unity's player executable: boots the game's scripts headless and runs frames until Application.Quit().
 using System;
+using System.Globalization;
 using System.Reflection;
 using StandIn;
 
-var maxFrames = -1;
-var at = Array.IndexOf(args, "--frames");
-if (at >= 0 && at + 1 < args.Length)
+static class Program
 {
-    maxFrames = int.Parse(args[at + 1]);
+    static int Main(string[] args)
+    {
+        int maxFrames = -1;
+        for (int i = 0; i < args.Length; i++)
+            if (args[i] == "--frames" && i + 1 < args.Length && int.TryParse(args[++i], out int n)) maxFrames = n;
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Host.Boot(Assembly.Load("Scripts"));
+        int frames = Host.RunUntilQuit(maxFrames);
+        Console.WriteLine("player: " + frames + " frames, " + (Host.quitRequested ? "quit" : "stopped"));
+        Host.Shutdown();
+        return 0;
+    }
 }
-
-Host.Boot(Assembly.Load("Scripts"));
-var frames = Host.RunUntilQuit(maxFrames);
-Console.WriteLine($"player: {frames} frames, {(Host.quitRequested ? "quit" : "stopped")}");
-Host.Shutdown();
-return 0;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
-using ExitGames.Client.Photon;
 using System.Linq;
 using UnityEngine.Events;
 using System.Text;

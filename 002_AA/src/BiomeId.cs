@@ -1,0 +1,9 @@
+/// <summary>
+/// Biomes a generated map can use.
+/// </summary>
+public enum BiomeId
+{
+	Temperate,
+	Desert,
+	Arctic
+}

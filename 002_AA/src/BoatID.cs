@@ -1,0 +1,9 @@
+/// <summary>
+/// Boat types.
+/// </summary>
+public enum BoatID
+{
+	Clipper,
+	Fishing_Boat,
+	Lugger
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Dynamic floor types. _None is the default.
+/// </summary>
+public enum DynamicFloorId
+{
+	_None
+}

@@ -1,0 +1,6 @@
+using MiroRix.UI;
+
+public class EditVictoryConditionWindowParams : WindowParams
+{
+    public ScenarioVictoryConditionInfo scenarioVictoryConditionInfo;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Flag types.
+/// </summary>
+public enum FlagID
+{
+	STANDARD
+}

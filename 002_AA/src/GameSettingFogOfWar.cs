@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether unexplored land is hidden.
+/// </summary>
+public enum GameSettingFogOfWar
+{
+	ON,
+	OFF,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether the market is open for trade.
+/// </summary>
+public enum GameSettingMarket
+{
+	ON,
+	OFF,
+}

@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
+/// <summary>
+/// The in-game UI root. In-world overlays (markers that follow a world point) live under
+/// inWorldOverlayHolder; the active ones are moved every frame.
+/// </summary>
+public class GameUI : MonoBehaviour
+{
+    /// <summary>
+    /// How often an in-world overlay refreshes its content: QUICK for ones that change fast.
+    /// </summary>
+    public enum RefreshType
+    {
+        QUICK,
+        NORMAL
+    }
+
+    public static GameUI instance;
+
+    public RectTransform inWorldOverlayHolder;
+    public GameObject topCentreGrp;
+    public EntityInfo2PanelUI entityInfoPanel2UI;
+    public MapOverviewPanelUI mapOverviewPanelUI;
+    public InfoToast infoToast;
+    public ConstructionPanelUI constructionPanelUI;
+    public UITooltip2UI uiTooltip2UI;
+    /// <summary>
+    /// The game's panels and widgets; hidden in screenshot mode.
+    /// </summary>
+    public GameObject mainGrp;
+    public MarketPanel marketPanel;
+    /// <summary>
+    /// The one help box that top-left panels open about themselves, shown in the panel's holder.
+    /// </summary>
+    public HelpPanelUI topLeftHelpPanelUI;
+
+    public bool isScreenshotMode { get; private set; }
+
+    private readonly List<InWorldOverlayUI> activeInWorldOverlays = new List<InWorldOverlayUI>();
+    private readonly List<InWorldOverlayUI> updatingOverlays = new List<InWorldOverlayUI>();
+
+    void Awake()
+    {
+        instance = this;
+        // The map overview starts closed, as in the scene.
+        mapOverviewPanelUI.gameObject.SetActive(false);
+    }
+
+    public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)
+    {
+        if (!activeInWorldOverlays.Contains(overlay))
+        {
+            activeInWorldOverlays.Add(overlay);
+        }
+    }
+
+    public void RemoveActiveInWorldOverlay(InWorldOverlayUI overlay)
+    {
+        activeInWorldOverlays.Remove(overlay);
+    }
+
+    public InWorldFlagHighlighterOverlayUI CreateInWorldFlagHighlighter(FlagRender flagRender, Building building)
+    {
+        InWorldFlagHighlighterOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldFlagHighlighterOverlayUI>();
+        overlay.Init(flagRender, building);
+        overlay.Activate(inWorldOverlayHolder);
+        return overlay;
+    }
+
+    public InWorldSelectableIndicatorOverlayUI CreateInWorldSelectableIndicator(Vector3 worldPos, bool isAlternate)
+    {
+        InWorldSelectableIndicatorOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldSelectableIndicatorOverlayUI>();
+        overlay.Init(worldPos, isAlternate);
+        overlay.Activate(inWorldOverlayHolder);
+        return overlay;
+    }
+
+    /// <summary>
+    /// Opens the info panel on the entity, at the given section (_AUTO: the one its state calls for).
+    /// </summary>
+    public void SelectEntity(Entity entity, EntityInfo2PanelUI.Section section = EntityInfo2PanelUI.Section._AUTO)
+    {
+        MasterAudio.PlaySoundAndForget(AudioManager.instance.selectEntitySFX);
+        entityInfoPanel2UI.Activate(entity, section);
+    }
+
+    /// <summary>
+    /// Ends the map overview: isClosingPanel when the overview asks to be closed (a double click
+    /// on the map), false when the panel has already closed itself.
+    /// </summary>
+    public void CloseMapOverviewPanel(bool isClosingPanel)
+    {
+        if (isClosingPanel && mapOverviewPanelUI.gameObject.activeSelf)
+        {
+            mapOverviewPanelUI.Close();
+        }
+    }
+
+    public void ClickOpenMarketPanel()
+    {
+        marketPanel.Activate();
+    }
+
+    public void OpenTopLeftHelpPanel(Transform holderTfm, Lexicon.HelpType helpType)
+    {
+        topLeftHelpPanelUI.transform.SetParent(holderTfm, false);
+        topLeftHelpPanelUI.Init(helpType, null);
+    }
+
+    public void CloseTopLeftHelpPanel()
+    {
+        topLeftHelpPanelUI.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// A fixed overlay coord of the edited map changed its display or colour type.
+    /// </summary>
+    public void UpdateFixedCoordOverlay(PlayerFixedOverlayCoordEntry entry)
+    {
+        MapEditorUI.instance.UpdateFixedCoordOverlay(entry);
+    }
+
+    public void ActivateInfoToast(InfoToast.Type type, string title, string message)
+    {
+        infoToast.Activate(type, title, message);
+    }
+
+    /// <summary>
+    /// Screenshot (postcard) mode hides the game UI to leave the bare map; Escape or a right click
+    /// brings it back.
+    /// </summary>
+    public void SetScreenshotMode(bool isOn)
+    {
+        isScreenshotMode = isOn;
+        mainGrp.SetActive(!isOn);
+    }
+
+    /// <summary>
+    /// Back to the normal game UI after a screen that replaced it (game complete, screenshot mode).
+    /// </summary>
+    public void RevertToGameUI()
+    {
+        SetScreenshotMode(false);
+    }
+
+    void Update()
+    {
+        if (isScreenshotMode && (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1)))
+        {
+            RevertToGameUI();
+        }
+    }
+
+    void LateUpdate()
+    {
+        // A copy, so an overlay may remove itself while being updated.
+        updatingOverlays.AddRange(activeInWorldOverlays);
+        foreach (InWorldOverlayUI overlay in updatingOverlays)
+        {
+            overlay.CustomUpdate();
+        }
+        updatingOverlays.Clear();
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Ice types.
+/// </summary>
+public enum IceID
+{
+	DEFAULT
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the boatyard is building a boat.
+/// </summary>
+public class InWorldEntityOverlayBoatConstructionUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the building is clearing its area (clearance mode).
+/// </summary>
+public class InWorldEntityOverlayClearanceModeUI : InWorldEntityOverlayBaseUI
+{
+}

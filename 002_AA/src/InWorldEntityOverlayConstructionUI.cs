@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the building is under construction.
+/// </summary>
+public class InWorldEntityOverlayConstructionUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the building is being deconstructed.
+/// </summary>
+public class InWorldEntityOverlayDeconstructionUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the military building is reloading.
+/// </summary>
+public class InWorldEntityOverlayMilitaryReloadingUI : InWorldEntityOverlayBaseUI
+{
+}

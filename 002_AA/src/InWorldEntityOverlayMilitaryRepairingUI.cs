@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the military building is being repaired.
+/// </summary>
+public class InWorldEntityOverlayMilitaryRepairingUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the military building is reloading against its targets.
+/// </summary>
+public class InWorldEntityOverlayMilitaryTargetsUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the military building's state (on alert when enemies are in range).
+/// </summary>
+public class InWorldEntityOverlayMilitaryUI : InWorldEntityOverlayBaseUI
+{
+}

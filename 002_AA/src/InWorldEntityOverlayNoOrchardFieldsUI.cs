@@ -1,0 +1,6 @@
+/// <summary>
+/// Alert icon: the orchard has no fields.
+/// </summary>
+public class InWorldEntityOverlayNoOrchardFieldsUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Alert icon: the tree planter has no priority layers to work.
+/// </summary>
+public class InWorldEntityOverlayNoPriorityLayersUI : InWorldEntityOverlayBaseUI
+{
+}

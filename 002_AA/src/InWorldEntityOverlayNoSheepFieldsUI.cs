@@ -1,0 +1,6 @@
+/// <summary>
+/// Alert icon: the sheep farm has no fields.
+/// </summary>
+public class InWorldEntityOverlayNoSheepFieldsUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Alert icon: the wheat farm has no fields.
+/// </summary>
+public class InWorldEntityOverlayNoWheatFieldsUI : InWorldEntityOverlayBaseUI
+{
+}

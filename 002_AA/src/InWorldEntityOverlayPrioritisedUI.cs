@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the building is prioritised.
+/// </summary>
+public class InWorldEntityOverlayPrioritisedUI : InWorldEntityOverlayBaseUI
+{
+}

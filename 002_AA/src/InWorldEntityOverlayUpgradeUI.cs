@@ -1,0 +1,6 @@
+/// <summary>
+/// Icon: the building is being upgraded.
+/// </summary>
+public class InWorldEntityOverlayUpgradeUI : InWorldEntityOverlayBaseUI
+{
+}

@@ -1,0 +1,8 @@
+namespace MiroRix.Network
+{
+  public enum PlayerConnectionChange
+  {
+    Connected,
+    Disconnected
+  }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of expedition a port can send out.
+/// </summary>
+public enum PortExpeditionId
+{
+	ColonyShipHarbour,
+	FloatingWatchtower,
+	ColonyShipLargeHarbour
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Projectile types fired by military buildings.
+/// </summary>
+public enum ProjectileID
+{
+	ARROW,
+	CANNONBALL
+}

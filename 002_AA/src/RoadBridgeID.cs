@@ -1,0 +1,9 @@
+/// <summary>
+/// Road bridge types.
+/// </summary>
+public enum RoadBridgeID
+{
+	Wood,
+	Iron,
+	Steel
+}

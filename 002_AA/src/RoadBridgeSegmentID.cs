@@ -1,0 +1,7 @@
+/// <summary>
+/// Road bridge segment types.
+/// </summary>
+public enum RoadBridgeSegmentID
+{
+	Default
+}

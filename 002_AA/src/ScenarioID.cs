@@ -1,0 +1,26 @@
+/// <summary>
+/// Scenario ids. _NO_SCENARIO (0) means no scenario. The order matters: PlayScenario3Window treats
+/// ids from SCENARIO_DLC1_A up to, not including, SCENARIO_DLC1_EDITOR_A as the DLC1 range.
+/// </summary>
+public enum ScenarioID
+{
+	_NO_SCENARIO,
+	_UNASSIGNED,
+	_WORK_IN_PROGRESS,
+	_RANDOM,
+	TUTORIAL,
+	SCENARIO_A,
+	SCENARIO_B,
+	SCENARIO_C,
+	SCENARIO_D,
+	SCENARIO_F,
+	SCENARIO_J,
+	SCENARIO_K,
+	SCENARIO_TUTORIAL_UI,
+	SCENARIO_MP_A,
+	SCENARIO_DLC1_A,
+	SCENARIO_DLC1_J_MES_YO,
+	SCENARIO_DLC1_M_CE_FOR_THREE,
+	SCENARIO_DLC1_EDITOR_A,
+	SCENARIO_MPCOOP1_A
+}

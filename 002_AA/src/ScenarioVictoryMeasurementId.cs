@@ -1,0 +1,6 @@
+/// <summary>
+/// Victory measurement types.
+/// </summary>
+public enum ScenarioVictoryMeasurementId
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Terrain overlay textures. None is the default.
+/// </summary>
+public enum TerrainOverlayId
+{
+	None
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Territory a placement must be in.
+/// </summary>
+public enum TerritoryOwnershipRequirementType
+{
+	PlayerOwned,
+	PlayerOwnerOrUnowned
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Train engine types.
+/// </summary>
+public enum TrainEngineID
+{
+	COAL
+}

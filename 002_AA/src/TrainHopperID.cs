@@ -1,0 +1,7 @@
+/// <summary>
+/// Train hopper (wagon) types.
+/// </summary>
+public enum TrainHopperID
+{
+	BASIC_WOODEN
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Train types.
+/// </summary>
+public enum TrainID
+{
+	STANDARD
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Direction a transport rule applies to.
+/// </summary>
+public enum TransportRuleDirection
+{
+	Incoming,
+	Outgoing
+}

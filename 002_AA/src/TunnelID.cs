@@ -1,0 +1,7 @@
+/// <summary>
+/// Tunnel types.
+/// </summary>
+public enum TunnelID
+{
+	Brick
+}

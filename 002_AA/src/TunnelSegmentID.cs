@@ -1,0 +1,7 @@
+/// <summary>
+/// Tunnel segment types.
+/// </summary>
+public enum TunnelSegmentID
+{
+	Default
+}
