@@ -222,6 +222,7 @@ public class Building : Entity
         if (info == null)
             return;
         List<EntityDataComponentInfo> compInfos = new List<EntityDataComponentInfo>(info.componentInfos);
+        // A definition keyed only by default(Age) gives that set to every age.
         if (info.ageComponentsDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos))
             compInfos.AddRange(ageCompInfos);
         foreach (EntityDataComponentInfo compInfo in compInfos)
@@ -276,6 +277,10 @@ public class Building : Entity
             case EntityDataComponent.TypeID.Building_Active_Needs: activeNeedsData = (BuildingActiveNeedsData)dataComp; break;
             case EntityDataComponent.TypeID.Building_Fuel_Consumption: fuelConsumptionData = (BuildingFuelConsumptionData)dataComp; break;
             case EntityDataComponent.TypeID.Building_Bot_Creation: botCreationData = (BuildingBotCreationData)dataComp; break;
+            case EntityDataComponent.TypeID.Building_Storage_Special:
+                if (this is Headquarters specialStorageHeadquarters)
+                    specialStorageHeadquarters.specialStorageData = (BuildingStorageData)dataComp;
+                break;
             case EntityDataComponent.TypeID.Building_Bot_Creation_Special:
                 if (this is Headquarters headquarters)
                     headquarters.botCreationSpecialData = (BuildingBotCreationSpecialData)dataComp;

@@ -115,7 +115,7 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
             return false;
           }
         }
-        else if (itemRequirement.itemCategory != ItemCategory._NONE) {
+        else if (itemRequirement.itemCategory != Item.Category._NONE) {
           if (!building.productionIncomingStorageData.TryFindStoredItem(itemRequirement.itemCategory, out productionItem)) {
             return false;
           }

@@ -14,6 +14,8 @@ public class BuildingTechResearchProject : ISerialisable
     public List<RunningCost> runningCosts = new List<RunningCost>();
     public int researchedTicks;
     public int totalTicks = 1;
+    /// <summary>The game tick the research started on.</summary>
+    public int startResearchTick;
     public List<float> productivityFactorDayHistories = new List<float>();
     public List<float> productivityFactorWeekHistories = new List<float>();
     public List<float> productivityFactorAllTimeHistories = new List<float>();
@@ -24,6 +26,7 @@ public class BuildingTechResearchProject : ISerialisable
     public void OnCreation(TechID techId)
     {
         this.techId = techId;
+        startResearchTick = Game.instance.gameTick;
         TechInfo info = Game.instance.codex.GetTechInfo(techId);
         runningCosts = Cost.CreateRunningCosts(info != null ? info.costs : new List<Cost>());
         totalTicks = UnityEngine.Mathf.Max(1, UnityEngine.Mathf.CeilToInt((info != null ? info.researchTime : 0f) * TICKS_PER_SECOND));
@@ -68,6 +71,25 @@ public class BuildingTechResearchProject : ISerialisable
         }
     }
 
+    /// <summary>Average productivity over the records of the last day (0 before any).</summary>
+    public float lastDayProductivityFactor { get { return Average(productivityFactorDayHistories); } }
+
+    /// <summary>Average productivity over the daily records of the last four weeks.</summary>
+    public float lastWeekProductivityFactor { get { return Average(productivityFactorWeekHistories); } }
+
+    /// <summary>Average productivity over the whole project.</summary>
+    public float totalProductivityFactor { get { return Average(productivityFactorAllTimeHistories); } }
+
+    static float Average(List<float> values)
+    {
+        if (values.Count == 0)
+            return 0f;
+        float sum = 0f;
+        foreach (float value in values)
+            sum += value;
+        return sum / values.Count;
+    }
+
     public override string ToString()
     {
         return ReusableData.FormatString("TechResearchProject[{0} {1}/{2}]", techId, researchedTicks, totalTicks);
@@ -79,6 +101,7 @@ public class BuildingTechResearchProject : ISerialisable
         offset = DataEncoder.EncodeList(runningCosts, buffer, offset);
         offset = DataEncoder.Encode(researchedTicks, buffer, offset);
         offset = DataEncoder.Encode(totalTicks, buffer, offset);
+        offset = DataEncoder.Encode(startResearchTick, buffer, offset);
         offset = DataEncoder.Encode(productivityFactorDayHistories, buffer, offset);
         offset = DataEncoder.Encode(productivityFactorWeekHistories, buffer, offset);
         offset = DataEncoder.Encode(productivityFactorAllTimeHistories, buffer, offset);
@@ -93,6 +116,7 @@ public class BuildingTechResearchProject : ISerialisable
         offset = DataEncoder.DecodeList(out runningCosts, buffer, offset);
         offset = DataEncoder.Decode(out researchedTicks, buffer, offset);
         offset = DataEncoder.Decode(out totalTicks, buffer, offset);
+        offset = DataEncoder.Decode(out startResearchTick, buffer, offset);
         offset = DataEncoder.Decode(out productivityFactorDayHistories, buffer, offset);
         offset = DataEncoder.Decode(out productivityFactorWeekHistories, buffer, offset);
         offset = DataEncoder.Decode(out productivityFactorAllTimeHistories, buffer, offset);

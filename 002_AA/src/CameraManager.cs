@@ -116,6 +116,21 @@ public class CameraManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Jumps to the local player's headquarters; to the middle of the map when there is none.
+    /// </summary>
+    public void GoToSafeHeadquartersPos()
+    {
+        Building headquarters = Player.me != null ? Player.me.headquarters : null;
+        if (headquarters != null && !headquarters.isDestroyed)
+        {
+            CentreOnFloorPosition(headquarters);
+            return;
+        }
+        FloorData floorData = Game.instance.floorData;
+        CentreOnFloorPosition(new FloorIntVector2(floorData.width / 2, floorData.height / 2));
+    }
+
+    /// <summary>
     /// Centres on the entity's render, or on its ground layer when it has none.
     /// </summary>
     public void CentreOnFloorPosition(Entity entity, float time = 0f)

@@ -102,6 +102,11 @@ public static class CustomEnumExt
 
     public static string ToName(this TraderReputation reputation) { return ToDisplayName(reputation); }
 
+    /// <summary>
+    /// A key's name as words: LeftShift gives "Left Shift".
+    /// </summary>
+    public static string ToName(this UnityEngine.KeyCode key) { return ToDisplayName(key); }
+
     public static string GetName(this ScenarioID id) { return ToDisplayName(id); }
 
     public static string GetName(this ScenarioDifficulty difficulty) { return ToDisplayName(difficulty); }

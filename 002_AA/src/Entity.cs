@@ -245,6 +245,8 @@ public abstract class Entity : ISerialisable
     public EntityDataComponent CreateDataComponent(EntityDataComponent dataComp)
     {
         dataComponents.Add(dataComp);
+        // Linked before OnCreation: some components read their info before calling base.
+        dataComp.entity = this;
         dataComp.OnCreation(this);
         AssignDataComponent(dataComp);
         // Components added to a live entity get the hooks the others had at creation.

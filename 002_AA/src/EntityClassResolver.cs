@@ -14,6 +14,7 @@ public static class EntityClassResolver
     static readonly Dictionary<(Type, byte), Type> classCache = new Dictionary<(Type, byte), Type>();
     static readonly Dictionary<Type, List<Type>> subclassCache = new Dictionary<Type, List<Type>>();
     static Dictionary<string, Type> typesByName;
+    static readonly Dictionary<string, string> classNamesById = new Dictionary<string, string> { { "ColonyShip", "Headquarters" } };
 
     public static Type Resolve(Type baseClass, byte byteTypeId)
     {
@@ -28,6 +29,9 @@ public static class EntityClassResolver
             return byInfo;
         }
         string idName = GetIdName(baseClass, byteTypeId);
+        // Ids whose class is named otherwise: the colony ship is the headquarters (HeadquartersInfo).
+        if (idName != null && classNamesById.TryGetValue(idName, out string className))
+            idName = className;
         if (idName != null)
         {
             string withSuffix = idName + baseClass.Name;

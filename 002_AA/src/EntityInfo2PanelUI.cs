@@ -24,6 +24,10 @@ public class EntityInfo2PanelUI : MonoBehaviour
 
     public Button closeBtn;
     public List<GameObject> sidePanelGrps = new List<GameObject>();
+    /// <summary>
+    /// The help box a section opens about itself, shown as a side panel.
+    /// </summary>
+    public HelpPanelUI helpPanelUI;
 
     public Entity entity { get; private set; }
     public Section currentSection { get; private set; }
@@ -83,6 +87,15 @@ public class EntityInfo2PanelUI : MonoBehaviour
         {
             sidePanelGrp.SetActive(false);
         }
+    }
+
+    /// <summary>
+    /// Shows the help text of the given kind in place of any open side panel.
+    /// </summary>
+    public void OpenHelpPanel(Lexicon.HelpType helpType)
+    {
+        CloseSidePanels();
+        helpPanelUI.Init(helpType, null);
     }
 
     public void SetCloseable(bool isCloseable)

@@ -69,6 +69,19 @@ public class EntityOccupierData : EntityDataComponent
         return additionalBaseLayers.Contains(layer);
     }
 
+    /// <summary>
+    /// Whether one of the additional base layers lies at the coord.
+    /// </summary>
+    public bool IsAdditionalLayer(FloorIntVector2 coord)
+    {
+        foreach (FloorTileLayer layer in additionalBaseLayers)
+        {
+            if (layer.coord == coord)
+                return true;
+        }
+        return false;
+    }
+
     public void SetPreparedDestroy()
     {
         isPreparedDestroy = true;

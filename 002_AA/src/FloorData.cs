@@ -176,6 +176,10 @@ public class FloorData : ISerialisable
 		{
 			for (int j = 0; j < height; j++)
 			{
+				if (!IsLand(i, j))
+				{
+					tiles[i, j].landMassId = -1;
+				}
 				if (seen[i, j] || !IsLand(i, j))
 				{
 					continue;
@@ -188,6 +192,7 @@ public class FloorData : ISerialisable
 				while (open.Count > 0)
 				{
 					FloorIntVector2 c = open.Dequeue();
+					tiles[c.x, c.y].landMassId = landMass.id;
 					landMass.minX = Mathf.Min(landMass.minX, c.x);
 					landMass.maxX = Mathf.Max(landMass.maxX, c.x);
 					landMass.minY = Mathf.Min(landMass.minY, c.y);
@@ -248,6 +253,8 @@ public class FloorData : ISerialisable
 			}
 		}
 		offset = DataEncoder.DecodeList(out landMasses, buffer, offset);
+		// Tiles don't save their island id: the same flood fill gives the saved islands again.
+		//CalculateLandMasses();
 		return offset;
 	}
 

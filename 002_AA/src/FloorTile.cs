@@ -19,6 +19,8 @@ public class FloorTile
 	public Player owner { get; private set; }
 	/// <summary>Entities whose territory covers this tile, first one deciding the owner.</summary>
 	public List<Entity> territoryEntities = new List<Entity>();
+	/// <summary>The id of the island (FloorLandMass) the tile belongs to; -1 for water.</summary>
+	public int landMassId = -1;
 
 	public event Action<FloorTile, Player> onOwnerChanged;
 

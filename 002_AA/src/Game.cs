@@ -114,6 +114,10 @@ public class Game : MonoBehaviour
     public VictoryData victoryData = new VictoryData();
     public MarketData marketData = new MarketData();
     public UserCommandQueue userCommandQueue = new UserCommandQueue();
+    /// <summary>
+    /// The running tutorial, when the scenario played is one (TutorialManager2.tutorials); else null.
+    /// </summary>
+    public TutorialManager2 tutorialManager2;
     public List<string> activeModIds = new List<string>();
     public string activeFrontierId;
 
@@ -236,6 +240,7 @@ public class Game : MonoBehaviour
             player.ProcessUnitDemands();
             player.ProcessStatistics(gameTick);
         }
+        tutorialManager2?.CheckObjectives();
         if (gameTick % VISIBILITY_REFRESH_INTERVAL == 0)
             RefreshPlayerVisibility();
         if (networkMode == NetworkMode.NETWORKED && gameTick % MULTIPLAYER_SYNC_CHECK_INTERVAL == 0)
@@ -690,6 +695,12 @@ public class Game : MonoBehaviour
         if (scenarioData.marketOverrideInfo != null)
             marketData.ProcessOverrides(scenarioData.marketOverrideInfo);
         marketData.CheckContracts();
+        tutorialManager2 = null;
+        if (TutorialManager2.tutorials.TryGetValue(scenarioData.scenarioId, out TutorialCreator tutorialCreator))
+        {
+            tutorialManager2 = new TutorialManager2(tutorialCreator.Create());
+            tutorialManager2.Advance();
+        }
         ProcessNaturalGroups();
         RefreshPlayerVisibility();
         lastLoadGameData = GetSerialisation();

@@ -23,6 +23,12 @@ public class GameRender : MonoBehaviour
     /// </summary>
     public System.Random rndGen = new System.Random();
 
+    /// <summary>
+    /// Repeatable generator; renders reseed it (e.g. with the entity uid) so they look the same
+    /// each time they are made.
+    /// </summary>
+    public XXHash xxHash = new XXHash();
+
     private readonly HashSet<ParticleSystem> particleEffects = new HashSet<ParticleSystem>();
     private readonly HashSet<EntityRender> animatingRenders = new HashSet<EntityRender>();
     private readonly List<Entity> hideQueue = new List<Entity>();

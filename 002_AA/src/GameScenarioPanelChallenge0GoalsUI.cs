@@ -54,7 +54,7 @@ public class GameScenarioPanelChallenge0GoalsUI : BaseMonoBehaviour
         foreach (Boat boat in Player.me.boats)
         {
             // Destroyed boats are skipped, so losing a boat lowers the count on the next refresh.
-            if (boat.typeId == boatTypeId && boat.state != BoatState.Destroyed)
+            if (boat.typeId == boatTypeId && !boat.isDestroyed)
             {
                 count++;
             }

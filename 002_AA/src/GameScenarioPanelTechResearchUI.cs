@@ -21,7 +21,7 @@ public class GameScenarioPanelTechResearchUI : BaseMonoBehaviour
     public void Init(ScenarioVictoryResearchedTechInfo techResearchInfo)
     {
         this.techResearchInfo = techResearchInfo;
-        descriptionLbl.text = techResearchInfo.GetDescription(includeProgress: false);
+        descriptionLbl.text = techResearchInfo.GetDescription();
 
         gameObject.SetActive(true);
         Draw();        

@@ -21,7 +21,7 @@ public class GameScenarioPanelTraderReputationUI : BaseMonoBehaviour
     public void Init(ScenarioVictoryTraderReputationInfo traderReputationInfo)
     {
         this.traderReputationInfo = traderReputationInfo;
-        descriptionLbl.text = traderReputationInfo.GetDescription(includeProgress: false);
+        descriptionLbl.text = traderReputationInfo.GetDescription();
 
         gameObject.SetActive(true);
         Draw();

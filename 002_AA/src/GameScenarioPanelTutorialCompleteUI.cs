@@ -16,7 +16,7 @@ public class GameScenarioPanelTutorialCompleteUI : BaseMonoBehaviour
     public void Init(ScenarioVictoryTutorialCompleteInfo tutorialCompleteInfo)
     {
         this.tutorialCompleteInfo = tutorialCompleteInfo;
-        descriptionLbl.text = tutorialCompleteInfo.GetDescription(includeProgress: false);
+        descriptionLbl.text = tutorialCompleteInfo.GetDescription();
 
         gameObject.SetActive(true);
     }

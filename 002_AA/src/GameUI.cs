@@ -17,6 +17,16 @@ public class GameUI : MonoBehaviour
         NORMAL
     }
 
+    /// <summary>
+    /// The panels the top-left buttons open.
+    /// </summary>
+    public enum TopLeftPanelType
+    {
+        _NONE,
+        MARKET,
+        MAP_OVERVIEW
+    }
+
     public static GameUI instance;
 
     public RectTransform inWorldOverlayHolder;
@@ -35,6 +45,10 @@ public class GameUI : MonoBehaviour
     /// The one help box that top-left panels open about themselves, shown in the panel's holder.
     /// </summary>
     public HelpPanelUI topLeftHelpPanelUI;
+    /// <summary>
+    /// The confirmation box panels ask through (e.g. before dismantling).
+    /// </summary>
+    public AlertPanelUI alertPanelUI;
 
     public bool isScreenshotMode { get; private set; }
 
@@ -73,6 +87,36 @@ public class GameUI : MonoBehaviour
     {
         InWorldSelectableIndicatorOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldSelectableIndicatorOverlayUI>();
         overlay.Init(worldPos, isAlternate);
+        overlay.Activate(inWorldOverlayHolder);
+        return overlay;
+    }
+
+    /// <summary>
+    /// Rising price notice for an item bought at position; it appears after delay seconds.
+    /// </summary>
+    public InWorldItemPurchaseOverlayUI CreateInWorldItemPurchaseOverlay(ItemID itemTypeId, float price, Vector3 position, float delay)
+    {
+        InWorldItemPurchaseOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldItemPurchaseOverlayUI>();
+        overlay.Init(itemTypeId, price, position, delay);
+        overlay.Activate(inWorldOverlayHolder);
+        return overlay;
+    }
+
+    /// <summary>
+    /// Rising price notice for an item sold at position; it appears after delay seconds.
+    /// </summary>
+    public InWorldItemSaleOverlayUI CreateInWorldItemSaleOverlay(ItemID itemTypeId, float price, Vector3 position, float delay)
+    {
+        InWorldItemSaleOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldItemSaleOverlayUI>();
+        overlay.Init(itemTypeId, price, position, delay);
+        overlay.Activate(inWorldOverlayHolder);
+        return overlay;
+    }
+
+    public InWorldDamageTakenOverlayUI CreateInWorldDamageTakenOverlay(int amount, Vector3 position)
+    {
+        InWorldDamageTakenOverlayUI overlay = ResourceSingleton<AssetPoolManager>.Instance.Get<InWorldDamageTakenOverlayUI>();
+        overlay.Init(amount, position);
         overlay.Activate(inWorldOverlayHolder);
         return overlay;
     }

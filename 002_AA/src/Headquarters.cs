@@ -74,6 +74,11 @@ public class Headquarters : Building
 	// Token: 0x04006003 RID: 24579
 	public BuildingBotCreationSpecialData botCreationSpecialData;
 
+	/// <summary>
+	/// The HQ's own store (the Building_Storage_Special component); its items are hidden during the landing.
+	/// </summary>
+	public BuildingStorageData specialStorageData;
+
 	// Token: 0x04006004 RID: 24580
 	private int zzz_lastEmergencyResourceActivationTimestamp = -1;
 }

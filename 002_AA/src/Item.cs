@@ -90,6 +90,10 @@ public class Item : Entity
 
     public override byte byteTypeId { get { return (byte)typeId; } set { typeId = (ItemID)value; } }
 
+    /// <summary>The type id read through a property, as an int and as a byte (Benchmarking compares them).</summary>
+    public int pTypeId0 { get { return (int)typeId; } }
+    public byte pTypeId1 { get { return (byte)typeId; } }
+
     /// <summary>
     /// The owner is set and registered before base.OnCreation runs.
     /// </summary>

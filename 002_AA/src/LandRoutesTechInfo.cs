@@ -45,7 +45,7 @@ public class LandRoutesTechInfo : TechInfo {
             requirements = new List<Requirement> {
                 new Requirement {
                     type = Requirement.Type.Tech_Researched,
-                    targetId = TechID.LAND_ROUTES_STONE,
+                    targetId = (int)TechID.LAND_ROUTES_STONE,
                 },
             },
             costs = new List<Cost> {

@@ -54,6 +54,23 @@ public static class Lexicon
 		return GetLocalizedText(Term(id, "Description"), useEnglishOverride);
 	}
 
+	/// <summary>
+	/// The long text ("Kind_Member_FullDescription"); the short description when no table has it.
+	/// </summary>
+	public static string GetFullDescription(Enum id, bool useEnglishOverride = false)
+	{
+		return LookUp(Term(id, "FullDescription"), useEnglishOverride, out string text) ? text : GetDescription(id, useEnglishOverride);
+	}
+
+	/// <summary>
+	/// The text shown when choosing the thing while setting up a game
+	/// ("Kind_Member_CreateDescription"); the description when no table has it.
+	/// </summary>
+	public static string GetCreateDescription(Enum id, bool useEnglishOverride = false)
+	{
+		return LookUp(Term(id, "CreateDescription"), useEnglishOverride, out string text) ? text : GetDescription(id, useEnglishOverride);
+	}
+
 	/// <summary>The heading of a notification of the given kind.</summary>
 	public static string GetTitle(Notification2.Type type)
 	{

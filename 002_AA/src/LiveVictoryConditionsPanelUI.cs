@@ -113,14 +113,14 @@ public class LiveVictoryConditionsPanelUI : BaseMonoBehaviour {
               var mostCashMoneyRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<GameScenarioVictoryMostCashMoneyRowUI>();
               // isFinalResult: false is passed to both ranking rows, so they are set up as an
               // in-match standing rather than an end-of-match result.
-              mostCashMoneyRowUI.Init(victoryConditionInfo as ScenarioVictoryMostCashMoneyInfo, isFinalResult: false);
+              mostCashMoneyRowUI.Init(victoryConditionInfo as ScenarioVictoryMostCashMoneyInfo, isFull: false);
               mostCashMoneyRowUI.Activate(victoryConditionGroupRowHolderTfm, true);
               mostCashMoneyRowUIs.Add(mostCashMoneyRowUI);
               break;
 
             case ScenarioVictoryID.Most_Victory_Points:
               var matchMostVictoryPointsgRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<GameScenarioVictoryMostVictoryPointsRowUI>();
-              matchMostVictoryPointsgRowUI.Init(victoryConditionInfo as ScenarioVictoryMostVictoryPointsInfo, isFinalResult: false);
+              matchMostVictoryPointsgRowUI.Init(victoryConditionInfo as ScenarioVictoryMostVictoryPointsInfo, isFull: false);
               matchMostVictoryPointsgRowUI.Activate(victoryConditionGroupRowHolderTfm, true);
               mostVictoryPointsRowUIs.Add(matchMostVictoryPointsgRowUI);
               break;

@@ -98,6 +98,22 @@ public static class NumberExtensions
 	public static float secondsPerGameDay { get { return (float)ticksPerGameDay / CoreManager.ticksPerSecond; } }
 
 	/// <summary>
+	/// A floor height (in tenths of a world unit) as a world y: 40 gives 4.
+	/// </summary>
+	public static float ToWorldHeight(this int height)
+	{
+		return height * 0.1f;
+	}
+
+	/// <summary>
+	/// A tick count as game days: 2700 ticks is 1.5 days.
+	/// </summary>
+	public static float ToGameDays(this int ticks)
+	{
+		return (float)ticks / ticksPerGameDay;
+	}
+
+	/// <summary>
 	/// A duration in seconds as game days: 15 seconds is half a day.
 	/// </summary>
 	public static float ToGameDaysFromSeconds(this float seconds)

@@ -7,6 +7,7 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
+using MiscellaneousCategory = Game.MiscellaneousCategory;
 
 public class RoadBridgeConstructionYardInfo : BuildingInfo
 {

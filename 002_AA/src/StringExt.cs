@@ -49,6 +49,12 @@ public static class StringExt
         return "<b>" + keyName + "</b>";
     }
 
+    /// <summary>A natural resource's name as tooltips highlight it, like a hotkey.</summary>
+    public static string ToNaturalResource(this string resourceName)
+    {
+        return "<b>" + resourceName + "</b>";
+    }
+
     public static string ToFirstUpper(this string text)
     {
         return text.Length == 0 ? text : char.ToUpper(text[0]) + text.Substring(1);

@@ -53,7 +53,7 @@ public class TechResearchOverview2TechGroupMainPanelUI : BaseMonoBehaviour
             {
                 fuelIconImg.sprite = IconManager.instance.GetSpriteIcon(fuelRequirement.itemTypeId);
             }
-            else if (fuelRequirement.itemCategory != ItemCategory.None)
+            else if (fuelRequirement.itemCategory != Item.Category._NONE)
             {
                 fuelIconImg.sprite = IconManager.instance.GetSpriteIcon(fuelRequirement.itemCategory);
             }

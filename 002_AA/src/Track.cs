@@ -271,6 +271,15 @@ public class Track : Entity
     }
 
     /// <summary>
+    /// Why the piece can't be removed now, in words (as a refused placement reads).
+    /// </summary>
+    public string GetNoRemoveReason()
+    {
+        CanRemove(out ValidityResultType resultType);
+        return Lexicon.GetBuildingPlacementValidityResultType(resultType);
+    }
+
+    /// <summary>
     /// Blocked while a car of another train is on the piece or in its signal block.
     /// </summary>
     public bool IsBlocked(Train train)

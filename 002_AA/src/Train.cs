@@ -431,6 +431,11 @@ public class Train : Entity
     }
 
     /// <summary>
+    /// Waiting for a track piece that another train holds.
+    /// </summary>
+    public bool isBlocked => state == State.BLOCKED;
+
+    /// <summary>
     /// A car found its next piece taken by another train: the train waits.
     /// </summary>
     public void OnBlocked(Track track)

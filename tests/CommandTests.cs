@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class CommandTests
+{
+    /// <summary>A value of a plain field type, different per seed; null for types the test leaves unset.</summary>
+    static object Sample(Type type, int seed, bool isPart = false)
+    {
+        if (type == typeof(int)) return 1 + seed % 120;
+        if (type == typeof(long)) return 100000L + seed;
+        if (type == typeof(short)) return (short)(10 + seed);
+        if (type == typeof(byte)) return (byte)(1 + seed % 200);
+        if (type == typeof(float)) return 0.5f + seed;
+        if (type == typeof(double)) return 0.25 + seed;
+        if (type == typeof(bool)) return true;
+        if (type == typeof(string)) return "value " + seed;
+        if (type.IsEnum)
+        {
+            Array values = Enum.GetValues(type);
+            return values.Length > 1 ? values.GetValue(1 + seed % (values.Length - 1)) : null;
+        }
+        if (type == typeof(int[])) return new[] { seed, seed + 1 };
+        if (type == typeof(List<int>)) return new List<int> { seed, seed + 1 };
+        if (type == typeof(List<string>)) return new List<string> { "a" + seed, "b" };
+        // Layer references and other serialisable parts: a filled instance.
+        if (!isPart && typeof(ISerialisable).IsAssignableFrom(type) && type.IsClass && !typeof(UserCommand).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+            object part = Activator.CreateInstance(type);
+            foreach (FieldInfo field in Fields(type))
+            {
+                object value = Sample(field.FieldType, seed++, true);
+                if (value != null) field.SetValue(part, value);
+            }
+            return part;
+        }
+        return null;
+    }
+
+    /// <summary>A running random game, started as the program does; territory is off (nothing claims tiles yet).</summary>
+    static Game StartGame()
+    {
+        TestProgram.Start();
+        Host.RunFrames(5);
+        CoreManager.instance.PlayRandomGame(new MapGenerationSettings { isTerritoryDisabled = true }, null, false, null);
+        for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is LoadingGameWindow)); i++)
+            Host.Frame();
+        Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
+        return Game.instance;
+    }
+
+    /// <summary>A free land tile near the player's headquarters where a flag may stand.</summary>
+    static FloorTileLayer FreeLayerNearHome(Game game)
+    {
+        FloorIntVector2 home = Player.me.buildings[0].occupierData.mainBaseLayer.coord;
+        for (int r = 2; r < 12; r++)
+            for (int dx = -r; dx <= r; dx++)
+                for (int dy = -r; dy <= r; dy++)
+                {
+                    FloorTileLayer layer = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, dy));
+                    if (layer != null && game.CanPlaceFlag(Player.me, layer))
+                        return layer;
+                }
+        throw new InvalidOperationException("no free tile near home");
+    }
+
+    [Fact]
+    public void PlayerCommandsChangeTheRunningGame()
+    {
+        Game game = StartGame();
+        Player me = Player.me;
+
+        game.RecordUserCommand(new ChangeColonyNameUserCommand("New Harbour"), me);
+        game.RecordUserCommand(new ChangeColonyColourUserCommand((PlayerColourId)3), me);
+        Assert.Equal("New Harbour", me.name);
+        Assert.Equal((PlayerColourId)3, me.colourId);
+
+        FloorTileLayer layer = FreeLayerNearHome(game);
+        game.RecordUserCommand(new CreateFlagUserCommand(layer), me);
+        Flag flag = Assert.Single(me.flags, f => f.layer == layer);
+
+        var destroy = new DestroyFlagUserCommand(flag);
+        game.RecordUserCommand(destroy, me);
+        Assert.True(flag.isDestroyed);
+        Assert.DoesNotContain(flag, me.flags);
+        // The flag is gone: the same command again changes nothing.
+        Assert.False(destroy.Process());
+
+        Host.RunFrames(10);
+        Assert.Equal(4, game.userCommandQueue.processedCommands.Count);
+        Assert.True(game.gameTick > 1);
+    }
+
+    [Fact]
+    public void RecordedCommandsReplayOnAFreshGameToTheSameState()
+    {
+        Game game = StartGame();
+        FloorTileLayer layer = FreeLayerNearHome(game);
+        game.RecordUserCommand(new ChangeColonyNameUserCommand("Replayed"), Player.me);
+        Host.RunFrames(5);
+        game.RecordUserCommand(new CreateFlagUserCommand(layer), Player.me);
+        Host.RunFrames(5);
+        int flagUId = Assert.Single(Player.me.flags, f => f.layer == layer).uid;
+        ResourceSingleton<SaveGameManager>.Instance.WriteSaveGame("command replay", false);
+        SaveGameFile file = ResourceSingleton<SaveGameManager>.Instance.GetMostRecentSaveGameFile();
+
+        CoreManager.instance.ReplayGame(file);
+        for (int i = 0; i < 600 && (Game.instance == game || Game.instance.playbackMode != Game.PlaybackMode.LIVE || !Game.instance.isRunning); i++)
+            Host.Frame();
+
+        Game replay = Game.instance;
+        Assert.NotSame(game, replay);
+        Assert.True(replay.isRunning);
+        Assert.Equal("Replayed", Player.me.name);
+        Flag flag = Assert.Single(Player.me.flags, f => f.uid == flagUId);
+        Assert.Equal(layer.coord, flag.layer.coord);
+        Assert.Equal(new[] { UserCommand.Type.Change_Colony_Name, UserCommand.Type.Create_Flag },
+            replay.userCommandQueue.processedCommands.Select(c => (UserCommand.Type)c.byteTypeId));
+    }
+
+    /// <summary>State of this machine only, which the commands do not send.</summary>
+    static readonly string[] localFields = { "isReplay", "preparedEntityUIdOffset", "hadPrepared", "isHost" };
+
+    static IEnumerable<FieldInfo> Fields(Type type) =>
+        type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(f => !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !localFields.Contains(f.Name));
+
+    [Fact]
+    public void EveryCommandTypeSerialisesAndReadsBackEqual()
+    {
+        TestProgram.Start();
+        // Some commands read the game's bundle version while reading back.
+        CoreManager.instance.CreateGame();
+        Host.Frame();
+        var types = typeof(UserCommand).Assembly.GetTypes()
+            .Where(t => typeof(UserCommand).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UserCommand))
+            .OrderBy(t => t.Name).ToList();
+        Assert.True(types.Count > 130, "command classes: " + types.Count);
+
+        var set = new UserCommandSet { bundleVersion = Game.LATEST_BUNDLE_VERSION };
+        foreach (Type type in types)
+        {
+            var command = (UserCommand)Activator.CreateInstance(type, true);
+            int seed = set.commands.Count;
+            foreach (FieldInfo field in Fields(type))
+            {
+                object value = Sample(field.FieldType, seed++);
+                if (value != null && field.Name != "typeId")
+                    field.SetValue(command, value);
+            }
+            set.commands.Add(command);
+        }
+
+        var buffer = new byte[1 << 22];
+        int length = set.GetSerialisation(buffer);
+        var read = new UserCommandSet();
+        Assert.Equal(length, read.Deserialise(buffer, 0));
+
+        Assert.Equal(set.commands.Count, read.commands.Count);
+        var faults = new List<string>();
+        for (int i = 0; i < set.commands.Count; i++)
+        {
+            UserCommand written = set.commands[i], back = read.commands[i];
+            Assert.IsType(written.GetType(), back);
+            Assert.Equal(written.byteTypeId, back.byteTypeId);
+            foreach (FieldInfo field in Fields(written.GetType()))
+            {
+                if (Sample(field.FieldType, 0) is null or ISerialisable) continue;
+                object a = field.GetValue(written), b = field.GetValue(back);
+                bool same = a is System.Collections.IEnumerable ea && !(a is string) && b is System.Collections.IEnumerable eb
+                    ? ea.Cast<object>().SequenceEqual(eb.Cast<object>()) : Equals(a, b);
+                if (!same) faults.Add($"{written.GetType().Name}.{field.Name}: {a} -> {b}");
+            }
+            if (!written.GetSerialisation().SequenceEqual(back.GetSerialisation()))
+                faults.Add(written.GetType().Name + ": bytes differ");
+        }
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+}
