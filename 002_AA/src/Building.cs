@@ -182,7 +182,9 @@ public class Building : Entity
             return;
         for (int i = 0; i < info.unitPositions.Count; i++)
         {
-            if (info.unitPositions[i].isInitial)
+            // The headquarters starts with its whole crew: its positions are not marked initial and
+            // nothing else asks for them.
+            if (info.unitPositions[i].isInitial || this is Headquarters)
                 ownerData.owner.DemandUnit(info.unitPositions[i].unitTypeId, this, i);
         }
     }
@@ -223,7 +225,7 @@ public class Building : Entity
             return;
         List<EntityDataComponentInfo> compInfos = new List<EntityDataComponentInfo>(info.componentInfos);
         // A definition keyed only by default(Age) gives that set to every age.
-        if (info.ageComponentsDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos))
+        if (info.ageComponentsDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos) || info.ageComponentsDict.TryGetValue(default(Age), out ageCompInfos))
             compInfos.AddRange(ageCompInfos);
         foreach (EntityDataComponentInfo compInfo in compInfos)
         {
@@ -240,7 +242,7 @@ public class Building : Entity
         BuildingInfo info = GetInfo();
         if (info == null)
             return null;
-        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetCompInfo<T>(compTypeId);
+        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetAgeCompInfo<T>(default(Age), compTypeId) ?? info.GetCompInfo<T>(compTypeId);
     }
 
     protected override void AssignDataComponent(EntityDataComponent dataComp)
@@ -623,6 +625,21 @@ public class Building : Entity
             if (unit.typeId == UnitID.UTILITY)
                 unit.ForceIdleCheck();
         }
+    }
+
+    /// <summary>
+    /// A due timestamp of the building: the unit being printed is finished.
+    /// </summary>
+    public override bool ProcessAction(int action)
+    {
+        if (base.ProcessAction(action))
+            return true;
+        if (action == (int)TimestampAction.BUILDING_UNIT_PRINT_COMPLETE && botCreationData != null)
+        {
+            botCreationData.OnPrintingComplete();
+            return true;
+        }
+        return false;
     }
 
     public void ForceIdleCheck()

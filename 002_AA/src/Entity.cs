@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class Entity : ISerialisable
+public abstract class Entity : IExtSerialisable
 {
     /// <summary>
     /// Preview (temporary) entities take uids counted down from these, one per type id, so they

@@ -254,7 +254,7 @@ public class FloorData : ISerialisable
 		}
 		offset = DataEncoder.DecodeList(out landMasses, buffer, offset);
 		// Tiles don't save their island id: the same flood fill gives the saved islands again.
-		//CalculateLandMasses();
+		CalculateLandMasses();
 		return offset;
 	}
 

@@ -161,11 +161,13 @@ public struct FloorIntVector2 : ISerialisable
     }
 
     /// <summary>
-    /// Turns v by the rotation a direction stands for; NORTH leaves it unchanged.
+    /// Turns an offset of a thing facing rotation onto the map. Offsets have +y pointing away from
+    /// the entrance (main tile = entrance - rotation), so (0,1) goes to -rotation: NORTH turns v
+    /// half round, SOUTH leaves it unchanged.
     /// </summary>
     public static FloorIntVector2 Rotate(FloorIntVector2 v, FloorIntVector2 rotation)
     {
-        return Rotate(v, rotation.ToRotationInt());
+        return Rotate(v, rotation.ToRotationInt() + 2);
     }
 
     /// <summary>

@@ -1518,7 +1518,11 @@ public class Game : MonoBehaviour
         road.OnCreation(player);
         road.SetFlags(flag1, flag2);
         if (!isTempDraw)
+        {
             player.DemandUnit(UnitID.CARRIER, road, -1);
+            // Items waiting for a way to their demand may now have one.
+            player.RecheckAllItemExports();
+        }
         return true;
     }
 
@@ -1886,7 +1890,10 @@ public class Game : MonoBehaviour
         foreach (Entity entity in loaded)
             entity.OnPostDeserialise();
         foreach (Entity entity in loaded)
+        {
             AddUpdateEntity(entity);
+            AddToOwnerLists(entity);
+        }
         foreach (int uid in dirtyUIds)
         {
             if (entityDict.TryGetValue(uid, out Entity entity))
@@ -1904,6 +1911,24 @@ public class Game : MonoBehaviour
         marketData.OnPostDeserialise();
         ProcessNaturalGroups();
         return offset;
+    }
+
+    /// <summary>
+    /// The owner's lists of its buildings, units and flags are not saved: a loaded one is put back
+    /// as CreateBuilding/CreateUnit/CreateFlag put it (items, boats, trains and routes do it
+    /// themselves).
+    /// </summary>
+    static void AddToOwnerLists(Entity entity)
+    {
+        Player owner = entity.ownerData != null ? entity.ownerData.owner : null;
+        if (owner == null || owner == Player.noone)
+            return;
+        if (entity is Building building)
+            owner.OnAddBuilding(building);
+        else if (entity is Unit unit)
+            owner.OnAddUnit(unit);
+        else if (entity is Flag flag)
+            owner.OnAddFlag(flag);
     }
 
     static Dictionary<EntityInfo.Type, Type> entityBaseClassDict;

@@ -591,7 +591,8 @@ public class Player : ISerialisable
             Entity holder = item.currentStorageLocation.storageBlock.entityStorage.entity;
             if (holder is Building building)
             {
-                if (!building.IsUnderConstruction() && item.RefreshRoute(null, building, null, building))
+                // Stored items wait for a reachable destination; RefreshRoute throws away those it cannot route.
+                if (!building.IsUnderConstruction() && item.CalculateDestination(null, building) && item.RefreshRoute(null, building, null, building))
                     building.AddItemToExportQueue(item);
             }
             else if (holder is Flag flag)

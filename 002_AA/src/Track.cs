@@ -53,7 +53,7 @@ public class Track : Entity
             {
                 if (baseOffset.coord == FloorIntVector2.ZERO)
                     continue;
-                FloorTileLayer layer = Game.instance.floorData.GetLandLayer(baseLayer.coord + FloorIntVector2.Rotate(baseOffset.coord, rotation));
+                FloorTileLayer layer = Game.instance.floorData.GetLandLayer(baseLayer.coord + FloorIntVector2.Rotate(baseOffset.coord, rotation.ToRotationInt()));
                 if (layer != null)
                     additionalBaseLayers.Add(layer);
             }
@@ -104,7 +104,7 @@ public class Track : Entity
     public FloorIntVector2 GetEndNeighbourCoord(FloorIntVector2 localEnd)
     {
         FloorIntVector2 local = localEnd == FloorIntVector2.NORTH ? GetInfo().endOffset : FloorIntVector2.SOUTH;
-        return occupierData.mainBaseCoord + FloorIntVector2.Rotate(local, occupierData.rotation);
+        return occupierData.mainBaseCoord + FloorIntVector2.Rotate(local, occupierData.rotation.ToRotationInt());
     }
 
     public bool OccupiesCoord(FloorIntVector2 coord)
@@ -212,7 +212,7 @@ public class Track : Entity
         List<FloorTileLayer> ordered = new List<FloorTileLayer>();
         foreach (TrackBaseOffset baseOffset in GetInfo().baseOffsets)
         {
-            FloorIntVector2 coord = occupierData.mainBaseCoord + FloorIntVector2.Rotate(baseOffset.coord, occupierData.rotation);
+            FloorIntVector2 coord = occupierData.mainBaseCoord + FloorIntVector2.Rotate(baseOffset.coord, occupierData.rotation.ToRotationInt());
             if (occupierData.mainBaseLayer.coord == coord)
                 ordered.Add(occupierData.mainBaseLayer);
             else

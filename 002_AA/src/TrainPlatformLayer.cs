@@ -36,7 +36,7 @@ public class TrainPlatformLayer : Structure
         if (track.GetInfo() == null || track.GetInfo().IsCurve())
             return false;
         FloorIntVector2 toTrack = track.occupierData.mainBaseCoord - occupierData.mainBaseLayer.coord;
-        FloorIntVector2 along = FloorIntVector2.Rotate(FloorIntVector2.NORTH, track.occupierData.rotation);
+        FloorIntVector2 along = FloorIntVector2.Rotate(FloorIntVector2.NORTH, track.occupierData.rotation.ToRotationInt());
         return toTrack.x * along.x + toTrack.y * along.y == 0;
     }
 

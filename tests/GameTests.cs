@@ -1,0 +1,132 @@
+using System.Linq;
+using MiroRix.UI;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class GameTests
+{
+    /// <summary>Main menu, random game window, its confirm; frames until the loading window has closed.</summary>
+    static Game StartRandomGame()
+    {
+        TestProgram.Start();
+        Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickRandomGame();
+        var window = Assert.IsType<PlayRandomGameWindow>(WindowManager.instance.GetCurrentWindow());
+        for (int i = 0; i < 300 && !window.isEnabled; i++)
+            Host.Frame();
+        window.randomGamePanelUI.ClickConfirm();
+        for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null); i++)
+            Host.Frame();
+        Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log));
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
+        return Game.instance;
+    }
+
+    [Fact]
+    public void RandomGameStartsWithHeadquartersAndTicksAtGameSpeed()
+    {
+        var game = StartRandomGame();
+        Assert.Equal(CoreManager.Mode.GAMEPLAY, CoreManager.instance.mode);
+        Assert.True(game.floorData.width > 0 && game.floorData.height > 0);
+        Assert.NotEmpty(game.floorData.landMasses);
+        Assert.Same(game.playerManager.players[0], Player.me);
+        foreach (var player in game.playerManager.players)
+        {
+            var hq = Assert.IsType<Headquarters>(player.headquarters);
+            Assert.Equal(BuildingID.Colony_Ship, hq.typeId);
+            Assert.Equal(Building.State.ACTIVE, hq.state);
+            Assert.Same(player, hq.ownerData.owner);
+            Assert.NotNull(hq.flag);
+            // The headquarters' special storage starts with 16 logs and 8 energy.
+            Assert.Equal(16, hq.specialStorageData.GetAmountOfItem(ItemID.LOGS));
+            Assert.Equal(8, hq.specialStorageData.GetAmountOfItem(ItemID.ENERGY_L1));
+            Assert.Equal(24, player.items.Count);
+            // Its crew, printed by the headquarters itself.
+            Assert.Equal(new[] { UnitID.COLONY_SHIP_WORKER, UnitID.UTILITY, UnitID.UTILITY }, player.units.Where(unit => unit.workerBuilding == hq).Select(unit => unit.typeId));
+        }
+
+        // One tick a frame at speed 1 (60 frames a second), twice that at speed 2, none while paused.
+        CoreManager.instance.SetGameSpeed(1);
+        int tick = game.gameTick;
+        Host.RunFrames(30);
+        Assert.InRange(game.gameTick - tick, 29, 31);
+        CoreManager.instance.SetGameSpeed(2);
+        tick = game.gameTick;
+        Host.RunFrames(30);
+        Assert.InRange(game.gameTick - tick, 59, 61);
+        CoreManager.instance.PauseGame();
+        tick = game.gameTick;
+        Host.RunFrames(30);
+        Assert.Equal(tick, game.gameTick);
+        CoreManager.instance.TogglePauseGame();
+        Host.RunFrames(10);
+        Assert.InRange(game.gameTick - tick, 19, 21);
+    }
+
+    /// <summary>
+    /// J10 up to the delivery: a storehouse placed by command gets a builder printed at the
+    /// headquarters, and once a road joins it its logs are carried from the headquarters to its
+    /// flag. (Carrying them in and building is not reached yet.)
+    /// </summary>
+    [Fact]
+    public void PlacedBuildingGetsBuilderAndCostsCarriedToItsFlag()
+    {
+        var game = StartRandomGame();
+        var me = Player.me;
+        FloorTileLayer hqFlag = me.headquarters.flag.layer;
+        var result = new ValidityResult();
+        var layer = game.floorData.GetLandLayer(hqFlag.coord + new FloorIntVector2(-4, 4));
+        Assert.True(game.IsValidBuildingPosition(me, layer, BuildingID.Storehouse_Small, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result), result.type.ToString());
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, layer, isCreateFlag: true), me);
+        var site = me.buildings.Last();
+        Assert.Equal(BuildingID.Storehouse_Small, site.typeId);
+        Assert.True(site.IsUnderConstruction());
+        // Its flag is its entrance, outside its footprint.
+        Assert.Same(layer, site.flag.layer);
+        Assert.DoesNotContain(layer, site.occupierData.additionalBaseLayers);
+
+        var path = FindRoadPath(me, hqFlag, layer);
+        Assert.NotNull(path);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, path), me);
+        Assert.Single(me.landRoutes);
+        // Nothing routes before the road, and the headquarters keeps its items waiting.
+        Assert.Equal(24, me.items.Count);
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        var logs = me.items.Where(item => item.destinationBuilding == site).ToList();
+        Assert.Equal(3, logs.Count);
+        for (int i = 0; i < 3000 && logs.Any(item => item.currentStorageLocation?.storageBlock.entityStorage.entity != site.flag); i++)
+            Host.Frame();
+        Assert.All(logs, item => Assert.Same(site.flag, item.currentStorageLocation.storageBlock.entityStorage.entity));
+        Assert.Contains(me.units, unit => unit.typeId == UnitID.BUILDER && unit.workerBuilding == site);
+    }
+
+    /// <summary>Shortest walk over tiles a road may take, between two flags.</summary>
+    static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to)
+    {
+        var previous = new System.Collections.Generic.Dictionary<FloorTileLayer, FloorTileLayer> { { from, null } };
+        var open = new System.Collections.Generic.Queue<FloorTileLayer>();
+        open.Enqueue(from);
+        while (open.Count > 0)
+        {
+            var layer = open.Dequeue();
+            if (layer == to)
+            {
+                var path = new System.Collections.Generic.List<FloorTileLayer>();
+                for (; layer != null; layer = previous[layer])
+                    path.Insert(0, layer);
+                return path;
+            }
+            foreach (var dir in new[] { FloorIntVector2.NORTH, FloorIntVector2.EAST, FloorIntVector2.SOUTH, FloorIntVector2.WEST })
+            {
+                var next = layer.GetNeighbour(dir);
+                if (next != null && !previous.ContainsKey(next) && (next == to || (next.flag == null && next.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null)))
+                {
+                    previous[next] = layer;
+                    open.Enqueue(next);
+                }
+            }
+        }
+        return null;
+    }
+}
