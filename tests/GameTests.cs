@@ -64,12 +64,12 @@ public class GameTests
     }
 
     /// <summary>
-    /// J10 up to the delivery: a storehouse placed by command gets a builder printed at the
-    /// headquarters, and once a road joins it its logs are carried from the headquarters to its
-    /// flag. (Carrying them in and building is not reached yet.)
+    /// J10 construction: a storehouse placed by command gets a builder printed at the headquarters;
+    /// once a road joins it its logs are carried to its flag, the builder takes them in and builds
+    /// them up until the storehouse stands.
     /// </summary>
     [Fact]
-    public void PlacedBuildingGetsBuilderAndCostsCarriedToItsFlag()
+    public void PlacedBuildingIsBuiltFromCostsCarriedToIt()
     {
         var game = StartRandomGame();
         var me = Player.me;
@@ -95,10 +95,17 @@ public class GameTests
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
         var logs = me.items.Where(item => item.destinationBuilding == site).ToList();
         Assert.Equal(3, logs.Count);
-        for (int i = 0; i < 3000 && logs.Any(item => item.currentStorageLocation?.storageBlock.entityStorage.entity != site.flag); i++)
+        for (int i = 0; i < 3000 && !site.workerUnits.Any(unit => unit.typeId == UnitID.BUILDER); i++)
             Host.Frame();
-        Assert.All(logs, item => Assert.Same(site.flag, item.currentStorageLocation.storageBlock.entityStorage.entity));
         Assert.Contains(me.units, unit => unit.typeId == UnitID.BUILDER && unit.workerBuilding == site);
+
+        // The logs reach its flag, the builder takes them in and builds them up; then the building stands and the builder leaves.
+        for (int i = 0; i < 20000 && site.IsUnderConstruction(); i++)
+            Host.Frame();
+        Assert.Equal(Building.State.ACTIVE, site.state);
+        Assert.Equal(1f, site.constructionData.GetProgress());
+        Assert.All(logs, item => Assert.True(item.isDestroyed && item.destinationArrivalBuildingUId == site.uid));
+        Assert.DoesNotContain(me.units, unit => unit.typeId == UnitID.BUILDER && unit.workerBuilding == site);
     }
 
     /// <summary>Shortest walk over tiles a road may take, between two flags.</summary>

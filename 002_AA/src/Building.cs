@@ -159,6 +159,7 @@ public class Building : Entity
         SetOccupier(FloorTileLayer.OccupierType.HARD, mainBaseLayer, mainBaseCoord, rotation, additionalBaseLayers, entranceLayers);
         occupierData.isFlipped = isFlipped;
         CreateTimestampData();
+        CreateDataComponent(new BuildingLifetimeStatsData());
         CreateAgeComponents(age);
         if (presetFlags != null)
         {
@@ -618,11 +619,15 @@ public class Building : Entity
         }
     }
 
+    /// <summary>
+    /// Wakes the units that take items in and out: the utility units, or on a building site
+    /// (which has none) its builders.
+    /// </summary>
     public void ForceUtilityIdleCheck()
     {
         foreach (Unit unit in workerUnits.ToArray())
         {
-            if (unit.typeId == UnitID.UTILITY)
+            if (unit.typeId == UnitID.UTILITY || (unit.typeId == UnitID.BUILDER && IsUnderConstruction()))
                 unit.ForceIdleCheck();
         }
     }

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A building site's part: the costs (from its BuildingConstructionDataInfo) are demanded from the
-/// owner and carried into the site's construction storage; builders assigned to the site then
-/// build them in one timed step per item, using each item up. When every cost is built the
+/// owner and carried to the site's flag; builders assigned to the site take them in to its
+/// construction storage and build them in one timed step per item, using each item up. When every cost is built the
 /// building completes. Pausing stops new demands and new building steps.
 /// </summary>
 public class BuildingConstructionData : EntityDataComponent, IBuildingEntityDataComponent
@@ -150,10 +150,13 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
     {
         if (!building.IsUnderConstruction() || building.isConstructionPaused || unit.typeId != UnitID.BUILDER)
             return false;
-        if (!IsComplete() && FindBuildableItem() == null)
-            return false;
-        unit.HeadToWork();
-        return true;
+        if (IsComplete() || FindBuildableItem() != null)
+        {
+            unit.HeadToWork();
+            return true;
+        }
+        // A site has no utility units: its builder takes the delivered costs in from the flag.
+        return building.DoBaseUtilityUnitChecks(unit);
     }
 
     public void OnWorkerUnitReachWork(Unit unit)

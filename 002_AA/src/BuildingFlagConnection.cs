@@ -4,6 +4,8 @@
  * endBuilding, fetched by the building's utility unit). The building's transport rules and the
  * flag's rules decide which items may pass.
  */
+using System.Collections.Generic;
+
 public class BuildingFlagConnection : TransportConnection
 {
     /// <summary>
@@ -71,11 +73,31 @@ public class BuildingFlagConnection : TransportConnection
     /// </summary>
     public static void Reconnect(Building building, Flag flag)
     {
-        flag.outgoingTransportConnections.RemoveAll(c => c is BuildingFlagConnection bfc && bfc.IsWith(building));
-        flag.incomingTransportConnections.RemoveAll(c => c is BuildingFlagConnection bfc && bfc.IsWith(building));
-        building.outgoingTransportConnections.RemoveAll(c => c is BuildingFlagConnection bfc && (bfc.endFlag == flag || bfc.startFlag == flag));
-        building.incomingTransportConnections.RemoveAll(c => c is BuildingFlagConnection bfc && (bfc.endFlag == flag || bfc.startFlag == flag));
+        // The saved links are replaced by fresh ones that keep their uids.
+        int outUId = -1, inUId = -1;
+        foreach (List<TransportConnection> list in new[] { flag.outgoingTransportConnections, flag.incomingTransportConnections, building.outgoingTransportConnections, building.incomingTransportConnections })
+        {
+            list.RemoveAll(c =>
+            {
+                if (!(c is BuildingFlagConnection bfc) || !bfc.IsWith(building) || !bfc.IsWith(flag))
+                    return false;
+                if (bfc.startBuilding == building || bfc.ppStartBuildingUId == building.uid)
+                    outUId = bfc.uid;
+                else
+                    inUId = bfc.uid;
+                return true;
+            });
+        }
         Connect(building, flag);
+        if (outUId >= 0)
+            Find(building, flag, true).uid = outUId;
+        if (inUId >= 0)
+            Find(building, flag, false).uid = inUId;
+    }
+
+    bool IsWith(Flag flag)
+    {
+        return startFlag == flag || endFlag == flag || ppStartFlagUId == flag.uid || ppEndFlagUId == flag.uid;
     }
 
     /// <summary>
