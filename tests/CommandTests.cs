@@ -90,9 +90,60 @@ public class CommandTests
         // The flag is gone: the same command again changes nothing.
         Assert.False(destroy.Process());
 
+        // A bakery with its flag, joined to the headquarters by a road.
+        FloorTileLayer site = SiteNearHome(game, BuildingID.Bakery);
+        var create = new CreateBuildingUserCommand(BuildingID.Bakery, Age.LEVEL_1, 0, false, 0, site, isCreateFlag: true);
+        game.RecordUserCommand(create, me);
+        Building bakery = Assert.Single(me.buildings, b => b.typeId == BuildingID.Bakery);
+        Assert.Same(bakery, create.createdBuilding);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, me.headquarters.flag.layer, bakery.flag.layer)), me);
+        LandRoute road = Assert.Single(me.landRoutes);
+
+        // A transport rule on the bakery's flag, added and removed.
+        game.RecordUserCommand(new AddFlagTransportRuleUserCommand(bakery.flag, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL), me);
+        Assert.Contains(ItemID.LOGS, bakery.flag.bannedFullItemTypeIds);
+        game.RecordUserCommand(new RemoveFlagTransportRuleUserCommand(bakery.flag, null, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL), me);
+        Assert.False(bakery.flag.HasAnyRule());
+
+        // Production switched off; switching it off again changes nothing.
+        game.RecordUserCommand(new ChangeBuildingProductionStateUserCommand(bakery, false), me);
+        Assert.False(bakery.productionData.isEnabled);
+        Assert.False(new ChangeBuildingProductionStateUserCommand(bakery, false) { playerId = me.gameId }.Process());
+
+        var destroyRoad = new DestroyLandRouteUserCommand(road);
+        game.RecordUserCommand(destroyRoad, me);
+        Assert.True(road.isDestroyed);
+        Assert.Empty(me.landRoutes);
+        var destroyBakery = new DestroyBuildingUserCommand(bakery);
+        game.RecordUserCommand(destroyBakery, me);
+        Assert.True(bakery.isDestroyed);
+        Assert.DoesNotContain(bakery, me.buildings);
+        // Their targets are gone: the commands again, and those aimed at the gone flag and bakery, return false.
+        Assert.False(destroyRoad.Process());
+        Assert.False(destroyBakery.Process());
+        Assert.False(new AddFlagTransportRuleUserCommand(flag, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL).Process());
+        Assert.False(new ChangeBuildingProductionBalanceUserCommand(bakery, 10).Process());
+
         Host.RunFrames(10);
-        Assert.Equal(4, game.userCommandQueue.processedCommands.Count);
+        Assert.Equal(11, game.userCommandQueue.processedCommands.Count);
         Assert.True(game.gameTick > 1);
+    }
+
+    /// <summary>A tile near the headquarters where the building may be placed facing north.</summary>
+    static FloorTileLayer SiteNearHome(Game game, BuildingID typeId)
+    {
+        FloorIntVector2 home = Player.me.headquarters.flag.layer.coord;
+        var result = new ValidityResult();
+        for (int r = 3; r < 12; r++)
+            for (int dx = -r; dx <= r; dx++)
+                for (int dy = -r; dy <= r; dy++)
+                {
+                    FloorTileLayer layer = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, dy));
+                    if (layer != null && game.IsValidBuildingPosition(Player.me, layer, typeId, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result)
+                        && GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, layer) != null)
+                        return layer;
+                }
+        throw new InvalidOperationException("no building site near home: " + result.type);
     }
 
     [Fact]

@@ -109,7 +109,7 @@ public class GameTests
     }
 
     /// <summary>Shortest walk over tiles a road may take, between two flags.</summary>
-    static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to)
+    internal static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to)
     {
         var previous = new System.Collections.Generic.Dictionary<FloorTileLayer, FloorTileLayer> { { from, null } };
         var open = new System.Collections.Generic.Queue<FloorTileLayer>();
