@@ -172,6 +172,9 @@ public class Unit : Entity
 
     public void SetStateNoDirty(State newState)
     {
+        // A job that starts during an idle activity ends it, so its timer can't end the job.
+        if (state == State.IDLE && newState != State.IDLE && timestampData != null)
+            timestampData.RemoveNextTimestamp(TimestampAction.UNIT_RETURN_TO_IDLE);
         state = newState;
         if (newState != State.WORKER_PROCESSING && newState != State.IDLE)
             subState = SubState._NONE;
