@@ -210,25 +210,37 @@ public class CoreManager : MonoBehaviour
         return game;
     }
 
+    /// <summary>
+    /// Makes the game to play into (USER or MAP_EDITOR, with the matching CoreManager mode) and
+    /// opens the loading window that starts it; a new map hands the window the game to create.
+    /// </summary>
+    Game OpenLoadingGameWindow(LoadingGameWindowParams loadParams, Game.Mode gameMode = Game.Mode.USER, bool isNewMap = false)
+    {
+        mode = gameMode == Game.Mode.MAP_EDITOR ? Mode.SCENARIO_EDITOR : Mode.GAMEPLAY;
+        var game = CreateGame(gameMode);
+        if (isNewMap)
+        {
+            loadParams.createGame = game;
+        }
+        WindowManager.instance.OpenWindow<LoadingGameWindow>(loadParams);
+        return game;
+    }
+
     public void PlayRandomGame(MapGenerationSettings mapGenerationSettings, string frontierId, bool isFogOfWar, List<string> activeModIds, bool isDLC1Enabled = false)
     {
-        mode = Mode.GAMEPLAY;
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
-            createGame = CreateGame(),
             mapGenerationSettings = mapGenerationSettings,
             frontierId = frontierId,
             isFogOfWar = isFogOfWar,
             activeModIds = activeModIds ?? new List<string>(),
             isDLC1Enabled = isDLC1Enabled
-        });
+        }, isNewMap: true);
     }
 
     public void PlayScenario(ScenarioGame scenarioGame, ScenarioDifficulty difficulty, bool isScenarioTest = false, string rootDirectory = "", ulong publishedFileId = 0)
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame();
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             scenarioGameType = scenarioGame.type,
             scenarioGameFilename = scenarioGame.filename,
@@ -255,9 +267,7 @@ public class CoreManager : MonoBehaviour
 
     public void PlayQueuedGame()
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame();
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(queuedGameParams);
+        OpenLoadingGameWindow(queuedGameParams);
     }
 
     /// <summary>Ends a test play of a map and opens that map in the editor again.</summary>
@@ -270,15 +280,13 @@ public class CoreManager : MonoBehaviour
     /// <summary>Opens a map in the map editor.</summary>
     public void LoadScenario(ScenarioFile scenarioFile)
     {
-        mode = Mode.SCENARIO_EDITOR;
-        CreateGame(Game.Mode.MAP_EDITOR);
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             scenarioGameType = scenarioFile.type,
             scenarioGameFilename = scenarioFile.filename,
             scenarioGameRootDirectory = scenarioFile.rootDirectory,
             publishedFileId = scenarioFile.publishedFileId
-        });
+        }, Game.Mode.MAP_EDITOR);
     }
 
     public void LoadQueuedScenario()
@@ -289,17 +297,12 @@ public class CoreManager : MonoBehaviour
     /// <summary>Opens the map editor on a new random map made with the given settings.</summary>
     public void CreateNewScenario(GameSettings gameSettings)
     {
-        mode = Mode.SCENARIO_EDITOR;
-        var game = CreateGame(Game.Mode.MAP_EDITOR);
-        game.gameSettings = gameSettings;
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams() { createGame = game });
+        OpenLoadingGameWindow(new LoadingGameWindowParams(), Game.Mode.MAP_EDITOR, true).gameSettings = gameSettings;
     }
 
     public void LoadGame(SaveGameFile saveGameFile, bool isForceSandbox = false)
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame();
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             saveGame = ResourceSingleton<SaveGameManager>.Instance.GetSaveGame(saveGameFile),
             isForceSandbox = isForceSandbox
@@ -309,9 +312,7 @@ public class CoreManager : MonoBehaviour
     /// <summary>Plays the saved game again from its start, through the commands it recorded.</summary>
     public void ReplayGame(SaveGameFile saveGameFile)
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame();
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             replayGame = ResourceSingleton<SaveGameManager>.Instance.GetSaveGame(saveGameFile)
         });
@@ -320,9 +321,7 @@ public class CoreManager : MonoBehaviour
     /// <summary>Loads a save and plays on through the given commands, as a bug report recorded them.</summary>
     public void LoadAndReplayGame(SaveGameFile saveGameFile, List<UserCommand> userCommands)
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame();
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             loadAndReplayGame = ResourceSingleton<SaveGameManager>.Instance.GetSaveGame(saveGameFile),
             loadReplayUserCommands = userCommands
@@ -340,32 +339,22 @@ public class CoreManager : MonoBehaviour
     /// <summary>A client joins the host's new game: it plays the room's settings as a networked game.</summary>
     public void PlayMultiplayerScenarioClient()
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame().networkMode = Game.NetworkMode.NETWORKED;
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams() { multiplayerGameSettings = GetRoomMultiplayerGameSettings() });
+        OpenLoadingGameWindow(new LoadingGameWindowParams() { multiplayerGameSettings = GetRoomMultiplayerGameSettings() }).networkMode = Game.NetworkMode.NETWORKED;
     }
 
-    /// <summary>A client joins a saved game: it loads the save the host uploaded.</summary>
+    /// <summary>Joins a saved networked game: both sides load the save the host uploaded, with the room's settings.</summary>
     public void LoadMultiplayerSaveGameClient()
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame().networkMode = Game.NetworkMode.NETWORKED;
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
+        OpenLoadingGameWindow(new LoadingGameWindowParams()
         {
             multiplayerGameSettings = GetRoomMultiplayerGameSettings(),
             saveGame = ResourceSingleton<MultiplayerManager>.Instance.activeSaveGame
-        });
+        }).networkMode = Game.NetworkMode.NETWORKED;
     }
 
     public void LoadMultiplayerSaveGameHost()
     {
-        mode = Mode.GAMEPLAY;
-        CreateGame().networkMode = Game.NetworkMode.NETWORKED;
-        WindowManager.instance.OpenWindow<LoadingGameWindow>(new LoadingGameWindowParams()
-        {
-            multiplayerGameSettings = GetRoomMultiplayerGameSettings(),
-            saveGame = ResourceSingleton<MultiplayerManager>.Instance.activeSaveGame
-        });
+        LoadMultiplayerSaveGameClient();
     }
 
     /// <summary>Stops the running game so a resync window can load the shared save in its place.</summary>
