@@ -42,7 +42,7 @@ public class CommandTests
     }
 
     /// <summary>A running random game, started as the program does; territory is off (nothing claims tiles yet).</summary>
-    static Game StartGame()
+    internal static Game StartGame()
     {
         TestProgram.Start();
         Host.RunFrames(5);
@@ -54,7 +54,7 @@ public class CommandTests
     }
 
     /// <summary>A free land tile near the player's headquarters where a flag may stand.</summary>
-    static FloorTileLayer FreeLayerNearHome(Game game)
+    internal static FloorTileLayer FreeLayerNearHome(Game game)
     {
         FloorIntVector2 home = Player.me.buildings[0].occupierData.mainBaseLayer.coord;
         for (int r = 2; r < 12; r++)
@@ -130,7 +130,7 @@ public class CommandTests
     }
 
     /// <summary>A tile near the headquarters where the building may be placed facing north.</summary>
-    static FloorTileLayer SiteNearHome(Game game, BuildingID typeId)
+    internal static FloorTileLayer SiteNearHome(Game game, BuildingID typeId)
     {
         FloorIntVector2 home = Player.me.headquarters.flag.layer.coord;
         var result = new ValidityResult();
