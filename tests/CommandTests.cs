@@ -42,11 +42,11 @@ public class CommandTests
     }
 
     /// <summary>A running random game, started as the program does; territory is off (nothing claims tiles yet).</summary>
-    internal static Game StartGame()
+    internal static Game StartGame(MapGenerationSettings settings = null)
     {
         TestProgram.Start();
         Host.RunFrames(5);
-        CoreManager.instance.PlayRandomGame(new MapGenerationSettings { isTerritoryDisabled = true }, null, false, null);
+        CoreManager.instance.PlayRandomGame(settings ?? new MapGenerationSettings { isTerritoryDisabled = true }, null, false, null);
         for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is LoadingGameWindow)); i++)
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
@@ -230,5 +230,150 @@ public class CommandTests
                 faults.Add(written.GetType().Name + ": bytes differ");
         }
         Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+
+    /// <summary>A road bridge and a tunnel built by command, then removed; the removals again return false.</summary>
+    [Fact]
+    public void BridgesAndTunnelsAreBuiltAndRemoved()
+    {
+        Game game = StartGame();
+        Player me = Player.me;
+        FloorIntVector2 home = me.headquarters.flag.layer.coord;
+        FloorTileLayer start = null, end = null;
+        var segments = new List<RoadBridgeSegmentLayerResult>();
+        var result = new ValidityResult();
+        for (int r = 3; r < 20 && end == null; r++)
+            for (int dx = -r; dx <= r && end == null; dx++)
+            {
+                start = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, r));
+                FloorTileLayer to = game.floorData.GetLandLayer(home + new FloorIntVector2(dx + 4, r));
+                if (start == null || to == null)
+                    continue;
+                game.ValidateRoadBridge(me, RoadBridgeID.Wood, start, to, false, 2, out _, out _, ref segments, ref result);
+                if (result.type == ValidityResultType.NotResearched && segments.All(s => !s.isError))
+                    end = to;
+            }
+        Assert.NotNull(end);
+        // Not yet researched: no bridge.
+        var createBridge = new CreateRoadBridgeUserCommand(RoadBridgeID.Wood, FloorIntVector2.EAST, start, end, 2, false);
+        game.RecordUserCommand(createBridge, me);
+        FloorTile middle = game.floorData.GetFloorTile(start.coord + new FloorIntVector2(2, 0));
+        Assert.DoesNotContain(middle.layers, l => l.type == FloorTileLayer.Type.ROAD_BRIDGE);
+
+        game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)130), me);
+        game.RecordUserCommand(new CreateRoadBridgeUserCommand(RoadBridgeID.Wood, FloorIntVector2.EAST, start, end, 2, false), me);
+        FloorTileLayer deck = Assert.Single(middle.layers, l => l.type == FloorTileLayer.Type.ROAD_BRIDGE);
+        Assert.True(deck.HasOccupier(out RoadBridgeSegment segment));
+        RoadBridge bridge = segment.parentRoadBridge;
+        Assert.Equal(3, bridge.segments.Count);
+        // No second bridge over the first.
+        Assert.False(new CreateRoadBridgeUserCommand(RoadBridgeID.Wood, FloorIntVector2.EAST, start, end, 2, false) { playerId = me.gameId }.Process());
+        Assert.Same(me, bridge.ownerData.owner);
+        Assert.False(bridge.IsComplete());
+
+        var removeBridge = new RemoveRoadBridgeUserCommand(bridge);
+        game.RecordUserCommand(removeBridge, me);
+        Assert.True(bridge.isDestroyed);
+        Assert.DoesNotContain(middle.layers, l => l.type == FloorTileLayer.Type.ROAD_BRIDGE);
+        Assert.False(removeBridge.Process());
+
+        // A tunnel of three tiles going east from a free tile.
+        int rotation = Enumerable.Range(0, 4).First(i => FloorIntVector2.CreateFromRotationInt(i) == FloorIntVector2.EAST);
+        var offsets = new List<FloorIntVector2>();
+        FloorTileLayer mouth = Enumerable.Range(3, 12).Select(dx => game.floorData.GetLandLayer(home + new FloorIntVector2(dx, -3)))
+            .First(layer => game.IsValidTunnel(me, TunnelID.Brick, layer, rotation, ref offsets, out _, out _));
+        var coords = new List<FloorIntVector2> { mouth.coord, mouth.coord + FloorIntVector2.EAST, mouth.coord + FloorIntVector2.EAST * 2 };
+        game.RecordUserCommand(new CreateTunnelUserCommand(TunnelID.Brick, rotation, coords, mouth.topHeight - 2, mouth.topHeight), me);
+        Assert.True(mouth.HasOccupier(out TunnelSegment mouthSegment));
+        Tunnel tunnel = mouthSegment.parentTunnel;
+        Assert.Equal(coords, tunnel.segments.Select(s => s.occupierData.mainBaseLayer.coord));
+        // A second tunnel at the same mouth is refused.
+        Assert.False(new CreateTunnelUserCommand(TunnelID.Brick, rotation, coords, 0, 1) { playerId = me.gameId }.Process());
+
+        var removeTunnel = new RemoveTunnelUserCommand(tunnel);
+        game.RecordUserCommand(removeTunnel, me);
+        Assert.True(tunnel.isDestroyed);
+        Assert.False(mouth.HasOccupier(out TunnelSegment _));
+        Assert.False(removeTunnel.Process());
+    }
+
+    /// <summary>Storage rules on a storehouse and import/export links between it and a bakery; none apply once a building is gone.</summary>
+    [Fact]
+    public void StorageAndImportExportRulesFollowCommands()
+    {
+        Game game = StartGame();
+        Player me = Player.me;
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, SiteNearHome(game, BuildingID.Storehouse_Small), isCreateFlag: true), me);
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Bakery, Age.LEVEL_1, 0, false, 0, SiteNearHome(game, BuildingID.Bakery), isCreateFlag: true), me);
+        Building store = Assert.Single(me.buildings, b => b.typeId == BuildingID.Storehouse_Small);
+        Building bakery = Assert.Single(me.buildings, b => b.typeId == BuildingID.Bakery);
+        BuildingStorageData storage = store.temporaryStorageData;
+
+        game.RecordUserCommand(new AddBuildingStorageRuleUserCommand(store, ItemID.LOGS, 5), me);
+        Assert.Equal(5, storage.GetRule(ItemID.LOGS).maxAmount);
+        Assert.Equal(5, storage.GetCapacityForItem(ItemID.LOGS));
+        // One rule per item type.
+        Assert.False(new AddBuildingStorageRuleUserCommand(store, ItemID.LOGS, 7).Process());
+        game.RecordUserCommand(new ChangeBuildingStorageRuleUserCommand(store, ItemID.LOGS, 8), me);
+        Assert.Equal(8, storage.GetCapacityForItem(ItemID.LOGS));
+        game.RecordUserCommand(new RemoveBuildingStorageRuleUserCommand(store, ItemID.LOGS), me);
+        Assert.Null(storage.GetRule(ItemID.LOGS));
+        Assert.False(new RemoveBuildingStorageRuleUserCommand(store, ItemID.LOGS).Process());
+        Assert.False(new ChangeBuildingStorageRuleUserCommand(store, ItemID.LOGS, 3).Process());
+
+        game.RecordUserCommand(new ChangeBuildingStorageForceExportUserCommand(store.uid, EntityStorageData.StorageType.Temporary, true), me);
+        Assert.True(storage.isForceExport);
+        Assert.False(new ChangeBuildingStorageForceExportUserCommand(store.uid, EntityStorageData.StorageType.Incoming, true).Process());
+
+        game.RecordUserCommand(new AddBuildingImportRuleUserCommand(store, bakery, EntityStorageData.StorageType.None), me);
+        Assert.Contains(bakery, storage.importBuildingHash);
+        game.RecordUserCommand(new RemoveBuildingImportRuleUserCommand(store, bakery, EntityStorageData.StorageType.None), me);
+        Assert.Empty(storage.importBuildingHash);
+        game.RecordUserCommand(new AddBuildingExportRuleUserCommand(bakery, store), me);
+        Assert.Contains(store, bakery.outgoingStorageData.exportBuildingHash);
+        game.RecordUserCommand(new RemoveBuildingExportRuleUserCommand(bakery, store), me);
+        Assert.Empty(bakery.outgoingStorageData.exportBuildingHash);
+        game.RecordUserCommand(new AddBuildingExportRuleUserCommand(store, bakery), me);
+        game.RecordUserCommand(new ClearBuildingExportRulesUserCommand(store), me);
+        Assert.Empty(storage.exportBuildingHash);
+
+        game.RecordUserCommand(new DestroyBuildingUserCommand(bakery), me);
+        Assert.False(new AddBuildingImportRuleUserCommand(store, bakery, EntityStorageData.StorageType.None).Process());
+        Assert.False(new AddBuildingExportRuleUserCommand(store, bakery).Process());
+        Assert.False(new RemoveBuildingExportRuleUserCommand(store, bakery).Process());
+        Assert.False(new ClearBuildingExportRulesUserCommand(bakery).Process());
+    }
+
+    /// <summary>War, peace and alliance between two players, seen by both; then the rival concedes and the other wins by domination.</summary>
+    [Fact]
+    public void PlayersChangeRelationshipsAndConcede()
+    {
+        var settings = new MapGenerationSettings { isTerritoryDisabled = true };
+        settings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+        settings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+        settings.victoryConditions.Add(new ScenarioVictoryDominationInfo());
+        Game game = StartGame(settings);
+        Player me = Player.me;
+        Player other = game.playerManager.players.First(p => p != me);
+
+        game.RecordUserCommand(new ChangePlayerRelationshipUserCommand(me, other, PlayerRelationship.Status.WAR), me);
+        Assert.Equal(PlayerRelationship.Status.WAR, me.GetRelationship(other).status);
+        Assert.Equal(PlayerRelationship.Status.WAR, other.GetRelationship(me).status);
+        Assert.IsType<Notification2PlayerWarDeclared>(me.notifications.Last());
+        game.RecordUserCommand(new ChangePlayerRelationshipUserCommand(other, me, PlayerRelationship.Status.PEACE), other);
+        Assert.Equal(PlayerRelationship.Status.PEACE, me.GetRelationship(other).status);
+        Assert.IsType<Notification2PlayerPeaceDeclared>(me.notifications.Last());
+        game.RecordUserCommand(new ChangePlayerRelationshipUserCommand(me, other, PlayerRelationship.Status.ALLIES), me);
+        Assert.Equal(PlayerRelationship.Status.ALLIES, other.GetRelationship(me).status);
+
+        // The only rival concedes: a domination game is won.
+        Assert.False(game.playerManager.isGameComplete);
+        game.RecordUserCommand(new ConcedeGameUserCommand(), other);
+        Assert.True(other.didConcede);
+        Assert.Equal(Player.GameplayState.Defeated, other.gameplayState);
+        Assert.Equal(Player.GameplayState.Active, me.gameplayState);
+        Assert.True(me.gameCompleteData.IsWinner());
+        Assert.True(game.playerManager.isGameComplete);
+        Assert.False(new ConcedeGameUserCommand { playerId = 200 }.Process());
     }
 }

@@ -108,6 +108,36 @@ public class GameTests
         Assert.DoesNotContain(me.units, unit => unit.typeId == UnitID.BUILDER && unit.workerBuilding == site);
     }
 
+    /// <summary>J16 game end: the game's one victory condition (build a storehouse) is met when the storehouse stands, and the game is complete.</summary>
+    [Fact]
+    public void BuildingTheGoalBuildingWinsTheGame()
+    {
+        var settings = new MapGenerationSettings { isTerritoryDisabled = true };
+        settings.victoryConditions.Add(new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = BuildingID.Storehouse_Small });
+        var game = CommandTests.StartGame(settings);
+        var me = Player.me;
+        var layer = CommandTests.SiteNearHome(game, BuildingID.Storehouse_Small);
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, layer, isCreateFlag: true), me);
+        var site = me.buildings.Last();
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, FindRoadPath(me, me.headquarters.flag.layer, layer)), me);
+        // Placing it is not enough.
+        Host.RunFrames(5);
+        Assert.False(me.gameCompleteData.HasFinished());
+        Assert.False(game.playerManager.isGameComplete);
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        for (int i = 0; i < 20000 && site.IsUnderConstruction(); i++)
+            Host.Frame();
+        Assert.Equal(Building.State.ACTIVE, site.state);
+        Assert.True(me.gameCompleteData.IsWinner());
+        Assert.Equal(site.uid, me.gameCompleteData.finalEntityUId);
+        Assert.Contains(me, game.victoryData.completedPlayers);
+        Assert.True(game.playerManager.isGameComplete);
+        // The game's UI shows the game complete window.
+        Host.RunFrames(5);
+        Assert.True(WindowManager.instance.GetCurrentWindow() is GameCompleteWindow, (GameUI.instance != null) + string.Join("\n", TestProgram.log.TakeLast(15)));
+    }
+
     /// <summary>Shortest walk over tiles a road may take, between two flags.</summary>
     internal static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to)
     {

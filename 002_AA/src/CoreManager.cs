@@ -90,12 +90,13 @@ public class CoreManager : MonoBehaviour
     {
         instance = this;
         DontDestroyOnLoad(gameObject);
-        // The GameRender scene holds the game's render root.
+        // The GameRender scene holds the game's render root and its UI.
         SceneManager.sceneLoaded += (scene, loadMode) =>
         {
             if (scene.name == "GameRender")
             {
                 Instantiate(Resources.Load<GameRender>("GameRender"));
+                Instantiate(Resources.Load<GameUI>("GameUI"));
             }
         };
     }

@@ -1369,7 +1369,7 @@ public class Game : MonoBehaviour
         FloorTileLayer ahead = floorData.GetLandLayer(startLayer.coord + forward);
         foreach (FloorTileLayer layer in new[] { startLayer, ahead })
         {
-            if (layer == null || layer.occupier != null || layer.preparedOccupier != null || layer.IsBelowWater() || !IsTerritoryAllowed(player, layer, TerritoryOwnershipRequirementType.PlayerOwned))
+            if (layer == null || layer.occupier != null || layer.preparedOccupier != null || layer.HasOccupier<TunnelSegment>(out _) || layer.IsBelowWater() || !IsTerritoryAllowed(player, layer, TerritoryOwnershipRequirementType.PlayerOwned))
                 return false;
         }
         if (additionalBaseOffsets == null)
@@ -1419,7 +1419,7 @@ public class Game : MonoBehaviour
         {
             FloorTile tile = floorData.GetFloorTile(coord);
             FloorTileLayer ground = tile != null ? tile.GetLandLayer() : null;
-            bool isError = ground == null || ground.occupier != null || ground.topHeight >= deckHeight;
+            bool isError = ground == null || ground.occupier != null || ground.topHeight >= deckHeight || tile.layers.Exists(l => l.type == FloorTileLayer.Type.ROAD_BRIDGE);
             segmentLayerResults.Add(new RoadBridgeSegmentLayerResult { coord = coord, height = deckHeight, isError = isError });
             if (isError && result.type == ValidityResultType.None)
                 SetResult(ref result, ground == null ? ValidityResultType.OutOfBounds : ground.occupier != null ? ValidityResultType.Occupied : ValidityResultType.InvalidTerrain, coord, ground != null ? ground.occupier : null);

@@ -60,6 +60,12 @@ public class GameUI : MonoBehaviour
         instance = this;
         // The map overview starts closed, as in the scene.
         mapOverviewPanelUI.gameObject.SetActive(false);
+        GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
+    }
+
+    void OnDestroy()
+    {
+        GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)

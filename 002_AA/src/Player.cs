@@ -218,8 +218,9 @@ public class Player : ISerialisable
                 position++;
         }
         gameCompleteData.RegisterGameComplete(position, finalEntity != null ? finalEntity.uid : -1);
+        Game.instance.victoryData.completedPlayers.Add(this);
         if (IsMe())
-            GameEventAggregator.Emit("meGameComplete");
+            GameEventAggregator.Emit("meGameCompleteRegistered");
     }
 
     /// <summary>
@@ -232,6 +233,8 @@ public class Player : ISerialisable
         gameCompleteData.gameCompleteTick = Game.instance.gameTick;
         GameEventAggregator.Emit("playerDefeated", this);
         GameEventAggregator.Emit("PLAYER_GAMEPLAY_STATE_CHANGED");
+        foreach (Player other in Game.instance.playerManager.GetOtherPlayers(this))
+            Game.instance.victoryData.RecheckVictoryConditions(other, ScenarioVictoryID.Domination);
     }
 
     /// <summary>
@@ -335,6 +338,7 @@ public class Player : ISerialisable
     {
         buildingsConstructionDict[building.typeId].Remove(building);
         AddFinishedBuilding(building);
+        Game.instance.victoryData.RecheckVictoryConditions(this, ScenarioVictoryID.Construct_Building);
     }
 
     void AddFinishedBuilding(Building building)

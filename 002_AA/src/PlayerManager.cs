@@ -24,7 +24,7 @@ public class PlayerManager : ISerialisable
         get
         {
             List<Player> humans = players.FindAll(_p => !_p.IsAI());
-            return humans.Count > 0 && humans.TrueForAll(_p => _p.gameplayState == Player.GameplayState.Defeated || _p.didConcede);
+            return humans.Count > 0 && humans.TrueForAll(_p => _p.gameplayState == Player.GameplayState.Defeated || _p.gameCompleteData.HasFinished());
         }
     }
 
