@@ -139,7 +139,7 @@ public class GameTests
     }
 
     /// <summary>Shortest walk over tiles a road may take, between two flags.</summary>
-    internal static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to)
+    internal static System.Collections.Generic.List<FloorTileLayer> FindRoadPath(Player player, FloorTileLayer from, FloorTileLayer to, bool isTerritoryRequired = true)
     {
         var previous = new System.Collections.Generic.Dictionary<FloorTileLayer, FloorTileLayer> { { from, null } };
         var open = new System.Collections.Generic.Queue<FloorTileLayer>();
@@ -157,7 +157,7 @@ public class GameTests
             foreach (var dir in new[] { FloorIntVector2.NORTH, FloorIntVector2.EAST, FloorIntVector2.SOUTH, FloorIntVector2.WEST })
             {
                 var next = layer.GetNeighbour(dir);
-                if (next != null && !previous.ContainsKey(next) && (next == to || (next.flag == null && next.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null)))
+                if (next != null && !previous.ContainsKey(next) && (next == to || (next.flag == null && next.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, isTerritoryRequired) == null)))
                 {
                     previous[next] = layer;
                     open.Enqueue(next);

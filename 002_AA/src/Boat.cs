@@ -266,6 +266,7 @@ public class Boat : Entity
 
 	public override void ReachDestination()
 	{
+		this.SetState(Boat.State.IDLE);
 	}
 
 	/// <summary>

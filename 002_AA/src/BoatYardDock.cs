@@ -98,7 +98,21 @@ public class BoatYardDock : ISerialisable
         this.isAutoBuild = isAutoBuild;
         Game.instance.CustomAddDirtyEntity(parentBuilding);
         SetStage(State.INITIALISING_CONSTRUCTION_1, 0, GetInfo().initialise1Length);
+        DemandBoatBuilder();
         return true;
+    }
+
+    /// <summary>
+    /// The yard's boat builder is asked for once, when it first has a boat to build.
+    /// </summary>
+    void DemandBoatBuilder()
+    {
+        Player owner = parentBuilding.ownerData.owner;
+        int index = parentBuilding.GetInfo().unitPositions.FindIndex(position => position.unitTypeId == UnitID.BOAT_BUILDER);
+        if (index < 0 || parentBuilding.workerUnits.Exists(unit => unit.typeId == UnitID.BOAT_BUILDER)
+            || owner.unitDemands.Exists(demand => demand.sourcingEntity == parentBuilding && demand.unitTypeId == UnitID.BOAT_BUILDER))
+            return;
+        owner.DemandUnit(UnitID.BOAT_BUILDER, parentBuilding, index);
     }
 
     public bool CancelConstruction()

@@ -37,6 +37,44 @@ public class BuildingFuelConsumptionData : EntityDataComponent
         return building.productionIncomingStorageData ?? building.incomingStorageData;
     }
 
+    static bool Matches(BuildingFuelConsumptionRequirement requirement, Item item)
+    {
+        return requirement.itemCategory != Item.Category._NONE ? item.category == requirement.itemCategory : item.typeId == requirement.itemTypeId;
+    }
+
+    /// <summary>
+    /// Items stored in or on their way to the building's incoming and production incoming storages, each counted once.
+    /// </summary>
+    public static int CountHeldItems(Building building, System.Predicate<Item> match)
+    {
+        List<Item> items = new List<Item>();
+        foreach (BuildingStorageData storage in new[] { building.incomingStorageData, building.productionIncomingStorageData })
+        {
+            if (storage == null)
+                continue;
+            foreach (StorageBlock block in storage.storageBlocks)
+            {
+                block.GetStoredItems(items);
+                block.GetExpectedItems(items);
+            }
+        }
+        return new HashSet<Item>(items.FindAll(match)).Count;
+    }
+
+    /// <summary>
+    /// True for a fuel item while fewer than two of its fuel are in, or on their way to, the storage it burns from.
+    /// </summary>
+    public bool IsFuelWanted(Item item)
+    {
+        BuildingStorageData storage = GetStorage();
+        foreach (BuildingFuelConsumptionRequirement requirement in GetRequirements())
+        {
+            if (Matches(requirement, item))
+                return storage != null && (requirement.itemCategory != Item.Category._NONE ? storage.GetAmountOfItem(requirement.itemCategory) : storage.GetAmountOfItem(requirement.itemTypeId)) < 2;
+        }
+        return false;
+    }
+
     int GetStoredAmount(BuildingFuelConsumptionRequirement requirement)
     {
         BuildingStorageData storage = GetStorage();
@@ -135,7 +173,7 @@ public class BuildingFuelConsumptionData : EntityDataComponent
                 foreach (ItemDemand demand in bySource.Values)
                     demanded += demand.GetRemainingAmount();
             }
-            int missing = wanted - (isCategory ? storage.GetAmountOfItem(requirement.itemCategory) : storage.GetAmountOfItem(requirement.itemTypeId)) - demanded;
+            int missing = wanted - CountHeldItems(building, item => Matches(requirement, item)) - demanded;
             if (missing <= 0)
                 continue;
             if (isCategory)

@@ -13,6 +13,11 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
     /// </summary>
     const int STEPS_WITHOUT_COSTS = 10;
 
+    /// <summary>
+    /// Cost items of one type held or demanded at a time, so the incoming storage keeps room for fuel.
+    /// </summary>
+    const int MAX_HELD_COST_ITEMS = 4;
+
     BuildingTechResearchProject activeProject;
 
     Building building { get { return entity as Building; } }
@@ -37,11 +42,7 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
             return false;
         activeProject = new BuildingTechResearchProject();
         activeProject.OnCreation(techId);
-        foreach (RunningCost runningCost in activeProject.runningCosts)
-        {
-            if (runningCost.cost.quantity > 0)
-                owner.DemandItem(building, runningCost.cost.itemTypeId, runningCost.cost.quantity, ItemDemandBase.SourceType.Production, -1);
-        }
+        DemandCosts();
         building.fuelConsumptionData?.DemandFuel();
         if (!HasResearcher())
         {
@@ -70,6 +71,36 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
         activeProject = null;
         building.AddEvent(EntityEvent.Type.StateChange);
         return true;
+    }
+
+    /// <summary>
+    /// Tops up the demand for each unpaid cost, up to MAX_HELD_COST_ITEMS held or on their way.
+    /// </summary>
+    void DemandCosts()
+    {
+        foreach (RunningCost runningCost in activeProject.runningCosts)
+        {
+            ItemID itemTypeId = runningCost.cost.itemTypeId;
+            int demanded = 0;
+            if (building.itemTypeDemandDict.TryGetValue(itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource)
+                && bySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemDemand demand))
+                demanded = demand.GetRemainingAmount();
+            int missing = System.Math.Min(runningCost.amountNeeded, MAX_HELD_COST_ITEMS) - demanded
+                - BuildingFuelConsumptionData.CountHeldItems(building, item => item.typeId == itemTypeId);
+            if (missing > 0)
+                building.ownerData.owner.DemandItem(building, itemTypeId, missing, ItemDemandBase.SourceType.Production, -1);
+        }
+    }
+
+    /// <summary>
+    /// A delivered item the researcher will use next: fuel the fuel data wants at work, or an unpaid cost while none of its type waits there.
+    /// </summary>
+    bool IsItemWanted(Item item)
+    {
+        if (building.fuelConsumptionData != null && building.fuelConsumptionData.IsFuelWanted(item))
+            return true;
+        RunningCost runningCost = activeProject.runningCosts.Find(c => c.cost.itemTypeId == item.typeId && !c.IsComplete());
+        return runningCost != null && building.productionIncomingStorageData.GetAmountOfItem(item.typeId) == 0;
     }
 
     bool HasResearcher()
@@ -156,6 +187,8 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
             {
                 building.ConsumeItem(item);
                 next.currentAmount++;
+                DemandCosts();
+                building.ForceUtilityIdleCheck();
             }
             building.fuelConsumptionData?.Burn(seconds);
             activeProject.RecordProductivityFactor(1f);
@@ -173,6 +206,19 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
 
     public bool OnIdleUtilityUnit(Unit unit)
     {
+        if (activeProject == null || building.incomingStorageData == null || building.productionIncomingStorageData == null || !building.productionIncomingStorageData.HasRoom())
+            return false;
+        List<Item> items = new List<Item>();
+        building.incomingStorageData.GetUnassignedItems(items);
+        foreach (Item item in items)
+        {
+            if (item.isDestroyed || !IsItemWanted(item))
+                continue;
+            building.productionIncomingStorageData.AllocateItem(item, isDestination: true);
+            unit.FetchItem(item);
+            unit.SetSleeping(sleep: false);
+            return true;
+        }
         return false;
     }
 

@@ -58,8 +58,7 @@ public class EntityBuildingStructuresUI : EntitySubInfoUI {
 
         var info = data.structureTypeId.ToInfo();
         switch (info.category) {
-            case Structure.Category.FieldSheep:
-            case Structure.Category.FieldCow: {
+            case Structure.Category.Custom_Field: {
                 // The farm-field text receives the structure name as both of its format arguments.
                 // It is used for the sheep-field and cow-field categories only.
                 description = ReusableData.FormatString(LocalizationManager.GetTranslation("EntityStructuresFarmFieldDesc"), data.structureTypeId.ToName(), data.structureTypeId.ToName());

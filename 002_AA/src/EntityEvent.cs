@@ -52,6 +52,8 @@ public class EntityEvent : ObjectCacheItem
         RunestoneControlled,
         RunestoneUncontrolled,
         VictoryPointScored,
+        Height,
+        TintColorUpdate,
 
         /// <summary>
         /// Contribution and blessing events take 49 to 51, and the bridge events that follow take

@@ -120,7 +120,6 @@ public class FishingBoat : Boat
     public override void ReachDestination()
     {
         base.ReachDestination();
-        SetState(State.IDLE);
         WaterContentFishProviderData provider = targetWaterContent != null && !targetWaterContent.isDestroyed ? targetWaterContent.fishProviderData : null;
         switch (targetMode)
         {

@@ -1206,7 +1206,8 @@ public class Game : MonoBehaviour
                     return false;
                 }
             }
-            if (tileLayer.IsBelowWater() && offset.layerTypeToCreate == FloorTileLayer.Type._NONE)
+            // A berth tile (heightOccupation 0) stands nothing on the water, so it may be sea.
+            if (tileLayer.IsBelowWater() && offset.layerTypeToCreate == FloorTileLayer.Type._NONE && offset.heightOccupation != 0)
             {
                 SetResult(ref result, ValidityResultType.Water, coord);
                 return false;

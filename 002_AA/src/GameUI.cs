@@ -49,6 +49,7 @@ public class GameUI : MonoBehaviour
     /// The confirmation box panels ask through (e.g. before dismantling).
     /// </summary>
     public AlertPanelUI alertPanelUI;
+    public TechResearchOverview2PanelUI techResearchOverview2PanelUI;
 
     public bool isScreenshotMode { get; private set; }
 
@@ -60,6 +61,7 @@ public class GameUI : MonoBehaviour
         instance = this;
         // The map overview starts closed, as in the scene.
         mapOverviewPanelUI.gameObject.SetActive(false);
+        techResearchOverview2PanelUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
     }
 
@@ -145,6 +147,22 @@ public class GameUI : MonoBehaviour
         if (isClosingPanel && mapOverviewPanelUI.gameObject.activeSelf)
         {
             mapOverviewPanelUI.Close();
+        }
+    }
+
+    /// <summary>
+    /// The tech tree, with the given research building (or none) selected.
+    /// </summary>
+    public void OpenTechResearchOverviewPanel(Building workshop)
+    {
+        techResearchOverview2PanelUI.Open(workshop);
+    }
+
+    public void CloseTechResearchOverviewPanel(bool isClosingPanel)
+    {
+        if (isClosingPanel && techResearchOverview2PanelUI.gameObject.activeSelf)
+        {
+            techResearchOverview2PanelUI.Close();
         }
     }
 

@@ -260,7 +260,6 @@ public class TransportBoat : Boat
     public override void ReachDestination()
     {
         base.ReachDestination();
-        SetState(State.IDLE);
         if (targetPort == null || targetPort.isDestroyed || targetPort.pierData == null)
         {
             targetPort = null;

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class BoatTests
+{
+    /// <summary>
+    /// A coastal site near the headquarters, reachable by road, where the building may stand. The map generator
+    /// gives every sea tile sand, while the water rows of these footprints ask for other terrain ids, so the
+    /// site's sea tiles are painted to what their rows ask for (as the map editor's terrain brush does).
+    /// </summary>
+    static FloorTileLayer CoastSiteNearHome(Game game, BuildingID typeId, out FloorIntVector2 rotation)
+    {
+        FloorIntVector2 home = Player.me.headquarters.flag.layer.coord;
+        BuildingInfo info = game.codex.GetBuildingInfo(typeId);
+        var result = new ValidityResult();
+        for (int r = 3; r < 40; r++)
+            for (int dx = -r; dx <= r; dx++)
+                for (int dy = -r; dy <= r; dy++)
+                    foreach (FloorIntVector2 rot in new[] { FloorIntVector2.NORTH, FloorIntVector2.EAST, FloorIntVector2.SOUTH, FloorIntVector2.WEST })
+                    {
+                        if (Math.Max(Math.Abs(dx), Math.Abs(dy)) != r)
+                            continue;
+                        FloorTileLayer layer = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, dy));
+                        if (layer == null || layer.IsBelowWater())
+                            continue;
+                        var painted = new List<(FloorTileLayer layer, TerrainId was)>();
+                        foreach (BuildingBaseOffset offset in info.baseOffsets)
+                        {
+                            FloorTileLayer tile = game.floorData.GetLandLayer(layer.coord - rot + FloorIntVector2.Rotate(offset.coord, rot));
+                            Requirement terrain = offset.requirements.Find(q => q.type == Requirement.Type.Terrain_Type && q.targetId != 0);
+                            if (tile != null && terrain != null && tile.IsBelowWater())
+                            {
+                                painted.Add((tile, tile.terrainType1));
+                                tile.terrainType1 = (TerrainId)terrain.targetId;
+                            }
+                        }
+                        if (game.IsValidBuildingPosition(Player.me, layer, typeId, Age.LEVEL_1, rot, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result)
+                            && GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, layer, false) != null)
+                        {
+                            rotation = rot;
+                            return layer;
+                        }
+                        foreach (var (tile, was) in painted)
+                            tile.terrainType1 = was;
+                    }
+        throw new InvalidOperationException("no coast site near home: " + result.type);
+    }
+
+    static Building PlaceBoatyard(Game game)
+    {
+        foreach (int tech in new[] { 50, 65, 66 })
+            game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);
+        FloorTileLayer site = CoastSiteNearHome(game, BuildingID.Boat_Yard, out FloorIntVector2 rotation);
+        var create = new CreateBuildingUserCommand(BuildingID.Boat_Yard, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
+        game.RecordUserCommand(create, Player.me);
+        Assert.NotNull(create.createdBuilding);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, site, false)), Player.me);
+        return create.createdBuilding;
+    }
+
+    /// <summary>J12: a boatyard's dock lays down a lugger, its builder works the delivered planks and iron into it, and the boat is launched.</summary>
+    [Fact]
+    public void BoatyardBuildsABoat()
+    {
+        Game game = CommandTests.StartGame();
+        Building yard = PlaceBoatyard(game);
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        game.RecordUserCommand(new StartBoatConstructionUserCommand(yard, 0, BoatID.Lugger, false), Player.me);
+        BoatYardDock dock = yard.boatyardDocksData.docks[0];
+        Assert.True(dock.IsWorking());
+
+        for (int i = 0; i < 60000 && dock.IsWorking(); i++)
+        {
+            // The build costs are handed to the yard one item at a time.
+            RunningCost missing = dock.runningCosts.Find(cost => cost.currentAmount + Player.me.items.Count(item => item.typeId == cost.cost.itemTypeId) < cost.cost.quantity);
+            if (missing != null && yard.incomingStorageData.storedItemCount == 0)
+                game.RecordUserCommand(new DebugAddItemUserCommand(yard, missing.cost.itemTypeId), Player.me);
+            Host.Frame();
+        }
+        Assert.False(dock.IsWorking());
+        Boat boat = Assert.Single(Player.me.boats);
+        Assert.IsType<TransportBoat>(boat);
+        Assert.Equal(BoatID.Lugger, boat.typeId);
+        Assert.Equal(Boat.State.IDLE, boat.state);
+        Assert.Same(yard, boat.constructionBoatYard);
+        Assert.Contains(Player.me.units, unit => unit.typeId == UnitID.BOAT_BUILDER && unit.workerBuilding == yard);
+    }
+
+    /// <summary>
+    /// J17 boat commands: a transport boat at the yard's berth is paused, sailed by hand to open water, its port calls
+    /// cleared and the boat destroyed; aimed at the gone boat, the commands return false.
+    /// </summary>
+    [Fact]
+    public void BoatCommandsChangeTheBoatAndFailOnceItIsGone()
+    {
+        Game game = CommandTests.StartGame();
+        Building yard = PlaceBoatyard(game);
+        game.RecordUserCommand(new CreateTestTransportBoatUserCommand(yard), Player.me);
+        var boat = Assert.IsType<TransportBoat>(Assert.Single(Player.me.boats));
+        Assert.Equal(Boat.State.IDLE, boat.state);
+
+        var disable = new ChangeTransportBoatControlStateUserCommand(boat, TransportBoat.ControlState.DISABLED);
+        game.RecordUserCommand(disable, Player.me);
+        Assert.Equal(TransportBoat.ControlState.DISABLED, boat.controlState);
+        Assert.False(disable.Process());
+
+        // Sailed by hand to a water tile some way off: it moves there and lies idle.
+        FloorIntVector2 start = boat.boatLocomotorData.currentLayer.coord;
+        FloorTileLayer target = null;
+        for (int d = 6; d < 12 && boat.state != Boat.State.IN_MOTION; d++)
+            foreach (FloorIntVector2 dir in new[] { FloorIntVector2.NORTH, FloorIntVector2.EAST, FloorIntVector2.SOUTH, FloorIntVector2.WEST })
+            {
+                target = game.floorData.GetTopWaterLayer(start + dir * d);
+                if (target == null || boat.state == Boat.State.IN_MOTION)
+                    continue;
+                game.RecordUserCommand(new NavigateBoatUserCommand(boat, target), Player.me);
+                if (boat.state == Boat.State.IN_MOTION)
+                    break;
+            }
+        Assert.Equal(Boat.State.IN_MOTION, boat.state);
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        for (int i = 0; i < 5000 && boat.state == Boat.State.IN_MOTION; i++)
+            Host.Frame();
+        Assert.Equal(Boat.State.IDLE, boat.state);
+        Assert.Same(target, boat.boatLocomotorData.currentLayer);
+
+        boat.AddVehicleStop(yard);
+        game.RecordUserCommand(new ClearPortCallsUserCommand(boat), Player.me);
+        Assert.Empty(boat.vehicleStops);
+
+        var destroy = new DestroyBoatUserCommand(boat);
+        game.RecordUserCommand(destroy, Player.me);
+        Assert.True(boat.isDestroyed);
+        Assert.Empty(Player.me.boats);
+        Assert.False(destroy.Process());
+        Assert.False(new NavigateBoatUserCommand(boat, target).Process());
+        Assert.False(new ClearPortCallsUserCommand(boat).Process());
+        Assert.False(new ChangeTransportBoatControlStateUserCommand(boat, TransportBoat.ControlState.ACTIVE).Process());
+        Assert.False(new AdvanceTransportBoatPortUserCommand(boat).Process());
+    }
+}
