@@ -696,10 +696,12 @@ public class Building : Entity
                     continue;
                 if (item.nextStorageLocation == null && item.destinationBuilding == this)
                     item.FinaliseDestinationDelivery();
-                // An item passing through waits in the temporary or incoming storage.
+                // An item passing through waits in the temporary or incoming storage; one going on
+                // by train or boat waits in the outgoing transport storage.
                 if (item.nextStorageLocation == null)
                 {
-                    BuildingStorageData through = temporaryStorageData ?? incomingStorageData;
+                    TransportConnection.Type onBy = item.nextAfterTransportConnection != null ? item.nextAfterTransportConnection.type : TransportConnection.Type.ROAD;
+                    BuildingStorageData through = (onBy == TransportConnection.Type.TRACK || onBy == TransportConnection.Type.SEA ? transportOutgoingStorageData : null) ?? temporaryStorageData ?? incomingStorageData;
                     if (through == null || !through.HasRoom())
                         continue;
                     through.AllocateItem(item);

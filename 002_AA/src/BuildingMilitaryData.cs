@@ -67,8 +67,11 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
     public override void OnPostCreation()
     {
         base.OnPostCreation();
-        if (!building.IsUnderConstruction() && GetUnitPositionIndex(UnitID.SOLDIER) < 0)
+        if (building.IsUnderConstruction())
+            return;
+        if (GetUnitPositionIndex(UnitID.SOLDIER) < 0)
             ClaimTerritory();
+        DemandUnits();
     }
 
     public override void OnPostDeserialise(Entity entity)
@@ -276,9 +279,12 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
 
     #region ITEMS
 
+    /// <summary>
+    /// Where delivered attack and repair items wait (items for a building arrive in its incoming storage).
+    /// </summary>
     BuildingStorageData GetItemStorage()
     {
-        return building.productionIncomingStorageData ?? building.incomingStorageData;
+        return building.incomingStorageData ?? building.productionIncomingStorageData;
     }
 
     /// <summary>

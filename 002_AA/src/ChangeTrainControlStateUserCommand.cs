@@ -20,7 +20,7 @@ public class ChangeTrainControlStateUserCommand : UserCommand {
 	}
 
 	public override bool Process() {
-		return Game.instance.GetEntityByUId<Train>(trainUId).SetControlState(controlState);
+		return Game.instance.GetEntityByUId<Train>(trainUId)?.SetControlState(controlState) == true;
 	}
 
 	public override FloorTileLayer GetFocusLayer() {

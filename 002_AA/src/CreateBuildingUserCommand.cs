@@ -163,8 +163,8 @@ public class CreateBuildingUserCommand : UserCommand
                     {
                         adjustedOffset.Flip();
                     }
-                    FloorIntVector2 rotatedOffsetBelong = FloorIntVector2.Rotate(adjustedOffset, rotation);
-                    FloorIntVector2 rotatedTrackDir = FloorIntVector2.Rotate(platformGroupSpec.platformDir, rotation);
+                    FloorIntVector2 rotatedOffsetBelong = FloorIntVector2.Rotate(adjustedOffset, FloorIntVector2.CreateFromRotationInt(rotation));
+                    FloorIntVector2 rotatedTrackDir = FloorIntVector2.Rotate(platformGroupSpec.platformDir, FloorIntVector2.CreateFromRotationInt(rotation));
 
                     FloorIntVector2 otherLayerCoord = (layer.coord - FloorIntVector2.CreateFromRotationInt(rotation)) + rotatedOffsetBelong + rotatedTrackDir;
                     FloorTileLayer otherLayer = Game.instance.floorData.GetLandLayer(otherLayerCoord);

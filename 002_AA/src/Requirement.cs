@@ -36,8 +36,9 @@ public class Requirement : ISerialisable
     /// Judges what a player must have (a tech, a trader reputation, buildings, roads, sheep fields,
     /// forestry tiles: at least amount, or one when amount is 0) and, given a layer, its terrain
     /// (Terrain_Type, IsTerrainCategory), whether another player owns it (OtherOwner) and whether
-    /// it holds fish. A _NONE requirement is always met. The other kinds describe a footprint tile
-    /// relative to the building placed on it (slopes, special tiles, mine occupiers): the placement
+    /// it holds fish. A _NONE requirement is always met, and so is Special_Tile, which only marks the
+    /// footprint tile a tower stands on. The other kinds describe a footprint tile
+    /// relative to the building placed on it (slopes, mine occupiers): the placement
     /// check judges those, so here, like a terrain kind without a layer, they count as unmet.
     /// </summary>
     public static bool CheckRequirement(Player player, FloorTileLayer layer, Requirement requirement)
@@ -46,6 +47,7 @@ public class Requirement : ISerialisable
         switch (requirement.type)
         {
             case Type._NONE:
+            case Type.Special_Tile:
                 return true;
             case Type.Tech_Researched:
                 return player.HasResearchedTech((TechID)requirement.targetId);

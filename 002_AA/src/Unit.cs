@@ -403,6 +403,9 @@ public class Unit : Entity
             return;
         if (workerBuilding != null && typeId == UnitID.UTILITY && workerBuilding.DoBaseUtilityUnitChecks(this))
             return;
+        // A station's utility units also load and unload its docked trains.
+        if (workerBuilding != null && typeId == UnitID.UTILITY && workerBuilding.trainStationData != null && !workerBuilding.IsUnderConstruction() && workerBuilding.trainStationData.OnIdleUtilityUnit(this))
+            return;
         if (workerBuilding != null && workerBuilding.IsUnderConstruction())
         {
             if (workerBuilding.constructionData != null && workerBuilding.constructionData.OnIdleWorkerUnit(this))
