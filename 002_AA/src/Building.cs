@@ -668,9 +668,9 @@ public class Building : Entity
         }
         foreach (Item item in items)
         {
-            // A move between two storages of this building (production to outgoing, ...).
+            // A move between two storages of this building (production to outgoing, ...), to a slot still waiting for it.
             ItemStorageLocation target = item.nextStorageLocation ?? item.destinationStorageLocation;
-            if (!item.isDestroyed && item.assignedUnit == null && target != null && target.storageBlock != null && item.currentStorageLocation != null && item.currentStorageLocation.storageBlock != null
+            if (!item.isDestroyed && item.assignedUnit == null && target != null && target.storageBlock != null && target.storageBlock.IsExpecting(item) && item.currentStorageLocation != null && item.currentStorageLocation.storageBlock != null
                 && target.storageBlock.entityStorage.entity == this && target.storageBlock.entityStorage != item.currentStorageLocation.storageBlock.entityStorage)
             {
                 unit.FetchItem(item);

@@ -62,9 +62,9 @@ public class BuildingActiveNeedsData : EntityDataComponent, IBuildingEntityDataC
         if (owner == null || owner == Player.noone)
             return;
         if (need.itemTypeId != ItemID._NONE)
-            owner.DemandItem(building, need.itemTypeId, 1, ItemDemandBase.SourceType.Production, -1);
+            owner.DemandItem(building, need.itemTypeId, 1, ItemDemandBase.SourceType.Residents_Active_Needs, -1);
         else
-            owner.DemandItemCategory(building, need.itemCategory, 1, ItemDemandBase.SourceType.Production);
+            owner.DemandItemCategory(building, need.itemCategory, 1, ItemDemandBase.SourceType.Residents_Active_Needs);
     }
 
     bool TryConsume(BuildingActiveNeedInfo need)

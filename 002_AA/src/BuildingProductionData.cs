@@ -41,7 +41,8 @@ public class BuildingProductionData : EntityDataComponent
 
     public virtual BuildingProductionDataInfo GetInfo()
     {
-        return building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(building.age);
+        // A definition keyed only by default(Age) holds every age's production.
+        return building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(building.age) ?? building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(default(Age));
     }
 
     public virtual BuildingProductionDataInfo GetUpgradeInfo()
@@ -70,7 +71,10 @@ public class BuildingProductionData : EntityDataComponent
         this.isEnabled = isEnabled;
         onProductionStateUpdated?.Invoke(isEnabled);
         if (isEnabled)
+        {
+            DemandInputs();
             building.CheckForIdleWorkerUnits();
+        }
         else
             CancelProduction();
         return true;
@@ -176,7 +180,35 @@ public class BuildingProductionData : EntityDataComponent
     {
         if (!isEnabled || building.IsUnderConstruction() || building.IsUnderDeconstruction())
             return false;
+        if (unit.typeId == UnitID.UTILITY)
+            return OnIdleUtilityUnit(unit);
         return TryWorkerUnitHeadToProduction(unit);
+    }
+
+    /// <summary>
+    /// A utility unit takes an input delivered to the incoming storage into the production
+    /// incoming storage; with nothing to take, the inputs are demanded again.
+    /// </summary>
+    bool OnIdleUtilityUnit(Unit unit)
+    {
+        BuildingProductionDataInfo info = GetInfo();
+        BuildingStorageData from = building.incomingStorageData, to = building.productionIncomingStorageData;
+        if (info == null || from == null || to == null)
+            return false;
+        List<Item> items = new List<Item>();
+        from.GetUnassignedItems(items);
+        foreach (Item item in items)
+        {
+            BuildingProductionRequirement requirement = info.itemRequirements.Find(r => IsInput(r, item));
+            if (requirement != null && CountInputs(to, requirement, true) < requirement.amount * INPUT_RUNS_KEPT && to.AllocateItem(item) != null)
+            {
+                unit.FetchItem(item);
+                unit.SetSleeping(false);
+                return true;
+            }
+        }
+        DemandInputs();
+        return false;
     }
 
     protected virtual bool TryWorkerUnitHeadToProduction(Unit unit)
@@ -194,6 +226,7 @@ public class BuildingProductionData : EntityDataComponent
     protected virtual void SendUnitToWork(Unit unit)
     {
         ConsumeInputs();
+        DemandInputs();
         RecordProductionStart();
         unit.StartWorkerProcessing(GetProcessTime(unit));
         SetState(State.PROCESSING);
@@ -296,9 +329,92 @@ public class BuildingProductionData : EntityDataComponent
 
     int CountStoredInputs(BuildingProductionRequirement requirement)
     {
-        return requirement.itemTypeId != ItemID._NONE
-            ? building.productionIncomingStorageData.GetStoredAmountOfItem(requirement.itemTypeId)
-            : building.productionIncomingStorageData.GetStoredAmountOfItem(requirement.itemCategory);
+        return CountInputs(building.productionIncomingStorageData, requirement, false);
+    }
+
+    /// <summary>
+    /// Runs' worth of inputs kept stored, on their way or demanded.
+    /// </summary>
+    const int INPUT_RUNS_KEPT = 2;
+
+    static bool IsItemRequirement(BuildingProductionRequirement requirement)
+    {
+        return requirement.itemTypeId != ItemID._NONE || requirement.itemCategory != Item.Category._NONE;
+    }
+
+    static bool IsInput(BuildingProductionRequirement requirement, Item item)
+    {
+        return requirement.itemTypeId != ItemID._NONE ? item.typeId == requirement.itemTypeId : requirement.itemCategory != Item.Category._NONE && item.category == requirement.itemCategory;
+    }
+
+    /// <summary>
+    /// Inputs of the requirement in the storage: stored, or also those expected there.
+    /// </summary>
+    static int CountInputs(BuildingStorageData storage, BuildingProductionRequirement requirement, bool isExpectedCounted)
+    {
+        if (storage == null)
+            return 0;
+        if (requirement.itemTypeId != ItemID._NONE)
+            return isExpectedCounted ? storage.GetAmountOfItem(requirement.itemTypeId) : storage.GetStoredAmountOfItem(requirement.itemTypeId);
+        return isExpectedCounted ? storage.GetAmountOfItem(requirement.itemCategory) : storage.GetStoredAmountOfItem(requirement.itemCategory);
+    }
+
+    int GetDemandedAmount(BuildingProductionRequirement requirement)
+    {
+        if (requirement.itemTypeId != ItemID._NONE)
+            return building.itemTypeDemandDict.TryGetValue(requirement.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemDemand demand) ? demand.GetRemainingAmount() : 0;
+        return building.itemCategoryDemandDict.TryGetValue(requirement.itemCategory, out Dictionary<ItemDemandBase.SourceType, ItemCategoryDemand> byCategorySource) && byCategorySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemCategoryDemand categoryDemand) ? categoryDemand.GetRemainingAmount() : 0;
+    }
+
+    /// <summary>
+    /// Tops up the demands for inputs so that INPUT_RUNS_KEPT runs' worth are held, coming or asked for.
+    /// </summary>
+    public void DemandInputs()
+    {
+        BuildingProductionDataInfo info = GetInfo();
+        Player owner = building.ownerData.owner;
+        if (info == null || !isEnabled || building.state != Building.State.ACTIVE || owner == null || owner == Player.noone || building.productionIncomingStorageData == null)
+            return;
+        foreach (BuildingProductionRequirement requirement in info.itemRequirements)
+        {
+            if (!IsItemRequirement(requirement))
+                continue;
+            int missing = requirement.amount * INPUT_RUNS_KEPT - CountInputs(building.incomingStorageData, requirement, true) - CountInputs(building.productionIncomingStorageData, requirement, false) - GetDemandedAmount(requirement);
+            if (missing <= 0)
+                continue;
+            if (requirement.itemTypeId != ItemID._NONE)
+                owner.DemandItem(building, requirement.itemTypeId, missing, ItemDemandBase.SourceType.Production, -1);
+            else
+                owner.DemandItemCategory(building, requirement.itemCategory, missing, ItemDemandBase.SourceType.Production);
+        }
+    }
+
+    /// <summary>
+    /// Asks for the workers of the building's unit positions that are not initial (those come
+    /// with the building) and not utility units.
+    /// </summary>
+    void DemandWorkerUnits()
+    {
+        BuildingInfo info = building.GetInfo();
+        Player owner = building.ownerData.owner;
+        // The headquarters asks for its whole crew itself.
+        if (info == null || building is Headquarters || owner == null || owner == Player.noone)
+            return;
+        for (int i = 0; i < info.unitPositions.Count; i++)
+        {
+            UnitPositionInfo position = info.unitPositions[i];
+            if (!position.isInitial && position.unitTypeId != UnitID.UTILITY && !building.workerUnits.Exists(u => u.sourceDemand != null && u.sourceDemand.buildingUnitId == i))
+                owner.DemandUnit(position.unitTypeId, building, i);
+        }
+    }
+
+    /// <summary>
+    /// Production starts: its workers and inputs are asked for.
+    /// </summary>
+    void StartProduction()
+    {
+        DemandWorkerUnits();
+        DemandInputs();
     }
 
     void ConsumeInputs()
@@ -431,7 +547,18 @@ public class BuildingProductionData : EntityDataComponent
 
     public virtual void OnConstructionComplete()
     {
+        StartProduction();
         building.CheckForIdleWorkerUnits();
+    }
+
+    /// <summary>
+    /// A building placed finished starts production at once.
+    /// </summary>
+    public override void OnPostCreation()
+    {
+        base.OnPostCreation();
+        if (building.state == Building.State.ACTIVE)
+            StartProduction();
     }
 
     public virtual void StartDeconstruction()

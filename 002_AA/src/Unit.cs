@@ -647,7 +647,7 @@ public class Unit : Entity
             // An item moved into a storage it does not stay in looks for where it is wanted.
             if (item.destinationBuilding != null && item.destinationBuilding != building)
                 item.RefreshRoute(null, building, null, building);
-            else if (item.NeedsDestination() && building.outgoingStorageData == storage && item.CalculateDestination(building.flag, building))
+            else if (item.NeedsDestination() && building.outgoingStorageData == storage && item.CalculateDestination(null, building))
                 building.ForceUtilityIdleCheck();
         }
         ReturnToIdle(State.CARRIER_ASSIGNING);
