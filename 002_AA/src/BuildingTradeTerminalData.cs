@@ -6,9 +6,10 @@ using UnityEngine;
 /// A trade terminal (space port): a trader's ship calls every shipInterval seconds, lands, docks
 /// for minShipDockDuration and departs. While docked it buys the items that the selling rules and
 /// the engaged market contracts ask for from the terminal's incoming storage (at most
-/// maxSalesPerVisit, spread over the dock time), paying the market price less commission; on
-/// landing it unloads what the purchase orders ask for, paid for from the owner's cash, into the
-/// outgoing storage. The terminal keeps the items for its rules and contracts demanded.
+/// maxSalesPerVisit, spread over the dock time), paying the market price, which also earns trader
+/// reputation per dollar; on landing it unloads what the purchase orders ask for, paid for from
+/// the owner's cash at the market price plus commission, into the outgoing storage. The terminal
+/// keeps the items for its rules and contracts demanded.
 /// </summary>
 public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDataComponent
 {
@@ -130,15 +131,16 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         foreach (BuildingTradeTerminalPurchaseOrder order in purchaseOrders.ToArray())
         {
             MarketItemData marketItem = GetMarketItem(order.itemTypeId);
-            while (marketItem != null && order.IsActivelyRequestingItem() && !order.IsComplete() && storage.HasRoom() && owner.cashMoneyData.CanAfford(marketItem.currentPrice))
+            float price = marketItem != null ? marketItem.currentPrice * (1f + owner.traderData.currentMarketCommissionPercent) : 0f;
+            while (marketItem != null && order.IsActivelyRequestingItem() && !order.IsComplete() && storage.HasRoom() && owner.cashMoneyData.CanAfford(price))
             {
-                owner.cashMoneyData.SpendCash(marketItem.currentPrice, order.itemTypeId);
+                owner.cashMoneyData.SpendCash(price, order.itemTypeId);
                 marketItem.OnItemPurchased(1);
                 Item item = Game.instance.CreateItem(order.itemTypeId, owner, building, null);
                 storage.AllocateItem(item, true);
                 storage.AddItem(item, true);
                 order.OnItemPurchased();
-                building.AddEvent(EntityEvent.Type.BuildingItemPurchased, (int)order.itemTypeId, new EntityItemPurchasedEvent { itemTypeId = order.itemTypeId, price = marketItem.currentPrice });
+                building.AddEvent(EntityEvent.Type.BuildingItemPurchased, (int)order.itemTypeId, new EntityItemPurchasedEvent { itemTypeId = order.itemTypeId, price = price });
                 if (item.CalculateDestination(building.flag, building))
                     building.ForceUtilityIdleCheck();
             }
@@ -176,10 +178,11 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
             if (marketItem == null || rule.IsComplete() || !rule.IsActivelyRequestingItem() || !storage.TryFindStoredItem(rule.itemTypeId, out Item item))
                 continue;
             Player owner = building.ownerData.owner;
-            float price = marketItem.currentPrice * (1f - owner.traderData.currentMarketCommissionPercent / 100f);
+            float price = marketItem.currentPrice;
             building.ConsumeItem(item);
             marketItem.OnItemSold(1);
             owner.cashMoneyData.EarnCash(price, rule.itemTypeId);
+            owner.traderData.GainReputation(price * Game.instance.codex.marketInfo.reputationPerDollar);
             rule.OnItemSold();
             itemsLoadedThisVisit++;
             onSellItem?.Invoke(rule.itemTypeId);

@@ -21,6 +21,7 @@ public class EngageMarketContractUserCommand : UserCommand {
             tradeTerminal = Game.instance.GetEntityByUId<Building>(buildingUId);
         }
         
+        if (tradeTerminal == null || tradeTerminal.isDestroyed || tradeTerminal.tradeTerminalData == null) return false;
        return tradeTerminal.tradeTerminalData.EngageMarketContract(marketContractUId, itemTypeId);
     }
 

@@ -121,7 +121,7 @@ public class MarketData : ISerialisable
         {
             itemTypeId = tradeDifficultyInfo.itemTypeIds[me.GetRandomRange(0, tradeDifficultyInfo.itemTypeIds.Count - 1, 0)];
             // check contracts doesn't already contain item to be traded
-            alreadyTraded = false;
+            alreadyTraded = !this.itemDict.ContainsKey(itemTypeId);
             for (int i = activeContracts.Count - 1; 0 <= i; i--)
             {
                 for (int j = activeContracts[i].runningCosts.Count - 1; 0 <= j; j--)
@@ -273,7 +273,7 @@ public class MarketData : ISerialisable
         }
 
         var player = Player.me;
-        int numToMake = -activeContracts.Count;
+        int numToMake = Game.instance.codex.marketInfo.activeContractAmountAgeDict[player.headquarters != null ? player.headquarters.age : Age.LEVEL_1] - activeContracts.Count;
         for (int i = numToMake; 0 < i; i--)
         {
             CreateContract();

@@ -42,6 +42,7 @@ public class UnengageMarketContractUserCommand : UserCommand
 		{
 			tradeTerminal = Game.instance.GetEntityByUId<Building>(buildingUId);
 		}
+		if (tradeTerminal == null || tradeTerminal.isDestroyed || tradeTerminal.tradeTerminalData == null) return false;
 		return tradeTerminal.tradeTerminalData.UnengageMarketContract(marketContractUId, itemTypeId);
 	}
 

@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class TradeTests
+{
+    /// <summary>A running game at full speed with a finished trade terminal near the headquarters.</summary>
+    static Building StartWithTerminal(out Game game)
+    {
+        game = CommandTests.StartGame();
+        FloorTileLayer site = CommandTests.SiteNearHome(game, BuildingID.Space_Port);
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Space_Port, Age.LEVEL_1, 0, false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true), Player.me);
+        Building terminal = Assert.Single(Player.me.buildings, b => b.typeId == BuildingID.Space_Port);
+        Assert.Equal(BuildingTradeTerminalData.ShipState.WAITING_FOR_SHIP, terminal.tradeTerminalData.shipState);
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        return terminal;
+    }
+
+    static void RunUntil(Func<bool> done, int maxFrames = 40000)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+            Host.Frame();
+        Assert.True(done(), string.Join("\n", TestProgram.log.TakeLast(10)));
+    }
+
+    /// <summary>J14: a selling rule's stored items go to the docked ship for the market price, earning reputation.</summary>
+    [Fact]
+    public void SellingRuleSellsStoredItemsForCash()
+    {
+        Building terminal = StartWithTerminal(out Game game);
+        Player me = Player.me;
+        for (int i = 0; i < 3; i++)
+            Assert.True(new DebugAddItemUserCommand(terminal, ItemID.STONE) { playerId = me.gameId }.Process());
+        Assert.Equal(3, terminal.incomingStorageData.GetAmountOfItem(ItemID.STONE));
+        float cash = me.cashMoneyData.GetAmount();
+        float price = game.marketData.itemDict[ItemID.STONE].currentPrice;
+
+        game.RecordUserCommand(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.ONE_OFF, ItemID.STONE, 3), me);
+        Assert.Single(terminal.tradeTerminalData.sellingRules);
+        RunUntil(() => terminal.tradeTerminalData.sellingRules.Count == 0);
+
+        Assert.Equal(0, terminal.incomingStorageData.GetAmountOfItem(ItemID.STONE));
+        Assert.Equal(cash + 3 * price, me.cashMoneyData.GetAmount(), 2);
+        Assert.Equal(3, me.cashMoneyData.GetSoldCount(ItemID.STONE));
+        // Each dollar earned at the market adds to the trader's reputation.
+        Assert.Equal(3 * price * game.codex.marketInfo.reputationPerDollar, me.traderData.reputationAmount, 3);
+    }
+
+    /// <summary>
+    /// J14: a purchase order's items come off the ship into the terminal, paid for with commission;
+    /// a landing finds the player without cash and brings nothing.
+    /// </summary>
+    [Fact]
+    public void PurchaseOrderBuysItemsThatArrive()
+    {
+        Building terminal = StartWithTerminal(out Game game);
+        Player me = Player.me;
+        Assert.Equal(0f, me.cashMoneyData.GetAmount());
+        float price = game.marketData.itemDict[ItemID.TOOLS].currentPrice * (1f + me.traderData.currentMarketCommissionPercent);
+
+        game.RecordUserCommand(new AddTradeTerminalPurchaseOrderUserCommand(terminal, BuildingTradeTerminalPurchaseOrder.Type.ONE_OFF, ItemID.TOOLS, 2), me);
+        RunUntil(() => terminal.tradeTerminalData.shipState == BuildingTradeTerminalData.ShipState.SHIP_DEPARTING);
+        Assert.Single(terminal.tradeTerminalData.purchaseOrders);
+        Assert.DoesNotContain(me.items, item => item.typeId == ItemID.TOOLS);
+
+        me.cashMoneyData.EarnCash(30, ItemID._NONE);
+        RunUntil(() => terminal.tradeTerminalData.purchaseOrders.Count == 0);
+        Assert.Equal(2, me.items.Count(item => item.typeId == ItemID.TOOLS));
+        Assert.Equal(2, terminal.outgoingStorageData.GetAmountOfItem(ItemID.TOOLS));
+        Assert.Equal(30 - 2 * price, me.cashMoneyData.GetAmount(), 2);
+    }
+
+    /// <summary>
+    /// J14: a contract of the market engaged at a terminal; its items delivered to the ship complete
+    /// it, and the trader's reputation and cash rise by its rewards.
+    /// </summary>
+    [Fact]
+    public void MarketContractEngagedAndCompletedRaisesReputation()
+    {
+        Building terminal = StartWithTerminal(out Game game);
+        Player me = Player.me;
+        Assert.Equal(2, game.marketData.activeContracts.Count);
+        MarketContract contract = game.marketData.activeContracts[0];
+        RunningCost cost = Assert.Single(contract.runningCosts);
+        ItemID itemTypeId = cost.cost.itemTypeId;
+        float cash = me.cashMoneyData.GetAmount();
+
+        game.RecordUserCommand(new EngageMarketContractUserCommand(terminal, contract.uid, itemTypeId), me);
+        Assert.True(terminal.tradeTerminalData.HasEngagedMarketContract(contract, itemTypeId));
+        RunUntil(() =>
+        {
+            if (cost.amountNeeded > terminal.incomingStorageData.GetAmountOfItem(itemTypeId) && terminal.incomingStorageData.HasRoom())
+                new DebugAddItemUserCommand(terminal, itemTypeId) { playerId = me.gameId }.Process();
+            return contract.status == MarketContract.Status.COMPLETE;
+        });
+
+        Assert.Contains(contract, game.marketData.finishedContracts);
+        Assert.Empty(terminal.tradeTerminalData.marketContractItemEngagements);
+        Assert.Equal(contract.reputationReward, me.traderData.reputationAmount);
+        Assert.Equal(cash + contract.cashMoneyReward, me.cashMoneyData.GetAmount(), 2);
+        // A new contract takes the completed one's place.
+        Assert.Equal(2, game.marketData.activeContracts.Count);
+
+        // Crossing the next level's threshold raises the trader's standing.
+        Assert.Equal(TraderReputation.LEVEL_1, me.traderData.traderReputation);
+        me.traderData.GainReputation(100);
+        Assert.Equal(TraderReputation.LEVEL_2, me.traderData.traderReputation);
+        Assert.Equal(1100, me.traderData.nextLevelTargetReputationAmount);
+
+        // The player clears the finished contract from the list; an active one stays.
+        var remove = new RemoveFinishedMarketContractUserCommand(contract.uid);
+        game.RecordUserCommand(remove, me);
+        Assert.DoesNotContain(contract, game.marketData.finishedContracts);
+        Assert.False(remove.Process());
+        Assert.False(new RemoveFinishedMarketContractUserCommand(game.marketData.activeContracts[0].uid).Process());
+    }
+
+    /// <summary>
+    /// J17: the player's trade commands add, change and remove selling rules, purchase orders and
+    /// contract engagements; aimed at a terminal that is gone, they return false.
+    /// </summary>
+    [Fact]
+    public void TradeCommandsChangeRulesOrdersAndEngagements()
+    {
+        Building terminal = StartWithTerminal(out Game game);
+        Player me = Player.me;
+        BuildingTradeTerminalData data = terminal.tradeTerminalData;
+        MarketContract contract = game.marketData.activeContracts[0];
+        ItemID contractItem = contract.runningCosts[0].cost.itemTypeId;
+
+        game.RecordUserCommand(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.RECURRING, ItemID.LOGS, 4), me);
+        game.RecordUserCommand(new ChangeTradeTerminalSellingRuleAmountUserCommand(terminal, ItemID.LOGS, 2), me);
+        Assert.Equal(6, Assert.Single(data.sellingRules).recurringTargetAmount);
+        // One rule per item.
+        Assert.False(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.ONE_OFF, ItemID.LOGS, 1).Process());
+
+        game.RecordUserCommand(new AddTradeTerminalPurchaseOrderUserCommand(terminal, BuildingTradeTerminalPurchaseOrder.Type.ONE_OFF, ItemID.TOOLS, 3), me);
+        game.RecordUserCommand(new ChangeTradeTerminalPurchaseOrderAmountUserCommand(terminal, ItemID.TOOLS, -5), me);
+        Assert.Equal(1, Assert.Single(data.purchaseOrders).currentAmount);
+
+        game.RecordUserCommand(new EngageMarketContractUserCommand(terminal, contract.uid, contractItem), me);
+        Assert.True(data.HasEngagedMarketContract(contract, contractItem));
+        // Only the contract's own items can be engaged.
+        Assert.False(new EngageMarketContractUserCommand(terminal, contract.uid, ItemID.GOLD).Process());
+        game.RecordUserCommand(new UnengageMarketContractUserCommand(terminal, contract.uid, contractItem), me);
+        Assert.Empty(data.marketContractItemEngagements);
+
+        game.RecordUserCommand(new RemoveTradeTerminalRuleUserCommand(terminal, ItemID.LOGS), me);
+        game.RecordUserCommand(new RemoveTradeTerminalPurchaseOrderUserCommand(terminal, ItemID.TOOLS), me);
+        Assert.Empty(data.sellingRules);
+        Assert.Empty(data.purchaseOrders);
+
+        game.RecordUserCommand(new DestroyBuildingUserCommand(terminal), me);
+        Assert.True(terminal.isDestroyed);
+        Assert.False(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.ONE_OFF, ItemID.STONE, 1).Process());
+        Assert.False(new ChangeTradeTerminalSellingRuleAmountUserCommand(terminal, ItemID.LOGS, 1).Process());
+        Assert.False(new RemoveTradeTerminalRuleUserCommand(terminal, ItemID.LOGS).Process());
+        Assert.False(new AddTradeTerminalPurchaseOrderUserCommand(terminal, BuildingTradeTerminalPurchaseOrder.Type.ONE_OFF, ItemID.TOOLS, 1).Process());
+        Assert.False(new ChangeTradeTerminalPurchaseOrderAmountUserCommand(terminal, ItemID.TOOLS, 1).Process());
+        Assert.False(new RemoveTradeTerminalPurchaseOrderUserCommand(terminal, ItemID.TOOLS).Process());
+        Assert.False(new EngageMarketContractUserCommand(terminal, contract.uid, contractItem).Process());
+        Assert.False(new UnengageMarketContractUserCommand(terminal, contract.uid, contractItem).Process());
+    }
+}
