@@ -193,4 +193,27 @@ public class DefinitionTests
         Assert.Equal(1.2f, engineering.vehicleSpeedIncreaseMultiplier);
         Assert.Equal(codex.techs.Count, readBack.techs.Count);
     }
+    [Fact]
+    public void TechRequirementsNameTheTechsTheDefinitionsMean()
+    {
+        Codex codex = StartGame().codex;
+
+        // A tech needs an earlier tech of its own tree (Seafaring's COMPASS and MAGNET have no definition).
+        foreach (TechInfo tech in codex.techs)
+            foreach (Requirement requirement in tech.requirements.FindAll(_r => _r.type == Requirement.Type.Tech_Researched))
+            {
+                TechID neededId = (TechID)requirement.targetId;
+                TechInfo needed = codex.GetTechInfo(neededId);
+                if (neededId == TechID.COMPASS || neededId == TechID.MAGNET)
+                    continue;
+                Assert.True(needed != null && needed.category == tech.category && needed.researchBuildingAges[0].age <= tech.researchBuildingAges[0].age, tech.typeId + " needs " + requirement.targetId);
+            }
+
+        // Buildings name techs by number: each is a named tech, or one of the road bridge techs.
+        foreach (BuildingInfo building in Buildings.Get())
+            foreach (BuildingConstructionDataInfo construction in building.ageComponentsDict.Values.SelectMany(_l => _l).OfType<BuildingConstructionDataInfo>())
+                foreach (Requirement requirement in construction.requirements.FindAll(_r => _r.type == Requirement.Type.Tech_Researched))
+                    Assert.True(Enum.IsDefined((TechID)requirement.targetId) || requirement.targetId is >= 130 and <= 132, building.typeId + " needs " + requirement.targetId);
+        Assert.Contains(BuildingID.Brickyard.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1).requirements, _r => _r.targetId == (int)TechID.BRICKWORK_1);
+    }
 }
