@@ -140,7 +140,7 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
     }
 
     /// <summary>
-    /// Seconds of one work step: the research time spread over the cost items.
+    /// Seconds of one work step: the research time, shortened by the owner's research speed techs, spread over the cost items.
     /// </summary>
     float GetStepTime()
     {
@@ -149,7 +149,7 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
             steps += runningCost.cost.quantity;
         if (steps == 0)
             steps = STEPS_WITHOUT_COSTS;
-        return (float)activeProject.totalTicks / BuildingTechResearchProject.TICKS_PER_SECOND / steps;
+        return (float)activeProject.totalTicks / BuildingTechResearchProject.TICKS_PER_SECOND / building.ownerData.owner.GetResearchSpeedMultiplier() / steps;
     }
 
     #region IBuildingEntityDataComponent
