@@ -50,15 +50,16 @@ public class BoatTests
         throw new InvalidOperationException("no coast site near home: " + result.type);
     }
 
-    static Building PlaceBoatyard(Game game)
+    static Building PlaceOnCoast(Game game, BuildingID typeId, bool withRoad = true)
     {
         foreach (int tech in new[] { 50, 65, 66 })
             game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);
-        FloorTileLayer site = CoastSiteNearHome(game, BuildingID.Boat_Yard, out FloorIntVector2 rotation);
-        var create = new CreateBuildingUserCommand(BuildingID.Boat_Yard, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
+        FloorTileLayer site = CoastSiteNearHome(game, typeId, out FloorIntVector2 rotation);
+        var create = new CreateBuildingUserCommand(typeId, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
         game.RecordUserCommand(create, Player.me);
         Assert.NotNull(create.createdBuilding);
-        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, site, false)), Player.me);
+        if (withRoad)
+            game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, site, false)), Player.me);
         return create.createdBuilding;
     }
 
@@ -67,7 +68,7 @@ public class BoatTests
     public void BoatyardBuildsABoat()
     {
         Game game = CommandTests.StartGame();
-        Building yard = PlaceBoatyard(game);
+        Building yard = PlaceOnCoast(game, BuildingID.Boat_Yard);
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
         game.RecordUserCommand(new StartBoatConstructionUserCommand(yard, 0, BoatID.Lugger, false), Player.me);
         BoatYardDock dock = yard.boatyardDocksData.docks[0];
@@ -91,6 +92,47 @@ public class BoatTests
     }
 
     /// <summary>
+    /// J12: a storehouse site reached by road only from the second harbour demands logs; the headquarters' logs go
+    /// by road to the first harbour, are loaded into a transport boat given both harbours as stops, unloaded at the
+    /// second harbour and carried on to the site.
+    /// </summary>
+    [Fact]
+    public void TransportBoatCarriesItemsBetweenPorts()
+    {
+        Game game = CommandTests.StartGame();
+        Player me = Player.me;
+        Building a = PlaceOnCoast(game, BuildingID.Harbour), b = PlaceOnCoast(game, BuildingID.Harbour, false);
+        var createSite = new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, TrainTests.SiteNear(game, b.flag.layer, BuildingID.Storehouse_Small), isCreateFlag: true);
+        game.RecordUserCommand(createSite, me);
+        Building site = createSite.createdBuilding;
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, b.flag.layer, site.flag.layer)), me);
+
+        game.RecordUserCommand(new CreateTestTransportBoatUserCommand(a), me);
+        var boat = Assert.IsType<TransportBoat>(Assert.Single(me.boats));
+        game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(boat.uid, true), me);
+        game.RecordUserCommand(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { a, b }), me);
+        Assert.Same(a, boat.dockedPort);
+
+        List<Item> logs = me.items.Where(item => item.destinationBuilding == site).ToList();
+        Assert.NotEmpty(logs);
+        var stores = new List<EntityStorageData>();
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        for (int i = 0; i < 8000 && !logs.All(item => item.isDestroyed); i++)
+        {
+            Host.Frame();
+            EntityStorageData at = logs[0].currentStorageLocation?.storageBlock?.entityStorage;
+            if (at != null && at != stores.LastOrDefault())
+                stores.Add(at);
+        }
+        // Parked in the first harbour's outgoing storage, loaded, and once unloaded at the second harbour taken on
+        // to its flag at once.
+        int loaded = stores.IndexOf(boat.storageData);
+        Assert.True(loaded > 0 && stores[loaded - 1] == a.transportOutgoingStorageData && stores[loaded + 1] == b.flag.storageData,
+            string.Join(" ", stores.Select(store => store.entity)));
+        Assert.All(logs, item => Assert.True(item.isDestroyed && item.destinationArrivalBuildingUId == site.uid));
+    }
+
+    /// <summary>
     /// J17 boat commands: a transport boat at the yard's berth is paused, sailed by hand to open water, its port calls
     /// cleared and the boat destroyed; aimed at the gone boat, the commands return false.
     /// </summary>
@@ -98,7 +140,7 @@ public class BoatTests
     public void BoatCommandsChangeTheBoatAndFailOnceItIsGone()
     {
         Game game = CommandTests.StartGame();
-        Building yard = PlaceBoatyard(game);
+        Building yard = PlaceOnCoast(game, BuildingID.Boat_Yard);
         game.RecordUserCommand(new CreateTestTransportBoatUserCommand(yard), Player.me);
         var boat = Assert.IsType<TransportBoat>(Assert.Single(Player.me.boats));
         Assert.Equal(Boat.State.IDLE, boat.state);
@@ -128,7 +170,10 @@ public class BoatTests
         Assert.Equal(Boat.State.IDLE, boat.state);
         Assert.Same(target, boat.boatLocomotorData.currentLayer);
 
-        boat.AddVehicleStop(yard);
+        game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(boat.uid, true), Player.me);
+        game.RecordUserCommand(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { yard }), Player.me);
+        Assert.False(boat.isModifyingVehicleStops);
+        Assert.Same(yard, Assert.Single(boat.vehicleStops).building);
         game.RecordUserCommand(new ClearPortCallsUserCommand(boat), Player.me);
         Assert.Empty(boat.vehicleStops);
 
@@ -139,6 +184,7 @@ public class BoatTests
         Assert.False(destroy.Process());
         Assert.False(new NavigateBoatUserCommand(boat, target).Process());
         Assert.False(new ClearPortCallsUserCommand(boat).Process());
+        Assert.False(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { yard }).Process());
         Assert.False(new ChangeTransportBoatControlStateUserCommand(boat, TransportBoat.ControlState.ACTIVE).Process());
         Assert.False(new AdvanceTransportBoatPortUserCommand(boat).Process());
     }

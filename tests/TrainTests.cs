@@ -78,7 +78,7 @@ public class TrainTests
     }
 
     /// <summary>A tile near the layer where the building may stand facing north, reachable by road from it.</summary>
-    static FloorTileLayer SiteNear(Game game, FloorTileLayer from, BuildingID typeId)
+    internal static FloorTileLayer SiteNear(Game game, FloorTileLayer from, BuildingID typeId)
     {
         var result = new ValidityResult();
         for (int r = 3; r < 12; r++)
@@ -113,8 +113,8 @@ public class TrainTests
         game.RecordUserCommand(createTrain, me);
         Train train = createTrain.createdTrain;
         Assert.True(train.IsDocked() && train.dockedStation == a);
-        train.AddVehicleStop(a);
-        train.AddVehicleStop(b);
+        game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
+        game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { a, b }), me);
 
         List<Item> logs = me.items.Where(item => item.destinationBuilding == site).ToList();
         Assert.Equal(3, logs.Count);
@@ -147,16 +147,22 @@ public class TrainTests
         Train train = createTrain.createdTrain;
         Assert.Contains(train, me.trains);
         Assert.Contains(train, a.trainStationData.dockedTrains);
-        VehicleStop stopA = train.AddVehicleStop(a);
-        train.AddVehicleStop(b);
+        game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
+        Assert.True(train.isModifyingVehicleStops);
+        game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { a, b }), me);
+        Assert.False(train.isModifyingVehicleStops);
+        VehicleStop stopA = train.vehicleStops[0];
+        Assert.Equal(new[] { a, b }, train.vehicleStops.Select(stop => stop.building));
 
         game.RecordUserCommand(new AddVehicleStopTransportRuleUserCommand(null, train, stopA, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL), me);
         Assert.False(stopA.DoesAcceptItemAtAll(ItemID.LOGS));
         Assert.False(train.trackConnections[0].DoesAcceptAtStart(ItemID.LOGS, default));
+        // Stops given again in another order: the kept station keeps its stop and rules.
+        game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { b, a }), me);
+        Assert.Same(stopA, train.vehicleStops[1]);
+        Assert.False(train.trackConnections.Single(connection => connection.startStation == a).DoesAcceptAtStart(ItemID.LOGS, default));
         game.RecordUserCommand(new RemoveVehicleStopTransportRuleUserCommand(null, train, stopA, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL), me);
         Assert.True(stopA.DoesAcceptItemAtAll(ItemID.LOGS));
-        game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
-        Assert.True(train.isModifyingVehicleStops);
 
         // One way towards the first station: the train can't set off for the second.
         game.RecordUserCommand(new ChangeTrackOneWaySignalUserCommand(laid[0], FloorIntVector2.SOUTH), me);
@@ -197,6 +203,7 @@ public class TrainTests
         Assert.False(new ClearTrainStopsUserCommand(train).Process());
         Assert.False(new ChangeTrainControlStateUserCommand(train, Train.ControlState.ACTIVE).Process());
         Assert.False(new ChangeVehicleStopsModificationStateUserCommand(train.uid, false).Process());
+        Assert.False(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { a }).Process());
         Assert.False(new AddVehicleStopTransportRuleUserCommand(null, train, stopA, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL).Process());
         Assert.False(new RemoveVehicleStopTransportRuleUserCommand(null, train, stopA, ItemID.LOGS, TransportRuleType.BLACKLIST_FULL).Process());
         Assert.False(new CreateTrainUserCommand(b, 0, TrainID.STANDARD).Process());

@@ -4,9 +4,10 @@ using System.Collections.Generic;
 /// A harbour's expedition part: a transport boat of a supported type is assigned as its colony
 /// ship, and the provisions for an expedition (the info's colony ship or beach-landing lists) are
 /// demanded into the harbour's expedition storage. Either can be cancelled; cancelling the ship
-/// also cancels the provisions. The ship is saved as a uid.
+/// also cancels the provisions. The ship is saved as a uid. The harbour's utility units load and
+/// unload its docked transport boats.
 /// </summary>
-public class BuildingPortData : EntityDataComponent
+public class BuildingPortData : EntityDataComponent, IBuildingEntityDataComponent
 {
     public TransportBoat expeditionShip;
     public bool isPreparingProvisions;
@@ -79,6 +80,77 @@ public class BuildingPortData : EntityDataComponent
         isPreparingProvisions = false;
         building.AddEvent(EntityEvent.Type.StateChange);
         return true;
+    }
+
+    /// <summary>
+    /// Takes the first job a docked boat offers: loading reserves room in the boat's block;
+    /// an unloaded item is delivered here, waits in the outgoing storage when it goes on by sea or
+    /// track, else in the incoming or temporary storage.
+    /// </summary>
+    public bool OnIdleUtilityUnit(Unit unit)
+    {
+        if (building.pierData == null)
+            return false;
+        foreach (Boat boat in building.pierData.dockedBoats)
+        {
+            PortWorkerAction action = boat.OnIdlePortUnit(building, unit);
+            if (action == null)
+                continue;
+            Item item = action.item;
+            if (action.type == PortWorkerAction.Type.LOAD)
+                action.storageBlock.entityStorage.AllocateItem(item);
+            else if (item.destinationStorageLocation != null && item.destinationStorageLocation.storageBlock.entityStorage.entity == building)
+                item.FinaliseDestinationDelivery();
+            else
+            {
+                TransportConnection.Type onBy = item.nextAfterTransportConnection != null ? item.nextAfterTransportConnection.type : TransportConnection.Type.ROAD;
+                BuildingStorageData through = (onBy == TransportConnection.Type.SEA || onBy == TransportConnection.Type.TRACK ? building.transportOutgoingStorageData : null)
+                    ?? building.transportIncomingStorageData ?? building.temporaryStorageData;
+                if (through == null || !through.HasRoom())
+                    continue;
+                through.AllocateItem(item);
+            }
+            unit.FetchItem(item);
+            return true;
+        }
+        return false;
+    }
+
+    public bool OnIdleWorkerUnit(Unit unit)
+    {
+        return false;
+    }
+
+    public void OnConstructionComplete()
+    {
+    }
+
+    public void OnDestructionStart()
+    {
+    }
+
+    public void OnDestructionComplete()
+    {
+    }
+
+    public void OnCaptured()
+    {
+    }
+
+    public void OnCancelConstruction()
+    {
+    }
+
+    public void OnWorkerUnitReachWork(Unit unit)
+    {
+    }
+
+    public void OnCompleteWorkerProcessing(Unit unit)
+    {
+    }
+
+    public void CustomUpdate()
+    {
     }
 
     public override void OnPostDeserialise(Entity entity)

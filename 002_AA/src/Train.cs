@@ -217,17 +217,33 @@ public class Train : Entity
     #region VEHICLE STOPS
 
     /// <summary>
-    /// Adds a station to the end of the round.
+    /// Makes the stations the round, in order, and ends modifying. A station kept from the old round
+    /// keeps its stop (uid and rules); an idle train sets off.
     /// </summary>
-    public VehicleStop AddVehicleStop(Building station)
+    public void SetVehicleStops(List<Building> stations)
     {
-        VehicleStop vehicleStop = new VehicleStop();
-        vehicleStop.OnCreation(nextVehicleStopUId++, station);
-        vehicleStops.Add(vehicleStop);
-        if (currentVehicleStopIndex < 0 && station == dockedStation)
-            currentVehicleStopIndex = vehicleStops.Count - 1;
+        VehicleStop current = currentVehicleStop;
+        List<VehicleStop> old = new List<VehicleStop>(vehicleStops);
+        vehicleStops.Clear();
+        foreach (Building station in stations)
+        {
+            VehicleStop vehicleStop = old.Find(stop => stop.building == station);
+            if (vehicleStop != null)
+                old.Remove(vehicleStop);
+            else
+            {
+                vehicleStop = new VehicleStop();
+                vehicleStop.OnCreation(nextVehicleStopUId++, station);
+            }
+            vehicleStops.Add(vehicleStop);
+        }
+        currentVehicleStopIndex = vehicleStops.IndexOf(current);
+        if (currentVehicleStopIndex < 0)
+            currentVehicleStopIndex = vehicleStops.FindIndex(stop => stop.building == (targetStation ?? dockedStation));
+        isModifyingVehicleStops = false;
         RebuildTrackConnections();
-        return vehicleStop;
+        if (state == State.IDLE && controlState == ControlState.ACTIVE)
+            TryAdvanceToNextVehicleStop();
     }
 
     public VehicleStop FindVehicleStopByUId(int vehicleStopUId)

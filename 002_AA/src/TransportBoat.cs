@@ -133,17 +133,33 @@ public class TransportBoat : Boat
     #region VEHICLE STOPS
 
     /// <summary>
-    /// Adds a port to the end of the round.
+    /// Makes the ports the round, in order, and ends modifying. A port kept from the old round keeps
+    /// its stop (uid and rules); an idle boat sailing automatically sets off.
     /// </summary>
-    public VehicleStop AddVehicleStop(Building port)
+    public void SetVehicleStops(List<Building> ports)
     {
-        VehicleStop vehicleStop = new VehicleStop();
-        vehicleStop.OnCreation(nextVehicleStopUId++, port);
-        vehicleStops.Add(vehicleStop);
-        if (currentVehicleStopIndex < 0 && port == dockedPort)
-            currentVehicleStopIndex = vehicleStops.Count - 1;
+        VehicleStop current = currentVehicleStop;
+        List<VehicleStop> old = new List<VehicleStop>(vehicleStops);
+        vehicleStops.Clear();
+        foreach (Building port in ports)
+        {
+            VehicleStop vehicleStop = old.Find(stop => stop.building == port);
+            if (vehicleStop != null)
+                old.Remove(vehicleStop);
+            else
+            {
+                vehicleStop = new VehicleStop();
+                vehicleStop.OnCreation(nextVehicleStopUId++, port);
+            }
+            vehicleStops.Add(vehicleStop);
+        }
+        currentVehicleStopIndex = vehicleStops.IndexOf(current);
+        if (currentVehicleStopIndex < 0)
+            currentVehicleStopIndex = vehicleStops.FindIndex(stop => stop.building == (targetPort ?? dockedPort));
+        isModifyingVehicleStops = false;
         RebuildSeaConnections();
-        return vehicleStop;
+        if (state == State.IDLE && dockedPort == null && controlState == ControlState.ACTIVE && navigationType == NavigationType.AUTOMATIC && !isColonyShip)
+            TryAdvanceToNextVehicleStop(null);
     }
 
     public VehicleStop FindVehicleStopByUId(int vehicleStopUId)
