@@ -216,4 +216,23 @@ public class DefinitionTests
                     Assert.True(Enum.IsDefined((TechID)requirement.targetId) || requirement.targetId is >= 130 and <= 132, building.typeId + " needs " + requirement.targetId);
         Assert.Contains(BuildingID.Brickyard.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1).requirements, _r => _r.targetId == (int)TechID.BRICKWORK_1);
     }
+
+    [Fact]
+    public void NumberedIdsMeanWhatTheirTutorialStepsFieldsAndCollectorsSay()
+    {
+        StartGame();
+        Requirement Step(TutorialCreator tutorial, TutorialDialogueID step) => tutorial.Create().segments.Single(_s => _s.dialogueId == step).objectives[0].requirements[0];
+        Assert.Equal(BuildingID.Sheep_Farm, (BuildingID)Step(new Tutorial2(), TutorialDialogueID.T2_BuildSheepFarm).targetId);
+        Assert.Equal(BuildingID.Residence, (BuildingID)Step(new Tutorial5(), TutorialDialogueID.T5_Build_Residence).targetId);
+
+        // Plantable fields grow on fertile land.
+        Requirement terrain = StructureID.Wheat_Field.ToInfo().baseOffsets[0].requirements.Find(_r => _r.type == Requirement.Type.IsTerrainCategory);
+        Assert.Equal(TerrainCategory.Fertile, (TerrainCategory)terrain.matchIdHash.Single());
+
+        // A collector that puts its load down carries nothing.
+        var collector = new ResourceCollectorUnit();
+        collector.ToggleCarryRawMaterial(NaturalResourceID.STONE, true);
+        collector.ToggleCarryRawMaterial(NaturalResourceID.STONE, false);
+        Assert.False(collector.IsCarryingRawMaterial());
+    }
 }

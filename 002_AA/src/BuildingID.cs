@@ -1,6 +1,7 @@
 /// <summary>
 /// Building types. None is the default; NONE is the same value. Any is the wildcard used where no
-/// particular building applies.
+/// particular building applies. Sheep_Farm (21) and Residence (41) are fixed by the tutorial steps
+/// that name them by number; the rest keep their order in the free numbers.
 /// </summary>
 public enum BuildingID
 {
@@ -25,6 +26,7 @@ public enum BuildingID
 	Blacksmith,
 	Fishing_Hut,
 	Fishing_Station,
+	Sheep_Farm = 21,
 	Fletcher,
 	Floating_Watchtower,
 	Flour_Mill,
@@ -44,14 +46,13 @@ public enum BuildingID
 	Orchard,
 	Paper_Mill,
 	Printing_Press,
-	Residence,
+	Residence = 41,
 	Surface_Mine,
 	Rice_Paddy,
 	RoadBridge_ConstructionDepot,
 	Road_Layer,
 	Sawmill,
 	Shaft_Mine,
-	Sheep_Farm,
 	Space_Port,
 	Small_Train_Station,
 	Steel_Mill,

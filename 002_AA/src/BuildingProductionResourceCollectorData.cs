@@ -54,7 +54,7 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
 
     public override bool OnIdleUnit(Unit unit)
     {
-        if (unit is ResourceCollectorUnit collector && collector.GetCarryingNaturalResourceTypeId() != NaturalResourceID._NONE && (byte)collector.GetCarryingNaturalResourceTypeId() != 255)
+        if (unit is ResourceCollectorUnit collector && collector.GetCarryingNaturalResourceTypeId() != NaturalResourceID._NONE)
         {
             NaturalResourceID carried = collector.GetCarryingNaturalResourceTypeId();
             collector.ToggleCarryRawMaterial(NaturalResourceID._NONE, false);

@@ -1,10 +1,10 @@
 /// <summary>
-/// Mineable natural resource types, in the order NaturalResources.cs registers them. _NONE is the
-/// default; _HIDDEN marks deposits not yet revealed.
+/// Mineable natural resource types, in the order NaturalResources.cs registers them. _NONE is 255,
+/// the value ResourceCollectorUnit sets when nothing is carried; _HIDDEN marks deposits not yet
+/// revealed.
 /// </summary>
 public enum NaturalResourceID
 {
-	_NONE,
 	STONE,
 	IRON_ORE,
 	COAL,
@@ -12,5 +12,6 @@ public enum NaturalResourceID
 	GOLD,
 	CLAY,
 	SALT,
-	_HIDDEN
+	_HIDDEN,
+	_NONE = 255
 }
