@@ -357,11 +357,15 @@ public class Building : Entity
 
     public virtual void StartDeconstruction()
     {
+        if (!CanDeconstruct())
+            return;
         SetState(State.UNDER_DECONSTRUCTION);
         productionData?.StartDeconstruction();
         foreach (IBuildingEntityDataComponent comp in GetBuildingComponents())
             comp.OnDestructionStart();
         AddEvent(EntityEvent.Type.BuildingStartDestruction1);
+        BuildingConstructionDataInfo info = GetCompInfo<BuildingConstructionDataInfo>(EntityDataComponent.TypeID.Building_Construction);
+        timestampData.MarkNextTimestamp(TimestampAction.BUILDING_DECONSTRUCTION_COMPLETE, info != null ? info.time : 0f);
     }
 
     /// <summary>
@@ -476,7 +480,10 @@ public class Building : Entity
     public bool CanUpgrade()
     {
         BuildingInfo info = GetInfo();
-        return state == State.ACTIVE && !isUpgrading && info != null && info.HasAge(age.ToNextAge());
+        if (state != State.ACTIVE || isUpgrading || info == null || !info.HasAge(age.ToNextAge()))
+            return false;
+        BuildingConstructionDataInfo nextInfo = info.GetAgeCompInfo<BuildingConstructionDataInfo>(age.ToNextAge(), EntityDataComponent.TypeID.Building_Construction);
+        return nextInfo == null || Requirement.CheckRequirements(ownerData.owner, nextInfo.requirements);
     }
 
     public bool IsUpgrading()
@@ -491,6 +498,8 @@ public class Building : Entity
         isUpgrading = true;
         isUpgradePaused = false;
         AddEvent(EntityEvent.Type.BuildingUpgradeInitiated);
+        BuildingConstructionDataInfo nextInfo = GetInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(age.ToNextAge(), EntityDataComponent.TypeID.Building_Construction);
+        constructionData?.StartUpgrade(nextInfo != null ? nextInfo.costs : new List<Cost>());
     }
 
     public void PauseUpgrade()
@@ -502,12 +511,14 @@ public class Building : Entity
     public void ResumeUpgrade()
     {
         isUpgradePaused = false;
+        CheckForIdleWorkerUnits();
     }
 
     public void CancelUpgrade()
     {
         if (!isUpgrading)
             return;
+        constructionData?.CancelUpgrade();
         isUpgrading = false;
         isUpgradePaused = false;
         AddEvent(EntityEvent.Type.BuildingUpgradeCancelled);
@@ -642,6 +653,12 @@ public class Building : Entity
         if (action == (int)TimestampAction.BUILDING_UNIT_PRINT_COMPLETE && botCreationData != null)
         {
             botCreationData.OnPrintingComplete();
+            return true;
+        }
+        // Deconstruction takes the age's build time; then the building is removed.
+        if (action == (int)TimestampAction.BUILDING_DECONSTRUCTION_COMPLETE && IsDeconstructing())
+        {
+            Game.instance.DestroyBuilding(this);
             return true;
         }
         return false;

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// A building site's part: the costs (from its BuildingConstructionDataInfo) are demanded from the
 /// owner and carried to the site's flag; builders assigned to the site take them in to its
 /// construction storage and build them in one timed step per item, using each item up. When every cost is built the
-/// building completes. Pausing stops new demands and new building steps.
+/// building completes. Pausing stops new demands and new building steps. An upgrade is built the
+/// same way from the next age's costs, demanded for the upgrade.
 /// </summary>
 public class BuildingConstructionData : EntityDataComponent, IBuildingEntityDataComponent
 {
@@ -47,7 +48,7 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
                 if (!runningCost.IsComplete())
                     missing.Add(new Cost { type = runningCost.cost.type, itemTypeId = runningCost.cost.itemTypeId, quantity = runningCost.amountNeeded });
             }
-            Cost.DemandCosts(building, missing, ItemDemandBase.SourceType.Construction);
+            Cost.DemandCosts(building, missing, building.isUpgrading ? ItemDemandBase.SourceType.Upgrade : ItemDemandBase.SourceType.Construction);
         }
         if (!hasDemandedBuilder && !HasBuilder())
         {
@@ -55,6 +56,39 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
             building.ownerData.owner.DemandUnit(UnitID.BUILDER, building, 0);
         }
         building.CheckForIdleWorkerUnits();
+    }
+
+    /// <summary>
+    /// Under construction, or upgrading and not paused.
+    /// </summary>
+    bool IsBuilding()
+    {
+        return building.IsUnderConstruction() || (building.isUpgrading && !building.isUpgradePaused);
+    }
+
+    /// <summary>
+    /// The upgrade starts: the next age's costs are demanded and a builder called.
+    /// </summary>
+    public void StartUpgrade(List<Cost> costs)
+    {
+        runningCosts = Cost.CreateRunningCosts(costs);
+        hasPlacedDemands = hasDemandedBuilder = false;
+        StartConstruction();
+    }
+
+    /// <summary>
+    /// The upgrade is called off: its demands are withdrawn and its builders leave; items already
+    /// sent for it still arrive and serve a later upgrade.
+    /// </summary>
+    public void CancelUpgrade()
+    {
+        foreach (RunningCost runningCost in runningCosts)
+        {
+            if (building.itemTypeDemandDict.TryGetValue(runningCost.cost.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Upgrade, out ItemDemand demand))
+                demand.Complete();
+        }
+        runningCosts.Clear();
+        OnConstructionComplete();
     }
 
     bool HasBuilder()
@@ -148,7 +182,7 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
 
     public bool OnIdleWorkerUnit(Unit unit)
     {
-        if (!building.IsUnderConstruction() || building.isConstructionPaused || unit.typeId != UnitID.BUILDER)
+        if (!IsBuilding() || building.isConstructionPaused || unit.typeId != UnitID.BUILDER)
             return false;
         if (IsComplete() || FindBuildableItem() != null)
         {
@@ -161,7 +195,7 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
 
     public void OnWorkerUnitReachWork(Unit unit)
     {
-        if (!building.IsUnderConstruction() || unit.typeId != UnitID.BUILDER)
+        if (!IsBuilding() || unit.typeId != UnitID.BUILDER)
             return;
         if (IsComplete() || FindBuildableItem() != null)
             unit.StartConstructionProcessing(GetStepTime());
@@ -171,7 +205,7 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
 
     public void OnCompleteWorkerProcessing(Unit unit)
     {
-        if (!building.IsUnderConstruction())
+        if (!IsBuilding())
             return;
         Item item = FindBuildableItem();
         if (item != null)
@@ -187,7 +221,12 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
             building.ConsumeItem(item);
         }
         building.AddEvent(EntityEvent.Type.StateChange);
-        if (IsComplete())
+        if (IsComplete() && building.isUpgrading)
+        {
+            OnConstructionComplete();
+            building.CompleteUpgrade();
+        }
+        else if (IsComplete())
             building.OnConstructionComplete();
         else
             unit.ReturnToIdle(Unit.State.WORKER_FROM_PROCESSING);

@@ -19,6 +19,7 @@ public class ChangeResidenceAutoUpgradeUserCommand : UserCommand {
 
 	public override bool Process() {
 		Building residence = Game.instance.GetEntityByUId<Building>(buildingUId);
+		if (residence == null) { return false; }
 		residence.StartUpgrade();
 		return true;
 	}

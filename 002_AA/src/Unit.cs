@@ -406,7 +406,8 @@ public class Unit : Entity
         // A station's utility units also load and unload its docked trains.
         if (workerBuilding != null && typeId == UnitID.UTILITY && workerBuilding.trainStationData != null && !workerBuilding.IsUnderConstruction() && workerBuilding.trainStationData.OnIdleUtilityUnit(this))
             return;
-        if (workerBuilding != null && workerBuilding.IsUnderConstruction())
+        // A builder at a standing building works on its upgrade.
+        if (workerBuilding != null && (workerBuilding.IsUnderConstruction() || typeId == UnitID.BUILDER))
         {
             if (workerBuilding.constructionData != null && workerBuilding.constructionData.OnIdleWorkerUnit(this))
                 return;
@@ -499,7 +500,7 @@ public class Unit : Entity
             case State.WORKER_TO_PROCESSING:
                 if (workerBuilding != null)
                     workerBuilding.hasWorkerUnitArrived = true;
-                if (workerBuilding != null && workerBuilding.IsUnderConstruction())
+                if (workerBuilding != null && (workerBuilding.IsUnderConstruction() || typeId == UnitID.BUILDER))
                 {
                     if (workerBuilding.constructionData != null)
                         workerBuilding.constructionData.OnWorkerUnitReachWork(this);
