@@ -50,7 +50,7 @@ public class BoatTests
         throw new InvalidOperationException("no coast site near home: " + result.type);
     }
 
-    static Building PlaceOnCoast(Game game, BuildingID typeId, bool withRoad = true)
+    internal static Building PlaceOnCoast(Game game, BuildingID typeId, bool withRoad = true)
     {
         foreach (int tech in new[] { 50, 65, 66 })
             game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);

@@ -16,7 +16,11 @@ public class ClearStructuresUserCommand : UserCommand {
 	}
 
 	public override bool Process() {
-		Game.instance.GetEntityByUId<Building>(buildingUId).structuresData.ClearAllStructures();
+		Building building = Game.instance.GetEntityByUId<Building>(buildingUId);
+		if (building?.structuresData == null) {
+			return false;
+		}
+		building.structuresData.ClearAllStructures();
 		return true;
 	}
 

@@ -1,7 +1,7 @@
 /// <summary>
-/// A field whose plantables are trees; the pointer shows a field tooltip over it as over any
-/// plantable field.
+/// A field whose trees grow on their own (an orchard's); the pointer shows a field tooltip over it
+/// as over a plantable field.
 /// </summary>
-public class TreeField : PlantableField
+public class TreeField : Structure
 {
 }
