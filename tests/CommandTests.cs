@@ -159,7 +159,7 @@ public class CommandTests
         ResourceSingleton<SaveGameManager>.Instance.WriteSaveGame("command replay", false);
         SaveGameFile file = ResourceSingleton<SaveGameManager>.Instance.GetMostRecentSaveGameFile();
 
-        CoreManager.instance.ReplayGame(file);
+        CoreManager.instance.QuitGameAndReplay(file);
         for (int i = 0; i < 600 && (Game.instance == game || Game.instance.playbackMode != Game.PlaybackMode.LIVE || !Game.instance.isRunning); i++)
             Host.Frame();
 
