@@ -8,14 +8,11 @@ using Xunit;
 public class BoatTests
 {
     /// <summary>
-    /// A coastal site near the headquarters, reachable by road, where the building may stand. The map generator
-    /// gives every sea tile sand, while the water rows of these footprints ask for other terrain ids, so the
-    /// site's sea tiles are painted to what their rows ask for (as the map editor's terrain brush does).
+    /// A coastal site near the headquarters, reachable by road, where the building may stand.
     /// </summary>
     static FloorTileLayer CoastSiteNearHome(Game game, BuildingID typeId, out FloorIntVector2 rotation)
     {
         FloorIntVector2 home = Player.me.headquarters.flag.layer.coord;
-        BuildingInfo info = game.codex.GetBuildingInfo(typeId);
         var result = new ValidityResult();
         for (int r = 3; r < 40; r++)
             for (int dx = -r; dx <= r; dx++)
@@ -27,25 +24,12 @@ public class BoatTests
                         FloorTileLayer layer = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, dy));
                         if (layer == null || layer.IsBelowWater())
                             continue;
-                        var painted = new List<(FloorTileLayer layer, TerrainId was)>();
-                        foreach (BuildingBaseOffset offset in info.baseOffsets)
-                        {
-                            FloorTileLayer tile = game.floorData.GetLandLayer(layer.coord - rot + FloorIntVector2.Rotate(offset.coord, rot));
-                            Requirement terrain = offset.requirements.Find(q => q.type == Requirement.Type.Terrain_Type && q.targetId != 0);
-                            if (tile != null && terrain != null && tile.IsBelowWater())
-                            {
-                                painted.Add((tile, tile.terrainType1));
-                                tile.terrainType1 = (TerrainId)terrain.targetId;
-                            }
-                        }
                         if (game.IsValidBuildingPosition(Player.me, layer, typeId, Age.LEVEL_1, rot, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result)
                             && GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, layer, false) != null)
                         {
                             rotation = rot;
                             return layer;
                         }
-                        foreach (var (tile, was) in painted)
-                            tile.terrainType1 = was;
                     }
         throw new InvalidOperationException("no coast site near home: " + result.type);
     }
@@ -61,6 +45,23 @@ public class BoatTests
         if (withRoad)
             game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, site, false)), Player.me);
         return create.createdBuilding;
+    }
+
+    /// <summary>
+    /// A coast building stands with the row by its entrance on sea-floor Water (the terrain of its rows out over the
+    /// sea is not verified) and its berth in the sea. Inland, the row is refused.
+    /// </summary>
+    [Fact]
+    public void CoastBuildingsNeedWaterByTheEntrance()
+    {
+        Game game = CommandTests.StartGame();
+        FloorTileLayer harbour = CoastSiteNearHome(game, BuildingID.Harbour, out FloorIntVector2 rotation);
+        Assert.Equal(TerrainId.Water, game.floorData.GetLandLayer(harbour.coord - rotation).terrainType1);
+        Assert.True(game.floorData.GetLandLayer(harbour.coord - rotation + FloorIntVector2.Rotate(new FloorIntVector2(0, 4), rotation)).IsBelowWater());
+        var result = new ValidityResult();
+        Assert.False(game.IsValidBuildingPosition(Player.me, CommandTests.FreeLayerNearHome(game), BuildingID.Harbour, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0,
+            TerritoryOwnershipRequirementType.PlayerOwned, true, ref result));
+        Assert.Equal(ValidityResultType.InvalidTerrain, result.type);
     }
 
     /// <summary>J12: a boatyard's dock lays down a lugger, its builder works the delivered planks and iron into it, and the boat is launched.</summary>
@@ -187,5 +188,55 @@ public class BoatTests
         Assert.False(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { yard }).Process());
         Assert.False(new ChangeTransportBoatControlStateUserCommand(boat, TransportBoat.ControlState.ACTIVE).Process());
         Assert.False(new AdvanceTransportBoatPortUserCommand(boat).Process());
+    }
+
+    /// <summary>
+    /// J12: a fishing station placed finished launches its fishing boat with its captain aboard; the boat sails
+    /// to a deep-sea fish spot, fishes it and brings the catch home, where it is unloaded as items. Nothing in
+    /// the code depletes a spot (the map overview counts them as infinite): it stays, free for the next boat.
+    /// </summary>
+    [Fact]
+    public void FishingBoatFishesAndLandsItsCatch()
+    {
+        Game game = CommandTests.StartGame();
+        // The station is not offered in the base definitions (isAvailable false); a codex may offer it.
+        BuildingInfo info = game.codex.GetBuildingInfo(BuildingID.Fishing_Station);
+        info.isAvailable = true;
+        try
+        {
+            foreach (int tech in new[] { 50, 65 })
+                game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);
+            FloorTileLayer site = CoastSiteNearHome(game, BuildingID.Fishing_Station, out FloorIntVector2 rotation);
+            var create = new CreateBuildingUserCommand(BuildingID.Fishing_Station, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
+            game.RecordUserCommand(create, Player.me);
+            Building station = create.createdBuilding;
+            var production = Assert.IsType<BuildingProductionFishingBoatData>(station.productionData);
+            FishingBoat boat = production.boat;
+            Assert.Same(boat, Assert.Single(Player.me.boats));
+            var captain = Assert.IsType<FishingBoatCaptainUnit>(Assert.Single(boat.workerUnits));
+            Assert.Contains(captain, station.workerUnits);
+            WaterContent spot = production.targetWaterContent;
+            Assert.NotNull(spot);
+            Assert.Equal(FishingBoat.TargetMode.WaterContent_PreQueue, boat.targetMode);
+
+            CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+            bool fished = false;
+            for (int i = 0; i < 60000 && production.producedItemCounts.Count == 0; i++)
+            {
+                fished |= boat.IsFishing() && spot.fishProviderData.activeBoat == boat && !station.pierData.dockedBoats.Contains(boat);
+                Host.Frame();
+            }
+            Assert.True(fished);
+            ItemStack caught = spot.fishProviderData.GetInfo().resourcesGenerated[0];
+            Assert.Equal(caught.quantity, production.producedItemCounts[caught.itemTypeId]);
+            Assert.Equal(caught.quantity, station.productionStorageData.GetStoredAmountOfItem(caught.itemTypeId));
+            Assert.Empty(boat.GetCatchResourceStacks());
+            Assert.False(spot.isDestroyed);
+            Assert.Null(spot.fishProviderData.activeBoat);
+        }
+        finally
+        {
+            info.isAvailable = false;
+        }
     }
 }

@@ -644,7 +644,8 @@ public class Building : Entity
     }
 
     /// <summary>
-    /// A due timestamp of the building: the unit being printed is finished.
+    /// A due timestamp of the building: the unit being printed is finished, deconstruction ends, or a fishing boat's
+    /// catch is unloaded.
     /// </summary>
     public override bool ProcessAction(int action)
     {
@@ -659,6 +660,11 @@ public class Building : Entity
         if (action == (int)TimestampAction.BUILDING_DECONSTRUCTION_COMPLETE && IsDeconstructing())
         {
             Game.instance.DestroyBuilding(this);
+            return true;
+        }
+        if (action == (int)TimestampAction.FISHING_STATION_UNLOAD && productionData is BuildingProductionFishingBoatData fishingBoatData)
+        {
+            fishingBoatData.ProcessUnloadComplete();
             return true;
         }
         return false;

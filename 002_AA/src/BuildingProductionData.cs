@@ -552,13 +552,13 @@ public class BuildingProductionData : EntityDataComponent
     }
 
     /// <summary>
-    /// A building placed finished starts production at once.
+    /// A building placed finished completes at once (as trade terminals do): production starts.
     /// </summary>
     public override void OnPostCreation()
     {
         base.OnPostCreation();
         if (building.state == Building.State.ACTIVE)
-            StartProduction();
+            OnConstructionComplete();
     }
 
     public virtual void StartDeconstruction()

@@ -17,8 +17,6 @@ public class FishingBoat : Boat
         Harbour = 4,
     }
 
-    public const int TICKS_PER_SECOND = 60;
-
     public TargetMode targetMode { get; private set; }
     public WaterContent targetWaterContent { get; private set; }
     public Building parentBuilding { get; private set; }
@@ -31,9 +29,18 @@ public class FishingBoat : Boat
     int ppTargetWaterContentUId = -1;
     int ppParentBuildingUId = -1;
 
-    public new FishingBoatInfo GetInfo()
+    public new DeepSeaFishingBoatInfo GetInfo()
     {
-        return GetInfo<FishingBoatInfo>();
+        return GetInfo<DeepSeaFishingBoatInfo>();
+    }
+
+    /// <summary>
+    /// A fishing boat is made with its captain aboard; its pier takes him on as its worker.
+    /// </summary>
+    public override void OnCreation(Player owner, FloorTileLayer layer, FloorIntVector2 direction, State initialState = State.UNDER_CONSTRUCTION)
+    {
+        base.OnCreation(owner, layer, direction, initialState);
+        AddWorkerUnit(Game.instance.CreateUnit(UnitID.FISHING_BOAT_CAPTAIN, layer, owner, null));
     }
 
     public void SetParentBuilding(Building building)
@@ -171,14 +178,14 @@ public class FishingBoat : Boat
     void StartFishing(WaterContentFishProviderData provider)
     {
         isFishing = true;
-        FishingBoatInfo info = GetInfo();
-        int ticks = provider.GetInfo().processTicks > 0 ? provider.GetInfo().processTicks : UnityEngine.Mathf.CeilToInt((info != null ? info.fishTime : 10f) * TICKS_PER_SECOND);
+        WaterContentFishProviderDataInfo spot = provider.GetInfo();
+        int ticks = spot.processTicks > 0 ? spot.processTicks : UnityEngine.Mathf.CeilToInt(spot.processTime * CoreManager.ticksPerSecond);
         fishingCompleteTick = Game.instance.gameTick + ticks;
         AddEvent(EntityEvent.Type.FishingBoatProcessChange, 1);
     }
 
     /// <summary>
-    /// The catch: the spot's resources, scaled by the boat's catch factor.
+    /// The catch: the spot's resources, as many as the boat can bring back.
     /// </summary>
     void CompleteFishing()
     {
@@ -186,10 +193,10 @@ public class FishingBoat : Boat
         WaterContentFishProviderData provider = targetWaterContent != null ? targetWaterContent.fishProviderData : null;
         if (provider != null)
         {
-            FishingBoatInfo info = GetInfo();
-            float factor = info != null && info.fishCatch > 0f ? info.fishCatch : 1f;
+            DeepSeaFishingBoatInfo info = GetInfo();
+            int capacity = info != null && info.fishCapacity > 0 ? info.fishCapacity : int.MaxValue;
             foreach (ItemStack stack in provider.GetInfo().resourcesGenerated)
-                catchResources.Add(new ItemStack { itemTypeId = stack.itemTypeId, quantity = System.Math.Max(1, UnityEngine.Mathf.RoundToInt(stack.quantity * factor)) });
+                catchResources.Add(new ItemStack { itemTypeId = stack.itemTypeId, quantity = System.Math.Min(stack.quantity, capacity) });
             provider.OnBoatUndock(this);
         }
         AddEvent(EntityEvent.Type.FishingBoatProcessChange, 0);

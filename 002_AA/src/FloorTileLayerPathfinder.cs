@@ -226,8 +226,9 @@ public static class FloorTileLayerPathfinder
 	}
 
 	/// <summary>
-	/// Nearest water content player can see that a boat of boatHeight can reach within maxCost;
-	/// sets waterContent and the route to it, or leaves the route empty.
+	/// Nearest deep-sea water content player can see (any, without fog of war) that a boat of
+	/// boatHeight can reach within maxCost; sets waterContent and the route to it, or leaves the
+	/// route empty.
 	/// </summary>
 	public static void CalculateNearestWaterContent(Player player, FloorTileLayer from, int maxCost, int boatHeight, ref WaterContent waterContent, ref List<FloorTileLayer> route)
 	{
@@ -238,7 +239,8 @@ public static class FloorTileLayerPathfinder
 				for (int i = 0; i < l.environmentOccupiers.Count; i++)
 				{
 					WaterContent content = l.environmentOccupiers[i] as WaterContent;
-					if (content != null && l.parentTile.GetFogOfWar(player) > FloorTile.FogOfWar.UNEXPLORED)
+					if (content != null && (!Game.instance.settings.isFogOfWar || l.parentTile.GetFogOfWar(player) > FloorTile.FogOfWar.UNEXPLORED)
+						&& TerrainGen.GetLocationType(content.GetInfo<WaterContentInfo>()) == WaterContentFishProviderDataInfo.LocationType.Deep)
 					{
 						found = content;
 						return true;

@@ -1206,8 +1206,16 @@ public class Game : MonoBehaviour
                     return false;
                 }
             }
-            // A berth tile (heightOccupation 0) stands nothing on the water, so it may be sea.
-            if (tileLayer.IsBelowWater() && offset.layerTypeToCreate == FloorTileLayer.Type._NONE && offset.heightOccupation != 0)
+            // A berth tile (heightOccupation 0, where boats dock) stands nothing and must be sea; a tile asking for fish
+            // may be; any other tile creating no layer must be dry.
+            bool isBerth = offset.layerTypeToCreate == FloorTileLayer.Type._NONE && offset.heightOccupation == 0;
+            if (isBerth && !tileLayer.IsBelowWater())
+            {
+                SetResult(ref result, ValidityResultType.InvalidTerrain, coord);
+                return false;
+            }
+            if (tileLayer.IsBelowWater() && offset.layerTypeToCreate == FloorTileLayer.Type._NONE && !isBerth
+                && !offset.requirements.Exists(_req => _req.type == Requirement.Type.Fish))
             {
                 SetResult(ref result, ValidityResultType.Water, coord);
                 return false;
@@ -1217,7 +1225,8 @@ public class Game : MonoBehaviour
                 SetResult(ref result, ValidityResultType.OutsideTerritory, coord);
                 return false;
             }
-            if (!Requirement.CheckRequirements(player, offset.requirements, tileLayer))
+            // A tile with isBypassVerify skips its terrain type (a coast building's rows out over the sea); its other requirements hold.
+            if (!Requirement.CheckRequirements(player, offset.isBypassVerify ? offset.requirements.FindAll(_req => _req.type != Requirement.Type.Terrain_Type) : offset.requirements, tileLayer))
             {
                 SetResult(ref result, ValidityResultType.InvalidTerrain, coord);
                 return false;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Random map generation from MapGenerationSettings. GenerateMap checks the settings, seeds the
 /// random generator with settings.seed (so a seed always gives the same map), makes the floor of
 /// the chosen size, lets the generator version (TerrainGen0) raise the heights and the sea, then
-/// lowers the land for the water amount, paints terrain by biome height bands and places natural
+/// lowers the land for the water amount, paints terrain by biome height bands (the sea floor by depth) and places natural
 /// resources, mountains, trees, fish and the players' starts.
 /// </summary>
 public class TerrainGen
@@ -24,6 +24,8 @@ public class TerrainGen
 	/// <summary>Players a map of each size (SizeType order) can start.</summary>
 	public static readonly int[] maxPlayersBySize = new int[] { 4, 6, 8, 8, 2 };
 	public const int minPlayerStartDistance = 20;
+	/// <summary>How deep the shallows reach below sea level.</summary>
+	public const int shallowsDepth = 10;
 
 	public static readonly NaturalResourceID[] resourceTypes = new NaturalResourceID[]
 	{
@@ -51,11 +53,20 @@ public class TerrainGen
 		return infos;
 	}
 
+	/// <summary>
+	/// Every biome's sea floor: sand at least shallowsDepth below the sea, water above it (the
+	/// row a coast building's entrance opens on), then the biome's own bands from the waterline up.
+	/// </summary>
 	private static BiomeDataInfo CreateBiome(int biome, params TerrainHeightBoundary[] boundaries)
 	{
 		BiomeDataInfo info = new BiomeDataInfo();
 		info.biomeId = (BiomeId)biome;
-		info.terrainHeightBoundaries = new List<TerrainHeightBoundary>(boundaries);
+		info.terrainHeightBoundaries = new List<TerrainHeightBoundary>
+		{
+			new TerrainHeightBoundary(FloorData.seaLevel - shallowsDepth, TerrainId.Sand, TerrainCategory.Sand),
+			new TerrainHeightBoundary(FloorData.seaLevel - 1, TerrainId.Water, TerrainCategory.Sand),
+		};
+		info.terrainHeightBoundaries.AddRange(boundaries);
 		return info;
 	}
 
@@ -320,7 +331,10 @@ public class TerrainGen
 		}
 	}
 
-	/// <summary>Fish and lobsters in sea tiles whose ground lies wholly under the water.</summary>
+	/// <summary>
+	/// Fish in sea tiles whose ground lies wholly under the water: the available shallow kinds in
+	/// the shallows, the deep-sea kinds in open water.
+	/// </summary>
 	public static void PlaceFish(FloorData floorData, MapGenerationSettings settings)
 	{
 		List<FloorTileLayer> seaLayers = new List<FloorTileLayer>();
@@ -335,15 +349,25 @@ public class TerrainGen
 				}
 			}
 		}
+		List<WaterContentInfo> kinds = Game.instance.codex.waterContents.FindAll(info => info.isAvailable);
 		int count = seaLayers.Count * fishPer1000[(int)settings.fishAmountType] / 1000;
 		for (int i = 0; i < count; i++)
 		{
 			FloorTileLayer water = seaLayers[Random.Range(0, seaLayers.Count)];
-			if (water.environmentOccupiers.Count == 0)
+			WaterContentFishProviderDataInfo.LocationType location = water.parentTile.GetLandLayer().avgUpperHeight <= FloorData.seaLevel - shallowsDepth
+				? WaterContentFishProviderDataInfo.LocationType.Deep : WaterContentFishProviderDataInfo.LocationType.Shallow;
+			List<WaterContentInfo> here = kinds.FindAll(info => GetLocationType(info) == location);
+			if (water.environmentOccupiers.Count == 0 && here.Count > 0)
 			{
-				Game.instance.CreateWaterContent(Random.Range(0, 2) == 0 ? WaterContentID.ROCK_FISH : WaterContentID.LOBSTER, water);
+				Game.instance.CreateWaterContent(here[Random.Range(0, here.Count)].typeId, water);
 			}
 		}
+	}
+
+	public static WaterContentFishProviderDataInfo.LocationType? GetLocationType(WaterContentInfo info)
+	{
+		WaterContentFishProviderDataInfo provider = info.GetCompInfo<WaterContentFishProviderDataInfo>(EntityDataComponent.TypeID.WaterContent_Fish_Provider);
+		return provider != null ? provider.locationType : null;
 	}
 
 	private static void TryCreateFlora(FloraID floraId, FloorTileLayer layer)
