@@ -20,7 +20,7 @@ public class DestroyBridgeUserCommand : UserCommand {
             targetLayer.parentTile.RemoveLayer(targetLayer, targetLayer);
         }
 
-        return true;
+        return mainBridgeTarget.Count > 0;
     }
 
     public override FloorTileLayer GetFocusLayer() {

@@ -401,7 +401,7 @@ public class Player : ISerialisable
     }
 
     /// <summary>
-    /// Buildings of the type that builders serve first get a higher number.
+    /// Sites of types with a lower number get their construction costs first (0 = first).
     /// </summary>
     public void ChangeBuildingConstructionPriority(BuildingID buildingTypeId, int priority)
     {
@@ -996,6 +996,12 @@ public class Player : ISerialisable
                 itemTransportOrder.Add((int)itemTypeId);
         }
         RefreshItemTransportPriorities();
+        List<BuildingID> constructionOrder = Game.instance.codex.playerInfo.defaultBuildingConstructionPriorities;
+        foreach (BuildingID buildingTypeId in System.Enum.GetValues(typeof(BuildingID)))
+        {
+            int index = constructionOrder.IndexOf(buildingTypeId);
+            buildingConstructionPriorityDict[buildingTypeId] = index < 0 ? constructionOrder.Count : index;
+        }
     }
 
     void RefreshItemTransportPriorities()
@@ -1034,6 +1040,45 @@ public class Player : ISerialisable
             consumptionPriorityOrders[key] = order;
         }
         return order;
+    }
+
+    /// <summary>
+    /// The order set for the item, else for its category; null when neither was set.
+    /// </summary>
+    List<int> FindConsumptionOrder(Item item, string suffix)
+    {
+        List<int> order;
+        if (consumptionPriorityOrders.TryGetValue("I" + (int)item.typeId + suffix, out order) || consumptionPriorityOrders.TryGetValue("C" + (int)item.category + suffix, out order))
+            return order;
+        return null;
+    }
+
+    /// <summary>
+    /// How early the purpose comes in the item's order (the codex default unless set): the first
+    /// counts most, unlisted purposes 0.
+    /// </summary>
+    public int GetSourceTypeRank(Item item, ItemDemandBase.SourceType sourceType)
+    {
+        List<int> order = FindConsumptionOrder(item, "");
+        if (order == null)
+        {
+            List<ItemDemandBase.SourceType> defaultOrder = Game.instance.codex.playerInfo.defaultSourceDemandPriorities;
+            int defaultIndex = defaultOrder.IndexOf(sourceType);
+            return defaultIndex < 0 ? 0 : defaultOrder.Count - defaultIndex;
+        }
+        int index = order.IndexOf((int)sourceType);
+        return index < 0 ? 0 : order.Count - index;
+    }
+
+    /// <summary>
+    /// How early the building type comes among those ordered for the item and purpose: the first
+    /// counts most, types not ordered 0.
+    /// </summary>
+    public int GetBuildingTypeRank(Item item, ItemDemandBase.SourceType sourceType, int entityTypeId)
+    {
+        List<int> order = FindConsumptionOrder(item, ":" + (int)sourceType);
+        int index = order == null ? -1 : order.IndexOf(entityTypeId);
+        return index < 0 ? 0 : order.Count - index;
     }
 
     public void ChangeItemConsumptionPriority(ItemID itemTypeId, ItemDemandBase.SourceType sourceType, int newIndex)

@@ -14,9 +14,11 @@ public static class RoutePathfinder
     /// </summary>
     public const int TURN_BACK_COST = 600;
     /// <summary>
-    /// Priority bonus of a prioritised destination building.
+    /// Priority bonus of a prioritised destination building; it outweighs any demand priority.
     /// </summary>
-    public const int PRIORITISED_BONUS = 1000;
+    public const int PRIORITISED_BONUS = 10000000;
+    const int SOURCE_TYPE_STEP = 100000;
+    const int BUILDING_TYPE_STEP = 100;
 
     /// <summary>
     /// The cheapest hops from the item's flag (or building) to the destination; empty when there
@@ -102,7 +104,7 @@ public static class RoutePathfinder
             {
                 destinationBuilding = building,
                 itemDemandBase = demand,
-                priority = GetSourceTypePriority(demand.sourceType) + (building.isPrioritised ? PRIORITISED_BONUS : 0),
+                priority = GetDemandPriority(building, item, demand.sourceType) + (building.isPrioritised ? PRIORITISED_BONUS : 0),
                 subPriority = cost,
                 cost = cost,
             };
@@ -112,14 +114,20 @@ public static class RoutePathfinder
     }
 
     /// <summary>
-    /// How early a demand purpose comes in the default order (the first counts most); storage and
-    /// unlisted purposes count least.
+    /// How much a demand counts in the owner's orders: its purpose first (storage counts least),
+    /// then its building type's place among those the owner ordered for that purpose, then (for
+    /// construction) the type's construction priority, lower first.
     /// </summary>
-    static int GetSourceTypePriority(ItemDemandBase.SourceType sourceType)
+    static int GetDemandPriority(Building building, Item item, ItemDemandBase.SourceType sourceType)
     {
-        List<ItemDemandBase.SourceType> order = Game.instance.codex.playerInfo.defaultSourceDemandPriorities;
-        int index = order.IndexOf(sourceType);
-        return sourceType == ItemDemandBase.SourceType.Storage || index < 0 ? 0 : order.Count - index;
+        Player owner = building.ownerData.owner;
+        if (sourceType == ItemDemandBase.SourceType.Storage || owner == null)
+            return 0;
+        int priority = owner.GetSourceTypeRank(item, sourceType) * SOURCE_TYPE_STEP + owner.GetBuildingTypeRank(item, sourceType, (int)building.typeId) * BUILDING_TYPE_STEP;
+        int constructionPriority;
+        if (sourceType == ItemDemandBase.SourceType.Construction && owner.buildingConstructionPriorityDict.TryGetValue(building.typeId, out constructionPriority))
+            priority += BUILDING_TYPE_STEP - 1 - System.Math.Clamp(constructionPriority, 0, BUILDING_TYPE_STEP - 1);
+        return priority;
     }
 
     static void BuildRoute(Entity end, Dictionary<Entity, TransportConnection> cameBy, List<TransportConnection> route)

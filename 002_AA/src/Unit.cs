@@ -669,16 +669,37 @@ public class Unit : Entity
                 continue;
             List<Item> items = new List<Item>();
             fromFlag.storageData.GetAllStoredItems(items);
+            Item best = null;
             foreach (Item item in items)
             {
                 if (item.assignedUnit != null || item.isDestroyed || !(item.nextTransportConnection is RoadConnection connection) || connection.road != landRoute || connection.GetStartFlag() != fromFlag)
                     continue;
-                toFlag.storageData.AllocateItem(item);
-                FetchItem(item);
+                if (best == null || IsCarriedBefore(item, best))
+                    best = item;
+            }
+            if (best != null)
+            {
+                toFlag.storageData.AllocateItem(best);
+                FetchItem(best);
                 return true;
             }
         }
         return false;
+    }
+
+    /// <summary>
+    /// As at train stations: items for prioritised buildings first, then by the owner's item
+    /// transport priority (lower first), then the older item.
+    /// </summary>
+    bool IsCarriedBefore(Item item, Item other)
+    {
+        bool isPrioritised = item.destinationBuilding != null && item.destinationBuilding.isPrioritised;
+        if (isPrioritised != (other.destinationBuilding != null && other.destinationBuilding.isPrioritised))
+            return isPrioritised;
+        Dictionary<ItemID, int> priorities = ownerData.owner.itemTransportPriorities;
+        int priority = priorities.TryGetValue(item.typeId, out int p) ? p : int.MaxValue;
+        int otherPriority = priorities.TryGetValue(other.typeId, out int q) ? q : int.MaxValue;
+        return priority != otherPriority ? priority < otherPriority : item.uid < other.uid;
     }
 
     /// <summary>
