@@ -125,10 +125,10 @@ public class BoatTests
             if (at != null && at != stores.LastOrDefault())
                 stores.Add(at);
         }
-        // Parked in the first harbour's outgoing storage, loaded, and once unloaded at the second harbour taken on
-        // to its flag at once.
+        // Parked in the first harbour's outgoing storage, loaded, and unloaded into the second harbour's incoming
+        // storage, from which it goes on by road.
         int loaded = stores.IndexOf(boat.storageData);
-        Assert.True(loaded > 0 && stores[loaded - 1] == a.transportOutgoingStorageData && stores[loaded + 1] == b.flag.storageData,
+        Assert.True(loaded > 0 && stores[loaded - 1] == a.transportOutgoingStorageData && stores[loaded + 1] == b.transportIncomingStorageData,
             string.Join(" ", stores.Select(store => store.entity)));
         Assert.All(logs, item => Assert.True(item.isDestroyed && item.destinationArrivalBuildingUId == site.uid));
     }

@@ -125,4 +125,65 @@ public class EconomyTests
             Host.Frame();
         Assert.Equal(1, sawmill.productionData.producedItemCounts[ItemID.PLANKS]);
     }
+
+    /// <summary>
+    /// Two building sites close in the tile where the headquarters makes its units; the new
+    /// carriers leave through the headquarters to its flag, and the carrier of the road from a
+    /// free flag to the residence site (not touching the headquarters) reaches it and carries the
+    /// site's logs, so the residence gets built.
+    /// </summary>
+    [Fact]
+    public void CarriersLeaveAnEnclosedHeadquartersAndCarryOnARoadAwayFromIt()
+    {
+        Game game = CommandTests.StartGame();
+        Player me = Player.me;
+        FloorTileLayer exit = me.headquarters.botCreationData.creationLayer;
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Residence, Age.LEVEL_1, 0, false, 0, game.floorData.GetLandLayer(exit.coord + new FloorIntVector2(0, 3)), isCreateFlag: true), me);
+        Building residence = me.buildings.Last();
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 2, false, 0, game.floorData.GetLandLayer(exit.coord + new FloorIntVector2(2, -2)), isCreateFlag: true), me);
+        Assert.Equal(BuildingID.Storehouse_Small, me.buildings.Last().typeId);
+        Assert.All(exit.GetNeighbours(), layer => Assert.False(FloorTileLayerPathfinder.IsWalkable(layer)));
+        FloorTileLayer free = CommandTests.FreeLayerNearHome(game);
+        game.RecordUserCommand(new CreateFlagUserCommand(free), me);
+        Road(game, me.headquarters.flag.layer, free);
+        LandRoute road = Road(game, free, residence.flag.layer);
+        Assert.DoesNotContain(me.headquarters.flag, new[] { road.flag1, road.flag2 });
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        bool isCarried = false;
+        for (int i = 0; i < 5000 && residence.IsUnderConstruction(); i++)
+        {
+            Host.Frame();
+            isCarried |= me.items.Any(item => item.destinationBuilding == residence && item.assignedUnit != null && item.assignedUnit == road.unit);
+        }
+        Assert.True(isCarried);
+        Assert.Equal(Building.State.ACTIVE, residence.state);
+    }
+
+    /// <summary>
+    /// With fish put before water in the player's item transport priorities, the carrier at the
+    /// headquarters' flag takes the fish first though the older water waits beside it.
+    /// </summary>
+    [Fact]
+    public void CarrierTakesTheHigherPriorityItemFirst()
+    {
+        Game game = CommandTests.StartGame();
+        Player me = Player.me;
+        game.RecordUserCommand(new ChangeItemTransportPriorityUserCommand { itemId = ItemID.FISH, newIndex = 0 }, me);
+        Building storehouse = PlaceActive(game, BuildingID.Storehouse_Small);
+        game.RecordUserCommand(new DebugAddItemUserCommand(storehouse, ItemID.WATER), me);
+        game.RecordUserCommand(new DebugAddItemUserCommand(storehouse, ItemID.FISH), me);
+        Road(game, me.headquarters.flag.layer, storehouse.flag.layer);
+        Building residence = PlaceActive(game, BuildingID.Residence);
+        LandRoute road = Road(game, residence.flag.layer, me.headquarters.flag.layer);
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        for (int i = 0; i < 3000 && road.unit?.targetItem == null; i++)
+            Host.Frame();
+        Item first = road.unit.targetItem;
+        Assert.Equal(ItemID.FISH, first.typeId);
+        var waiting = new List<Item>();
+        me.headquarters.flag.storageData.GetAllStoredItems(waiting);
+        Assert.Contains(waiting, item => item.typeId == ItemID.WATER && item.uid < first.uid);
+    }
 }

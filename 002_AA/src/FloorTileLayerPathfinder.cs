@@ -136,7 +136,8 @@ public static class FloorTileLayerPathfinder
 	}
 
 	/// <summary>
-	/// Walking route for a carrier or worker, using roads and paths where they help. Coords in
+	/// Walking route for a carrier or worker, using roads and paths where they help. A unit that
+	/// starts inside a building may cross that building's layers (out to its flag, say). Coords in
 	/// blockedCoords (may be null) are not entered.
 	/// </summary>
 	public static void CalculateFloorTileLayerRouteOverLandRoutes(List<FloorTileLayer> result, FloorTileLayer from, FloorTileLayer to, HashSet<FloorIntVector2> blockedCoords)
@@ -146,8 +147,9 @@ public static class FloorTileLayerPathfinder
 			result.Clear();
 			return;
 		}
+		Building startBuilding = from != null ? from.occupier as Building : null;
 		FindRoute(result, from, l => l == to, to.coord,
-			(a, b) => b == to || (IsWalkable(b) && (blockedCoords == null || !blockedCoords.Contains(b.coord))), WalkCost, defaultMaxCost);
+			(a, b) => b == to || ((IsWalkable(b) || (startBuilding != null && b.occupier == startBuilding)) && (blockedCoords == null || !blockedCoords.Contains(b.coord))), WalkCost, defaultMaxCost);
 	}
 
 	/// <summary>Route that stays on the layers of the building at from or to, for work inside it.</summary>

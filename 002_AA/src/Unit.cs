@@ -486,7 +486,10 @@ public class Unit : Entity
                     CompleteReturnToIdle();
                 return true;
             case TimestampAction.UNIT_CARRIER_RECHECK:
-                CheckForWork();
+                if (state == State.CARRIER_ASSIGNING && landRoute != null && !landRoute.isDestroyed)
+                    FindRouteToFlag(landRoute.flag1);
+                else
+                    CheckForWork();
                 return true;
         }
         return false;
@@ -730,7 +733,8 @@ public class Unit : Entity
     }
 
     /// <summary>
-    /// Walks to a flag along the roads and paths.
+    /// Walks to a flag along the roads and paths. A new carrier that finds no way to its road yet
+    /// tries again a little later.
     /// </summary>
     public bool FindRouteToFlag(Flag flag)
     {
@@ -742,7 +746,11 @@ public class Unit : Entity
             ReachDestination();
             return true;
         }
-        return WalkTo(target);
+        if (WalkTo(target))
+            return true;
+        if (state == State.CARRIER_ASSIGNING)
+            timestampData.MarkNextTimestamp(TimestampAction.UNIT_CARRIER_RECHECK, IDLE_RECHECK_SECONDS);
+        return false;
     }
 
     /// <summary>
