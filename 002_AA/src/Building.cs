@@ -723,8 +723,7 @@ public class Building : Entity
                 // by train or boat waits in the outgoing transport storage.
                 if (item.nextStorageLocation == null)
                 {
-                    TransportConnection.Type onBy = item.nextAfterTransportConnection != null ? item.nextAfterTransportConnection.type : TransportConnection.Type.ROAD;
-                    BuildingStorageData through = (onBy == TransportConnection.Type.TRACK || onBy == TransportConnection.Type.SEA ? transportOutgoingStorageData : null) ?? temporaryStorageData ?? incomingStorageData;
+                    BuildingStorageData through = GetOnwardTransportStorage(item) ?? temporaryStorageData ?? incomingStorageData;
                     if (through == null || !through.HasRoom())
                         continue;
                     through.AllocateItem(item);
@@ -777,6 +776,46 @@ public class Building : Entity
     #endregion
 
     #region ITEMS / DEMANDS
+
+    /// <summary>
+    /// The building's demand for the item type with the purpose; null when there is none.
+    /// </summary>
+    public ItemDemand FindItemDemand(ItemID itemTypeId, ItemDemandBase.SourceType sourceType)
+    {
+        ItemDemand demand = null;
+        if (itemTypeDemandDict.TryGetValue(itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource))
+            bySource.TryGetValue(sourceType, out demand);
+        return demand;
+    }
+
+    /// <summary>
+    /// Items stored in or on their way to the incoming and production incoming storages, each counted once.
+    /// </summary>
+    public int CountHeldItems(System.Predicate<Item> match)
+    {
+        List<Item> items = new List<Item>();
+        foreach (BuildingStorageData storage in new[] { incomingStorageData, productionIncomingStorageData })
+        {
+            if (storage == null)
+                continue;
+            foreach (StorageBlock block in storage.storageBlocks)
+            {
+                block.GetStoredItems(items);
+                block.GetExpectedItems(items);
+            }
+        }
+        return new HashSet<Item>(items.FindAll(match)).Count;
+    }
+
+    /// <summary>
+    /// Where an item passing through waits when it goes on by train or boat: the outgoing
+    /// transport storage; null for one going on by road.
+    /// </summary>
+    public BuildingStorageData GetOnwardTransportStorage(Item item)
+    {
+        TransportConnection.Type onBy = item.nextAfterTransportConnection != null ? item.nextAfterTransportConnection.type : TransportConnection.Type.ROAD;
+        return onBy == TransportConnection.Type.TRACK || onBy == TransportConnection.Type.SEA ? transportOutgoingStorageData : null;
+    }
 
     public void AddItemDemand(ItemDemand itemDemand)
     {

@@ -174,9 +174,8 @@ public class BuildingAlliedTradeTerminalData : EntityDataComponent, IBuildingEnt
         foreach (BuildingAlliedTradeTerminalContributionRule rule in contributionRules)
         {
             int wanted = rule.type == BuildingAlliedTradeTerminalContributionRule.Type.ONE_OFF ? rule.currentAmount : rule.recurringTargetAmount;
-            int demanded = 0;
-            if (building.itemTypeDemandDict.TryGetValue(rule.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Trade, out ItemDemand demand))
-                demanded = demand.GetRemainingAmount();
+            ItemDemand demand = building.FindItemDemand(rule.itemTypeId, ItemDemandBase.SourceType.Trade);
+            int demanded = demand != null ? demand.GetRemainingAmount() : 0;
             int missing = Mathf.Min(wanted, Info.maxSalesPerVisit) - storage.GetAmountOfItem(rule.itemTypeId) - demanded;
             if (missing > 0)
                 owner.DemandItem(building, rule.itemTypeId, missing, ItemDemandBase.SourceType.Trade, -1);

@@ -84,8 +84,7 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
     {
         foreach (RunningCost runningCost in runningCosts)
         {
-            if (building.itemTypeDemandDict.TryGetValue(runningCost.cost.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Upgrade, out ItemDemand demand))
-                demand.Complete();
+            building.FindItemDemand(runningCost.cost.itemTypeId, ItemDemandBase.SourceType.Upgrade)?.Complete();
         }
         runningCosts.Clear();
         OnConstructionComplete();

@@ -43,25 +43,6 @@ public class BuildingFuelConsumptionData : EntityDataComponent
     }
 
     /// <summary>
-    /// Items stored in or on their way to the building's incoming and production incoming storages, each counted once.
-    /// </summary>
-    public static int CountHeldItems(Building building, System.Predicate<Item> match)
-    {
-        List<Item> items = new List<Item>();
-        foreach (BuildingStorageData storage in new[] { building.incomingStorageData, building.productionIncomingStorageData })
-        {
-            if (storage == null)
-                continue;
-            foreach (StorageBlock block in storage.storageBlocks)
-            {
-                block.GetStoredItems(items);
-                block.GetExpectedItems(items);
-            }
-        }
-        return new HashSet<Item>(items.FindAll(match)).Count;
-    }
-
-    /// <summary>
     /// True for a fuel item while fewer than two of its fuel are in, or on their way to, the storage it burns from.
     /// </summary>
     public bool IsFuelWanted(Item item)
@@ -173,7 +154,7 @@ public class BuildingFuelConsumptionData : EntityDataComponent
                 foreach (ItemDemand demand in bySource.Values)
                     demanded += demand.GetRemainingAmount();
             }
-            int missing = wanted - CountHeldItems(building, item => Matches(requirement, item)) - demanded;
+            int missing = wanted - building.CountHeldItems(item => Matches(requirement, item)) - demanded;
             if (missing <= 0)
                 continue;
             if (isCategory)

@@ -103,9 +103,7 @@ public class BuildingPortData : EntityDataComponent, IBuildingEntityDataComponen
                 item.FinaliseDestinationDelivery();
             else
             {
-                TransportConnection.Type onBy = item.nextAfterTransportConnection != null ? item.nextAfterTransportConnection.type : TransportConnection.Type.ROAD;
-                BuildingStorageData through = (onBy == TransportConnection.Type.SEA || onBy == TransportConnection.Type.TRACK ? building.transportOutgoingStorageData : null)
-                    ?? building.transportIncomingStorageData ?? building.temporaryStorageData;
+                BuildingStorageData through = building.GetOnwardTransportStorage(item) ?? building.transportIncomingStorageData ?? building.temporaryStorageData;
                 if (through == null || !through.HasRoom())
                     continue;
                 through.AllocateItem(item);

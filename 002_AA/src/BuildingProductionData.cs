@@ -362,7 +362,10 @@ public class BuildingProductionData : EntityDataComponent
     int GetDemandedAmount(BuildingProductionRequirement requirement)
     {
         if (requirement.itemTypeId != ItemID._NONE)
-            return building.itemTypeDemandDict.TryGetValue(requirement.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemDemand demand) ? demand.GetRemainingAmount() : 0;
+        {
+            ItemDemand demand = building.FindItemDemand(requirement.itemTypeId, ItemDemandBase.SourceType.Production);
+            return demand != null ? demand.GetRemainingAmount() : 0;
+        }
         return building.itemCategoryDemandDict.TryGetValue(requirement.itemCategory, out Dictionary<ItemDemandBase.SourceType, ItemCategoryDemand> byCategorySource) && byCategorySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemCategoryDemand categoryDemand) ? categoryDemand.GetRemainingAmount() : 0;
     }
 

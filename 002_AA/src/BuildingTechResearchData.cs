@@ -64,9 +64,7 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
             return false;
         foreach (RunningCost runningCost in activeProject.runningCosts)
         {
-            if (building.itemTypeDemandDict.TryGetValue(runningCost.cost.itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource)
-                && bySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemDemand demand))
-                demand.Complete();
+            building.FindItemDemand(runningCost.cost.itemTypeId, ItemDemandBase.SourceType.Production)?.Complete();
         }
         activeProject = null;
         building.AddEvent(EntityEvent.Type.StateChange);
@@ -81,12 +79,9 @@ public class BuildingTechResearchData : EntityDataComponent, IBuildingEntityData
         foreach (RunningCost runningCost in activeProject.runningCosts)
         {
             ItemID itemTypeId = runningCost.cost.itemTypeId;
-            int demanded = 0;
-            if (building.itemTypeDemandDict.TryGetValue(itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource)
-                && bySource.TryGetValue(ItemDemandBase.SourceType.Production, out ItemDemand demand))
-                demanded = demand.GetRemainingAmount();
-            int missing = System.Math.Min(runningCost.amountNeeded, MAX_HELD_COST_ITEMS) - demanded
-                - BuildingFuelConsumptionData.CountHeldItems(building, item => item.typeId == itemTypeId);
+            ItemDemand demand = building.FindItemDemand(itemTypeId, ItemDemandBase.SourceType.Production);
+            int missing = System.Math.Min(runningCost.amountNeeded, MAX_HELD_COST_ITEMS) - (demand != null ? demand.GetRemainingAmount() : 0)
+                - building.CountHeldItems(item => item.typeId == itemTypeId);
             if (missing > 0)
                 building.ownerData.owner.DemandItem(building, itemTypeId, missing, ItemDemandBase.SourceType.Production, -1);
         }

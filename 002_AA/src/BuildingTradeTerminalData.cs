@@ -240,9 +240,8 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         }
         foreach (KeyValuePair<ItemID, int> pair in wanted)
         {
-            int demanded = 0;
-            if (building.itemTypeDemandDict.TryGetValue(pair.Key, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource) && bySource.TryGetValue(ItemDemandBase.SourceType.Trade, out ItemDemand demand))
-                demanded = demand.GetRemainingAmount();
+            ItemDemand demand = building.FindItemDemand(pair.Key, ItemDemandBase.SourceType.Trade);
+            int demanded = demand != null ? demand.GetRemainingAmount() : 0;
             int missing = Mathf.Min(pair.Value, Info.maxSalesPerVisit) - storage.GetAmountOfItem(pair.Key) - demanded;
             if (missing > 0)
                 owner.DemandItem(building, pair.Key, missing, ItemDemandBase.SourceType.Trade, -1);

@@ -545,9 +545,7 @@ public class Player : ISerialisable
     /// </summary>
     public ItemDemand DemandItem(Building building, ItemID itemTypeId, int amount, ItemDemandBase.SourceType sourceType, int presetTimeMark = -1)
     {
-        ItemDemand demand = null;
-        if (building.itemTypeDemandDict.TryGetValue(itemTypeId, out Dictionary<ItemDemandBase.SourceType, ItemDemand> bySource))
-            bySource.TryGetValue(sourceType, out demand);
+        ItemDemand demand = building.FindItemDemand(itemTypeId, sourceType);
         if (demand != null)
             demand.amount += amount;
         else
