@@ -223,20 +223,7 @@ public class Train : Entity
     public void SetVehicleStops(List<Building> stations)
     {
         VehicleStop current = currentVehicleStop;
-        List<VehicleStop> old = new List<VehicleStop>(vehicleStops);
-        vehicleStops.Clear();
-        foreach (Building station in stations)
-        {
-            VehicleStop vehicleStop = old.Find(stop => stop.building == station);
-            if (vehicleStop != null)
-                old.Remove(vehicleStop);
-            else
-            {
-                vehicleStop = new VehicleStop();
-                vehicleStop.OnCreation(nextVehicleStopUId++, station);
-            }
-            vehicleStops.Add(vehicleStop);
-        }
+        VehicleStop.SetRound(vehicleStops, stations, ref nextVehicleStopUId);
         currentVehicleStopIndex = vehicleStops.IndexOf(current);
         if (currentVehicleStopIndex < 0)
             currentVehicleStopIndex = vehicleStops.FindIndex(stop => stop.building == (targetStation ?? dockedStation));

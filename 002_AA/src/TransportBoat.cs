@@ -139,20 +139,7 @@ public class TransportBoat : Boat
     public void SetVehicleStops(List<Building> ports)
     {
         VehicleStop current = currentVehicleStop;
-        List<VehicleStop> old = new List<VehicleStop>(vehicleStops);
-        vehicleStops.Clear();
-        foreach (Building port in ports)
-        {
-            VehicleStop vehicleStop = old.Find(stop => stop.building == port);
-            if (vehicleStop != null)
-                old.Remove(vehicleStop);
-            else
-            {
-                vehicleStop = new VehicleStop();
-                vehicleStop.OnCreation(nextVehicleStopUId++, port);
-            }
-            vehicleStops.Add(vehicleStop);
-        }
+        VehicleStop.SetRound(vehicleStops, ports, ref nextVehicleStopUId);
         currentVehicleStopIndex = vehicleStops.IndexOf(current);
         if (currentVehicleStopIndex < 0)
             currentVehicleStopIndex = vehicleStops.FindIndex(stop => stop.building == (targetPort ?? dockedPort));

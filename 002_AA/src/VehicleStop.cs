@@ -19,6 +19,28 @@ public class VehicleStop : ISerialisable
         this.building = building;
     }
 
+    /// <summary>
+    /// Makes the buildings a vehicle's round, in order: a building whose stop is already in the
+    /// round keeps it (uid and rules); the others get new stops numbered from nextUId.
+    /// </summary>
+    public static void SetRound(List<VehicleStop> vehicleStops, List<Building> buildings, ref int nextUId)
+    {
+        List<VehicleStop> old = new List<VehicleStop>(vehicleStops);
+        vehicleStops.Clear();
+        foreach (Building building in buildings)
+        {
+            VehicleStop vehicleStop = old.Find(stop => stop.building == building);
+            if (vehicleStop != null)
+                old.Remove(vehicleStop);
+            else
+            {
+                vehicleStop = new VehicleStop();
+                vehicleStop.OnCreation(nextUId++, building);
+            }
+            vehicleStops.Add(vehicleStop);
+        }
+    }
+
     public void OnPostDeserialise()
     {
         building = Game.instance.GetEntityByUId<Building>(ppBuildingUId);
