@@ -11,12 +11,12 @@ public class AssetPoolTests
     {
         TestProgram.Start();
         var pools = ResourceSingleton<AssetPoolManager>.Instance;
-        var pool = pools.poolDict[typeof(AssetPoolItem)];
+        var pool = pools.poolDict[typeof(SaveGameRowUI)];
         Assert.Equal(2, pool.availablePool.Count);
 
-        var a = pools.Get<AssetPoolItem>();
-        var b = pools.Get<AssetPoolItem>();
-        var c = pools.Get<AssetPoolItem>();
+        var a = pools.Get<SaveGameRowUI>();
+        var b = pools.Get<SaveGameRowUI>();
+        var c = pools.Get<SaveGameRowUI>();
         Assert.Equal(3, pool.takenPool.Count);
         Assert.Empty(pool.availablePool);
         Assert.False(c.gameObject.activeSelf);
@@ -28,11 +28,11 @@ public class AssetPoolTests
         Assert.False(a.gameObject.activeSelf);
         Assert.Single(pool.availablePool);
 
-        pools.ResetItems<AssetPoolItem>();
+        pools.ResetItems<SaveGameRowUI>();
         Assert.Equal(3, pool.availablePool.Count);
         Assert.Empty(pool.takenPool);
 
-        pools.Get<AssetPoolItem>();
+        pools.Get<SaveGameRowUI>();
         pools.ResetEverything();
         Assert.Empty(pool.takenPool);
 
