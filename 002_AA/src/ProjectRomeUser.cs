@@ -581,21 +581,10 @@ public class ProjectRomeUser
     }
 
     /// <summary>
-    /// The DLC's page in the platform's store.
+    /// The DLC's store page.
     /// </summary>
     public void OpenDLC1Link()
     {
-        switch (ResourceSingleton<ProjectRomeSettings>.Instance.platformType)
-        {
-            case ProjectRomeSettings.PlatformType.Epic:
-                Application.OpenURL("https://store.epicgames.com/p/the-colonists-dlc1");
-                break;
-            case ProjectRomeSettings.PlatformType.GOG:
-                Application.OpenURL("https://www.gog.com/game/the_colonists_dlc1");
-                break;
-            default:
-                Application.OpenURL("https://store.steampowered.com/search/?term=the+colonists+dlc");
-                break;
-        }
+        Application.OpenURL("https://store.example/dlc1");
     }
 }

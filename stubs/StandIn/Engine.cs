@@ -40,6 +40,12 @@ namespace StandIn
         public CursorLockMode cursorLock;
         public bool cursorVisible = true, runInBackground;
         public string clipboard = "";
+        public bool screenLoaded;
+        // The input device: what is held, what went down or up this frame, and changes due in later frames.
+        public readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        public readonly List<(int frames, KeyCode key, bool down)> inputQueue = new List<(int, KeyCode, bool)>();
+        public Vector3 mousePosition;
+        public Vector2 scrollDelta, pendingScroll;
         public readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
     }
 
@@ -365,9 +371,28 @@ namespace StandIn
         }
 
         // One frame, in Unity's order.
+        // The input given since the last frame takes effect now; a tap's release comes a frame later.
+        static void ApplyInput()
+        {
+            s.keysDown.Clear();
+            s.keysUp.Clear();
+            s.scrollDelta = s.pendingScroll;
+            s.pendingScroll = Vector2.zero;
+            var later = new List<(int, KeyCode, bool)>();
+            foreach (var (frames, key, down) in s.inputQueue)
+            {
+                if (frames > 0) { later.Add((frames - 1, key, down)); continue; }
+                if (down && s.keysHeld.Add(key)) s.keysDown.Add(key);
+                if (!down && s.keysHeld.Remove(key)) s.keysUp.Add(key);
+            }
+            s.inputQueue.Clear();
+            s.inputQueue.AddRange(later);
+        }
+
         public static void Frame()
         {
             s.frameCount++;
+            ApplyInput();
             s.unscaledDeltaTime = Step;
             s.unscaledTime += Step;
             s.deltaTime = Step * s.timeScale;

@@ -40,8 +40,20 @@ namespace StandIn
             }
             var start = Array.Find(types, t => t.Name == startType && typeof(Component).IsAssignableFrom(t))
                         ?? throw new InvalidOperationException("Start type '" + startType + "' not found in " + game.GetName().Name);
+            // The first scene always holds an EventSystem.
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>().gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
             new GameObject(startType).AddComponent(start);
         }
+
+        // The input device, as a user's keys and mouse: each change is seen by Input from the next frame on.
+        public static void PressKey(KeyCode key) => Engine.s.inputQueue.Add((0, key, true));
+        public static void ReleaseKey(KeyCode key) => Engine.s.inputQueue.Add((0, key, false));
+        public static void TapKey(KeyCode key) { PressKey(key); Engine.s.inputQueue.Add((1, key, false)); }
+        public static void MoveMouse(Vector3 screenPosition) => Engine.s.mousePosition = screenPosition;
+        public static void PressMouse(int button) => PressKey(KeyCode.Mouse0 + button);
+        public static void ReleaseMouse(int button) => ReleaseKey(KeyCode.Mouse0 + button);
+        public static void Click(int button) => TapKey(KeyCode.Mouse0 + button);
+        public static void Scroll(Vector2 delta) => Engine.s.pendingScroll += delta;
 
         public static void Frame() => Engine.Frame();
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }

@@ -245,6 +245,7 @@ namespace StandIn
             foreach (var prop in data.Properties())
             {
                 if (prop.Name == "$type") continue;
+                if (prop.Name == "$tag") { if (target is Component tc) tc.gameObject.tag = (string)prop.Value; continue; }
                 FieldInfo field = null;
                 foreach (var f in fields)
                 {
@@ -264,6 +265,12 @@ namespace StandIn
             {
                 if (tok is JObject jo)
                 {
+                    // A child the prefab already holds takes the data in place (and a "$tag" on its object).
+                    if (existing is Component ec && ec && (jo["$type"] == null || Engine.FindType((string)jo["$type"]) == ec.GetType()))
+                    {
+                        Apply(ec, jo, ec.gameObject);
+                        return ec;
+                    }
                     var t2 = jo["$type"] != null ? Engine.FindType((string)jo["$type"]) : type;
                     if (t2 == null || !type.IsAssignableFrom(t2) && type != typeof(GameObject)) { Debug.LogError("Resources: unknown type " + jo["$type"]); return null; }
                     if (typeof(Component).IsAssignableFrom(t2))

@@ -179,13 +179,39 @@ namespace UnityEngine
     }
     public struct RefreshRate { public uint numerator, denominator; public double value => denominator == 0 ? 0 : (double)numerator / denominator; }
 
+    // The screen keeps what SetResolution and the full-screen mode set, in the player's own file, as Unity does between runs.
     public static class Screen
     {
         static readonly int[,] sizes = { { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 }, { 2560, 1440 }, { 3840, 2160 } };
-        public static int width => Engine.s.screenWidth;
-        public static int height => Engine.s.screenHeight;
+        sealed class Kept { public int width, height, refreshRate; public FullScreenMode mode; }
+        static string FilePath => Path.Combine(Application.persistentDataPath, "screen.json");
+        static EngineState S
+        {
+            get
+            {
+                var st = Engine.s;
+                if (st.screenLoaded) return st;
+                st.screenLoaded = true;
+                try
+                {
+                    if (File.Exists(FilePath) && JsonConvert.DeserializeObject<Kept>(File.ReadAllText(FilePath)) is Kept k)
+                    {
+                        st.screenWidth = k.width; st.screenHeight = k.height; st.refreshRate = k.refreshRate; st.fullScreenMode = k.mode;
+                    }
+                }
+                catch (Exception e) { Debug.LogWarning("Screen: unreadable file: " + e.Message); }
+                return st;
+            }
+        }
+        static void Keep()
+        {
+            var st = S;
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(new Kept { width = st.screenWidth, height = st.screenHeight, refreshRate = st.refreshRate, mode = st.fullScreenMode }));
+        }
+        public static int width => S.screenWidth;
+        public static int height => S.screenHeight;
         public static float dpi => 96f;
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = S.screenWidth, height = S.screenHeight, refreshRate = S.refreshRate };
         public static Resolution[] resolutions
         {
             get
@@ -199,8 +225,8 @@ namespace UnityEngine
                 return l;
             }
         }
-        public static bool fullScreen { get => Engine.s.fullScreenMode != FullScreenMode.Windowed; set => Engine.s.fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
-        public static FullScreenMode fullScreenMode { get => Engine.s.fullScreenMode; set => Engine.s.fullScreenMode = value; }
+        public static bool fullScreen { get => S.fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
+        public static FullScreenMode fullScreenMode { get => S.fullScreenMode; set { S.fullScreenMode = value; Keep(); } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; }
         public static Rect safeArea => new Rect(0, 0, width, height);
@@ -208,8 +234,10 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool full, int refresh) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, refresh);
         public static void SetResolution(int w, int h, FullScreenMode mode, int refresh = 0)
         {
-            Engine.s.screenWidth = w; Engine.s.screenHeight = h; Engine.s.fullScreenMode = mode;
-            if (refresh > 0) Engine.s.refreshRate = refresh;
+            var st = S;
+            st.screenWidth = w; st.screenHeight = h; st.fullScreenMode = mode;
+            if (refresh > 0) st.refreshRate = refresh;
+            Keep();
         }
         public static void SetResolution(int w, int h, FullScreenMode mode, RefreshRate rate) => SetResolution(w, h, mode, (int)Math.Round(rate.value));
     }
@@ -238,27 +266,28 @@ namespace UnityEngine
     public struct Touch { public int fingerId { get; set; } public Vector2 position { get; set; } public Vector2 deltaPosition { get; set; } public TouchPhase phase { get; set; } }
     public enum IMECompositionMode { Auto, On, Off }
 
-    // No input device: nothing is pressed and the pointer stays at the origin.
+    // The input device the host is given (StandIn.Host.PressKey, MoveMouse, ...); none given: nothing is pressed.
     public static class Input
     {
-        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => Engine.s.keysHeld.Contains(key);
         public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => Engine.s.keysDown.Contains(key);
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => Engine.s.keysUp.Contains(key);
         public static bool GetKeyUp(string name) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool GetButton(string name) => false;
         public static bool GetButtonDown(string name) => false;
         public static bool GetButtonUp(string name) => false;
-        public static float GetAxis(string name) => 0f;
-        public static float GetAxisRaw(string name) => 0f;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
+        // Unity's default "Mouse ScrollWheel" axis: a tenth of the wheel's delta.
+        public static float GetAxis(string name) => name == "Mouse ScrollWheel" ? Engine.s.scrollDelta.y * 0.1f : 0f;
+        public static float GetAxisRaw(string name) => GetAxis(name);
+        public static bool anyKey => Engine.s.keysHeld.Count > 0;
+        public static bool anyKeyDown => Engine.s.keysDown.Count > 0;
+        public static Vector3 mousePosition => Engine.s.mousePosition;
+        public static Vector2 mouseScrollDelta => Engine.s.scrollDelta;
         public static bool mousePresent => false;
         public static string inputString => "";
         public static int touchCount => 0;
