@@ -72,6 +72,7 @@ public class BugReportRowUI : AssetPoolItem
     /// </summary>
     public void Init(DirectoryInfo directoryInfo)
     {
+        bugReportFolder = directoryInfo.FullName;
         titleLbl.text = directoryInfo.Name;
         timestampLbl.text = directoryInfo.LastWriteTime.ToString(CultureInfo.CurrentCulture);
 
@@ -292,8 +293,14 @@ public class BugReportRowUI : AssetPoolItem
         }
     }
 
+    /// <summary>
+    /// The report's folder and its zip go, and so does its row.
+    /// </summary>
     private void ConfirmDelete()
     {
+        Directory.Delete(bugReportFolder, true);
+        File.Delete(bugReportFolder + ".zip");
+        ResourceSingleton<AssetPoolManager>.Instance.ResetItem(this);
     }
 
     /// <summary>

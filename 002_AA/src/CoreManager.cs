@@ -219,6 +219,8 @@ public class CoreManager : MonoBehaviour
     {
         mode = gameMode == Game.Mode.MAP_EDITOR ? Mode.SCENARIO_EDITOR : Mode.GAMEPLAY;
         var game = CreateGame(gameMode);
+        game.isChallengeEnabled = injectIsChallengeEnabled;
+        injectIsChallengeEnabled = false;
         if (isNewMap)
         {
             loadParams.createGame = game;
@@ -453,6 +455,45 @@ public class CoreManager : MonoBehaviour
     }
 
     /// <summary>Shows the main menu, unless a game or the editor has taken over meanwhile.</summary>
+    /// <summary>
+    /// The main menu, unless this build's version is new to the profile (the new version notice
+    /// first) or, off Steam, the player has no name yet (the name prompt first).
+    /// </summary>
+    void OpenStartWindow()
+    {
+        var user = ProjectRomeUser.me;
+        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+        string previousVersion = user.lastRunVersion;
+        user.lastRunVersion = settings.version;
+        user.Save();
+        if (!string.IsNullOrEmpty(previousVersion) && previousVersion != settings.version)
+        {
+            WindowManager.instance.OpenWindow<NewVersionWindow>(new NewVersionWindowParams { previousVersion = previousVersion, newVersion = settings.version });
+        }
+        else if (settings.platformType != ProjectRomeSettings.PlatformType.Steam && !user.HasValidName())
+        {
+            WindowManager.instance.OpenWindow<SetUsernameWindow>(new SetUsernameWindowParams { sourceType = SetUsernameWindow.SourceType.MainMenuPrompt });
+        }
+        else
+        {
+            TryOpenMainMenuWindow();
+        }
+    }
+
+    /// <summary>An exception during play is reported as a bug, automatically.</summary>
+    void OnLogMessageReceived(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception && mode == Mode.GAMEPLAY && Game.instance != null && Game.instance.isRunning)
+        {
+            BugReportManager.QueueRegisterBug(null, false, condition + "\n" + stackTrace);
+        }
+    }
+
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= OnLogMessageReceived;
+    }
+
     public void TryOpenMainMenuWindow()
     {
         if (mode == Mode.MAIN_MENU)
@@ -529,7 +570,9 @@ public class CoreManager : MonoBehaviour
         Instantiate(Resources.Load<MapEditorUI>("MapEditorUI"), transform);
         Instantiate(Resources.Load<GameNetworkManager>("GameNetworkManager"), transform);
         FetchFrontiers(false);
-        TryOpenMainMenuWindow();
+        ResourceSingleton<HighScoreManager>.Instance.Init();
+        Application.logMessageReceived += OnLogMessageReceived;
+        OpenStartWindow();
 
         if (ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.Epic)
         {

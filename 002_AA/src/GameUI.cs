@@ -62,7 +62,25 @@ public class GameUI : MonoBehaviour
         // The map overview starts closed, as in the scene.
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
-        GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
+        GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
+    }
+
+    /// <summary>
+    /// The finished game is recorded on the profile; one with a leaderboard sends its score first
+    /// (unless the complete window must ask for a name), and the submitting window then opens the
+    /// game complete window.
+    /// </summary>
+    void OpenGameCompleteWindow()
+    {
+        string mapId = ProjectRomeUser.me.RecordGameComplete(Game.instance, Player.me, out int score);
+        bool isNamed = ProjectRomeUser.me.HasValidName() || Game.instance.isFrontierValid || ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.Steam;
+        if (mapId != null && isNamed)
+        {
+            ResourceSingleton<HighScoreManager>.Instance.QueueSubmitHighScore(mapId, score, "", "", "", null);
+            MiroRix.UI.WindowManager.instance.OpenWindow<SubmittingHighScoreWindow>();
+            return;
+        }
+        MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>();
     }
 
     void OnDestroy()

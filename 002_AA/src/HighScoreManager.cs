@@ -46,7 +46,7 @@ using System.Security.Cryptography;
 public class HighScoreManager : ResourceSingleton<HighScoreManager>
 {
     private const string HASH_SECRET = "HASH_SECRET_PLACEHOLDER";
-    private static string baseURL = "http://highscores.example/api/";
+    private static string baseURL => ResourceSingleton<ProjectRomeSettings>.Instance.highScoreURL;
     private const float MINIMUM_CHECK_HIGH_SCORE_INTERVAL = 300f; // 5 minutes
 
     private List<HighScoreEntry> myScores = new List<HighScoreEntry>();

@@ -4,6 +4,7 @@
  * pool. The close button listener is added on enable and removed on disable.
  */
 using System.Collections;
+using System.IO;
 using MiroRix.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,6 +69,18 @@ public class LoadBugReportGameWindow : ProjectRomeWindow
     {
         // Replay and load both run this same download of the report's file.
         yield return StartCoroutine(BugReportManager.DownloadBugReportGameCo(bugReport.filename));
+
+        // The report's save is named after its folder, as BugReportManager writes it.
+        string name = Path.GetFileNameWithoutExtension(bugReport.filename);
+        SaveGameFile saveGameFile = new SaveGameFile { type = SaveGame.Type.BUG_REPORT, folder = name, filename = name + SaveGameManager.EXTENSION };
+        if (isReplay)
+        {
+            CoreManager.instance.ReplayGame(saveGameFile);
+        }
+        else
+        {
+            CoreManager.instance.LoadGame(saveGameFile);
+        }
     }
 
     private IEnumerator LoadBugReportsCo()

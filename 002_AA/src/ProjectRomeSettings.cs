@@ -34,6 +34,9 @@ public class ProjectRomeSettings : ResourceSingleton<ProjectRomeSettings>
     /// <summary>The bundle version this build writes; saves and scenarios record theirs.</summary>
     public int bundleVersion;
 
+    /// <summary>Base address of the high score server.</summary>
+    public string highScoreURL;
+
     /// <summary>Base address of the bug report server; empty keeps reports on this machine.</summary>
     public string bugReportURL;
     public string apiVersion;

@@ -53,6 +53,9 @@ public class ProjectRomeUser
     public string name = DEFAULT_NAME;
     public string lastSeenLatestFrontier;
 
+    /// <summary>The build version this profile last ran; a different one shows the new version notice.</summary>
+    public string lastRunVersion;
+
     public bool hasFreeRoadPostPlacement;
     public bool hasEightSpeed;
     public bool isEdgePanEnabled = true;
@@ -578,6 +581,58 @@ public class ProjectRomeUser
         ResourceSingleton<HighScoreManager>.Instance.SubmitAllHighScores(scenarioIds, ticksList);
         hasAutoSubmittedHighScores = true;
         Save();
+    }
+
+    /// <summary>
+    /// Records this player's finished game as GameCompleteWindow reads it (completion, campaign best
+    /// times, a new colour, the frontier's previous leaderboard score) and returns the leaderboard map id
+    /// and score to submit; null when the game has no leaderboard.
+    /// </summary>
+    public string RecordGameComplete(Game game, Player player, out int score)
+    {
+        int victoryTick = player.GetVictoryTick();
+        score = victoryTick;
+        ScenarioID scenarioId = game.scenarioData != null ? game.scenarioData.scenarioId : ScenarioID._NO_SCENARIO;
+        ScenarioDifficulty difficulty = game.scenarioData != null ? game.scenarioData.difficulty : ScenarioDifficulty.NORMAL;
+        string mapId = null;
+        ScenarioGame.Type gameType = scenarioId.GetScenarioGameType();
+        bool isScenario = scenarioId > ScenarioID._RANDOM;
+        if (isScenario && (gameType == ScenarioGame.Type.Core || gameType == ScenarioGame.Type.Core_DLC1) && !game.isSandbox)
+        {
+            wasLastScenarioCompletedNewColour = !completedScenarios.Contains(scenarioId) && scenarioPlayerColourDict.ContainsKey(scenarioId);
+            completedScenarios.Add(scenarioId);
+            if (!bestTimes.TryGetValue(scenarioId, out Dictionary<ScenarioDifficulty, int> times))
+            {
+                bestTimes[scenarioId] = times = new Dictionary<ScenarioDifficulty, int>();
+            }
+            isNewBestScore = !times.TryGetValue(difficulty, out int best) || best <= 0 || victoryTick < best;
+            if (isNewBestScore)
+            {
+                times[difficulty] = victoryTick;
+            }
+            mapId = ((int)scenarioId).ToString();
+        }
+        else if (game.publishedFileId > 0 && !game.isSandbox)
+        {
+            mapId = game.publishedFileId.ToString();
+        }
+        else if (game.isFrontierValid && !game.isSandbox)
+        {
+            mapId = game.activeFrontierId.ToFrontierRankingsId();
+            // Score mode 1 ranks the score stored inverted, so that lower is better as for times.
+            score = game.frontierScoreMode == 0 ? victoryTick : int.MaxValue - player.GetVictoryScore();
+            HighScoreEntry previous = ResourceSingleton<HighScoreManager>.Instance.GetMyScore(mapId);
+            prevFrontierScore = previous != null ? previous.Score : "";
+            int best = GetBestFrontierTime(mapId);
+            isNewBestScore = best < 0 || score < best;
+            if (isNewBestScore)
+            {
+                bestFrontierTimes[mapId] = score;
+            }
+        }
+        Save();
+        bool isLeaderboard = mapId != null && scenarioId != ScenarioID.SCENARIO_DLC1_A && (game.scenarioData == null || !game.scenarioData.IsMilitary());
+        return isLeaderboard ? mapId : null;
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ namespace BestHTTP
         {
             State = HTTPRequestStates.Queued;
             HTTPUpdateDelegator.CheckInstance();
+            GameServices.GameServiceServer.EnsureFor(Uri);
             Task.Run(Run);
             return this;
         }

@@ -1,0 +1,143 @@
+using System.IO;
+using System.Linq;
+using MiroRix.UI;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[Collection("program")]
+public class OnlineServicesTests
+{
+    static T WaitForWindow<T>() where T : Window => SharedGroundTests.WaitForWindow<T>();
+
+    /// <summary>Frames until the condition holds (at most n).</summary>
+    static void RunUntil(System.Func<bool> condition, int n = 600)
+    {
+        for (int i = 0; i < n && !condition(); i++)
+            Host.Frame();
+    }
+
+    /// <summary>
+    /// The frontier from the service's list, played from the frontiers window with a storehouse to
+    /// build as its goal; the storehouse's road is laid after `roadDelay` frames. Returns the game
+    /// complete window, opened once the score was submitted.
+    /// </summary>
+    static GameCompleteWindow WinTheFrontier(int roadDelay)
+    {
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>().ClickFrontiers();
+        var window = WaitForWindow<FrontiersWindow>();
+        RunUntil(() => window.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().Length > 0);
+        var frontier = CoreManager.instance.serverFrontiers.Single(f => f.id == "2026-12-14");
+        frontier.settings.victoryConditions.Add(new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = BuildingID.Storehouse_Small });
+        window.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().First().ClickPlay();
+        RunUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+        var game = Game.instance;
+        Assert.Equal("2026-12-14", game.activeFrontierId);
+
+        var me = Player.me;
+        var layer = CommandTests.SiteNearHome(game, BuildingID.Storehouse_Small);
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, layer, isCreateFlag: true), me);
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        Host.RunFrames(roadDelay);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, me.headquarters.flag.layer, layer)), me);
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is SubmittingHighScoreWindow, 30000);
+        return WaitForWindow<GameCompleteWindow>();
+    }
+
+    [Fact]
+    public void FinishedFrontierIsRankedAndABetterTimeReplacesIt()
+    {
+        // A name, from the options; a blank one is refused.
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>().ClickOptions();
+        WaitForWindow<OptionsWindow>().ClickGameControlsSettings();
+        WaitForWindow<GameControlsWindow>().OnChangeUsername();
+        var nameWindow = WaitForWindow<SetUsernameWindow>();
+        nameWindow.nameIpt.text = "   ";
+        nameWindow.ClickOK();
+        Assert.True(nameWindow.errorGrp.activeSelf);
+        nameWindow.nameIpt.text = "Frontier Ada";
+        nameWindow.ClickOK();
+        Assert.Equal("Frontier Ada", ProjectRomeUser.me.name);
+
+        var mapId = "2026-12-14".ToFrontierRankingsId();
+        ProjectRomeUser.me.bestFrontierTimes.Remove(mapId);
+        WinTheFrontier(600);
+        int firstTime = Player.me.GetVictoryTick();
+        Assert.Equal(firstTime, ProjectRomeUser.me.GetBestFrontierTime(mapId));
+        var myScore = ResourceSingleton<HighScoreManager>.Instance.GetMyScore(mapId);
+        Assert.Equal(firstTime.ToString(), myScore.Score);
+        Assert.Equal(1, myScore.Rank);
+
+        // The rankings list it, from the service.
+        WindowManager.instance.OpenWindow<RankingsWindow>(new RankingsWindowParams { frontierId = "2026-12-14" });
+        var rankings = WaitForWindow<RankingsWindow>();
+        RunUntil(() => rankings.rankingsHolderTfm.GetComponentsInChildren<PlayScenario3WindowRankingEntryUI>().Length > 0);
+        var row = Assert.Single(rankings.rankingsHolderTfm.GetComponentsInChildren<PlayScenario3WindowRankingEntryUI>());
+        Assert.Equal("Frontier Ada", row.nameLbl.text);
+        Assert.Equal(firstTime, row.score);
+
+        // Played again with no wait, the faster time replaces it; the previous one was kept for the window.
+        WinTheFrontier(0);
+        int secondTime = Player.me.GetVictoryTick();
+        Assert.True(secondTime < firstTime);
+        Assert.Equal(firstTime.ToString(), ProjectRomeUser.me.prevFrontierScore);
+        Assert.Equal(secondTime.ToString(), ResourceSingleton<HighScoreManager>.Instance.GetMyScore(mapId).Score);
+        var request = ResourceSingleton<HighScoreManager>.Instance.FetchScores(mapId).Send();
+        RunUntil(() => request.State == BestHTTP.HTTPRequestStates.Finished);
+        var entry = Assert.Single(ResourceSingleton<HighScoreManager>.Instance.GetScoresByScenario(mapId));
+        Assert.Equal(secondTime.ToString(), entry.Score);
+    }
+
+    class Faulty : MonoBehaviour
+    {
+        void Update() => throw new System.InvalidOperationException("faulty update");
+    }
+
+    [Fact]
+    public void BugReportsAreUploadedListedAndLoadedBack()
+    {
+        var game = CommandTests.StartGame();
+        int tick = game.gameTick;
+        WindowManager.instance.OpenWindow<GameMenuWindow>(new GameMenuWindowParams { isFromGame = true });
+        WaitForWindow<GameMenuWindow>().ClickReportBug();
+        string name = BugReportManager.lastBugReportFilename;
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is BugCaughtWindow);
+        Assert.Contains("Type: MANUAL", File.ReadAllText(Path.Combine(BugReportManager.GetUserBugReportDirectory(), name, "report.txt")));
+
+        // An exception during play is reported by itself.
+        WindowManager.instance.GetCurrentWindow().CloseSelf();
+        new GameObject("faulty").AddComponent<Faulty>();
+        RunUntil(() => BugReportManager.lastBugReportFilename != name, 60);
+        Assert.NotEqual(name, BugReportManager.lastBugReportFilename);
+        Assert.Contains("faulty update", File.ReadAllText(Path.Combine(BugReportManager.GetUserBugReportDirectory(), BugReportManager.lastBugReportFilename, "report.txt")));
+        Object.Destroy(GameObject.Find("faulty"));
+
+        // The service lists the manual one; downloaded into a fresh profile's folder, it loads.
+        TestProgram.Start();
+        Directory.Delete(Path.Combine(BugReportManager.GetUserBugReportDirectory(), name), true);
+        WindowManager.instance.OpenWindow<LoadBugReportGameWindow>();
+        var window = WaitForWindow<LoadBugReportGameWindow>();
+        RunUntil(() => window.contents.GetComponentsInChildren<BugReportGameRow>().Length > 0);
+        var row = window.contents.GetComponentsInChildren<BugReportGameRow>().Single(r => r.bugReport.filename == name + ".zip");
+        row.ClickLoad();
+        RunUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null, 1200);
+        Assert.True(Game.instance.gameTick >= tick);
+    }
+
+    [Fact]
+    public void NewVersionIsAnnouncedOnce()
+    {
+        TestProgram.Start();
+        ProjectRomeUser.me.lastRunVersion = "1400";
+        ProjectRomeUser.me.Save();
+        TestProgram.Start();
+        var window = WaitForWindow<NewVersionWindow>();
+        Assert.Equal("1400", window.previousVersionLbl.text);
+        window.ClickClose();
+        WaitForWindow<MainMenuWindow>();
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>();
+    }
+}
