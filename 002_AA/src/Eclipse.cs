@@ -169,12 +169,12 @@ public class LumberjackHutInfo : BuildingInfo
                             {
                                 new Requirement
                                 {
-                                    // targetId stores the integer value of the KnowledgeID enum
+                                    // targetId stores the integer value of the TechID enum
                                     // through a cast. The workshop's only tier uses the same
                                     // Ax_Technique requirement, so that one research unlocks both
                                     // this tier and the workshop.
                                     type = Requirement.Type.Tech_Researched,
-                                    targetId = (int)KnowledgeID.Ax_Technique,
+                                    targetId = (int)TechID.Ax_Technique,
                                 }
                             }
                         },
@@ -255,7 +255,7 @@ public class LumberjackHutInfo : BuildingInfo
                                     // Age C is gated by Crosscut_Saw rather than Ax_Technique,
                                     // again stored as the enum's integer value.
                                     type = Requirement.Type.Tech_Researched,
-                                    targetId = (int)KnowledgeID.Crosscut_Saw,
+                                    targetId = (int)TechID.Crosscut_Saw,
                                 }
                             }
                         },
@@ -562,7 +562,7 @@ public class MetalsmithInfo : BuildingInfo
                                     // This is the same research the hut's Age B needs, stored as
                                     // the enum's integer value.
                                     type = Requirement.Type.Tech_Researched,
-                                    targetId = (int)KnowledgeID.Ax_Technique,
+                                    targetId = (int)TechID.Ax_Technique,
                                 }
                             }
                         },

@@ -77,5 +77,8 @@ public enum TechID
 	TRAIN_STATION,
 	PRINTING_1,
 	PRINTING_2,
+	// The lumberjack hut's and metalsmith's requirements: no tech definition holds these.
+	Ax_Technique,
+	Crosscut_Saw,
 	_NONE = 255
 }
