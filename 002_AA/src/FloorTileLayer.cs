@@ -56,11 +56,7 @@ public class FloorTileLayer
 	/// <summary>Ground detail painted on a tile in the map editor.</summary>
 	public enum DetailType
 	{
-		None,
-		Grass,
-		Flowers,
-		Pebbles,
-		Reeds
+		None
 	}
 
 	public FloorTile parentTile;

@@ -785,16 +785,20 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The map editor on a new generated map (from CoreManager's scenario creation settings and
-    /// this game's seed).
+    /// The map editor on a new map made as the new-scenario window chose (CoreManager's scenario
+    /// creation settings, with its seed) at the size and start height of the given game settings:
+    /// a flat map is bare ground at that height, a random one is generated.
     /// </summary>
     public IEnumerator CreateRandomScenarioCo(List<string> modIds)
     {
-        int seed = settings.seed;
+        GameSettings createSettings = settings;
+        ScenarioCreationSettings creation = CoreManager.instance.scenarioCreationSettings;
+        int seed = creation.seed;
         ResetGame(seed);
+        settings = createSettings;
+        settings.seed = seed;
         mode = Mode.MAP_EDITOR;
         SetActiveMods(modIds);
-        ScenarioCreationSettings creation = CoreManager.instance.scenarioCreationSettings;
         MapGenerationSettings mapSettings = new MapGenerationSettings
         {
             seed = seed,
@@ -802,9 +806,20 @@ public class Game : MonoBehaviour
             waterAmountType = creation.waterAmountType,
             naturalResourceAmountType = creation.naturalResourceAmountType,
             treeAmountType = creation.treeAmountType,
+            fishAmountType = creation.fishType,
         };
         yield return null;
-        if (!TerrainGen.GenerateMap(this, mapSettings))
+        if (creation.terrainType == ScenarioCreationSettings.TerrainType.Flat)
+        {
+            floorData = new FloorData(settings.terrainSize, settings.terrainSize, settings.terrainStartHeight);
+            floorData.biomeId = creation.biomeId;
+            mapGenerationSettings = mapSettings;
+            TerrainGen.PaintTerrain(floorData);
+            floorData.CalculateLandMasses();
+            foreach (FloorTile tile in floorData.tiles)
+                tile.OnGeneration();
+        }
+        else if (!TerrainGen.GenerateMap(this, mapSettings, settings.terrainSize))
         {
             GameSettings.errorType = GameSettings.ErrorType.MAP_GENERATION_FAILED;
             throw new InvalidOperationException("Map generation failed");

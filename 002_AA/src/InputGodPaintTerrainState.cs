@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Terrain brush mode: while the left mouse is held, the land layer under the cursor takes the
-/// first terrain id (the second with Shift), in the category that terrain has in the map's biome
+/// chosen terrain id (the second with Shift), in the category that terrain has in the map's biome
 /// bands (the layer keeps its own category if the biome has no band for it). SetDebugTerrainIds
 /// picks the two terrains and the colour slots ("paint ids") the renderer draws them with.
 /// </summary>
@@ -39,6 +39,14 @@ public class InputGodPaintTerrainState : InputBaseState
         {
             Paint();
         }
+    }
+
+    /// <summary>
+    /// The terrain picked in the tool's row; Shift still paints the second one.
+    /// </summary>
+    public void ChangeTerrain(TerrainId terrainId)
+    {
+        terrainId1 = terrainId;
     }
 
     public void SetDebugTerrainIds(int baseId1, int baseId2, int paintId1, int paintId2)

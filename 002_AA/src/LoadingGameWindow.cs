@@ -157,6 +157,10 @@ public class LoadingGameWindow : ProjectRomeWindow
             // failed load.
             var check = loadCo.Value;
             Debug.Log("----check:" + check);
+            if (Game.instance.mode == Game.Mode.MAP_EDITOR)
+            {
+                MapEditorUI.instance.InitGame();
+            }
             CloseSelf();
         }
         catch (System.Exception exception)

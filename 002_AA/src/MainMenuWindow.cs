@@ -354,6 +354,12 @@ public class MainMenuWindow : ProjectRomeWindow
 
     public void ClickSandbox()
     {
+        // The sandbox intro comes first until it has been seen; its OK opens the sandbox window.
+        if (PlayerPrefs.GetInt("PP_SEEN_SANDBOX_INTRO", 0) == 0)
+        {
+            WindowManager.instance.OpenWindow<SandboxIntroWindow>();
+            return;
+        }
 	    WindowManager.instance.OpenWindow<PlaySandboxWindow>();
     }
 

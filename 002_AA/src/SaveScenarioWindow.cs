@@ -137,7 +137,7 @@ public class SaveScenarioWindow : ProjectRomeWindow {
 			
 			for (int x = 0; x < scenarios.Count; x++) {
 				ScenarioGame scenarioGame = scenarios[x];
-				if (string.Equals(scenarioGame.filename, "_last_tested")) {
+				if (string.Equals(scenarioGame.filename, "_last_tested" + ScenarioManager.EXTENSION)) {
 					continue; // don't want this showing in the list
 				}
 

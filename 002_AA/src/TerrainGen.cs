@@ -113,9 +113,10 @@ public class TerrainGen
 
 	/// <summary>
 	/// Makes game.floorData from settings and places the map's entities. Returns false, logging
-	/// why and leaving the game's floor as it was, when Validate refuses the settings.
+	/// why and leaving the game's floor as it was, when Validate refuses the settings. A size above
+	/// 0 (the map editor's) replaces the settings' size type.
 	/// </summary>
-	public static bool GenerateMap(Game game, MapGenerationSettings settings)
+	public static bool GenerateMap(Game game, MapGenerationSettings settings, int size = 0)
 	{
 		string error = Validate(settings);
 		if (error != null)
@@ -124,7 +125,10 @@ public class TerrainGen
 			return false;
 		}
 		Random.InitState(settings.seed);
-		int size = settings.GetSize();
+		if (size <= 0)
+		{
+			size = settings.GetSize();
+		}
 		FloorData floorData = new FloorData(size, size, 0);
 		floorData.biomeId = settings.biomeType;
 		game.floorData = floorData;

@@ -201,7 +201,7 @@ public class TestScenarioSandboxWindow : ProjectRomeWindow
                 {
                     try
                     {
-                        CoreManager.instance.PlayTestSandbox("_last_tested", ScenarioGame.Type.User, sandboxGameSettings.aiSetting.ToDifficulty(), sandboxGameSettings);
+                        CoreManager.instance.PlayTestSandbox("_last_tested" + ScenarioManager.EXTENSION, ScenarioGame.Type.User, sandboxGameSettings.aiSetting.ToDifficulty(), sandboxGameSettings);
                     }
                     catch (System.Exception e)
                     {
