@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections;
 using MiroRix.UI;
 using UnityEngine;
@@ -5,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Offers the victory conditions that can be added to the group being edited
 /// (ProjectRomeUser.me.currentEditingVictoryConditionGroup): end-of-time rankings for a
-/// time-limit group, goals otherwise. Adding one saves it and returns to the conditions list.
+/// time-limit group, goals otherwise. Adding one saves it and returns to the conditions list. In
+/// the map editor it offers the goal type picked for the scenario being edited and adds it there.
 /// </summary>
 public class CreateVictoryConditionWindow : ProjectRomeWindow
 {
@@ -17,7 +19,24 @@ public class CreateVictoryConditionWindow : ProjectRomeWindow
         ScenarioVictoryConditionGroup group = ProjectRomeUser.me.currentEditingVictoryConditionGroup;
 
         ClearRows();
-        if (param.isTimeLimit)
+        if (IsMapEditor())
+        {
+            ScenarioData scenarioData = Game.instance.editorCurrentScenarioGame.scenarioData;
+            List<ScenarioVictoryConditionInfo> victoryConditionInfos = scenarioData.GetVictoryConditions(scenarioData.difficulty);
+            switch (param.scenarioVictoryId)
+            {
+                case ScenarioVictoryID.Cash_Money_Balance:
+                    AddRow<CreateVictoryCashMoneyBalanceConditionRowUI>().Init(victoryConditionInfos);
+                    break;
+                case ScenarioVictoryID.Construct_Building:
+                    AddRow<CreateVictoryConstructBuildingConditionRowUI>().Init(victoryConditionInfos);
+                    break;
+                case ScenarioVictoryID.Domination:
+                    AddRow<CreateVictoryDominationConditionRowUI>().Init(victoryConditionInfos);
+                    break;
+            }
+        }
+        else if (param.isTimeLimit)
         {
             AddRow<CreateVictoryMostCashMoneyConditionRowUI>().Init(group.victoryConditionInfos);
             AddRow<CreateVictoryMostVictoryPointsConditionRowUI>().Init(group.victoryConditionInfos);
@@ -50,8 +69,20 @@ public class CreateVictoryConditionWindow : ProjectRomeWindow
         pool.ResetItems<CreateVictoryDominationConditionRowUI>();
     }
 
+    private static bool IsMapEditor()
+    {
+        return Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR;
+    }
+
     private void OnAdd(ScenarioVictoryConditionInfo victoryConditionInfo)
     {
+        if (IsMapEditor())
+        {
+            ScenarioData scenarioData = Game.instance.editorCurrentScenarioGame.scenarioData;
+            scenarioData.AddVictoryCondition(scenarioData.difficulty, victoryConditionInfo);
+            DoBack();
+            return;
+        }
         ProjectRomeUser.me.currentEditingVictoryConditionGroup.victoryConditionInfos.Add(victoryConditionInfo);
         ProjectRomeUser.me.Save();
         DoBack();

@@ -137,5 +137,13 @@ public class InputGodPaintState : InputBaseState
                 }
             }
         }
+
+        foreach (FloorTileLayer layer in layers)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                layer.SetCoreCornerHeight(i, layer.upperHeightData[i] + change, true, MapEditorUI.instance.isAutoTerrain);
+            }
+        }
     }
 }

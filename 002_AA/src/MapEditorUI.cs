@@ -350,6 +350,11 @@ public class MapEditorUI : MonoBehaviour
         InputManager.instance.GetInputState<InputScenarioPlayerStartPositionState>(InputManager.InputMode.SCENARIO_PLAYER_START_POSITION).SetPlayer(scenarioData.players[scenarioData.players.Count - 1]);
     }
 
+    public void ClickVictoryConditions()
+    {
+        WindowManager.instance.OpenWindow<ManageVictoryConditionsWindow>(new ManageVictoryConditionsWindowParams());
+    }
+
     public void OnEndEditTitle(string title)
     {
         Game.instance.editorCurrentScenarioGame.title = title;

@@ -316,16 +316,65 @@ public class ScenarioManager : ResourceSingleton<ScenarioManager>
 	}
 
 	/// <summary>
-	/// A map is playable when it has players and a title.
+	/// Checks the map for each kind of verification error; it is playable when none is a blocker:
+	/// it needs players, each with a start on dry ground, a title, and a Domination goal needs
+	/// someone to dominate.
 	/// </summary>
 	static void Verify(ScenarioGame scenarioGame)
 	{
-		scenarioGame.tempVerificationErrors = new List<ScenarioGameVerificationError>();
-		if (scenarioGame.scenarioData.players.Count == 0 && scenarioGame.scenarioData.teams.Count == 0)
-			scenarioGame.tempVerificationErrors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Playable_Players, level = ScenarioGameVerificationError.Level.BLOCKER });
+		List<ScenarioGameVerificationError> errors = scenarioGame.tempVerificationErrors = new List<ScenarioGameVerificationError>();
+		ScenarioData scenarioData = scenarioGame.scenarioData;
+		List<ScenarioPlayer> players = new List<ScenarioPlayer>(scenarioData.players);
+		foreach (ScenarioTeam team in scenarioData.teams)
+			players.AddRange(team.players);
+		if (!players.Exists(player => player.isPlayer) && scenarioData.teams.Count == 0)
+			errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Playable_Players, level = ScenarioGameVerificationError.Level.BLOCKER });
+		foreach (ScenarioPlayer player in players)
+		{
+			ScenarioPlayerStartMarker startMarker = player.GetStartMarker();
+			FloorTileLayer layer = startMarker != null ? startMarker.occupierData.mainBaseLayer : player.hqStartingLayerRef != null ? Game.instance.floorData.GetFloorTileLayerByRef(player.hqStartingLayerRef) : null;
+			if (layer == null)
+			{
+				errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Unset_Starting_Player_Position, level = ScenarioGameVerificationError.Level.BLOCKER, scenarioPlayer = player });
+				continue;
+			}
+			// The headquarters stands on the start and opens onto the tile it faces.
+			FloorIntVector2 entrance = layer.coord + (startMarker != null ? startMarker.occupierData.rotation : player.hqRotation);
+			if (layer.IsBelowWater() || !Game.instance.floorData.IsInBounds(entrance) || Game.instance.floorData.GetLandLayer(entrance).IsBelowWater())
+				errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Invalid_Starting_Player_Position, level = ScenarioGameVerificationError.Level.BLOCKER, scenarioPlayer = player });
+		}
 		if (string.IsNullOrWhiteSpace(scenarioGame.title))
-			scenarioGame.tempVerificationErrors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Title, level = ScenarioGameVerificationError.Level.BLOCKER });
-		scenarioGame.isVerifiedPlayable = !scenarioGame.tempVerificationErrors.Exists(error => error.level == ScenarioGameVerificationError.Level.BLOCKER);
+			errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Title, level = ScenarioGameVerificationError.Level.BLOCKER });
+		if (scenarioGame.thumbnail == null)
+			errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Thumbnail, level = ScenarioGameVerificationError.Level.WARNING });
+		bool hasVictoryConditions = false;
+		foreach (List<ScenarioVictoryConditionInfo> conditions in scenarioData.victoryConditionsDict.Values)
+		{
+			hasVictoryConditions |= conditions.Count > 0;
+			if (players.Count < 2 && conditions.Exists(condition => condition.typeId == ScenarioVictoryID.Domination) && !errors.Exists(error => error.type == ScenarioGameVerificationError.Type.Domination_No_Enemies))
+				errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Domination_No_Enemies, level = ScenarioGameVerificationError.Level.BLOCKER });
+			if (!scenarioData.isMarketEnabled && conditions.Exists(condition => condition.typeId == ScenarioVictoryID.Cash_Money_Balance) && !errors.Exists(error => error.type == ScenarioGameVerificationError.Type.Cash_Goal_No_Market))
+				errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Cash_Goal_No_Market, level = ScenarioGameVerificationError.Level.WARNING });
+		}
+		if (!hasVictoryConditions)
+			errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.No_Victory_Conditions, level = ScenarioGameVerificationError.Level.WARNING });
+		foreach (Entity entity in Game.instance.GetAllEntities())
+		{
+			// A mountain mine is worked from a building on the tile its info names.
+			if (entity is Flora flora && flora.GetInfo() is MountainNaturalResourceMineInfo mineInfo)
+			{
+				FloorIntVector2 coord = flora.occupierData.mainBaseLayer.coord + FloorIntVector2.Rotate(mineInfo.buildingMainBaseLayerOffset, flora.occupierData.rotation);
+				FloorTileLayer layer = Game.instance.floorData.IsInBounds(coord) ? Game.instance.floorData.GetLandLayer(coord) : null;
+				if (layer == null || layer.IsBelowWater() || layer.occupier != null)
+					errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Unreachable_Mountain_Mines, level = ScenarioGameVerificationError.Level.WARNING, entity = flora });
+			}
+		}
+		foreach (string modId in scenarioData.requiredModIds)
+		{
+			if (ModEntry.GetTypeFromScenarioDataUniqueId(modId) == ModEntry.Type.Local)
+				errors.Add(new ScenarioGameVerificationError { type = ScenarioGameVerificationError.Type.Local_Mod_Activated, level = ScenarioGameVerificationError.Level.WARNING });
+		}
+		scenarioGame.isVerifiedPlayable = !errors.Exists(error => error.level == ScenarioGameVerificationError.Level.BLOCKER);
 	}
 
 	/// <summary>

@@ -279,13 +279,15 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         internal List<AnimationState> m_States = new List<AnimationState>();
-        public AnimationClip clip { get; set; }
+        // The default clip, as a prefab's data names it; it is among the states, as in Unity.
+        [SerializeField] AnimationClip m_Animation;
+        public AnimationClip clip { get => m_Animation; set => m_Animation = value; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool animatePhysics { get; set; }
         public AnimationCullingType cullingType { get; set; }
         public bool isPlaying { get { foreach (var s in m_States) if (s.enabled) return true; return false; } }
-        public AnimationState this[string name] => m_States.Find(s => s.name == name);
+        public AnimationState this[string name] => StateFor(name);
         public int GetClipCount() => m_States.Count;
         public AnimationClip GetClip(string name) => this[name]?.clip;
         public void AddClip(AnimationClip clip, string newName)
@@ -297,7 +299,7 @@ namespace UnityEngine
         public void RemoveClip(AnimationClip clip) => m_States.RemoveAll(s => s.clip == clip);
         AnimationState StateFor(string name)
         {
-            var s = this[name];
+            var s = m_States.Find(st => st.name == name);
             if (s == null && clip != null && (name == null || clip.name == name)) { AddClip(clip, clip.name); s = this[clip.name]; }
             return s;
         }
