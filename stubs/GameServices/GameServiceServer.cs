@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -32,16 +33,14 @@ namespace GameServices
         static readonly List<JObject> bugReports = new List<JObject>();
         static readonly Dictionary<string, byte[]> bugReportZips = new Dictionary<string, byte[]>();
         static WebApplication app;
-        static bool tried;
 
-        /// <summary>Starts the service in this process when a request goes to its address and none answers there yet.</summary>
+        /// <summary>Starts the service in this process when a request goes to its address and none answers there.</summary>
         public static void EnsureFor(Uri uri)
         {
             if (uri == null || !IPAddress.TryParse(uri.Host, out IPAddress ip) || !IPAddress.IsLoopback(ip) || uri.Port != Port) return;
             lock (gate)
             {
-                if (tried) return;
-                tried = true;
+                if (app != null || IsAnswered()) return;
                 try
                 {
                     WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
@@ -56,6 +55,20 @@ namespace GameServices
                 {
                     // Another process is the service.
                 }
+            }
+        }
+
+        static bool IsAnswered()
+        {
+            try
+            {
+                using TcpClient client = new TcpClient();
+                client.Connect(IPAddress.Loopback, Port);
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
             }
         }
 
