@@ -179,7 +179,76 @@ public class MapEditorTests
         manage.victoryConditionRowHolderTfm.GetComponentInChildren<HostMultiplayerVictoryConditionGroupRowEntryRowUI>().ClickEdit();
         var edit = SharedGroundTests.WaitForWindow<EditVictoryConditionWindow>();
         var editRow = edit.rowHolderTfm.GetComponentInChildren<EditVictoryConstructBuildingConditionRowUI>();
-        System.Console.WriteLine("amount " + condition.amount);
-        System.Console.WriteLine(string.Join("\n", TestProgram.log.TakeLast(15)));
+        editRow.ClickChangeAmountUp();
+        editRow.ClickConfirm();
+        manage = SharedGroundTests.WaitForWindow<ManageVictoryConditionsWindow>();
+        Assert.Equal(2, condition.amount);
+        manage.victoryConditionRowHolderTfm.GetComponentInChildren<HostMultiplayerVictoryConditionGroupRowEntryRowUI>().ClickRemove();
+        Assert.Empty(scenarioData.GetVictoryConditions(scenarioData.difficulty));
+        manage.ClickClose();
+
+        // Saved under a name (an empty one is refused) from the menu that Escape opens.
+        var menu = OpenMenu();
+        ui.OnEndEditTitle("Editor test map");
+        menu.ClickSave();
+        var save = SharedGroundTests.WaitForWindow<SaveScenarioWindow>();
+        save.nameIpt.text = " ";
+        save.ClickSave();
+        Host.RunFrames(30);
+        Assert.Same(save, WindowManager.instance.GetCurrentWindow());
+        save.nameIpt.text = "editor test map";
+        save.ClickSave();
+        for (int i = 0; i < 300 && !File.Exists(mapPath); i++) Host.Frame();
+        Assert.True(File.Exists(mapPath), string.Join("\n", TestProgram.log.TakeLast(20)));
+        Assert.True(game.editorCurrentScenarioGame.isVerifiedPlayable, string.Join(",", game.editorCurrentScenarioGame.tempVerificationErrors));
+
+        // Listed under My maps, and opened from there in the editor again: same heights and entities.
+        for (int i = 0; i < 120 && WindowManager.instance.GetCurrentWindow() != null; i++) Host.Frame();
+        OpenMenu().ClickMyMaps();
+        var myMaps = SharedGroundTests.WaitForWindow<ScenarioManagerWindow>();
+        Host.RunFrames(30);
+        var row = myMaps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Single(r => r.scenarioGame.filename == "editor test map" + ScenarioManager.EXTENSION);
+        Assert.Equal("Editor test map", row.titleLbl.text);
+        row.Select(true);
+        myMaps.scenarioPanel.ClickEdit();
+        for (int i = 0; i < 60 && Game.instance == game; i++) Host.Frame();
+        var loaded = WaitForEditor();
+        Assert.NotSame(game, loaded);
+        AssertSameMap(game, loaded, sculptAt, blockAt, paintAt, floraAt, resourceAt, runestoneAt, shipAt, fishAt);
+        Assert.Equal(2, loaded.editorCurrentScenarioGame.scenarioData.players.Count);
+        Assert.Equal(new FloorIntVector2(200, 200), loaded.editorCurrentScenarioGame.scenarioData.players[1].GetStartMarker().occupierData.mainBaseLayer.coord);
+
+        // Test-played in sandbox on that map, then back to the editor.
+        OpenMenu().ClickTestScenario();
+        SharedGroundTests.WaitForWindow<TestScenarioSandboxWindow>().ClickPlay();
+        for (int i = 0; i < 900 && !(Game.instance != null && Game.instance.mode == Game.Mode.USER && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null); i++) Host.Frame();
+        var test = Game.instance;
+        Assert.True(test.mode == Game.Mode.USER && test.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
+        Assert.True(test.isSandbox && test.isScenarioTest);
+        Assert.Equal(240, test.floorData.width);
+        Assert.Equal(Heights(loaded, blockAt), Heights(test, blockAt));
+        Assert.Equal(new FloorIntVector2(30, 30), test.playerManager.players[0].headquarters.occupierData.mainBaseLayer.coord);
+        WindowManager.instance.OpenWindow<GameMenuWindow>();
+        SharedGroundTests.WaitForWindow<GameMenuWindow>().ClickBackToMapEditor();
+        for (int i = 0; i < 60 && Game.instance == test; i++) Host.Frame();
+        var back = WaitForEditor();
+        Assert.Equal("_last_tested" + ScenarioManager.EXTENSION, back.editorCurrentScenarioGame.filename);
+        AssertSameMap(loaded, back, sculptAt, blockAt, paintAt, floraAt, resourceAt, runestoneAt, shipAt, fishAt);
+    }
+
+    static ScenarioMenuWindow OpenMenu()
+    {
+        Host.TapKey(KeyCode.Escape);
+        return SharedGroundTests.WaitForWindow<ScenarioMenuWindow>();
+    }
+
+    static void AssertSameMap(Game expected, Game actual, params FloorIntVector2[] coords)
+    {
+        foreach (var coord in coords)
+        {
+            Assert.Equal(Heights(expected, coord), Heights(actual, coord));
+            Assert.Equal(expected.floorData.GetLandLayer(coord).occupier?.GetType(), actual.floorData.GetLandLayer(coord).occupier?.GetType());
+            Assert.Equal(expected.floorData.GetFloorTile(coord).GetTopWaterLayer().environmentOccupiers.Count, actual.floorData.GetFloorTile(coord).GetTopWaterLayer().environmentOccupiers.Count);
+        }
     }
 }

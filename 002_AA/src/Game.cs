@@ -777,6 +777,13 @@ public class Game : MonoBehaviour
         mode = Mode.MAP_EDITOR;
         yield return null;
         ReadScenarioMap(scenarioGame);
+        // The start markers saved with the map are made again for the scenario's own players.
+        foreach (Entity entity in new List<Entity>(entityDict.Values))
+        {
+            if (entity is ScenarioPlayerStartMarker)
+                DestroyEntity(entity);
+        }
+        scenarioData.OnPostDeserialise();
         editorCurrentScenarioGame = scenarioGame;
         SetActiveMods(scenarioGame.scenarioData != null ? scenarioGame.scenarioData.requiredModIds : null);
         ProcessNaturalGroups();

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 /// is the class named after it ("Input" + the mode in Pascal case + "State": GOD_PAINT_WATER is
 /// InputGodPaintWaterState), made on first use. areKeysAvailable is off while a window is open and
 /// during the intro sequence nothing is handled. Escape or right click cancels; a state with
-/// nothing to cancel goes back to SELECT.
+/// nothing to cancel goes back to SELECT (GOD_SELECT in the map editor).
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -144,9 +144,11 @@ public class InputManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1))
         {
-            if (currentInputState.Cancel() && currentInputState.inputMode != InputMode.SELECT)
+            // The map editor's own select mode is GOD_SELECT.
+            InputMode selectMode = Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR ? InputMode.GOD_SELECT : InputMode.SELECT;
+            if (currentInputState.Cancel() && currentInputState.inputMode != selectMode)
             {
-                SwitchInputMode(InputMode.SELECT);
+                SwitchInputMode(selectMode);
             }
         }
 
