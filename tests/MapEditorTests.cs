@@ -1,3 +1,4 @@
+using I2.Loc;
 using System.IO;
 using System.Linq;
 using MiroRix.UI;
@@ -234,6 +235,127 @@ public class MapEditorTests
         var back = WaitForEditor();
         Assert.Equal("_last_tested" + ScenarioManager.EXTENSION, back.editorCurrentScenarioGame.filename);
         AssertSameMap(loaded, back, sculptAt, blockAt, paintAt, floraAt, resourceAt, runestoneAt, shipAt, fishAt);
+    }
+
+    [Fact]
+    public void FirstEntryShowsTheIntroAndEachToolOpensItsPanel()
+    {
+        TestProgram.Start(() => PlayerPrefs.DeleteKey("PP_SEEN_MAP_EDITOR_INTRO"));
+        SharedGroundTests.WaitForWindow<MainMenuWindow>().ClickMapEditor();
+        SharedGroundTests.WaitForWindow<MapEditorMenuWindow>().ClickNewScenario();
+        var window = SharedGroundTests.WaitForWindow<NewScenarioWindow>();
+        window.ClickToggleFlat(true);
+        window.ClickCreateScenario();
+        SharedGroundTests.WaitForWindow<MapEditorIntroWindow>().ClickOk();
+        var game = WaitForEditor();
+        Assert.Equal(1, PlayerPrefs.GetInt("PP_SEEN_MAP_EDITOR_INTRO", 0));
+
+        var ui = MapEditorUI.instance;
+        ui.ClickBlockSculpt();
+        Assert.True(ui.blockSculptPanel.gameObject.activeSelf);
+        ui.blockSculptPanel.ClickModeCorner(true);
+        Assert.Equal(InputGodBlockSculptState.SculptMode.CORNER, Assert.IsType<InputGodBlockSculptState>(InputManager.instance.currentInputState).sculptMode);
+        ui.ClickClearEntities();
+        Assert.False(ui.blockSculptPanel.gameObject.activeSelf);
+        Assert.True(ui.clearEntitiesPanel.gameObject.activeSelf);
+        ui.ClickPaintFish();
+        Assert.True(ui.fishPanel.gameObject.activeSelf);
+        ui.ClickPaintDetail();
+        Assert.True(ui.detailPanel.gameObject.activeSelf);
+        Assert.IsType<InputGodPaintDetailState>(InputManager.instance.currentInputState);
+        ui.ClickSculptModes();
+        ui.sculptIconHolderTfm.GetComponentsInChildren<GameSubMenuSculptIcon>().First(icon => icon.sculptMode == InputSculptState.SculptMode.CORNER).mainTgl.isOn = true;
+        Assert.IsType<InputSculptState>(InputManager.instance.currentInputState);
+        ui.ClickMapOverview();
+        Host.RunFrames(2);
+        Assert.True(ui.mapOverviewPanelUI.gameObject.activeSelf);
+        ui.ClickSelect();
+        Assert.False(ui.mapOverviewPanelUI.gameObject.activeSelf);
+
+        // Control + click on a tree in select mode picks its type up in the flora tool.
+        ui.ClickPaintFlora();
+        ui.floraIconHolderTfm.GetComponentsInChildren<GameSubMenuGodPaintFloraIcon>().First(icon => icon.floraType == FloraID.PALM_TREE).mainTgl.isOn = true;
+        var floraAt = new FloorIntVector2(40, 40);
+        ClickTile(floraAt);
+        ui.floraIconHolderTfm.GetComponentsInChildren<GameSubMenuGodPaintFloraIcon>().First(icon => icon.floraType == FloraID.FIR_TREE).mainTgl.isOn = true;
+        ui.ClickSelect();
+        Host.PressKey(KeyCode.LeftControl);
+        ClickTile(floraAt);
+        Host.ReleaseKey(KeyCode.LeftControl);
+        Assert.Equal(FloraID.PALM_TREE, Assert.IsType<InputGodPaintFloraState>(InputManager.instance.currentInputState).currentFloraID);
+
+        // Shift + click removes it; Escape goes back to select mode, a second one opens the menu.
+        ClickTile(floraAt, true);
+        Assert.Null(game.floorData.GetLandLayer(floraAt).occupier);
+        Host.TapKey(KeyCode.Escape);
+        Host.RunFrames(2);
+        Assert.IsType<InputGodSelectState>(InputManager.instance.currentInputState);
+        OpenMenu();
+    }
+
+    [Fact]
+    public void SavingAnUnplayableMapNamesWhatIsMissing()
+    {
+        var game = CreateFlatMap();
+        var ui = MapEditorUI.instance;
+        var scenarioData = game.editorCurrentScenarioGame.scenarioData;
+        var mapPath = Path.Combine(Application.persistentDataPath, "Scenarios", "unplayable map" + ScenarioManager.EXTENSION);
+        if (File.Exists(mapPath)) File.Delete(mapPath);
+
+        OpenMenu().ClickSave();
+        var save = SharedGroundTests.WaitForWindow<SaveScenarioWindow>();
+        save.nameIpt.text = "unplayable map";
+        save.ClickSave();
+        Assert.Equal(LocalizationManager.GetTranslation("MapSavedFailVer"), SharedGroundTests.WaitForWindow<AlertWindow>().messageLbl.text);
+        var errors = game.editorCurrentScenarioGame.tempVerificationErrors.Select(error => error.type).ToList();
+        Assert.False(game.editorCurrentScenarioGame.isVerifiedPlayable);
+        Assert.Contains(ScenarioGameVerificationError.Type.No_Playable_Players, errors);
+        Assert.Contains(ScenarioGameVerificationError.Type.No_Title, errors);
+        Assert.Contains(ScenarioGameVerificationError.Type.No_Victory_Conditions, errors);
+
+        // A player without a start, one whose start faces the sea, and a Domination goal with no one to dominate.
+        ui.OnEndEditTitle("Unplayable");
+        scenarioData.AddPlayer();
+        scenarioData.AddVictoryCondition(scenarioData.difficulty, new ScenarioVictoryDominationInfo());
+        ResourceSingleton<ScenarioManager>.Instance.SaveScenarioGame(ScenarioGame.Type.User, game, "unplayable map", false);
+        errors = game.editorCurrentScenarioGame.tempVerificationErrors.Select(error => error.type).ToList();
+        Assert.Equal(new[] { ScenarioGameVerificationError.Type.Unset_Starting_Player_Position, ScenarioGameVerificationError.Type.Domination_No_Enemies },
+            errors.Where(type => type != ScenarioGameVerificationError.Type.No_Thumbnail));
+        Assert.False(game.editorCurrentScenarioGame.isVerifiedPlayable);
+
+        scenarioData.players[0].CreateStartMarker(game.floorData.GetLandLayer(new FloorIntVector2(239, 10)), FloorIntVector2.EAST);
+        scenarioData.AddPlayer();
+        scenarioData.players[1].CreateStartMarker(game.floorData.GetLandLayer(new FloorIntVector2(100, 100)), FloorIntVector2.NORTH);
+        ResourceSingleton<ScenarioManager>.Instance.SaveScenarioGame(ScenarioGame.Type.User, game, "unplayable map", false);
+        var error = Assert.Single(game.editorCurrentScenarioGame.tempVerificationErrors, e => e.level == ScenarioGameVerificationError.Level.BLOCKER);
+        Assert.Equal(ScenarioGameVerificationError.Type.Invalid_Starting_Player_Position, error.type);
+        Assert.Same(scenarioData.players[0], error.scenarioPlayer);
+    }
+
+    [Fact]
+    public void ARandomNewMapIsMadeAtTheChosenSizeFromTheChosenSeed()
+    {
+        Game Create()
+        {
+            TestProgram.Start(() => PlayerPrefs.SetInt("PP_SEEN_MAP_EDITOR_INTRO", 1));
+            SharedGroundTests.WaitForWindow<MainMenuWindow>().ClickMapEditor();
+            SharedGroundTests.WaitForWindow<MapEditorMenuWindow>().ClickNewScenario();
+            var window = SharedGroundTests.WaitForWindow<NewScenarioWindow>();
+            window.ClickToggleRandom(true);
+            while (CoreManager.instance.scenarioCreationSettings.terrainSize > 120) window.ClickDecSize();
+            window.OnEndEdit("777");
+            window.ClickDecFish();
+            window.ClickCreateScenario();
+            return WaitForEditor();
+        }
+        var first = Create();
+        Assert.Equal(120, first.floorData.width);
+        Assert.Equal(777, first.settings.seed);
+        Assert.Equal(MapGenerationSettings.FishAmountType.Few, first.mapGenerationSettings.fishAmountType);
+        var heights = Enumerable.Range(0, 120).Select(i => first.floorData.GetLandLayer(new FloorIntVector2(i, i)).upperHeightData[0]).ToList();
+        Assert.True(heights.Distinct().Count() > 1);
+        var second = Create();
+        Assert.Equal(heights, Enumerable.Range(0, 120).Select(i => second.floorData.GetLandLayer(new FloorIntVector2(i, i)).upperHeightData[0]));
     }
 
     static ScenarioMenuWindow OpenMenu()

@@ -76,7 +76,8 @@ public class MapEditorMapOverviewPanelUI : DraggablePanel
 
     private void OnUpdateIslands()
     {
-        currentDiscoveredIslandsLbl.text = Player.me.discoveredLandMasses.Count.ToString();
+        // The map editor has no player: every island of the map counts as discovered.
+        currentDiscoveredIslandsLbl.text = (Player.me != null ? Player.me.discoveredLandMasses.Count : Game.instance.floorData.landMasses.Count).ToString();
         totalIslandsLbl.text = Game.instance.floorData.landMasses.Count.ToString();
     }
 
