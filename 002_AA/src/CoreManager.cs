@@ -268,7 +268,7 @@ public class CoreManager : MonoBehaviour
 
     public void PlayQueuedGame()
     {
-        OpenLoadingGameWindow(queuedGameParams);
+        OpenLoadingGameWindow(queuedGameParams, isNewMap: queuedGameParams.mapGenerationSettings != null);
     }
 
     /// <summary>Ends a test play of a map and opens that map in the editor again.</summary>
@@ -403,6 +403,13 @@ public class CoreManager : MonoBehaviour
     /// <summary>Ends the game and plays the built-in scenario again at the given difficulty.</summary>
     public void QuitGame(ScenarioID scenarioId, ScenarioDifficulty difficulty)
     {
+        // A random map is played again from its own settings.
+        if (scenarioId == ScenarioID._RANDOM)
+        {
+            queuedGameParams = new LoadingGameWindowParams() { mapGenerationSettings = Game.instance.mapGenerationSettings, isFogOfWar = Game.instance.settings.isFogOfWar, activeModIds = new List<string>(Game.instance.activeModIds), isDLC1Enabled = Game.instance.mapGenerationSettings.isDLC1Enabled };
+            QuitGame(UnloadingGameWindow.Mode.PlayScenario);
+            return;
+        }
         var scenarioGame = ResourceSingleton<ScenarioManager>.Instance.GetCoreScenario(scenarioId);
         queuedGameParams = new LoadingGameWindowParams()
         {
@@ -516,6 +523,8 @@ public class CoreManager : MonoBehaviour
 
     void Start()
     {
+        // The cursor confinement chosen in the visual settings, as stored.
+        Cursor.lockState = PlayerPrefs.GetInt("ppCursorConstrained3", 0) == 1 ? CursorLockMode.Confined : CursorLockMode.None;
         ResourceSingleton<AssetPoolManager>.Instance.CreateCache();
 
         // The managers the first scene held, each made from its prefab.

@@ -417,6 +417,8 @@ public class Game : MonoBehaviour
     public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled)
     {
         ResetGame(mapSettings.seed);
+        scenarioData.scenarioId = ScenarioID._RANDOM;
+        mapGenerationSettings = mapSettings;
         settings.isFogOfWar = isFogOfWar;
         settings.isTerritoryEnabled = !mapSettings.isTerritoryDisabled;
         activeFrontierId = frontierId;

@@ -36,6 +36,7 @@ public class GameUI : MonoBehaviour
     public InfoToast infoToast;
     public ConstructionPanelUI constructionPanelUI;
     public UITooltip2UI uiTooltip2UI;
+    public Tooltip2UI tooltip2UI;
     /// <summary>
     /// The game's panels and widgets; hidden in screenshot mode.
     /// </summary>
@@ -63,11 +64,17 @@ public class GameUI : MonoBehaviour
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
+        GameEventAggregator.Listen<Player>(this, "playerDefeated", player =>
+        {
+            if (player == Player.me)
+                MiroRix.UI.WindowManager.instance.OpenWindow<GameFailedWindow>();
+        });
     }
 
     void OnDestroy()
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
+        GameEventAggregator.StopListening(this, "playerDefeated");
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)

@@ -12,6 +12,12 @@ public class HelpWindowCategoryRowUI : AssetPoolItem
     public TextMeshProUGUI mainLbl;
 
     private HelpWindow.Category category;
+
+    // The prefab's toggle reports its changes here.
+    void Awake()
+    {
+        mainTgl.onValueChanged.AddListener(Toggle);
+    }
     
     public void Init(HelpWindow.Category category, ToggleGroup toggleGrp)
     {

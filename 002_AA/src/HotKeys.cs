@@ -39,10 +39,10 @@ public static class HotKeys
 		{ HotKeyID.SelectionCopySettings, KeyCode.C },
 		{ HotKeyID.SelectionPasteSettings, KeyCode.V },
 		{ HotKeyID.SelectionTrack, KeyCode.T },
-		{ HotKeyID.MapEditorChangeScale, KeyCode.LeftShift },
+		{ HotKeyID.MapEditorChangeScale, KeyCode.RightShift },
 		{ HotKeyID.MapEditorChangeRotation, KeyCode.LeftControl },
-		{ HotKeyID.MapEditorChangeBrushSize, KeyCode.LeftShift },
-		{ HotKeyID.MapEditorChangeFlow, KeyCode.LeftControl },
+		{ HotKeyID.MapEditorChangeBrushSize, KeyCode.LeftAlt },
+		{ HotKeyID.MapEditorChangeFlow, KeyCode.RightControl },
 		{ HotKeyID.MapEditorSelectPaintFlora, KeyCode.F },
 		{ HotKeyID.MapEditorSelectPaintNaturalResources, KeyCode.N }
 	};

@@ -65,6 +65,7 @@ public class InputManager : MonoBehaviour
 
     private readonly Dictionary<InputMode, InputBaseState> states = new Dictionary<InputMode, InputBaseState>();
     private bool isIntroSequence;
+    private bool isEscapeForGameMenu;
 
     void Awake()
     {
@@ -148,6 +149,16 @@ public class InputManager : MonoBehaviour
             {
                 SwitchInputMode(InputMode.SELECT);
             }
+            // Nothing left to cancel: Escape opens the game menu once released (a window closes on the release).
+            else
+            {
+                isEscapeForGameMenu = Input.GetKeyDown(KeyCode.Escape) && currentInputState.inputMode == InputMode.SELECT && CoreManager.instance.IsInGame() && !GameUI.instance.isScreenshotMode;
+            }
+        }
+        if (isEscapeForGameMenu && Input.GetKeyUp(KeyCode.Escape))
+        {
+            isEscapeForGameMenu = false;
+            MiroRix.UI.WindowManager.instance.OpenWindow<GameMenuWindow>(new GameMenuWindowParams { isFromGame = true });
         }
 
         currentInputState.Update();

@@ -39,6 +39,7 @@ public class LoadAndReplayGameWindow : ProjectRomeWindow
 
     private void SaveGame_onSaveGamesChanged(string filename)
     {
+        DrawSaveGames();
     }
 
     private void ClearRows()
@@ -68,7 +69,8 @@ public class LoadAndReplayGameWindow : ProjectRomeWindow
 
     private void Row_onClick(SaveGameFile saveGameFile)
     {
-        SetCloseFunc(() => { });
+        // Null commands: the save plays its own recorded commands again from its last load.
+        SetCloseFunc(() => CoreManager.instance.LoadAndReplayGame(saveGameFile, null));
         CloseSelf();
     }
 

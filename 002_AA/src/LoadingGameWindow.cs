@@ -77,6 +77,8 @@ public class LoadingGameWindow : ProjectRomeWindow
         // this load's message.
         GameSettings.errorType = GameSettings.ErrorType._NONE;
         Coroutine<int> loadCo = null;
+        // Loads and replays have no landing to start them: they start once loaded.
+        bool isStartOnLoad = false;
         // Branch order matters: createGame wins over everything, multiplayer settings are checked
         // before a plain saveGame, and sandbox settings before a scenario filename. Example: a
         // saveGame plus multiplayerGameSettings in USER mode goes through
@@ -103,14 +105,17 @@ public class LoadingGameWindow : ProjectRomeWindow
         else if (param.saveGame != null)
         {
             loadCo = this.StartCoroutine<int>(Game.instance.LoadSaveGameCo(param.saveGame, param.isForceSandbox));
+            isStartOnLoad = true;
         }
         else if (param.loadAndReplayGame != null)
         {
             loadCo = this.StartCoroutine<int>(Game.instance.LoadSaveGameAndReplayCo2(param.loadAndReplayGame, param.loadReplayUserCommands));
+            isStartOnLoad = true;
         }
         else if (param.replayGame != null)
         {
             loadCo = this.StartCoroutine<int>(Game.instance.ReplaySaveGameCo(param.replayGame));
+            isStartOnLoad = true;
         }
         else if (param.sandboxGameSettings != null && Game.instance.mode == Game.Mode.USER)
         {
@@ -157,6 +162,11 @@ public class LoadingGameWindow : ProjectRomeWindow
             // failed load.
             var check = loadCo.Value;
             Debug.Log("----check:" + check);
+            // Play starts in the select mode; a landing holds input back until it ends.
+            if (Game.instance.mode == Game.Mode.USER)
+                InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
+            if (isStartOnLoad)
+                CoreManager.instance.StartGame();
             CloseSelf();
         }
         catch (System.Exception exception)

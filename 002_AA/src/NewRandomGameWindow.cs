@@ -81,6 +81,24 @@ public class NewRandomGameWindow : ProjectRomeWindow
 
 	private void DoSeedGame()
 	{
+		// A typed size or seed that isn't a number keeps the one shown before.
+		if (int.TryParse(sizeIpt.text, out int typedSize))
+		{
+			size = Mathf.Max(20, typedSize);
+		}
+		if (int.TryParse(seedLbl.text, out int typedSeed))
+		{
+			seed = typedSeed;
+		}
+
+		var mapGenerationSettings = new MapGenerationSettings { zzz_size = size, seed = seed };
+		int sizeIndex = MapGenerationSettings.sizes.IndexOf(size);
+		if (sizeIndex > -1)
+		{
+			mapGenerationSettings.sizeType = (MapGenerationSettings.SizeType)sizeIndex;
+		}
+		mapGenerationSettings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+		CoreManager.instance.PlayRandomGame(mapGenerationSettings, "", true, null);
 	}
 
 	private void DoGenSeed()

@@ -45,6 +45,7 @@ public class ResolutionVerifyWindow : ProjectRomeWindow {
 	void Revert() {
 		Screen.SetResolution(previousResolution.width, previousResolution.height, previousFullScreenMode, previousResolution.refreshRate);
 		Cursor.lockState = previouslyWasCursorConstrained ? CursorLockMode.Confined : CursorLockMode.None;
+		PlayerPrefs.SetInt("ppCursorConstrained3", previouslyWasCursorConstrained ? 1 : 0);
 		
 		WindowManager.instance.OpenWindow<VisualSettingsWindow>();
 	}

@@ -246,6 +246,8 @@ namespace StandIn
             {
                 if (prop.Name == "$type") continue;
                 if (prop.Name == "$tag") { if (target is Component tc) tc.gameObject.tag = (string)prop.Value; continue; }
+                // Further components the prefab's object carries, by type name.
+                if (prop.Name == "$components") { if (target is Component cc) foreach (var n in prop.Value) if (cc.gameObject.GetComponent(Engine.FindType((string)n)) == null) cc.gameObject.AddComponent(Engine.FindType((string)n)); continue; }
                 FieldInfo field = null;
                 foreach (var f in fields)
                 {

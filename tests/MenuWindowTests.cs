@@ -1,0 +1,163 @@
+using System.Linq;
+using MiroRix.UI;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[Collection("program")]
+public class MenuWindowTests
+{
+    static T WaitForWindow<T>() where T : Window => SharedGroundTests.WaitForWindow<T>();
+
+    /// <summary>A user folder of this test run's own, so saves and settings of other runs don't mix in.</summary>
+    static readonly string userFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-window-tests-" + System.Environment.ProcessId);
+
+    /// <summary>Boots the program on this class's user folder; the folder stays set until the test ends.</summary>
+    static void Start()
+    {
+        TestProgram.Start(() => System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", userFolder));
+    }
+
+    static void EndOnOwnFolder()
+    {
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        Host.Shutdown();
+    }
+
+    /// <summary>Frames until a game runs with no window over it (the headquarters has landed, or a load has closed).</summary>
+    static Game WaitUntilPlaying()
+    {
+        for (int i = 0; i < 1200 && !(Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null && !CoreManager.instance.IsPaused() && InputManager.instance.currentInputState != null); i++)
+            Host.Frame();
+        Assert.True(Game.instance != null && Game.instance.isRunning && !CoreManager.instance.IsPaused(), string.Join("\n", TestProgram.log.TakeLast(20)));
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
+        int tick = Game.instance.gameTick;
+        Host.RunFrames(10);
+        Assert.True(Game.instance.gameTick > tick);
+        return Game.instance;
+    }
+
+    static GameMenuWindow OpenGameMenuWithEscape()
+    {
+        Host.TapKey(KeyCode.Escape);
+        var menu = WaitForWindow<GameMenuWindow>();
+        Host.RunFrames(5);
+        Assert.Same(menu, WindowManager.instance.GetCurrentWindow());
+        Assert.True(CoreManager.instance.IsPaused());
+        return menu;
+    }
+
+    static SaveGameRowUI Row(Transform holder, string name)
+    {
+        return holder.GetComponentsInChildren<SaveGameRowUI>().First(row => row.saveGameFile.filename == name + SaveGameManager.EXTENSION);
+    }
+
+    static void SaveAs(string name)
+    {
+        OpenGameMenuWithEscape().ClickSaveGame();
+        var window = WaitForWindow<SaveGameWindow>();
+        window.nameIpt.text = name;
+        window.ClickSave();
+        WaitUntilPlaying();
+    }
+
+    /// <summary>
+    /// J22: a random map with a chosen size and seed from the main menu; Escape opens the game menu;
+    /// two saves (an empty name refused, an existing name asks first); quit; continue, load and
+    /// replay each end running; conceding opens the game-failed window.
+    /// </summary>
+    [Fact]
+    public void MenuWindowsStartSaveLoadReplayAndEndAGame()
+    {
+        Start();
+        try
+        {
+            PlayAndSaveAndLoad();
+        }
+        finally
+        {
+            EndOnOwnFolder();
+        }
+    }
+
+    static void PlayAndSaveAndLoad()
+    {
+        var saves = ResourceSingleton<SaveGameManager>.Instance;
+        foreach (var file in saves.GetSaveGameFiles())
+            saves.DeleteSaveGame(file);
+
+        // The new-game window's random map, with the size and seed typed in.
+        WaitForWindow<MainMenuWindow>();
+        WindowManager.instance.OpenWindow<NewGameWindow>();
+        WaitForWindow<NewGameWindow>().ClickRandom();
+        var random = WaitForWindow<NewRandomGameWindow>();
+        random.sizeIpt.text = "160";
+        random.seedLbl.text = "4242";
+        random.rndSeedBtn.onClick.Invoke();
+        Game game = WaitUntilPlaying();
+        Assert.Equal(4242, game.settings.seed);
+        Assert.Equal(160, game.floorData.width);
+        Assert.Equal(ScenarioID._RANDOM, game.scenarioData.scenarioId);
+
+        // Save: an empty name is refused, two names are written, an existing name asks first.
+        OpenGameMenuWithEscape().ClickSaveGame();
+        var saveWindow = WaitForWindow<SaveGameWindow>();
+        saveWindow.nameIpt.text = "";
+        saveWindow.ClickSave();
+        Host.RunFrames(5);
+        Assert.Same(saveWindow, WindowManager.instance.GetCurrentWindow());
+        saveWindow.nameIpt.text = "j22 one";
+        saveWindow.ClickSave();
+        WaitUntilPlaying();
+        // A command the replay plays again.
+        FloorIntVector2 flagCoord = CommandTests.FreeLayerNearHome(game).coord;
+        game.RecordUserCommand(new CreateFlagUserCommand(game.floorData.GetLandLayer(flagCoord)), Player.me);
+        Host.RunFrames(30);
+        SaveAs("j22 two");
+        Host.RunFrames(30);
+        OpenGameMenuWithEscape().ClickSaveGame();
+        saveWindow = WaitForWindow<SaveGameWindow>();
+        Assert.NotNull(Row(saveWindow.contents, "j22 one"));
+        Assert.NotNull(Row(saveWindow.contents, "j22 two"));
+        saveWindow.nameIpt.text = "j22 one";
+        saveWindow.ClickSave();
+        WaitForWindow<AlertWindow>().yesBtn.onClick.Invoke();
+        int savedTick = Game.instance.gameTick;
+        WaitUntilPlaying();
+        Assert.Equal("j22 one" + SaveGameManager.EXTENSION, saves.GetMostRecentSaveGameFile().filename);
+
+        // Quit, then continue: the newest save loads and runs.
+        OpenGameMenuWithEscape().ClickQuit();
+        if (WindowManager.instance.GetCurrentWindow() is AlertWindow unsaved)
+            unsaved.yesBtn.onClick.Invoke();
+        WaitForWindow<MainMenuWindow>().ClickContinueGame();
+        game = WaitUntilPlaying();
+        Assert.Equal("j22 one" + SaveGameManager.EXTENSION, game.lastLoadFileName);
+        Assert.InRange(game.gameTick, savedTick, savedTick + 20);
+
+        // The other save from the load window.
+        OpenGameMenuWithEscape().ClickLoadGame();
+        if (WindowManager.instance.GetCurrentWindow() is AlertWindow unsavedLoad)
+            unsavedLoad.yesBtn.onClick.Invoke();
+        Row(WaitForWindow<LoadGameWindow>().contents, "j22 two").ClickLoad();
+        game = WaitUntilPlaying();
+        Assert.Equal("j22 two" + SaveGameManager.EXTENSION, game.lastLoadFileName);
+
+        // A replay of a save plays its recorded commands, then goes on live.
+        OpenGameMenuWithEscape().ClickReplayGame();
+        Row(WaitForWindow<ReplayGameWindow>().rowHolderTfm, "j22 two").ClickReplay();
+        game = WaitUntilPlaying();
+        for (int i = 0; i < 600 && game.playbackMode != Game.PlaybackMode.LIVE; i++)
+            Host.Frame();
+        Assert.Equal(Game.PlaybackMode.LIVE, game.playbackMode);
+        Assert.Contains(Player.me.flags, flag => flag.layer.coord == flagCoord);
+        Assert.True(CoreManager.instance.GetGameSpeed() > 0);
+
+        // Conceding ends the game for this player: the game-failed window.
+        game.RecordUserCommand(new ConcedeGameUserCommand(), Player.me);
+        var failed = WaitForWindow<GameFailedWindow>();
+        Assert.Equal(Player.GameplayState.Defeated, Player.me.gameplayState);
+        failed.ClickMainMenu();
+        WaitForWindow<MainMenuWindow>();
+    }
+}
