@@ -160,4 +160,94 @@ public class MenuWindowTests
         failed.ClickMainMenu();
         WaitForWindow<MainMenuWindow>();
     }
+
+    /// <summary>
+    /// J22 options: a language, a full-screen mode with the cursor confined, and a key binding
+    /// (a key another action has is refused) are kept after the program restarts.
+    /// </summary>
+    [Fact]
+    public void OptionsChosenInTheMenusAreKeptAfterARestart()
+    {
+        Start();
+        try
+        {
+            ChooseOptionsAndRestart();
+        }
+        finally
+        {
+            HotKeys.hotkeyDict[HotKeyID.SelectionTrack] = HotKeys.defaultHotkeys[HotKeyID.SelectionTrack];
+            HotKeys.OnHotkeysChanged();
+            I2.Loc.LocalizationManager.CurrentLanguage = "English";
+            EndOnOwnFolder();
+        }
+    }
+
+    static void ChooseOptionsAndRestart()
+    {
+        WaitForWindow<MainMenuWindow>().ClickOptions();
+        WaitForWindow<OptionsWindow>().ClickChooseLanguage();
+        WaitForWindow<ChooseLanguageWindow>().rowsTfm.GetComponentsInChildren<ChooseLanguageRowUI>().First(row => row.language == "German").Click();
+        var options = WaitForWindow<OptionsWindow>();
+        Assert.Equal("German", I2.Loc.LocalizationManager.CurrentLanguage);
+
+        // Full screen mode and cursor confinement, kept once the verify window's keep is pressed.
+        var mode = Screen.fullScreenMode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+        bool isConfined = Cursor.lockState != CursorLockMode.Confined;
+        options.ClickVisualSettings();
+        WaitForWindow<VisualSettingsWindow>().ClickFullScreen();
+        WaitForWindow<ChooseFullScreenModeWindow>().resolutionRowHolder.GetComponentsInChildren<FullScreenModeRowUI>().First(row => row.fullScreenMode == mode).Click();
+        var visual = WaitForWindow<VisualSettingsWindow>();
+        visual.ClickCursorConstrained();
+        visual.ClickApply();
+        WaitForWindow<ResolutionVerifyWindow>().ClickKeep();
+        options = WaitForWindow<OptionsWindow>();
+
+        // Key bindings: a key another action has is flagged and can't be confirmed; a free one can.
+        options.ClickKeyBindingsSettings();
+        var bindings = WaitForWindow<KeyBindingsWindow>();
+        var confirmBtn = (UnityEngine.UI.Button)typeof(KeyBindingsWindow).GetField("confirmBtn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bindings);
+        Assert.False(confirmBtn.interactable);
+        var row = bindings.rowHolderTfm.GetComponentsInChildren<KeyBindingsWindowBindingRowUI>().First(r => r.hotKeyId == HotKeyID.SelectionTrack);
+        row.ClickEdit();
+        Host.TapKey(HotKeys.hotkeyDict[HotKeyID.SelectionUpgrade]);
+        Host.RunFrames(3);
+        Assert.True(row.duplicateBackgroundGrp.activeSelf);
+        Assert.False(confirmBtn.interactable);
+        row.ClickEdit();
+        Host.TapKey(KeyCode.K);
+        Host.RunFrames(3);
+        Assert.False(row.duplicateBackgroundGrp.activeSelf);
+        Assert.True(confirmBtn.interactable);
+        bindings.ClickConfirm();
+        WaitForWindow<OptionsWindow>();
+
+        Host.Shutdown();
+        Start();
+        WaitForWindow<MainMenuWindow>();
+        Assert.Equal("German", PlayerPrefs.GetString("I2 Language"));
+        Assert.Equal(mode, Screen.fullScreenMode);
+        Assert.Equal(isConfined, Cursor.lockState == CursorLockMode.Confined);
+        var stored = (ProjectRomeUser)typeof(ProjectRomeUser).GetMethod("Load", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+        Assert.Equal(KeyCode.K, stored.customHotKeys[HotKeyID.SelectionTrack]);
+    }
+
+    /// <summary>Help opened from the game menu shows its first topic; every topic shows its own.</summary>
+    [Fact]
+    public void HelpShowsItsTopics()
+    {
+        CommandTests.StartGame();
+        Host.RunFrames(5);
+        WindowManager.instance.OpenWindow<GameMenuWindow>(new GameMenuWindowParams { isFromGame = true });
+        WaitForWindow<GameMenuWindow>().ClickHelp();
+        var help = WaitForWindow<HelpWindow>();
+        Assert.Equal("Help_0_Title", help.titleLbl.text);
+        Assert.Equal(3, help.contentHolderTfm.GetComponentsInChildren<HelpWindowContentsTextRowUI>().Length);
+        var roads = help.categoryHolderTfm.GetComponentsInChildren<HelpWindowCategoryRowUI>()[1];
+        roads.mainTgl.isOn = true;
+        Assert.Equal("Help_1_Title", help.titleLbl.text);
+        Assert.Equal(9, help.contentHolderTfm.GetComponentsInChildren<HelpWindowContentsTextRowUI>().Length);
+        Assert.Single(help.contentHolderTfm.GetComponentsInChildren<HelpWindowContentsImageRowUI>());
+        help.ClickClose();
+        WaitForWindow<GameMenuWindow>();
+    }
 }
