@@ -250,4 +250,60 @@ public class MenuWindowTests
         help.ClickClose();
         WaitForWindow<GameMenuWindow>();
     }
+
+    /// <summary>Escape first cancels the tool in hand; only with nothing left to cancel does it open the game menu.</summary>
+    [Fact]
+    public void EscapeCancelsTheToolBeforeOpeningTheGameMenu()
+    {
+        CommandTests.StartGame();
+        WaitUntilPlaying();
+        InputManager.instance.SwitchInputMode(InputManager.InputMode.ROAD);
+        Host.TapKey(KeyCode.Escape);
+        Host.RunFrames(5);
+        Assert.Equal(InputManager.InputMode.SELECT, InputManager.instance.currentInputState.inputMode);
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
+        Assert.False(CoreManager.instance.IsPaused());
+
+        // Escape in the open menu closes it again, and play resumes.
+        OpenGameMenuWithEscape();
+        Host.TapKey(KeyCode.Escape);
+        WaitUntilPlaying();
+    }
+
+    /// <summary>Retry after a defeat in a random game plays the same map again from its start.</summary>
+    [Fact]
+    public void RetryAfterDefeatPlaysTheSameRandomMapAgain()
+    {
+        var game = CommandTests.StartGame(new MapGenerationSettings { seed = 777, isTerritoryDisabled = true });
+        WaitUntilPlaying();
+        var hqCoord = Player.me.headquarters.flag.layer.coord;
+        Host.RunFrames(60);
+        game.RecordUserCommand(new ConcedeGameUserCommand(), Player.me);
+        WaitForWindow<GameFailedWindow>().ClickRetry();
+        for (int i = 0; i < 600 && (Game.instance == game || Game.instance == null || !Game.instance.isRunning || WindowManager.instance.GetCurrentWindow() != null); i++)
+            Host.Frame();
+        var retried = Game.instance;
+        Assert.NotSame(game, retried);
+        Assert.True(retried.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
+        Assert.Equal(ScenarioID._RANDOM, retried.scenarioData.scenarioId);
+        Assert.Equal(777, retried.settings.seed);
+        Assert.Equal(hqCoord, Player.me.headquarters.flag.layer.coord);
+        Assert.Equal(Player.GameplayState.Active, Player.me.gameplayState);
+    }
+
+    /// <summary>The campaign has no scenario maps shipped: play says so and the window stays.</summary>
+    [Fact]
+    public void CampaignWithoutScenarioMapsSaysThereIsNone()
+    {
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>().ClickNewGame();
+        var campaign = WaitForWindow<PlayScenario3Window>();
+        campaign.ClickPlayScenario();
+        var alert = WaitForWindow<AlertWindow>();
+        Assert.StartsWith("Scenario not found", alert.messageLbl.text);
+        alert.okBtn.onClick.Invoke();
+        Host.RunFrames(30);
+        Assert.Same(campaign, WindowManager.instance.GetCurrentWindow());
+        Assert.Equal(CoreManager.Mode.MAIN_MENU, CoreManager.instance.mode);
+    }
 }

@@ -497,6 +497,12 @@ public class PlayScenario3Window : ProjectRomeWindow
     /// </summary>
     public void ClickPlayScenario()
     {
+        // No map ships for the selected scenario: say so and stay.
+        if (selectedScenarioGame == null)
+        {
+            MiroRix.UI.WindowManager.instance.OpenWindowOverlay<MiroRix.UI.AlertWindow>(new MiroRix.UI.AlertWindowParams { message = "Scenario not found: " + selectedScenarioId });
+            return;
+        }
         SetCloseFunc(() =>
         {
             CoreManager.instance.PlayScenario(selectedScenarioGame, currentScenarioDifficulty, false, "", 0ul);
