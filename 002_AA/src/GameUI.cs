@@ -67,6 +67,11 @@ public class GameUI : MonoBehaviour
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
+        GameEventAggregator.Listen<Player>(this, "playerDefeated", player =>
+        {
+            if (player == Player.me)
+                MiroRix.UI.WindowManager.instance.OpenWindow<GameFailedWindow>();
+        });
     }
 
     /// <summary>
@@ -90,6 +95,7 @@ public class GameUI : MonoBehaviour
     void OnDestroy()
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
+        GameEventAggregator.StopListening(this, "playerDefeated");
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)
