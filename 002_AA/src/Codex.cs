@@ -328,6 +328,141 @@ public class Codex : ISerialisable
 
     //////
 
+    /// <summary>
+    /// Applies a mod's override files (those ExportDefaultToJson writes) from its folder: listed
+    /// definitions replace those of the same type id, the id lists disable, enable or pre-research,
+    /// and the settings files replace the settings; then the lookups are rebuilt. A definition
+    /// that is flagged is copied first, since the registries' own objects are shared by every codex.
+    /// </summary>
+    public void ApplyMod(string rootDirectory)
+    {
+        JsonSerializerSettings settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+        T Read<T>(string name) where T : class
+        {
+            string path = Path.Combine(rootDirectory, name + ".json");
+            return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path), settings) : null;
+        }
+
+        void Populate(string name, object target)
+        {
+            string path = Path.Combine(rootDirectory, name + ".json");
+            if (File.Exists(path))
+                JsonConvert.PopulateObject(File.ReadAllText(path), target, settings);
+        }
+
+        void Replace<T>(List<T> infos, List<T> overrides) where T : EntityInfo
+        {
+            foreach (T info in overrides)
+            {
+                int index = infos.FindIndex(_i => _i.byteTypeId == info.byteTypeId);
+                if (index >= 0)
+                    infos[index] = info;
+                else
+                    infos.Add(info);
+            }
+        }
+
+        void Flag<T>(List<T> infos, List<int> ids, Func<T, byte> typeId, Action<T> flag) where T : class
+        {
+            for (int i = 0; i < infos.Count; i++)
+            {
+                if (ids.Contains(typeId(infos[i])))
+                {
+                    T copy = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(infos[i], settings), settings);
+                    flag(copy);
+                    infos[i] = copy;
+                }
+            }
+        }
+
+        void Remove<T>(List<T> infos, List<int> ids) where T : EntityInfo
+        {
+            infos.RemoveAll(_i => ids.Contains(_i.byteTypeId));
+        }
+
+        BuildingsOverrideInfo buildingsOverride = Read<BuildingsOverrideInfo>("Buildings");
+        if (buildingsOverride != null)
+        {
+            Replace(buildings, buildingsOverride.buildings);
+            Flag(buildings, buildingsOverride.disabledBuildingIds, _b => _b.byteTypeId, _b => _b.isAvailable = false);
+            Flag(buildings, buildingsOverride.enabledBuildingIds, _b => _b.byteTypeId, _b => _b.isAvailable = true);
+        }
+        ResourcesOverrideInfo resourcesOverride = Read<ResourcesOverrideInfo>("Resources");
+        if (resourcesOverride != null)
+        {
+            Replace(items, resourcesOverride.resources);
+            Flag(items, resourcesOverride.disabledResourceIds, _r => _r.byteTypeId, _r => _r.isAvailable = false);
+        }
+        TechsOverrideInfo techsOverride = Read<TechsOverrideInfo>("Techs");
+        if (techsOverride != null)
+        {
+            foreach (TechInfo techInfo in techsOverride.techs)
+            {
+                int index = techs.FindIndex(_t => _t.typeId == techInfo.typeId);
+                if (index >= 0)
+                    techs[index] = techInfo;
+                else
+                    techs.Add(techInfo);
+            }
+            Flag(techs, techsOverride.disabledTechIds, _t => (byte)_t.typeId, _t => _t.isAvailable = false);
+            Flag(techs, techsOverride.preresearchedTechIds, _t => (byte)_t.typeId, _t => _t.isPreResearched = true);
+        }
+        UnitsOverrideInfo unitsOverride = Read<UnitsOverrideInfo>("Units");
+        if (unitsOverride != null)
+        {
+            Replace(units, unitsOverride.units);
+            Remove(units, unitsOverride.disabledUnitIds);
+        }
+        FloraOverrideInfo floraOverride = Read<FloraOverrideInfo>("Flora");
+        if (floraOverride != null)
+        {
+            Replace(floras, floraOverride.flora);
+            Remove(floras, floraOverride.disabledFloraIds);
+        }
+        AA.BoatsOverrideInfo boatsOverride = Read<AA.BoatsOverrideInfo>("Boats");
+        if (boatsOverride != null)
+        {
+            Replace(boats, boatsOverride.boats);
+            Remove(boats, boatsOverride.disabledBoatIds);
+        }
+        AA.AnimalsOverrideInfo animalsOverride = Read<AA.AnimalsOverrideInfo>("Animals");
+        if (animalsOverride != null)
+        {
+            Replace(animals, animalsOverride.animals);
+            Remove(animals, animalsOverride.disabledAnimalIds);
+        }
+        StructuresOverrideInfo structuresOverride = Read<StructuresOverrideInfo>("Structures");
+        if (structuresOverride != null)
+        {
+            Replace(structures, structuresOverride.structures);
+            Remove(structures, structuresOverride.disabledStructureIds);
+        }
+        NaturalResourcesOverrideInfo naturalResourcesOverride = Read<NaturalResourcesOverrideInfo>("NaturalResources");
+        if (naturalResourcesOverride != null)
+        {
+            Replace(naturalResources, naturalResourcesOverride.naturalResources);
+            Remove(naturalResources, naturalResourcesOverride.disabledNaturalResourceIds);
+        }
+        LandRoutesOverrideInfo landRoutesOverride = Read<LandRoutesOverrideInfo>("LandRoutes");
+        if (landRoutesOverride != null)
+            Replace(landRoutes, landRoutesOverride.landRoutes);
+        ProjectilesOverrideInfo projectilesOverride = Read<ProjectilesOverrideInfo>("Projectiles");
+        if (projectilesOverride != null)
+        {
+            Replace(projectiles, projectilesOverride.projectiles);
+            Remove(projectiles, projectilesOverride.disabledProjectileIds);
+        }
+        Populate("Global", globalInfo);
+        Populate("Terrain", terrainInfo);
+        Populate("Player", playerInfo);
+        Populate("Market", marketInfo);
+
+        BuildLookups();
+    }
+
+    //////
+
     public int Serialise(byte[] buffer, int offset)
     {
         offset = globalInfo.Serialise(buffer, offset);

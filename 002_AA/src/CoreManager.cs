@@ -234,7 +234,7 @@ public class CoreManager : MonoBehaviour
             mapGenerationSettings = mapGenerationSettings,
             frontierId = frontierId,
             isFogOfWar = isFogOfWar,
-            activeModIds = activeModIds ?? new List<string>(),
+            activeModIds = activeModIds ?? ProjectRomeUser.me.GetLastSelectedModIds(),
             isDLC1Enabled = isDLC1Enabled
         }, isNewMap: true);
     }

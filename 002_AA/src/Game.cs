@@ -500,6 +500,7 @@ public class Game : MonoBehaviour
         }
         isSandbox |= isForceSandbox;
         RefreshActiveModInstances();
+        ApplyActiveMods();
         RefreshPlayerVisibility();
         if (loadMultiplayerGameSettings != null)
         {
@@ -568,6 +569,20 @@ public class Game : MonoBehaviour
     {
         activeModIds = modIds != null ? new List<string>(modIds) : new List<string>();
         RefreshActiveModInstances();
+        ApplyActiveMods();
+    }
+
+    /// <summary>
+    /// Applies each installed active mod's data over the codex.
+    /// </summary>
+    void ApplyActiveMods()
+    {
+        foreach (string modId in activeModIds)
+        {
+            ModEntry mod = ResourceSingleton<ModManager>.Instance.GetMod(modId, publishedFileId);
+            if (mod != null)
+                codex.ApplyMod(mod.rootDirectory);
+        }
     }
 
     /// <summary>

@@ -9,6 +9,10 @@ public static class ListPrintExt
 {
     public static string PrintList<T>(this IEnumerable<T> list)
     {
+        if (list == null)
+        {
+            return "null";
+        }
         return string.Join("\n", list);
     }
 

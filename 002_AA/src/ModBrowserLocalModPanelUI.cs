@@ -104,6 +104,8 @@ public class ModBrowserLocalModPanelUI : MonoBehaviour
     /// </summary>
     public GameObject unpublishConfirmGrp;
 
+    public GameObject deleteConfirmGrp;
+
     /// <summary>
     /// The object to enable when the mod is on the workshop but has changes not yet published.
     /// </summary>
@@ -268,6 +270,7 @@ public class ModBrowserLocalModPanelUI : MonoBehaviour
 
     private void TryDelete()
     {
+        deleteConfirmGrp.SetActive(true);
     }
 
     private void ConfirmDelete()
@@ -277,6 +280,7 @@ public class ModBrowserLocalModPanelUI : MonoBehaviour
 
     private void CancelDelete()
     {
+        deleteConfirmGrp.SetActive(false);
     }
 
     /// <summary>
@@ -318,6 +322,9 @@ public class ModBrowserLocalModPanelUI : MonoBehaviour
             scenarioVotesText.gameObject.SetActive(false);
             return;
         }
+
+        scenarioVotesText.gameObject.SetActive(true);
+        scenarioVotesText.text = "(" + (details.m_unVotesDown + details.m_unVotesUp) + " Votes)";
     }
 
     private void OnDetailsUpdated(SteamUGCDetails_t details)

@@ -108,7 +108,14 @@ public class ModBrowserManageRowUI : AssetPoolItem {
 		activeTgl.SetIsOnWithoutNotify(isActive);
 	}
 
+	/// <summary>
+	/// A Workshop mod shows its publisher's name; until Steam knows it, onPersonaNameChange brings it.
+	/// </summary>
 	void RefreshAuthorName() {
+		if (modEntry == null || modEntry.type != ModEntry.Type.Workshop || !WorkshopManager.Instance.TryGetDetailExists(modEntry.workshopPublishedFileId, out var details)) return;
+		var owner = new Steamworks.CSteamID(details.m_ulSteamIDOwner);
+		Steamworks.SteamFriends.RequestUserInformation(owner, true);
+		authorNameLbl.text = Steamworks.SteamFriends.GetFriendPersonaName(owner);
 	}
 
 	void RefreshImage() {
@@ -124,6 +131,7 @@ public class ModBrowserManageRowUI : AssetPoolItem {
 	}
 
 	public void SetSelected(bool isSelected) {
+		mainTgl.SetIsOnWithoutNotify(isSelected);
 	}
 
 

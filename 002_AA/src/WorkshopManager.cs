@@ -587,8 +587,24 @@ public class WorkshopManager : ResourceSingleton<WorkshopManager>
             publishedFileId = id;
             ModWorkshopMetaData workshopMetaData = new ModWorkshopMetaData { version = modEntry.metaData.version, gameBundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion };
             string previewFile = Path.Combine(modEntry.rootDirectory, ModEntry.THUMBNAIL_FILENAME);
+            // The mod's files are uploaded from a copy that leaves out its publish record.
+            string contentFolder = Path.Combine(Application.temporaryCachePath, "WorkshopUpload", id.ToString());
+            if (Directory.Exists(contentFolder))
+            {
+                Directory.Delete(contentFolder, true);
+            }
+            Directory.CreateDirectory(contentFolder);
+            foreach (string file in Directory.GetFiles(modEntry.rootDirectory, "*", SearchOption.AllDirectories))
+            {
+                if (Path.GetFileName(file) != ModEntry.PUBLISH_RECORD_FILENAME)
+                {
+                    string target = Path.Combine(contentFolder, Path.GetRelativePath(modEntry.rootDirectory, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target, true);
+                }
+            }
             SubmitItem(id, modEntry.metaData.title, modEntry.metaData.description, workshopMetaData.EncodeToStr(), visibility, new List<string> { MOD_TAG },
-                modEntry.rootDirectory, File.Exists(previewFile) ? previewFile : null, changeNotes, done);
+                contentFolder, File.Exists(previewFile) ? previewFile : null, changeNotes, done);
         }, done);
     }
 

@@ -264,6 +264,12 @@ namespace StandIn
             {
                 if (tok is JObject jo)
                 {
+                    // Without a type, the object's fields go onto the child already made for the field.
+                    if (jo["$type"] == null && existing is Component child)
+                    {
+                        Apply(child, jo, child.gameObject);
+                        return child;
+                    }
                     var t2 = jo["$type"] != null ? Engine.FindType((string)jo["$type"]) : type;
                     if (t2 == null || !type.IsAssignableFrom(t2) && type != typeof(GameObject)) { Debug.LogError("Resources: unknown type " + jo["$type"]); return null; }
                     if (typeof(Component).IsAssignableFrom(t2))

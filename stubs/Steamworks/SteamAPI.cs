@@ -33,6 +33,7 @@ namespace Steamworks
         public static void RunCallbacks()
         {
             SteamUGC.RunPendingDownloads();
+            SteamUGC.RunSubmissions();
             var batch = queue.ToArray();
             queue.Clear();
             foreach ((object data, SteamAPICall_t call) in batch)
@@ -51,7 +52,14 @@ namespace Steamworks
 
         internal static SteamAPICall_t PostCallResult(object data)
         {
-            SteamAPICall_t call = new SteamAPICall_t(nextCall++);
+            return PostCallResult(data, NewCall());
+        }
+
+        /// <summary>A call whose result is posted later.</summary>
+        internal static SteamAPICall_t NewCall() { return new SteamAPICall_t(nextCall++); }
+
+        internal static SteamAPICall_t PostCallResult(object data, SteamAPICall_t call)
+        {
             queue.Add((data, call));
             return call;
         }

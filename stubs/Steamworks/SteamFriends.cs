@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's SteamUser and SteamFriends: one local user (named after the OS account); other users are known only by the names the local Workshop recorded.
+// Stand-in for Steamworks.NET's SteamUser and SteamFriends: one local user (named after the OS account; its account STEAM_ACCOUNT_ID, else 1); other users are known only by the names the local Workshop recorded.
 using System;
 using UnityEngine;
 
@@ -6,8 +6,12 @@ namespace Steamworks
 {
     public static class SteamUser
     {
-        /// <summary>The local user's id: the first individual account in the public universe.</summary>
-        public static CSteamID GetSteamID() { return new CSteamID(76561197960265729ul); }
+        /// <summary>The local user's id: an individual account in the public universe, the first unless
+        /// STEAM_ACCOUNT_ID names another (a second user sharing the Workshop folder).</summary>
+        public static CSteamID GetSteamID()
+        {
+            return new CSteamID(76561197960265728ul + (uint.TryParse(Environment.GetEnvironmentVariable("STEAM_ACCOUNT_ID"), out uint account) && account > 0 ? account : 1u));
+        }
 
         public static bool BLoggedOn() { return SteamAPI.IsSteamRunning(); }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's SteamUGC: the Workshop kept in a local folder (Application.persistentDataPath/Workshop) for the one local user; publishing, querying, subscribing and downloading copy and read real files.
+// Stand-in for Steamworks.NET's SteamUGC: the Workshop kept in a local folder (STEAM_WORKSHOP_PATH, else Application.persistentDataPath/Workshop), the local user's subscriptions and installed copies under persistentDataPath/Workshop; publishing, querying, subscribing and downloading copy and read real files, a chunk a frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,8 @@ namespace Steamworks
             public List<string> tags = new List<string>();
             public List<ulong> children = new List<ulong>();
             public long fileSize, previewSize;
+            /// <summary>Each submitted update's change note, oldest first.</summary>
+            public List<string> changeNotes = new List<string>();
         }
 
         /// <summary>The local user's state: subscriptions, favourites and installed copies (id to the item's update time).</summary>
@@ -43,6 +45,24 @@ namespace Steamworks
             public List<string> tags;
         }
 
+        /// <summary>An update being uploaded: it passes Steam's stages, its content and preview a chunk a frame.</summary>
+        class Submission
+        {
+            public ulong handle;
+            public Update update;
+            public string changeNote;
+            public SteamAPICall_t call;
+            public EItemUpdateStatus status = EItemUpdateStatus.k_EItemUpdateStatusPreparingConfig;
+            public ulong processed, total;
+        }
+
+        /// <summary>A download under way: bytes arrive a chunk a frame.</summary>
+        class Download
+        {
+            public ulong id;
+            public ulong downloaded, total;
+        }
+
         class Query
         {
             public List<Item> results = new List<Item>();
@@ -60,9 +80,24 @@ namespace Steamworks
         static readonly Dictionary<ulong, Update> updates = new Dictionary<ulong, Update>();
         static readonly Dictionary<ulong, Query> queries = new Dictionary<ulong, Query>();
         static readonly List<ulong> pendingDownloads = new List<ulong>();
+        static readonly List<Submission> submissions = new List<Submission>();
+        static Download download;
 
+        /// <summary>Bytes uploaded or downloaded per RunCallbacks (one frame).</summary>
+        const ulong CHUNK_BYTES = 64 * 1024;
+
+        /// <summary>The user's own folder: subscriptions, votes and installed copies.</summary>
         static string Root => Path.Combine(Application.persistentDataPath, "Workshop");
-        static string ItemDir(ulong id) => Path.Combine(Root, "items", id.ToString());
+        /// <summary>The published items, shared by every user folder that names the same STEAM_WORKSHOP_PATH.</summary>
+        static string ItemsRoot
+        {
+            get
+            {
+                string shared = Environment.GetEnvironmentVariable("STEAM_WORKSHOP_PATH");
+                return string.IsNullOrEmpty(shared) ? Root : shared;
+            }
+        }
+        static string ItemDir(ulong id) => Path.Combine(ItemsRoot, "items", id.ToString());
         static string InstallDir(ulong id) => Path.Combine(Root, "content", id.ToString());
         static uint Now => (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
@@ -100,7 +135,7 @@ namespace Steamworks
 
         static List<Item> AllItems()
         {
-            string dir = Path.Combine(Root, "items");
+            string dir = Path.Combine(ItemsRoot, "items");
             if (!Directory.Exists(dir)) return new List<Item>();
             return Directory.GetDirectories(dir).Select(d => ulong.TryParse(Path.GetFileName(d), out ulong id) ? Load(id) : null).Where(i => i != null).ToList();
         }
@@ -162,50 +197,89 @@ namespace Steamworks
         public static bool SetItemContent(UGCUpdateHandle_t handle, string pszContentFolder) { return Directory.Exists(pszContentFolder) && Edit(handle, u => u.contentFolder = pszContentFolder); }
         public static bool SetItemPreview(UGCUpdateHandle_t handle, string pszPreviewFile) { return File.Exists(pszPreviewFile) && Edit(handle, u => u.previewFile = pszPreviewFile); }
 
-        /// <summary>Applies the update at once (content and preview are copied into the item); the result arrives on the next RunCallbacks.</summary>
+        /// <summary>Starts the upload; it passes its stages over the next RunCallbacks (GetItemUpdateProgress tells
+        /// which), then the update is applied and its result delivered.</summary>
         public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t handle, string pchChangeNote)
         {
-            var result = new SubmitItemUpdateResult_t { m_eResult = EResult.k_EResultInvalidParam };
-            if (updates.Remove(handle.m_UGCUpdateHandle, out Update u))
-            {
-                result.m_nPublishedFileId = u.id;
-                Item item = Load(u.id.m_PublishedFileId);
-                if (item == null) result.m_eResult = EResult.k_EResultFileNotFound;
-                else if (item.owner != SteamUser.GetSteamID().m_SteamID) result.m_eResult = EResult.k_EResultAccessDenied;
-                else
-                {
-                    item.title = u.title ?? item.title;
-                    item.description = u.description ?? item.description;
-                    item.metadata = u.metadata ?? item.metadata;
-                    item.visibility = u.visibility ?? item.visibility;
-                    item.tags = u.tags ?? item.tags;
-                    string dir = ItemDir(item.id);
-                    if (u.contentFolder != null)
-                    {
-                        CopyFolder(u.contentFolder, Path.Combine(dir, "content"));
-                        item.fileSize = FolderSize(Path.Combine(dir, "content"));
-                    }
-                    if (u.previewFile != null)
-                    {
-                        if (item.preview != null) File.Delete(Path.Combine(dir, item.preview));
-                        item.preview = "preview" + Path.GetExtension(u.previewFile);
-                        File.Copy(u.previewFile, Path.Combine(dir, item.preview), true);
-                        item.previewSize = new FileInfo(u.previewFile).Length;
-                    }
-                    // Update times strictly increase, so an installed copy always sees that it is out of date.
-                    item.updated = Math.Max(Now, item.updated + 1);
-                    Save(item);
-                    result.m_eResult = EResult.k_EResultOK;
-                }
-            }
-            return SteamAPI.PostCallResult(result);
+            if (!updates.Remove(handle.m_UGCUpdateHandle, out Update u))
+                return SteamAPI.PostCallResult(new SubmitItemUpdateResult_t { m_eResult = EResult.k_EResultInvalidParam });
+            var submission = new Submission { handle = handle.m_UGCUpdateHandle, update = u, changeNote = pchChangeNote, call = SteamAPI.NewCall() };
+            submission.total = (ulong)(u.contentFolder != null ? FolderSize(u.contentFolder) : 0) + (ulong)(u.previewFile != null && File.Exists(u.previewFile) ? new FileInfo(u.previewFile).Length : 0);
+            submissions.Add(submission);
+            return submission.call;
         }
 
-        /// <summary>Updates are applied when submitted, so none is ever still in progress.</summary>
+        /// <summary>The stage of a submitted update and its bytes uploaded; invalid before submitting and once done.</summary>
         public static EItemUpdateStatus GetItemUpdateProgress(UGCUpdateHandle_t handle, out ulong punBytesProcessed, out ulong punBytesTotal)
         {
-            punBytesProcessed = punBytesTotal = 0;
-            return EItemUpdateStatus.k_EItemUpdateStatusInvalid;
+            Submission submission = submissions.Find(x => x.handle == handle.m_UGCUpdateHandle);
+            punBytesProcessed = submission?.processed ?? 0;
+            punBytesTotal = submission?.total ?? 0;
+            return submission?.status ?? EItemUpdateStatus.k_EItemUpdateStatusInvalid;
+        }
+
+        /// <summary>Moves each submitted update one step: config, content, upload (a chunk a step), commit.</summary>
+        internal static void RunSubmissions()
+        {
+            foreach (Submission submission in submissions.ToArray())
+            {
+                switch (submission.status)
+                {
+                    case EItemUpdateStatus.k_EItemUpdateStatusPreparingConfig:
+                        submission.status = EItemUpdateStatus.k_EItemUpdateStatusPreparingContent;
+                        break;
+                    case EItemUpdateStatus.k_EItemUpdateStatusPreparingContent:
+                        submission.status = EItemUpdateStatus.k_EItemUpdateStatusUploadingContent;
+                        break;
+                    case EItemUpdateStatus.k_EItemUpdateStatusUploadingContent:
+                        submission.processed = Math.Min(submission.total, submission.processed + CHUNK_BYTES);
+                        if (submission.processed >= submission.total)
+                            submission.status = submission.update.previewFile != null ? EItemUpdateStatus.k_EItemUpdateStatusUploadingPreviewFile : EItemUpdateStatus.k_EItemUpdateStatusCommittingChanges;
+                        break;
+                    case EItemUpdateStatus.k_EItemUpdateStatusUploadingPreviewFile:
+                        submission.status = EItemUpdateStatus.k_EItemUpdateStatusCommittingChanges;
+                        break;
+                    default:
+                        submissions.Remove(submission);
+                        SteamAPI.PostCallResult(Commit(submission.update, submission.changeNote), submission.call);
+                        break;
+                }
+            }
+        }
+
+        static SubmitItemUpdateResult_t Commit(Update u, string changeNote)
+        {
+            var result = new SubmitItemUpdateResult_t { m_nPublishedFileId = u.id };
+            Item item = Load(u.id.m_PublishedFileId);
+            if (item == null) result.m_eResult = EResult.k_EResultFileNotFound;
+            else if (item.owner != SteamUser.GetSteamID().m_SteamID) result.m_eResult = EResult.k_EResultAccessDenied;
+            else
+            {
+                item.title = u.title ?? item.title;
+                item.description = u.description ?? item.description;
+                item.metadata = u.metadata ?? item.metadata;
+                item.visibility = u.visibility ?? item.visibility;
+                item.tags = u.tags ?? item.tags;
+                string dir = ItemDir(item.id);
+                if (u.contentFolder != null)
+                {
+                    CopyFolder(u.contentFolder, Path.Combine(dir, "content"));
+                    item.fileSize = FolderSize(Path.Combine(dir, "content"));
+                }
+                if (u.previewFile != null)
+                {
+                    if (item.preview != null) File.Delete(Path.Combine(dir, item.preview));
+                    item.preview = "preview" + Path.GetExtension(u.previewFile);
+                    File.Copy(u.previewFile, Path.Combine(dir, item.preview), true);
+                    item.previewSize = new FileInfo(u.previewFile).Length;
+                }
+                if (!string.IsNullOrEmpty(changeNote)) item.changeNotes.Add(changeNote);
+                // Update times strictly increase, so an installed copy always sees that it is out of date.
+                item.updated = Math.Max(Now, item.updated + 1);
+                Save(item);
+                result.m_eResult = EResult.k_EResultOK;
+            }
+            return result;
         }
 
         public static SteamAPICall_t DeleteItem(PublishedFileId_t nPublishedFileID)
@@ -501,7 +575,8 @@ namespace Steamworks
                 Item item = Load(id);
                 if (item != null && item.updated > installedTime) state |= EItemState.k_EItemStateNeedsUpdate;
             }
-            if (pendingDownloads.Contains(id)) state |= EItemState.k_EItemStateDownloadPending;
+            if (download?.id == id) state |= EItemState.k_EItemStateDownloading;
+            else if (pendingDownloads.Contains(id)) state |= EItemState.k_EItemStateDownloadPending;
             return (uint)state;
         }
 
@@ -516,19 +591,20 @@ namespace Steamworks
 
         public static bool GetItemDownloadInfo(PublishedFileId_t nPublishedFileID, out ulong punBytesDownloaded, out ulong punBytesTotal)
         {
-            Item item = Load(nPublishedFileID.m_PublishedFileId);
-            punBytesDownloaded = 0;
+            ulong id = nPublishedFileID.m_PublishedFileId;
+            Item item = Load(id);
+            punBytesDownloaded = download?.id == id ? download.downloaded : 0;
             punBytesTotal = item == null ? 0 : (ulong)item.fileSize;
-            return item != null && pendingDownloads.Contains(item.id);
+            return item != null && (download?.id == id || pendingDownloads.Contains(id));
         }
 
-        /// <summary>Queues the download; it is copied into content/&lt;id&gt; on the next RunCallbacks, which then
-        /// delivers DownloadItemResult_t and ItemInstalled_t.</summary>
+        /// <summary>Queues the download; downloads run one at a time, a chunk each RunCallbacks, then the item is
+        /// copied into content/&lt;id&gt; and DownloadItemResult_t and ItemInstalled_t are delivered.</summary>
         public static bool DownloadItem(PublishedFileId_t nPublishedFileID, bool bHighPriority)
         {
             ulong id = nPublishedFileID.m_PublishedFileId;
             if (Load(id) == null) return false;
-            if (!pendingDownloads.Contains(id))
+            if (!pendingDownloads.Contains(id) && download?.id != id)
             {
                 if (bHighPriority) pendingDownloads.Insert(0, id);
                 else pendingDownloads.Add(id);
@@ -538,24 +614,31 @@ namespace Steamworks
 
         internal static void RunPendingDownloads()
         {
-            while (pendingDownloads.Count > 0)
+            if (download == null)
             {
-                ulong id = pendingDownloads[0];
+                if (pendingDownloads.Count == 0) return;
+                ulong next = pendingDownloads[0];
                 pendingDownloads.RemoveAt(0);
-                Item item = Load(id);
-                EResult res = EResult.k_EResultFileNotFound;
-                if (item != null)
-                {
-                    string content = Path.Combine(ItemDir(id), "content");
-                    if (Directory.Exists(content)) CopyFolder(content, InstallDir(id));
-                    else Directory.CreateDirectory(InstallDir(id));
-                    User.installed[id] = item.updated;
-                    SaveUser();
-                    res = EResult.k_EResultOK;
-                    SteamAPI.PostCallback(new ItemInstalled_t { m_unAppID = new AppId_t(item.appId), m_nPublishedFileId = new PublishedFileId_t(id) });
-                }
-                SteamAPI.PostCallback(new DownloadItemResult_t { m_unAppID = new AppId_t(item?.appId ?? 0), m_nPublishedFileId = new PublishedFileId_t(id), m_eResult = res });
+                download = new Download { id = next, total = (ulong)(Load(next)?.fileSize ?? 0) };
+                return;
             }
+            download.downloaded = Math.Min(download.total, download.downloaded + CHUNK_BYTES);
+            if (download.downloaded < download.total) return;
+            ulong id = download.id;
+            download = null;
+            Item item = Load(id);
+            EResult res = EResult.k_EResultFileNotFound;
+            if (item != null)
+            {
+                string content = Path.Combine(ItemDir(id), "content");
+                if (Directory.Exists(content)) CopyFolder(content, InstallDir(id));
+                else Directory.CreateDirectory(InstallDir(id));
+                User.installed[id] = item.updated;
+                SaveUser();
+                res = EResult.k_EResultOK;
+                SteamAPI.PostCallback(new ItemInstalled_t { m_unAppID = new AppId_t(item.appId), m_nPublishedFileId = new PublishedFileId_t(id) });
+            }
+            SteamAPI.PostCallback(new DownloadItemResult_t { m_unAppID = new AppId_t(item?.appId ?? 0), m_nPublishedFileId = new PublishedFileId_t(id), m_eResult = res });
         }
 
         static void Uninstall(ulong id)
