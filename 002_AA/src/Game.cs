@@ -211,6 +211,8 @@ public class Game : MonoBehaviour
         }
         if (!CanRunNextTick())
             tickAccumulator = Mathf.Min(tickAccumulator, 1f);
+        if (isRunning && networkMode == NetworkMode.NETWORKED && IsHost())
+            SendMultiplayerTicks();
         if (playbackMode == PlaybackMode.REPLAY && !userCommandQueue.HasPendingCommands())
         {
             playbackMode = PlaybackMode.LIVE;
@@ -428,7 +430,8 @@ public class Game : MonoBehaviour
         int playerCount = Mathf.Max(1, mapSettings.playerSpecs.Count);
         for (int i = 0; i < playerCount; i++)
         {
-            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), i > 0, mapSettings.seed);
+            bool isAI = networkMode == NetworkMode.NETWORKED ? !IsMultiplayerHuman(multiplayerGameSettings, i) : i > 0;
+            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), isAI, mapSettings.seed);
             player.OnCreation(startingMoney);
         }
         Player.me = playerManager.players[0];
@@ -942,18 +945,19 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The player slot of this machine's network player; -1 when it has none.
+    /// The player slot of this machine's network player; -1 when it has none. Slots are the seats
+    /// in their order across players and teams (a seat's playerIndex restarts in each team).
     /// </summary>
     static int GetMultiplayerMeIndex(MultiplayerGameSettings multiplayerSettings)
     {
         int localId = GameNetworkManager.instance.LocalClientID;
-        MultiplayerPlayerSpec spec = GetPlayerSpecs(multiplayerSettings).Find(_s => _s.actorNumber == localId && !_s.isAI);
-        return spec != null ? spec.playerIndex : -1;
+        return GetPlayerSpecs(multiplayerSettings).FindIndex(_s => _s.actorNumber == localId && !_s.isAI);
     }
 
     static bool IsMultiplayerHuman(MultiplayerGameSettings multiplayerSettings, int playerIndex)
     {
-        return GetPlayerSpecs(multiplayerSettings).Exists(_s => _s.playerIndex == playerIndex && !_s.isAI && _s.actorNumber > -1);
+        List<MultiplayerPlayerSpec> specs = GetPlayerSpecs(multiplayerSettings);
+        return playerIndex < specs.Count && !specs[playerIndex].isAI && specs[playerIndex].actorNumber > -1;
     }
 
     #endregion
@@ -996,6 +1000,28 @@ public class Game : MonoBehaviour
         isRunning = true;
         if (GameNetworkManager.instance.IsHost())
             targetMultiplayerTick = int.MaxValue;
+        GameNetworkManager.instance.TryApplyGameSpeedDict();
+    }
+
+    /// <summary>
+    /// Ticks a client may run ahead of the host's tick.
+    /// </summary>
+    public const int MULTIPLAYER_TARGET_TICK_INTERVAL = CoreManager.ticksPerSecond / 4;
+    float lastHostGameTickSendTime;
+
+    /// <summary>
+    /// Host: tells the clients the tick they may run to (and so measures their ping); while paused,
+    /// its own tick, once a second.
+    /// </summary>
+    void SendMultiplayerTicks()
+    {
+        if (!CoreManager.instance.IsPaused())
+            GameNetworkManager.instance.SendGameTargetTick(gameTick, MULTIPLAYER_TARGET_TICK_INTERVAL);
+        else if (Time.unscaledTime - lastHostGameTickSendTime > 1f)
+        {
+            lastHostGameTickSendTime = Time.unscaledTime;
+            GameNetworkManager.instance.SendHostGameTick(gameTick);
+        }
     }
 
     /// <summary>

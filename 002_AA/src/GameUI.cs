@@ -72,6 +72,11 @@ public class GameUI : MonoBehaviour
     /// </summary>
     void OpenGameCompleteWindow()
     {
+        if (Game.instance.networkMode == Game.NetworkMode.NETWORKED)
+        {
+            MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteMultiplayerWindow>();
+            return;
+        }
         string mapId = ProjectRomeUser.me.RecordGameComplete(Game.instance, Player.me, out int score);
         bool isNamed = ProjectRomeUser.me.HasValidName() || Game.instance.isFrontierValid || ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.Steam;
         if (mapId != null && isNamed)

@@ -138,15 +138,39 @@ public class HostMultiplayerWindow : ProjectRomeWindow
                 multiplayerGameSettings.victoryConditionGroups.Clear();
                 multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
 
-                foreach (ScenarioVictoryConditionInfo scenarioVictoryConditionInfo in scenarioGame.scenarioData.GetVictoryConditions(ScenarioDifficulty.NORMAL))
+                if (scenarioGame != null)
                 {
-                    multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(scenarioVictoryConditionInfo.Clone());
+                    foreach (ScenarioVictoryConditionInfo scenarioVictoryConditionInfo in scenarioGame.scenarioData.GetVictoryConditions(ScenarioDifficulty.NORMAL))
+                    {
+                        multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(scenarioVictoryConditionInfo.Clone());
+                    }
                 }
             }
 
             // Fills the player and team specs that RefreshScenario reads for the player count
             // label.
-            multiplayerGameSettings.ProcessScenarioPlayers(scenarioGame.scenarioData);
+            if (scenarioGame != null)
+            {
+                multiplayerGameSettings.ProcessScenarioPlayers(scenarioGame.scenarioData);
+            }
+            else
+            {
+                // No core multiplayer map ships: a random map for two players, as the choose
+                // window's random panel makes it.
+                multiplayerGameSettings.victoryConditionGroups.Clear();
+                ProjectRomeUser.me.mapGenerationSettings.terrainGenVersion = 0;
+                ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Clear();
+                multiplayerGameSettings.mapGenerationSettings = ProjectRomeUser.me.mapGenerationSettings;
+                multiplayerGameSettings.scenarioGameType = ScenarioGame.Type.Random;
+                multiplayerGameSettings.scenarioName = multiplayerGameSettings.GetScenarioName();
+                multiplayerGameSettings.teamSpecs.Clear();
+                multiplayerGameSettings.playerSpecs.Clear();
+                for (int i = 0; i < 2; i++)
+                {
+                    multiplayerGameSettings.playerSpecs.Add(new MultiplayerPlayerSpec());
+                    multiplayerGameSettings.mapGenerationSettings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+                }
+            }
         }
 
         // Drawn before base.ProcessOpen so the window shows current settings when it opens.
@@ -482,6 +506,8 @@ public class HostMultiplayerWindow : ProjectRomeWindow
         if (GameNetworkManager.instance.IsBusy()) return;
 
         // Settings are saved before Init runs and before the upload window takes them.
+        ProjectRomeUser.me.multiplayerGameSettings.bundleVersion = ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion;
+        ProjectRomeUser.me.multiplayerGameSettings.version = ResourceSingleton<ProjectRomeSettings>.Instance.version;
         ProjectRomeUser.me.Save();
         ProjectRomeUser.me.multiplayerGameSettings.Init();
         

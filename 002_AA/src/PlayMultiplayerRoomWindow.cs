@@ -4,17 +4,20 @@
  * property, with a separator between teams, and redraws whenever the room changes. The host seats
  * each player who joins in the first free human slot and frees the slot of one who leaves. Any
  * player can move to an empty slot; the host can hand a slot to the AI or take it back. Every
- * change is written back to the room's settings. Leaving the room disconnects.
+ * change is written back to the room's settings. Leaving the room disconnects. The host starts
+ * the game once every human slot is filled.
  */
 using System.Collections;
 using System.Collections.Generic;
 using MiroRix.Network;
 using MiroRix.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class PlayMultiplayerRoomWindow : ProjectRomeWindow
 {
 	public Transform playerRowHolder;
+	public Button startBtn;
 
 	private MultiplayerGameSettings settings;
 
@@ -85,6 +88,8 @@ public class PlayMultiplayerRoomWindow : ProjectRomeWindow
 		settings.Deserialise(System.Convert.FromBase64String(settingsBase64), 0);
 
 		bool amIHost = GameNetworkManager.instance.IsHost();
+		startBtn.gameObject.SetActive(amIHost);
+		startBtn.interactable = AreHumanSlotsFilled();
 		int teamCount = settings.teamSpecs.Count > 0 ? settings.teamSpecs.Count : 1;
 		for (int t = 0; t < teamCount; t++)
 		{
@@ -162,6 +167,19 @@ public class PlayMultiplayerRoomWindow : ProjectRomeWindow
 		target.actorNumber = me;
 		target.lastPlayerName = GameNetworkManager.instance.GetMyName();
 		PublishSettings();
+	}
+
+	private bool AreHumanSlotsFilled()
+	{
+		return GetAllSpecs().TrueForAll(s => s.isAI || s.actorNumber != -1);
+	}
+
+	/// <summary>Host: the players load the room's settings, and so does the host.</summary>
+	public void ClickStartGame()
+	{
+		if (!GameNetworkManager.instance.IsHost() || settings == null || !AreHumanSlotsFilled()) return;
+		GameNetworkManager.instance.SendGameSetup(false);
+		CoreManager.instance.PlayMultiplayerScenarioClient();
 	}
 
 	private void PublishSettings()

@@ -152,7 +152,8 @@ public class PlayMultiplayerWindow : ProjectRomeWindow {
 		if (GameNetworkManager.instance.IsBusy()) return;
 		WindowManager.instance.OpenWindow<JoinMultiplayerDownloadingWindow>(
 				new JoinMultiplayerDownloadingWindowParams {
-					gameId = obj.gameName
+					gameId = obj.gameName,
+					joinSource = MultiplayerManager.JoinSource.MultiplayerLobby
 				}
 			);
 	}
@@ -167,7 +168,8 @@ public class PlayMultiplayerWindow : ProjectRomeWindow {
 		if (!string.IsNullOrEmpty(joinNameIpt.text.Trim()))
 			WindowManager.instance.OpenWindow<JoinMultiplayerDownloadingWindow>(
 					new JoinMultiplayerDownloadingWindowParams {
-						gameId = joinNameIpt.text.Trim()
+						gameId = joinNameIpt.text.Trim(),
+						joinSource = MultiplayerManager.JoinSource.MultiplayerLobby
 					}
 				);
 	}

@@ -819,7 +819,7 @@ namespace MiroRix.Network
     }
     #endregion
 
-    void TryApplyGameSpeedDict()
+    public void TryApplyGameSpeedDict()
     {
       bool success = true;
       int speedIndex = -1;
