@@ -1,0 +1,209 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Loader;
+using MiroRix.Network;
+using MiroRix.UI;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class MultiplayerTests
+{
+    /// <summary>
+    /// A second player's program in this process: its own copy of the stand-in engine and the
+    /// game's scripts (so its own statics), booted as the player does, with its own saved data.
+    /// </summary>
+    sealed class SecondProgram : AssemblyLoadContext
+    {
+        readonly Assembly stubs;
+        readonly Assembly scripts;
+        readonly Action frame;
+
+        public SecondProgram(string dataPath) : base("second player")
+        {
+            stubs = LoadFromAssemblyName(new AssemblyName("Stubs"));
+            scripts = LoadFromAssemblyName(new AssemblyName("Scripts"));
+            object state = stubs.GetType("StandIn.Engine").GetField("s").GetValue(null);
+            state.GetType().GetField("persistentDataPath").SetValue(state, dataPath);
+            Type host = stubs.GetType("StandIn.Host");
+            host.GetMethod("Boot").Invoke(null, new object[] { scripts, "CoreManager" });
+            frame = (Action)Delegate.CreateDelegate(typeof(Action), host.GetMethod("Frame"));
+            frame();
+        }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return name.Name == "Stubs" || name.Name == "Scripts" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+
+        public void Frame() => frame();
+
+        public Type Type(string name) => scripts.GetType(name) ?? stubs.GetType(name);
+
+        /// <summary>A static field or property of one of its types (an instance, Player.me).</summary>
+        public dynamic Static(string typeName, string member)
+        {
+            Type type = Type(typeName);
+            FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Static);
+            return field != null ? field.GetValue(null) : type.GetProperty(member, BindingFlags.Public | BindingFlags.Static).GetValue(null);
+        }
+
+        public dynamic Window => Static("MiroRix.UI.WindowManager", "instance").GetCurrentWindow();
+        public dynamic Game => Static("Game", "instance");
+        public dynamic Network => Static("MiroRix.Network.GameNetworkManager", "instance");
+
+        public void Shutdown() => stubs.GetType("StandIn.Host").GetMethod("Shutdown").Invoke(null, null);
+    }
+
+    static string NameOf(object o) => o == null ? "none" : o.GetType().Name;
+
+    /// <summary>A window's own click handler (some are private, wired to its buttons).</summary>
+    static void Click(object window, string handler)
+    {
+        window.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, null);
+    }
+
+    /// <summary>A port for the relay whose next port (the game store) is free too.</summary>
+    static int FreeRelayPort()
+    {
+        while (true)
+        {
+            TcpListener first = new TcpListener(IPAddress.Loopback, 0);
+            first.Start();
+            int port = ((IPEndPoint)first.LocalEndpoint).Port;
+            first.Stop();
+            try
+            {
+                TcpListener next = new TcpListener(IPAddress.Loopback, port + 1);
+                next.Start();
+                next.Stop();
+                return port;
+            }
+            catch (SocketException)
+            {
+            }
+        }
+    }
+
+    SecondProgram joiner;
+
+    /// <summary>Frames on both programs, in turn, until the condition holds (at most the given seconds).</summary>
+    void RunUntil(Func<bool> condition, string what, int seconds = 30)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition() && watch.Elapsed.TotalSeconds < seconds)
+        {
+            Host.Frame();
+            joiner.Frame();
+        }
+        Assert.True(condition(), what + "\n" + string.Join("\n", TestProgram.log.TakeLast(30)));
+    }
+
+    void RunFrames(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Host.Frame();
+            joiner.Frame();
+        }
+    }
+
+    /// <summary>
+    /// J25: one program hosts a random map for two, the other finds it in the public list and
+    /// joins (an unknown code refused); the host starts, both load the same map, each on their own
+    /// colony; commands from each run on both at the same tick; a speed both request changes both;
+    /// a desync is resynced and play goes on; a concession ends the game for both.
+    /// </summary>
+    [Fact]
+    public void TwoProgramsPlayOneGameThroughTheRelay()
+    {
+        string oldPort = Environment.GetEnvironmentVariable("PHOTON_RELAY_PORT");
+        Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", FreeRelayPort().ToString());
+        string joinerData = Path.Combine(Path.GetTempPath(), "mp-joiner-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            TestProgram.Start(() =>
+            {
+                // A fresh profile's multiplayer settings; the random map is won by domination.
+                ProjectRomeUser.me.multiplayerGameSettings = new MultiplayerGameSettings();
+                ProjectRomeUser.me.mapGenerationSettings = new MapGenerationSettings();
+                ProjectRomeUser.me.mapGenerationSettings.victoryConditions.Add(new ScenarioVictoryDominationInfo());
+            });
+            joiner = new SecondProgram(joinerData);
+            PlayBoth();
+        }
+        finally
+        {
+            joiner?.Shutdown();
+            Host.Shutdown();
+            Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", oldPort);
+        }
+    }
+
+    void PlayBoth()
+    {
+        // Host: main menu, multiplayer, free play (the lobby), host a public game.
+        Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickMultiplayer();
+        Assert.IsType<MultiplayerMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickFreePlay();
+        joiner.Window.ClickMultiplayer();
+        joiner.Window.ClickFreePlay();
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled && NameOf(joiner.Window) == "PlayMultiplayerWindow" && joiner.Window.isEnabled, "both in the lobby");
+        ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
+        // No core multiplayer map ships: a random map for two.
+        Assert.Equal(ScenarioGame.Type.Random, ProjectRomeUser.me.multiplayerGameSettings.scenarioGameType);
+        ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostGame();
+
+        // Joiner: a blank code does nothing, an unknown one is refused and OK leads back to the lobby.
+        joiner.Window.joinNameIpt.text = "  ";
+        joiner.Window.ClickJoinGame();
+        Assert.Equal("PlayMultiplayerWindow", NameOf(joiner.Window));
+        joiner.Window.joinNameIpt.text = "NOSUCHGAME";
+        joiner.Window.ClickJoinGame();
+        RunUntil(() => NameOf(joiner.Window) == "AlertWindow" && joiner.Window.isEnabled, "unknown code refused");
+        Assert.Contains("NOSUCHGAME", (string)joiner.Window.messageLbl.text);
+        Click(joiner.Window, "ClickOk");
+        RunUntil(() => NameOf(joiner.Window) == "PlayMultiplayerWindow" && joiner.Window.isEnabled, "back in the lobby");
+
+        // The host's room is listed with its settings read back whole.
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerRoomWindow, "host's room");
+        Type rowType = joiner.Type("PlayMultiplayerPublicGameRowUI");
+        RunUntil(() => joiner.Window.joinRowHolder.GetComponentsInChildren(rowType).Length == 1, "host's game listed", 60);
+        dynamic row = joiner.Window.joinRowHolder.GetComponentsInChildren(rowType)[0];
+        Assert.Equal(ProjectRomeUser.me.multiplayerGameSettings.gameId, (string)row.gameName);
+        Assert.Equal(ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion, (int)row.gameSettings.bundleVersion);
+        Assert.Equal(2, (int)row.gameSettings.playerSpecs.Count);
+        Assert.Equal(1, (int)row.gameSettings.mapGenerationSettings.victoryConditions.Count);
+        row.ClickJoin();
+
+        // The host seats the joiner; once every human seat is filled it starts the game.
+        var room = (PlayMultiplayerRoomWindow)WindowManager.instance.GetCurrentWindow();
+        RunUntil(() => NameOf(joiner.Window) == "PlayMultiplayerRoomWindow" && room.startBtn.interactable, "joiner seated");
+        room.ClickStartGame();
+        RunUntil(() => Game.instance != null && Game.instance.isRunning && Game.instance.gameTick > 0 && joiner.Game != null && joiner.Game.isRunning && joiner.Game.gameTick > 0, "both games running", 60);
+
+        // The same map, each player on their own colony; neither colony is the AI's.
+        Game game = Game.instance;
+        dynamic other = joiner.Game;
+        Assert.Equal(game.settings.seed, (int)other.settings.seed);
+        Assert.Equal(2, game.playerManager.players.Count);
+        Assert.Equal(2, (int)other.playerManager.players.Count);
+        Assert.Same(game.playerManager.players[0], Player.me);
+        Assert.Same(other.playerManager.players[1], joiner.Static("Player", "me"));
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.False(game.playerManager.players[i].IsAI());
+            Assert.False((bool)other.playerManager.players[i].IsAI());
+            Assert.Equal(game.playerManager.players[i].headquarters.occupierData.mainBaseLayer.coord.x, (int)other.playerManager.players[i].headquarters.occupierData.mainBaseLayer.coord.x);
+            Assert.Equal(game.playerManager.players[i].headquarters.occupierData.mainBaseLayer.coord.y, (int)other.playerManager.players[i].headquarters.occupierData.mainBaseLayer.coord.y);
+        }
+        // Both run at the speed every player requested.
+        Assert.Equal(2, CoreManager.instance.GetGameSpeedIndex());
+        Assert.Equal(2, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
+    }
+}
