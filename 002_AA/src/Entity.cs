@@ -4,7 +4,8 @@
  * it creates, saves and loads. Subclasses write their own fields and then call base.Serialise, so
  * the entity's own part (uid, then the components) is the last part of each record. Each component
  * is saved as its byte type id followed by its data, so loading can build it before reading it.
- * Events for the render are handed straight to the entity's render when it has one.
+ * Events for the render are queued with the render manager (GameRender), which hands them to the
+ * entity's render at the end of the frame.
  */
 using System;
 using System.Collections.Generic;
@@ -118,7 +119,6 @@ public abstract class Entity : IExtSerialisable
         OnDestroy();
         AddEvent(EntityEvent.Type.EntityDestroyed);
         onDestroyed?.Invoke(this);
-        DestroyRender();
     }
 
     protected virtual void OnDestroy()
@@ -369,7 +369,7 @@ public abstract class Entity : IExtSerialisable
     }
 
     /// <summary>
-    /// Sends an event to this entity's render. A prepared event (a subclass carrying more data) is
+    /// Queues an event for this entity's render. A prepared event (a subclass carrying more data) is
     /// filled in and sent instead of a plain one.
     /// </summary>
     public void AddEvent(EntityEvent.Type eventType, int targetInt = 0, EntityEvent presetEvent = null)
@@ -379,8 +379,8 @@ public abstract class Entity : IExtSerialisable
         entityEvent.type = eventType;
         entityEvent.targetInt = targetInt;
         entityEvent.tick = Game.instance != null ? Game.instance.gameTick : 0;
-        if (render != null)
-            render.ProcessEvent(entityEvent);
+        if (GameRender.instance != null)
+            GameRender.instance.QueueEntityEvent(this, entityEvent);
     }
 
     public void AddBuildingRemovedEvent(List<FloorIntVector2> removedLayerCoords)
@@ -426,9 +426,8 @@ public abstract class Entity : IExtSerialisable
     }
 
     /// <summary>
-    /// Makes the render of this entity: a component named after the info class ("BakeryInfo" gives
-    /// BakeryRender) or else after the entity class or its nearest base with a render. Returns
-    /// false when a render already exists or none fits.
+    /// Makes the render of this entity (see EntityClassResolver.ResolveRender), standing on the
+    /// entity's tile. Returns false when a render already exists or none fits.
     /// </summary>
     public virtual bool CreateRender()
     {
@@ -438,9 +437,25 @@ public abstract class Entity : IExtSerialisable
         if (renderType == null)
             return false;
         // The render prefab (a placeholder with its serialized parts when no asset exists).
-        render = (EntityRender)UnityEngine.Object.Instantiate(Resources.Load(renderType.Name, renderType));
+        render = (EntityRender)UnityEngine.Object.Instantiate(Resources.Load(renderType.Name, renderType), GameRender.instance.transform);
+        FloorTileLayer layer = GetRenderLayer();
+        if (layer != null)
+            GameRender.instance.floorRender.SetGroundLocationDirect(render.transform, layer);
         render.OnCreation(this);
         return true;
+    }
+
+    /// <summary>
+    /// The tile the entity stands on: its placed or previewed main tile, else where it walks.
+    /// </summary>
+    FloorTileLayer GetRenderLayer()
+    {
+        if (occupierData != null && occupierData.mainBaseLayer != null)
+            return occupierData.mainBaseLayer;
+        EntityTemporaryOccupierData tempOccupierData = GetDataComponent<EntityTemporaryOccupierData>(EntityDataComponent.TypeID.Temp_Occupier);
+        if (tempOccupierData != null && tempOccupierData.mainBaseLayer != null)
+            return tempOccupierData.mainBaseLayer;
+        return locomotorData != null ? locomotorData.currentLayer : null;
     }
 
     public virtual void DestroyRender()

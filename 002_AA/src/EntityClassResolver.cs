@@ -2,8 +2,9 @@
  * Finds the classes that go with an entity type id, by name, the way the game's classes are named:
  * the entity class is the longest subclass of the requested class whose name appears in the type
  * id's name (FIR_TREE_STUMP -> TreeStump, LUMBERJACK -> LumberjackUnit, HEADQUARTERS ->
- * Headquarters), and the render class is the info class name with "Render" for "Info"
- * (BakeryInfo -> BakeryRender), else the entity class (or its nearest base) with "Render".
+ * Headquarters), and the render class is named after the type id (Boat_Yard -> BoatyardRender,
+ * UTILITY -> UtilityUnitRender, Clipper -> ClipperBoatRender), else after the entity class or its
+ * nearest base with a render.
  */
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,12 @@ public static class EntityClassResolver
     static readonly Dictionary<Type, List<Type>> subclassCache = new Dictionary<Type, List<Type>>();
     static Dictionary<string, Type> typesByName;
     static readonly Dictionary<string, string> classNamesById = new Dictionary<string, string> { { "ColonyShip", "Headquarters" } };
+    /// <summary>
+    /// Ids whose render is named otherwise: the colony ship's worker stands on its deck, the builder's
+    /// render reads "UnitBuilder".
+    /// </summary>
+    static readonly Dictionary<string, string> renderNamesById = new Dictionary<string, string> { { "ColonyShip", "Headquarters" }, { "ColonyShipWorker", "HeadquartersUtilityUnit" }, { "Builder", "UnitBuilder" } };
+    static Dictionary<string, Type> rendersByName;
 
     public static Type Resolve(Type baseClass, byte byteTypeId)
     {
@@ -82,22 +89,49 @@ public static class EntityClassResolver
         return null;
     }
 
+    /// <summary>
+    /// The render named after the type id, alone or with the entity class or one of its bases
+    /// (Clipper + Boat); else the entity class or its nearest base with a render.
+    /// </summary>
     public static Type ResolveRender(Entity entity)
     {
-        EntityInfo info = entity.GetInfo<EntityInfo>();
-        if (info != null)
+        string idName = GetIdName(entity.GetType(), entity.byteTypeId);
+        if (idName != null)
         {
-            string infoName = info.GetType().Name;
-            if (infoName.EndsWith("Info") && FindType(infoName.Substring(0, infoName.Length - 4) + "Render") is Type infoRender && typeof(EntityRender).IsAssignableFrom(infoRender))
-                return infoRender;
+            if (renderNamesById.TryGetValue(idName, out string renderName))
+                idName = renderName;
+            if (FindRender(idName) is Type idRender)
+                return idRender;
+            for (Type t = entity.GetType(); t != typeof(Entity); t = t.BaseType)
+            {
+                if (FindRender(idName + t.Name) is Type kindRender)
+                    return kindRender;
+            }
         }
         for (Type t = entity.GetType(); t != null && t != typeof(object); t = t.BaseType)
         {
-            Type render = FindType(t.Name + "Render");
-            if (render != null && typeof(EntityRender).IsAssignableFrom(render) && !render.IsAbstract)
+            if (FindRender(t.Name) is Type render)
                 return render;
         }
         return null;
+    }
+
+    /// <summary>
+    /// The entity render named stem + "Render", in any letter case (Boat_Yard reads "BoatYard").
+    /// </summary>
+    static Type FindRender(string stem)
+    {
+        if (rendersByName == null)
+        {
+            rendersByName = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+            foreach (Type t in typeof(EntityRender).Assembly.GetTypes())
+            {
+                if (t.Namespace == null && !t.IsNested && !t.IsAbstract && typeof(EntityRender).IsAssignableFrom(t))
+                    rendersByName[t.Name] = t;
+            }
+        }
+        rendersByName.TryGetValue(stem + "Render", out Type found);
+        return found;
     }
 
     /// <summary>

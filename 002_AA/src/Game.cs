@@ -1903,6 +1903,8 @@ public class Game : MonoBehaviour
         {
             AddUpdateEntity(entity);
             AddToOwnerLists(entity);
+            if (GameRender.instance != null)
+                GameRender.instance.QueueEntityRenderCreation(entity);
         }
         foreach (int uid in dirtyUIds)
         {
@@ -2133,12 +2135,14 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Makes the entity of the class that fits T and the type id and gives it a uid; the caller
-    /// then runs its creation.
+    /// then runs its creation. Its render is made at the end of the frame.
     /// </summary>
     public T CreateEntity<T>(byte byteTypeId) where T : Entity
     {
         T entity = Entity.GenerateObject<T>(byteTypeId);
         RegisterEntity(entity);
+        if (GameRender.instance != null)
+            GameRender.instance.QueueEntityRenderCreation(entity);
         return entity;
     }
 

@@ -73,6 +73,12 @@ public static class GameEventAggregator
         // A copy, so callbacks may listen or stop listening while the event runs.
         foreach (Listener listener in list.ToArray())
         {
+            // A destroyed object (a render taken down mid-listen) hears nothing more.
+            if (listener.owner is UnityEngine.Object ownerObject && ownerObject == null)
+            {
+                list.Remove(listener);
+                continue;
+            }
             int count = listener.callback.Method.GetParameters().Length;
             object[] callArgs = new object[count];
             Array.Copy(args, callArgs, Math.Min(count, args.Length));

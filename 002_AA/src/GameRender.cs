@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The in-game render root (the "GameRender" scene's object). Registered particle effects and
-/// animating renders follow the game speed ("gameSpeedChanged"); entity renders queued for hiding
-/// are taken down at the end of the frame.
+/// The in-game render root (the "GameRender" scene's object). At the end of each frame it makes the
+/// renders of the entities that appeared, hands the entities' queued events to their renders,
+/// updates the renders of dirty entities and takes down the renders queued for hiding. Registered
+/// particle effects and animating renders follow the game speed ("gameSpeedChanged").
 /// </summary>
 public class GameRender : MonoBehaviour
 {
@@ -32,6 +33,9 @@ public class GameRender : MonoBehaviour
     private readonly HashSet<ParticleSystem> particleEffects = new HashSet<ParticleSystem>();
     private readonly HashSet<EntityRender> animatingRenders = new HashSet<EntityRender>();
     private readonly List<Entity> hideQueue = new List<Entity>();
+    private readonly List<Entity> createQueue = new List<Entity>();
+    private readonly List<KeyValuePair<Entity, EntityEvent>> eventQueue = new List<KeyValuePair<Entity, EntityEvent>>();
+    private readonly List<Entity> updateEntities = new List<Entity>();
 
     void Awake()
     {
@@ -79,6 +83,23 @@ public class GameRender : MonoBehaviour
         hideQueue.Add(entity);
     }
 
+    /// <summary>
+    /// The entity's render is made at the end of the frame, once its creation has run.
+    /// </summary>
+    public void QueueEntityRenderCreation(Entity entity)
+    {
+        createQueue.Add(entity);
+    }
+
+    /// <summary>
+    /// The event reaches the entity's render at the end of the frame; it is dropped when the
+    /// entity has no render by then.
+    /// </summary>
+    public void QueueEntityEvent(Entity entity, EntityEvent entityEvent)
+    {
+        eventQueue.Add(new KeyValuePair<Entity, EntityEvent>(entity, entityEvent));
+    }
+
     private void OnGameSpeedChanged()
     {
         int gameSpeed = CoreManager.instance.GetGameSpeed();
@@ -95,6 +116,49 @@ public class GameRender : MonoBehaviour
 
     void LateUpdate()
     {
+        for (int i = 0; i < createQueue.Count; i++)
+        {
+            if (!createQueue[i].isDestroyed)
+            {
+                createQueue[i].CreateRender();
+            }
+        }
+        createQueue.Clear();
+
+        // Events queued while dispatching (a render acting on its entity) go out in the same pass.
+        for (int i = 0; i < eventQueue.Count; i++)
+        {
+            EntityEvent entityEvent = eventQueue[i].Value;
+            if (eventQueue[i].Key.TryGetRender(out EntityRender entityRender))
+            {
+                entityRender.ProcessEvent(entityEvent);
+            }
+            entityEvent.Release();
+        }
+        eventQueue.Clear();
+
+        // POSITION is set each time the entity moves; ANIMATION stays set by the entity for as long
+        // as it animates.
+        if (Game.instance != null)
+        {
+            updateEntities.Clear();
+            foreach (Entity entity in Game.instance.GetAllEntities())
+            {
+                if (entity.dirtyTypes != EntityDirtyType.NONE && entity.GetRender() != null)
+                {
+                    updateEntities.Add(entity);
+                }
+            }
+            foreach (Entity entity in updateEntities)
+            {
+                if (entity.TryGetRender(out EntityRender entityRender))
+                {
+                    entityRender.CustomUpdate();
+                }
+                entity.UnsetDirty(EntityDirtyType.POSITION);
+            }
+        }
+
         if (hideQueue.Count == 0) return;
 
         foreach (Entity entity in hideQueue)

@@ -108,6 +108,11 @@ public class UnitRender : EntityRender
     /// </summary>
     protected virtual void UpdateHeight()
     {
+        UpdateHeightByGround();
+    }
+
+    void UpdateHeightByGround()
+    {
         EntityLocomotorData loco = unit.locomotorData;
         if (loco == null || loco.currentLayer == null)
             return;
@@ -132,7 +137,7 @@ public class UnitRender : EntityRender
         }
         else
         {
-            UpdateHeight();
+            UpdateHeightByGround();
         }
     }
 

@@ -165,6 +165,25 @@ namespace StandIn
                 var v = Blank(f.FieldType, f.Name, owner, path, depth);
                 if (v != null) f.SetValue(target, v);
             }
+            AddClips(target);
+        }
+
+        // A prefab's legacy Animation holds the clips its scripts name: each clip field's clip is added to the script's Animation fields.
+        static void AddClips(object target)
+        {
+            if (!(target is Component)) return;
+            var clips = new List<AnimationClip>();
+            var anims = new List<Animation>();
+            foreach (var f in Cloner.SerializedFields(target.GetType()))
+            {
+                var v = f.GetValue(target);
+                if (v is AnimationClip clip) clips.Add(clip);
+                else if (v is Animation anim) anims.Add(anim);
+                else if (v is IEnumerable<AnimationClip> list) foreach (var c in list) if (c != null) clips.Add(c);
+            }
+            foreach (var anim in anims)
+                foreach (var clip in clips)
+                    if (anim[clip.name] == null) anim.AddClip(clip, clip.name);
         }
 
         // A blank value as Unity's deserializer leaves a serialized field: "" for strings, empty collections,
