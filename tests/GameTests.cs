@@ -7,7 +7,7 @@ using Xunit;
 public class GameTests
 {
     /// <summary>Main menu, random game window, its confirm; frames until the loading window has closed.</summary>
-    static Game StartRandomGame()
+    internal static Game StartRandomGame()
     {
         TestProgram.Start();
         Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickRandomGame();

@@ -65,7 +65,7 @@ public class SaveAndResearchTests
     }
 
     /// <summary>A small storehouse, then a workshop built from the 4 stone added there (the headquarters has none).</summary>
-    static (Building store, Building workshop) BuildWorkshop(Game game)
+    internal static (Building store, Building workshop) BuildWorkshop(Game game)
     {
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
         Building store = Place(game, BuildingID.Storehouse_Small);

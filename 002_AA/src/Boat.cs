@@ -230,6 +230,7 @@ public class Boat : Entity
 	public virtual void OnFinaliseConstruction()
 	{
 		this.SetState(Boat.State.IDLE);
+		this.ownerData.owner.AddNotification(new Notification2BoatConstructionComplete { boat = this }, this.uid, FloorIntVector2.ZERO);
 		bool flag = this.onConstructionComplete != null;
 		if (flag)
 		{

@@ -406,6 +406,7 @@ public class Building : Entity
                 structure.OnConstructionComplete();
         }
         AddEvent(EntityEvent.Type.BuildingConstructionCompleted);
+        ownerData.owner.AddNotification(new Notification2BuildingConstructionComplete(), uid, occupierData.mainBaseLayer.coord);
     }
 
     public bool IsMilitaryBuilding()
@@ -536,6 +537,7 @@ public class Building : Entity
         CreateAgeComponents(age);
         AddEvent(EntityEvent.Type.BuildingUpgradeCompleted);
         onUpgraded?.Invoke(this);
+        ownerData.owner.AddNotification(new Notification2BuildingUpgradeComplete { age = age }, uid, occupierData.mainBaseLayer.coord);
     }
 
     #endregion
@@ -659,6 +661,7 @@ public class Building : Entity
         // Deconstruction takes the age's build time; then the building is removed.
         if (action == (int)TimestampAction.BUILDING_DECONSTRUCTION_COMPLETE && IsDeconstructing())
         {
+            ownerData.owner.AddNotification(new Notification2BuildingDismantled(), uid, occupierData.mainBaseLayer.coord);
             Game.instance.DestroyBuilding(this);
             return true;
         }

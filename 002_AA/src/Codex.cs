@@ -17,6 +17,8 @@ public class Codex : ISerialisable
     public TerrainInfo terrainInfo = new TerrainInfo();
     public PlayerInfo playerInfo = new PlayerInfo();
     public MarketInfo marketInfo = new MarketInfo();
+    /// <summary>A mod's UI override (no binary form); null when none.</summary>
+    public UIOverrideInfo uiOverrideInfo;
 
     public List<BuildingInfo> buildings = new List<BuildingInfo>();
     public List<ResourceInfo> items = new List<ResourceInfo>();

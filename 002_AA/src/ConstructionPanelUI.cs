@@ -29,6 +29,10 @@ public class ConstructionPanelUI : MonoBehaviour
     {
         this.mode = mode;
         mainGrp.SetActive(mode != Mode._NONE);
+        if (mode != Mode._NONE && buildingGridUI.icons.Count == 0)
+        {
+            buildingGridUI.Draw();
+        }
     }
 
     public void JumpToBuild(BuildingID buildingTypeId, Age age)

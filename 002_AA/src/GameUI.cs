@@ -51,7 +51,29 @@ public class GameUI : MonoBehaviour
     public AlertPanelUI alertPanelUI;
     public TechResearchOverview2PanelUI techResearchOverview2PanelUI;
 
+    [Header("HUD")]
+    public GameSpeedWidgetUI gameSpeedWidgetUI;
+    public GameTimeWidgetUI gameTimeWidgetUI;
+    public List<GameTopLeftButton> topLeftButtons = new List<GameTopLeftButton>();
+    public GameTopLeftTechAlertUI topLeftTechAlertUI;
+    public GameScenarioPanelUI gameScenarioPanelUI;
+    public GameTaskListPanelUI gameTaskListPanelUI;
+    public Tutorial1PanelUI tutorial1PanelUI;
+    public TutorialDialogueOverlayPanelUI tutorialDialogueOverlayPanelUI;
+    public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
+    public Tooltip2UI tooltip2UI;
+    public InfoPanelUI infoPanelUI;
+    /// <summary>
+    /// Dev tools: the map's detail texture shown over the game.
+    /// </summary>
+    public UnityEngine.UI.RawImage debugMainDetailTextureImg;
+
     public bool isScreenshotMode { get; private set; }
+    public bool isGameInited { get; private set; }
+    /// <summary>
+    /// The panel the top-left buttons have open; _NONE when none.
+    /// </summary>
+    public TopLeftPanelType currentTopLeftPanelType { get; private set; }
 
     private readonly List<InWorldOverlayUI> activeInWorldOverlays = new List<InWorldOverlayUI>();
     private readonly List<InWorldOverlayUI> updatingOverlays = new List<InWorldOverlayUI>();
@@ -62,12 +84,132 @@ public class GameUI : MonoBehaviour
         // The map overview starts closed, as in the scene.
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
+        // So do the panels opened on demand.
+        gameScenarioPanelUI.gameObject.SetActive(false);
+        gameTaskListPanelUI.gameObject.SetActive(false);
+        infoPanelUI.gameObject.SetActive(false);
+        tutorial1PanelUI.gameObject.SetActive(false);
+        tutorialDialogueOverlayPanelUI.gameObject.SetActive(false);
+        scenarioCustomIntroPanelUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
     }
 
     void OnDestroy()
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
+    }
+
+    /// <summary>
+    /// Quitting in a game: the HUD lets go of the game's events while everything still stands.
+    /// </summary>
+    void OnApplicationQuit()
+    {
+        UnInitGame();
+    }
+
+    /// <summary>
+    /// The HUD for a game that has just started: widgets, top-left buttons, panels; input starts
+    /// in select mode.
+    /// </summary>
+    public void InitGame()
+    {
+        gameSpeedWidgetUI.InitGame();
+        gameTimeWidgetUI.InitGame();
+        topLeftTechAlertUI.InitGame();
+        foreach (GameTopLeftButton button in topLeftButtons)
+        {
+            button.SetSelected(false);
+        }
+        currentTopLeftPanelType = TopLeftPanelType._NONE;
+        gameScenarioPanelUI.InitGame();
+        gameTaskListPanelUI.InitGame();
+        tutorial1PanelUI.InitGame();
+        tutorialDialogueOverlayPanelUI.InitGame();
+        scenarioCustomIntroPanelUI.InitGame();
+        infoPanelUI.InitGame();
+        marketPanel.InitGame();
+        mapOverviewPanelUI.InitGame();
+        GameEventAggregator.Listen<Notification2>(this, "meNotificationAdded", OnNotificationAdded);
+        InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
+        isGameInited = true;
+    }
+
+    public void UnInitGame()
+    {
+        if (!isGameInited)
+        {
+            return;
+        }
+        isGameInited = false;
+        GameEventAggregator.StopListening(this, "meNotificationAdded");
+        gameSpeedWidgetUI.UnInitGame();
+        GameEventAggregator.StopListening(gameTimeWidgetUI, "TICK_DISPLAYED_CHANGED");
+        gameScenarioPanelUI.UnInitGame();
+        gameTaskListPanelUI.UnInitGame();
+        tutorial1PanelUI.UnInitGame();
+        tutorialDialogueOverlayPanelUI.UnInitGame();
+        scenarioCustomIntroPanelUI.UnInitGame();
+        infoPanelUI.UnInitGame();
+        marketPanel.UnInitGame();
+        mapOverviewPanelUI.UnInitGame();
+        techResearchOverview2PanelUI.UnInitGame();
+    }
+
+    /// <summary>
+    /// A top-left button opens its panel, or closes it when it is the one open.
+    /// </summary>
+    public void ClickTopLeftButton(GameTopLeftButton button)
+    {
+        TopLeftPanelType panelType = button.panelType == currentTopLeftPanelType ? TopLeftPanelType._NONE : button.panelType;
+        CloseTopLeftPanel(currentTopLeftPanelType);
+        switch (panelType)
+        {
+            case TopLeftPanelType.MARKET:
+                ClickOpenMarketPanel();
+                break;
+            case TopLeftPanelType.MAP_OVERVIEW:
+                mapOverviewPanelUI.Activate();
+                break;
+        }
+        currentTopLeftPanelType = panelType;
+        foreach (GameTopLeftButton topLeftButton in topLeftButtons)
+        {
+            topLeftButton.SetSelected(topLeftButton.panelType == panelType && panelType != TopLeftPanelType._NONE);
+        }
+    }
+
+    private void CloseTopLeftPanel(TopLeftPanelType panelType)
+    {
+        switch (panelType)
+        {
+            case TopLeftPanelType.MARKET:
+                marketPanel.Close();
+                break;
+            case TopLeftPanelType.MAP_OVERVIEW:
+                if (mapOverviewPanelUI.gameObject.activeSelf)
+                {
+                    mapOverviewPanelUI.Close();
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// This machine's player's notifications show in the info toast.
+    /// </summary>
+    private void OnNotificationAdded(Notification2 notification)
+    {
+        ActivateInfoToast(InfoToast.Type.INFO, notification.GetTitle(), notification.GetMessage());
+    }
+
+    public void SetDebugMainDetailTexture(Texture2D tex)
+    {
+        debugMainDetailTextureImg.texture = tex;
+    }
+
+    public void SetDebugMainDetailTextureVis(bool isOn)
+    {
+        debugMainDetailTextureImg.gameObject.SetActive(isOn);
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)
@@ -215,6 +357,11 @@ public class GameUI : MonoBehaviour
 
     void Update()
     {
+        if (isGameInited && Game.instance != null)
+        {
+            gameTimeWidgetUI.Refresh();
+            gameTimeWidgetUI.RefreshTick();
+        }
         if (isScreenshotMode && (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1)))
         {
             RevertToGameUI();

@@ -817,7 +817,7 @@ public class InfoPanelUI : CorePanelUI
         {
             switch (measurement.typeId)
             {
-                case ScenarioVictoryMeasurementID.Cash_Money:
+                case ScenarioVictoryMeasurementId.Cash_Money:
                 {
                     measurementCashMoneyPanel.Init(measurement as ScenarioVictoryMeasurementCashMoneyInfo);
                     break;
@@ -923,7 +923,7 @@ public class InfoPanelUI : CorePanelUI
                     // group is shown.
                     hasCoreMod = true;
                 }
-                row.Init(modEntry);
+                row.Init(modEntry, Game.instance.activeModInstances[i].id);
                 row.Activate(modRowHolderTfm, true);
                 drawCount++;
             }

@@ -157,6 +157,8 @@ public class LoadingGameWindow : ProjectRomeWindow
             // failed load.
             var check = loadCo.Value;
             Debug.Log("----check:" + check);
+            if (Game.instance.mode == Game.Mode.USER)
+                GameUI.instance.InitGame();
             CloseSelf();
         }
         catch (System.Exception exception)

@@ -703,6 +703,10 @@ public class Player : ISerialisable
             repeatableResearchAmountDict.TryGetValue(techTypeId, out int amount);
             repeatableResearchAmountDict[techTypeId] = amount + 1;
         }
+        if (!isPreResearched)
+        {
+            AddNotification(new Notification2TechResearchComplete { techTypeId = techTypeId }, researchBuilding != null ? researchBuilding.uid : -1, FloorIntVector2.ZERO);
+        }
     }
 
     /// <summary>

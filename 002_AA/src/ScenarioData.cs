@@ -7,6 +7,15 @@ using System.Collections.Generic;
 /// </summary>
 public class ScenarioData : ISerialisable
 {
+	/// <summary>
+	/// Names for scenario ids: Standard is the tutorial's, whose pared-down info panel leaves out
+	/// the prioritise command.
+	/// </summary>
+	public static class ScenarioId
+	{
+		public const ScenarioID Standard = ScenarioID.TUTORIAL;
+	}
+
 	public ScenarioID scenarioId = ScenarioID._WORK_IN_PROGRESS;
 	public List<ScenarioPlayer> players = new List<ScenarioPlayer>();
 

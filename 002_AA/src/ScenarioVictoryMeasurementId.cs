@@ -3,4 +3,5 @@
 /// </summary>
 public enum ScenarioVictoryMeasurementId
 {
+    Cash_Money
 }

@@ -66,6 +66,8 @@ public class UnloadingGameWindow : ProjectRomeWindow
         yield return new WaitForSeconds(0.1f);
 
         _ = Time.realtimeSinceStartup;
+        if (GameUI.instance != null)
+            GameUI.instance.UnInitGame();
         PrefabManager.instance.UnloadCustomPrefabs();
         ResourceSingleton<AssetPoolManager>.Instance.ResetEverything();
         ResourceSingleton<AssetPoolManager>.Instance.ClearCustomSubAssets();
