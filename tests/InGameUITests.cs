@@ -100,5 +100,20 @@ public class InGameUITests
         tech.ClickStartResearch();
         Assert.Equal(TechID.LAND_ROUTES_STONE, workshop.techResearchData.GetActiveResearchProject().techId);
         Assert.False(tech.gameObject.activeSelf);
+
+        // The first tutorial, started by hand (its map is a scenario file that isn't shipped): its
+        // panel opens and its dialogue follows the segments as Next is clicked.
+        game.tutorialManager2 = new TutorialManager2(new Tutorial1().Create());
+        game.tutorialManager2.Advance();
+        var dialogue = ui.tutorialBlackoutDialogueOverlayUI;
+        Assert.True(ui.tutorial1PanelUI.gameObject.activeSelf);
+        Assert.Equal(Lexicon.GetTutorialDialogue(TutorialDialogueID.T1_Intro1).ParseGameText(), dialogue.bodyLbl.text);
+        dialogue.ClickNext();
+        Assert.Equal(Lexicon.GetTutorialDialogue(TutorialDialogueID.T1_Intro2).ParseGameText(), dialogue.bodyLbl.text);
+        dialogue.ClickNext();
+        Assert.Equal(TutorialDialogueID.T1_KeyboardControls, game.tutorialManager2.currentSegment.dialogueId);
+        Assert.Equal(Lexicon.GetTutorialDialogue(TutorialDialogueID.T1_KeyboardControls).ParseGameText(), dialogue.bodyLbl.text);
+        // A segment with objectives offers no Next.
+        Assert.False(dialogue.nextBtn.gameObject.activeSelf);
     }
 }

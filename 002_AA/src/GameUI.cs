@@ -60,6 +60,10 @@ public class GameUI : MonoBehaviour
     public GameTaskListPanelUI gameTaskListPanelUI;
     public Tutorial1PanelUI tutorial1PanelUI;
     public TutorialDialogueOverlayPanelUI tutorialDialogueOverlayPanelUI;
+    /// <summary>
+    /// The running tutorial's dialogue: the current segment's text, Next where it has no objectives.
+    /// </summary>
+    public TutorialBlackoutDialogueOverlayUI tutorialBlackoutDialogueOverlayUI;
     public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
     public Tooltip2UI tooltip2UI;
     public InfoPanelUI infoPanelUI;
@@ -91,6 +95,7 @@ public class GameUI : MonoBehaviour
         tutorial1PanelUI.gameObject.SetActive(false);
         tutorialDialogueOverlayPanelUI.gameObject.SetActive(false);
         scenarioCustomIntroPanelUI.gameObject.SetActive(false);
+        tutorialBlackoutDialogueOverlayUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", () => MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>());
     }
 
@@ -130,7 +135,13 @@ public class GameUI : MonoBehaviour
         marketPanel.InitGame();
         mapOverviewPanelUI.InitGame();
         GameEventAggregator.Listen<Notification2>(this, "meNotificationAdded", OnNotificationAdded);
+        GameEventAggregator.Listen<TutorialSegment, TutorialSegment>(this, "tutorialSegmentAdvanced", OnTutorialSegmentAdvanced);
         InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
+        if (Game.instance.tutorialManager2 != null)
+        {
+            tutorial1PanelUI.Activate();
+            tutorialBlackoutDialogueOverlayUI.Init(Game.instance.tutorialManager2.currentSegment);
+        }
         isGameInited = true;
     }
 
@@ -142,6 +153,7 @@ public class GameUI : MonoBehaviour
         }
         isGameInited = false;
         GameEventAggregator.StopListening(this, "meNotificationAdded");
+        GameEventAggregator.StopListening(this, "tutorialSegmentAdvanced");
         gameSpeedWidgetUI.UnInitGame();
         GameEventAggregator.StopListening(gameTimeWidgetUI, "TICK_DISPLAYED_CHANGED");
         gameScenarioPanelUI.UnInitGame();
@@ -200,6 +212,18 @@ public class GameUI : MonoBehaviour
     private void OnNotificationAdded(Notification2 notification)
     {
         ActivateInfoToast(InfoToast.Type.INFO, notification.GetTitle(), notification.GetMessage());
+    }
+
+    /// <summary>
+    /// A tutorial's first segment opens its panel; each segment shows in the dialogue overlay.
+    /// </summary>
+    private void OnTutorialSegmentAdvanced(TutorialSegment prevSegment, TutorialSegment newSegment)
+    {
+        if (prevSegment == null)
+        {
+            tutorial1PanelUI.Activate();
+        }
+        tutorialBlackoutDialogueOverlayUI.Init(newSegment);
     }
 
     public void SetDebugMainDetailTexture(Texture2D tex)

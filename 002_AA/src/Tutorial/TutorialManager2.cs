@@ -24,7 +24,7 @@ public class TutorialManager2 : ISerialisable
 		this.tutorial = tutorial;
 	}
 
-	TutorialSegment currentSegment
+	public TutorialSegment currentSegment
 	{
 		get { return segmentIndex >= 0 && segmentIndex < tutorial.segments.Count ? tutorial.segments[segmentIndex] : null; }
 	}
