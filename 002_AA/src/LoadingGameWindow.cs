@@ -159,6 +159,10 @@ public class LoadingGameWindow : ProjectRomeWindow
             Debug.Log("----check:" + check);
             if (Game.instance.mode == Game.Mode.USER)
                 GameUI.instance.InitGame();
+            if (Game.instance.mode == Game.Mode.MAP_EDITOR)
+            {
+                MapEditorUI.instance.InitGame();
+            }
             CloseSelf();
         }
         catch (System.Exception exception)
