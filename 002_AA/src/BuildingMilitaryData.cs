@@ -361,6 +361,8 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
         if (projectile.sourceBuilding != null)
             AddLogEntry(BuildingMilitaryInteractionLogEntry.Type.ATTACKED, projectile.typeId, projectile.sourceBuilding, actualDamage);
         building.AddEvent(EntityEvent.Type.MilitaryTakeHit, actualDamage, new BuildingMilitaryTakeHitEvent { pos = GetTargetFireLocation(), isFirst = isFirst });
+        if (isFirst)
+            building.ownerData.owner.AddNotification(new Notification2WatchtowerAttacked { player = projectile.sourceBuilding != null ? projectile.sourceBuilding.ownerData.owner : null }, building.uid, building.occupierData.mainBaseLayer.coord);
         building.AddEvent(EntityEvent.Type.MilitaryUpdateHitPoints, hitPoints);
         onHitPointsChanged?.Invoke(true);
         if (hitPoints <= 0 && projectile.sourceBuilding != null && projectile.sourceBuilding.ownerData.owner != building.ownerData.owner)
@@ -412,6 +414,8 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
         foreach (FloorTile tile in heldTiles)
             tile.SetOwner(newOwner);
         building.AddEvent(EntityEvent.Type.MilitaryWatchtowerCaptured);
+        oldOwner.AddNotification(new Notification2WatchtowerLost { otherPlayerGameId = newOwner.gameId, buildingName = building.GetName() }, building.uid, building.occupierData.mainBaseLayer.coord);
+        newOwner.AddNotification(new Notification2WatchtowerCaptured { otherPlayerGameId = oldOwner.gameId }, building.uid, building.occupierData.mainBaseLayer.coord);
         onHitPointsChanged?.Invoke(false);
         DemandUnits();
     }
@@ -502,6 +506,7 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
             {
                 hasSoldierOccupied = true;
                 unit.AddEvent(EntityEvent.Type.UnitSoldierArriveAtWork);
+                building.ownerData.owner.AddNotification(new Notification2MilitaryBuildingOccupied(), building.uid, building.occupierData.mainBaseLayer.coord);
                 ClaimTerritory();
                 DemandItems();
                 RefreshTargets();

@@ -32,6 +32,7 @@ public class CrashedColonyShip : Flora
             GameEventAggregator.Emit("meCrashedColonyShipRecovered");
         }
         this.AddEvent(EntityEvent.Type.CrashedColonyShipRecovered, 0, null);
+        player.AddNotification(new Notification2RecoveredCrashedColonyShip(), this.uid, this.occupierData.mainBaseLayer.coord);
     }
 
     public override int Serialise(byte[] buffer, int offset)

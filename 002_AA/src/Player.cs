@@ -1249,17 +1249,22 @@ public class Player : ISerialisable
         }
         foreach (MountainNaturalResourceMine mine in game.mountainNaturalResourceMines)
         {
-            if (!mine.isDestroyed && IsSeen(mine))
-                visibleMountainNaturalResourceMineUIdDict[mine.naturalResourceTypeId].Add(mine.uid);
+            if (!mine.isDestroyed && IsSeen(mine) && visibleMountainNaturalResourceMineUIdDict[mine.naturalResourceTypeId].Add(mine.uid) && isAnnounce)
+                AddNotification(new Notification2MountainNaturalResourceMineVisible { naturalResourceTypeId = mine.naturalResourceTypeId, amount = mine.amount }, mine.uid, mine.occupierData.mainBaseLayer.coord);
         }
         availableTreeCount = 0;
         foreach (Entity entity in game.GetAllEntities())
         {
             if (entity is WaterContent waterContent && IsSeen(waterContent))
             {
-                visibleWaterContentUIdDict[waterContent.typeId].Add(waterContent.uid);
+                bool isNew = visibleWaterContentUIdDict[waterContent.typeId].Add(waterContent.uid);
                 if (waterContent.groupId > -1)
-                    visibleWaterContentGroupIdDict[waterContent.typeId].Add(waterContent.groupId);
+                {
+                    if (visibleWaterContentGroupIdDict[waterContent.typeId].Add(waterContent.groupId) && isAnnounce)
+                        AddNotification(new Notification2WaterContentGroupVisible { waterContentTypeId = waterContent.typeId }, waterContent.uid, waterContent.occupierData.mainBaseLayer.coord);
+                }
+                else if (isNew && isAnnounce)
+                    AddNotification(new Notification2WaterContentVisible(), waterContent.uid, waterContent.occupierData.mainBaseLayer.coord);
             }
             else if (entity is Tree tree && !tree.isDestroyed && tree.state == Flora.State.GROWN && tree.occupierData != null && tree.occupierData.mainBaseLayer != null && tree.occupierData.mainBaseLayer.parentTile.owner == this)
                 availableTreeCount++;
