@@ -55,7 +55,33 @@ public class GameUI : MonoBehaviour
     public AlertPanelUI alertPanelUI;
     public TechResearchOverview2PanelUI techResearchOverview2PanelUI;
 
+    [Header("HUD")]
+    public GameSpeedWidgetUI gameSpeedWidgetUI;
+    public GameTimeWidgetUI gameTimeWidgetUI;
+    public List<GameTopLeftButton> topLeftButtons = new List<GameTopLeftButton>();
+    public GameTopLeftTechAlertUI topLeftTechAlertUI;
+    public GameScenarioPanelUI gameScenarioPanelUI;
+    public GameTaskListPanelUI gameTaskListPanelUI;
+    public Tutorial1PanelUI tutorial1PanelUI;
+    public TutorialDialogueOverlayPanelUI tutorialDialogueOverlayPanelUI;
+    /// <summary>
+    /// The running tutorial's dialogue: the current segment's text, Next where it has no objectives.
+    /// </summary>
+    public TutorialBlackoutDialogueOverlayUI tutorialBlackoutDialogueOverlayUI;
+    public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
+    public Tooltip2UI tooltip2UI;
+    public InfoPanelUI infoPanelUI;
+    /// <summary>
+    /// Dev tools: the map's detail texture shown over the game.
+    /// </summary>
+    public UnityEngine.UI.RawImage debugMainDetailTextureImg;
+
     public bool isScreenshotMode { get; private set; }
+    public bool isGameInited { get; private set; }
+    /// <summary>
+    /// The panel the top-left buttons have open; _NONE when none.
+    /// </summary>
+    public TopLeftPanelType currentTopLeftPanelType { get; private set; }
 
     private readonly List<InWorldOverlayUI> activeInWorldOverlays = new List<InWorldOverlayUI>();
     private readonly List<InWorldOverlayUI> updatingOverlays = new List<InWorldOverlayUI>();
@@ -66,6 +92,14 @@ public class GameUI : MonoBehaviour
         // The map overview starts closed, as in the scene.
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
+        // So do the panels opened on demand.
+        gameScenarioPanelUI.gameObject.SetActive(false);
+        gameTaskListPanelUI.gameObject.SetActive(false);
+        infoPanelUI.gameObject.SetActive(false);
+        tutorial1PanelUI.gameObject.SetActive(false);
+        tutorialDialogueOverlayPanelUI.gameObject.SetActive(false);
+        scenarioCustomIntroPanelUI.gameObject.SetActive(false);
+        tutorialBlackoutDialogueOverlayUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
         GameEventAggregator.Listen<Player>(this, "playerDefeated", player =>
         {
@@ -101,6 +135,138 @@ public class GameUI : MonoBehaviour
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
         GameEventAggregator.StopListening(this, "playerDefeated");
+    }
+
+    /// <summary>
+    /// Quitting in a game: the HUD lets go of the game's events while everything still stands.
+    /// </summary>
+    void OnApplicationQuit()
+    {
+        UnInitGame();
+    }
+
+    /// <summary>
+    /// The HUD for a game that has just started: widgets, top-left buttons, panels; input starts
+    /// in select mode.
+    /// </summary>
+    public void InitGame()
+    {
+        gameSpeedWidgetUI.InitGame();
+        gameTimeWidgetUI.InitGame();
+        topLeftTechAlertUI.InitGame();
+        foreach (GameTopLeftButton button in topLeftButtons)
+        {
+            button.SetSelected(false);
+        }
+        currentTopLeftPanelType = TopLeftPanelType._NONE;
+        gameScenarioPanelUI.InitGame();
+        gameTaskListPanelUI.InitGame();
+        tutorial1PanelUI.InitGame();
+        tutorialDialogueOverlayPanelUI.InitGame();
+        scenarioCustomIntroPanelUI.InitGame();
+        infoPanelUI.InitGame();
+        marketPanel.InitGame();
+        mapOverviewPanelUI.InitGame();
+        GameEventAggregator.Listen<Notification2>(this, "meNotificationAdded", OnNotificationAdded);
+        GameEventAggregator.Listen<TutorialSegment, TutorialSegment>(this, "tutorialSegmentAdvanced", OnTutorialSegmentAdvanced);
+        InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
+        if (Game.instance.tutorialManager2 != null)
+        {
+            tutorial1PanelUI.Activate();
+            tutorialBlackoutDialogueOverlayUI.Init(Game.instance.tutorialManager2.currentSegment);
+        }
+        isGameInited = true;
+    }
+
+    public void UnInitGame()
+    {
+        if (!isGameInited)
+        {
+            return;
+        }
+        isGameInited = false;
+        GameEventAggregator.StopListening(this, "meNotificationAdded");
+        GameEventAggregator.StopListening(this, "tutorialSegmentAdvanced");
+        gameSpeedWidgetUI.UnInitGame();
+        GameEventAggregator.StopListening(gameTimeWidgetUI, "TICK_DISPLAYED_CHANGED");
+        gameScenarioPanelUI.UnInitGame();
+        gameTaskListPanelUI.UnInitGame();
+        tutorial1PanelUI.UnInitGame();
+        tutorialDialogueOverlayPanelUI.UnInitGame();
+        scenarioCustomIntroPanelUI.UnInitGame();
+        infoPanelUI.UnInitGame();
+        marketPanel.UnInitGame();
+        mapOverviewPanelUI.UnInitGame();
+        techResearchOverview2PanelUI.UnInitGame();
+    }
+
+    /// <summary>
+    /// A top-left button opens its panel, or closes it when it is the one open.
+    /// </summary>
+    public void ClickTopLeftButton(GameTopLeftButton button)
+    {
+        TopLeftPanelType panelType = button.panelType == currentTopLeftPanelType ? TopLeftPanelType._NONE : button.panelType;
+        CloseTopLeftPanel(currentTopLeftPanelType);
+        switch (panelType)
+        {
+            case TopLeftPanelType.MARKET:
+                ClickOpenMarketPanel();
+                break;
+            case TopLeftPanelType.MAP_OVERVIEW:
+                mapOverviewPanelUI.Activate();
+                break;
+        }
+        currentTopLeftPanelType = panelType;
+        foreach (GameTopLeftButton topLeftButton in topLeftButtons)
+        {
+            topLeftButton.SetSelected(topLeftButton.panelType == panelType && panelType != TopLeftPanelType._NONE);
+        }
+    }
+
+    private void CloseTopLeftPanel(TopLeftPanelType panelType)
+    {
+        switch (panelType)
+        {
+            case TopLeftPanelType.MARKET:
+                marketPanel.Close();
+                break;
+            case TopLeftPanelType.MAP_OVERVIEW:
+                if (mapOverviewPanelUI.gameObject.activeSelf)
+                {
+                    mapOverviewPanelUI.Close();
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// This machine's player's notifications show in the info toast.
+    /// </summary>
+    private void OnNotificationAdded(Notification2 notification)
+    {
+        ActivateInfoToast(InfoToast.Type.INFO, notification.GetTitle(), notification.GetMessage());
+    }
+
+    /// <summary>
+    /// A tutorial's first segment opens its panel; each segment shows in the dialogue overlay.
+    /// </summary>
+    private void OnTutorialSegmentAdvanced(TutorialSegment prevSegment, TutorialSegment newSegment)
+    {
+        if (prevSegment == null)
+        {
+            tutorial1PanelUI.Activate();
+        }
+        tutorialBlackoutDialogueOverlayUI.Init(newSegment);
+    }
+
+    public void SetDebugMainDetailTexture(Texture2D tex)
+    {
+        debugMainDetailTextureImg.texture = tex;
+    }
+
+    public void SetDebugMainDetailTextureVis(bool isOn)
+    {
+        debugMainDetailTextureImg.gameObject.SetActive(isOn);
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)
@@ -248,6 +414,11 @@ public class GameUI : MonoBehaviour
 
     void Update()
     {
+        if (isGameInited && Game.instance != null)
+        {
+            gameTimeWidgetUI.Refresh();
+            gameTimeWidgetUI.RefreshTick();
+        }
         if (isScreenshotMode && (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1)))
         {
             RevertToGameUI();

@@ -162,6 +162,8 @@ public class LoadingGameWindow : ProjectRomeWindow
             // failed load.
             var check = loadCo.Value;
             Debug.Log("----check:" + check);
+            if (Game.instance.mode == Game.Mode.USER)
+                GameUI.instance.InitGame();
             if (Game.instance.mode == Game.Mode.MAP_EDITOR)
             {
                 MapEditorUI.instance.InitGame();
