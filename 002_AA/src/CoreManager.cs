@@ -487,14 +487,17 @@ public class CoreManager : MonoBehaviour
         }
     }
 
-    /// <summary>An exception during play is reported as a bug, automatically.</summary>
+    /// <summary>The first exception during a game's play is reported as a bug, automatically.</summary>
     void OnLogMessageReceived(string condition, string stackTrace, LogType type)
     {
-        if (type == LogType.Exception && mode == Mode.GAMEPLAY && Game.instance != null && Game.instance.isRunning)
+        if (type == LogType.Exception && mode == Mode.GAMEPLAY && Game.instance != null && Game.instance.isRunning && autoReportedGame != Game.instance)
         {
+            autoReportedGame = Game.instance;
             BugReportManager.QueueRegisterBug(null, false, condition + "\n" + stackTrace);
         }
     }
+
+    Game autoReportedGame;
 
     void OnDestroy()
     {
