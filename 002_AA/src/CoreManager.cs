@@ -461,7 +461,6 @@ public class CoreManager : MonoBehaviour
         }
     }
 
-    /// <summary>Shows the main menu, unless a game or the editor has taken over meanwhile.</summary>
     /// <summary>
     /// The main menu, unless this build's version is new to the profile (the new version notice
     /// first) or, off Steam, the player has no name yet (the name prompt first).
@@ -504,6 +503,7 @@ public class CoreManager : MonoBehaviour
         Application.logMessageReceived -= OnLogMessageReceived;
     }
 
+    /// <summary>Shows the main menu, unless a game or the editor has taken over meanwhile.</summary>
     public void TryOpenMainMenuWindow()
     {
         if (mode == Mode.MAIN_MENU)
