@@ -59,6 +59,7 @@ public class AI2CheckBuildingFlagsJob : AI2Job
                 bool createdSeaRoutePath = false;
 
                 Flag seaPathFlag = null;
+                building.nearestFlagRouteLength = FloorTileLayerPathfinder.CalculateNearestFlagRouteLength(player, building.flag, 30);
                 if (building.flags.Count == 0)
                 {
                     createdSeaRoutePath = logicData.BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer(), ref seaPathFlag);

@@ -11,6 +11,10 @@ public abstract class AI2Job : IExtSerialisable
     /// </summary>
     public enum Type
     {
+        ResourceBalance = 0,
+        SitePlanning = 1,
+        TechResearch = 2,
+        TerritoryExpansion = 3,
         CheckBuildingFlags = 20,
         CheckBuildingPriorities = 21,
         CheckFarmFields = 22,

@@ -5,20 +5,22 @@ using System.Diagnostics;
 /// The state of one AI player: its jobs, the coords it has reserved for planned buildings and
 /// fields, its building placement specs, its tech research weightings and a log of recent job
 /// runs. The game calls Process once per game tick for each AI player. Every JOB_INTERVAL_TICKS
-/// ticks one job runs (see AI2Job for the choice), and every TECH_INTERVAL_TICKS ticks idle
-/// research buildings start the tech with the highest weighting. Players are staggered by gameId
+/// ticks one job runs (see AI2Job for the choice). Players are staggered by gameId
 /// so that AI players do not all work on the same tick. Everything the AI does goes through user
 /// commands recorded for its player.
 /// </summary>
 public class AI2LogicData : ISerialisable
 {
     private const int JOB_INTERVAL_TICKS = 10;
-    private const int TECH_INTERVAL_TICKS = 300;
     private const int MAX_PROCESS_LOGS = 20;
     /// <summary>
     /// Longest new path, in tiles, that BuildPathToNearestLandRoute lays.
     /// </summary>
     private const int LAND_ROUTE_PATH_MAX_DISTANCE = 12;
+    /// <summary>
+    /// Longest new road, in tiles, that BuildRoadToNearestFlag lays.
+    /// </summary>
+    private const int ROAD_MAX_DISTANCE = 20;
 
     public Player player;
     public ScenarioDifficulty difficulty;
@@ -121,6 +123,10 @@ public class AI2LogicData : ISerialisable
 
     private void AddMissingJobs()
     {
+        AddJobIfMissing(new AI2ResourceBalanceJob());
+        AddJobIfMissing(new AI2SitePlanningJob());
+        AddJobIfMissing(new AI2TechResearchJob());
+        AddJobIfMissing(new AI2TerritoryExpansionJob());
         AddJobIfMissing(new AI2CheckBuildingFlagsJob());
         AddJobIfMissing(new AI2CheckBuildingPrioritiesJob());
         AddJobIfMissing(new AI2CheckFarmFieldsJob());
@@ -159,10 +165,6 @@ public class AI2LogicData : ISerialisable
         if (tick % JOB_INTERVAL_TICKS == 0)
         {
             ProcessNextJob();
-        }
-        if (tick % TECH_INTERVAL_TICKS == 0)
-        {
-            ProcessTechResearch();
         }
     }
 
@@ -222,7 +224,7 @@ public class AI2LogicData : ISerialisable
     /// Gives the first idle, finished research building of the player the tech it can research
     /// with the highest weighting above 0.
     /// </summary>
-    private void ProcessTechResearch()
+    public void ProcessTechResearch()
     {
         foreach (BuildingID researchBuildingTypeId in Game.instance.codex.researchBuildings)
         {
@@ -329,6 +331,19 @@ public class AI2LogicData : ISerialisable
         return false;
     }
 
+    /// <summary>
+    /// Buildings of the player under construction.
+    /// </summary>
+    public int GetConstructionCount()
+    {
+        int count = 0;
+        foreach (List<Building> buildings in player.buildingsConstructionDict.Values)
+        {
+            count += buildings.Count;
+        }
+        return count;
+    }
+
     public bool TryBuildBuildingClosestToLayer(BuildingID buildingTypeId, FloorTileLayer layer, int maxDistance)
     {
         return layer != null && TryBuildBuildingClosestToLayer(buildingTypeId, layer.coord, maxDistance);
@@ -344,6 +359,26 @@ public class AI2LogicData : ISerialisable
             }
         }
         return false;
+    }
+
+    /// <summary>
+    /// Joins the building's flag by a road of the player's current type to its nearest flag, at
+    /// most ROAD_MAX_DISTANCE tiles away; else lays a path to the nearest land route. Returns
+    /// false when neither is in reach.
+    /// </summary>
+    public bool BuildRoadToNearestFlag(Building building)
+    {
+        if (building.flag == null)
+        {
+            return BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer());
+        }
+        List<FloorTileLayer> route = FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, building.flag, ROAD_MAX_DISTANCE);
+        if (route.Count < 2)
+        {
+            return BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer());
+        }
+        Game.instance.RecordUserCommand(new CreateRoadUserCommand(player.GetCurrentRoadTypeId(), route), player);
+        return true;
     }
 
     public bool BuildPathToNearestLandRoute(Building building, FloorTileLayer startLayer)
@@ -490,6 +525,11 @@ public class AI2LogicData : ISerialisable
             }
         }
         return tempReservedCoordsHash;
+    }
+
+    public void AddBuildingPlacementSpec(AI2BuildingPlacementSpec spec)
+    {
+        buildingPlacementSpecs.Add(spec);
     }
 
     /// <summary>

@@ -4,10 +4,11 @@
 /// </summary>
 public class AI2MilitaryExpansionTarget
 {
+    public FloorIntVector2 coord;
     public int weighting;
 
     public override string ToString()
     {
-        return ReusableData.FormatString("AI2MilitaryExpansionTarget weighting:{0}", weighting);
+        return ReusableData.FormatString("AI2MilitaryExpansionTarget {0} weighting:{1}", coord, weighting);
     }
 }

@@ -225,8 +225,8 @@ public class Building : Entity
         if (info == null)
             return;
         List<EntityDataComponentInfo> compInfos = new List<EntityDataComponentInfo>(info.componentInfos);
-        // A definition keyed only by default(Age) gives that set to every age.
-        if (info.ageComponentsDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos) || info.ageComponentsDict.TryGetValue(default(Age), out ageCompInfos))
+        List<EntityDataComponentInfo> ageCompInfos = info.GetAgeCompInfos(age);
+        if (ageCompInfos != null)
             compInfos.AddRange(ageCompInfos);
         foreach (EntityDataComponentInfo compInfo in compInfos)
         {
@@ -243,7 +243,7 @@ public class Building : Entity
         BuildingInfo info = GetInfo();
         if (info == null)
             return null;
-        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetAgeCompInfo<T>(default(Age), compTypeId) ?? info.GetCompInfo<T>(compTypeId);
+        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetCompInfo<T>(compTypeId);
     }
 
     protected override void AssignDataComponent(EntityDataComponent dataComp)

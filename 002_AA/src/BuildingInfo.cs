@@ -46,10 +46,10 @@ public class BuildingInfo : EntityInfo
     /// </summary>
     public T GetAgeCompInfo<T>(Age age, EntityDataComponent.TypeID typeId) where T : EntityDataComponentInfo
     {
-        if (!ageComponentsDict.ContainsKey(age))
+        List<EntityDataComponentInfo> info = GetAgeCompInfos(age);
+        if (info == null)
             return null;
 
-        List<EntityDataComponentInfo> info = ageComponentsDict[age];
         int index = info.Count;
 
         while (index-- > 0)
@@ -66,10 +66,10 @@ public class BuildingInfo : EntityInfo
     /// </summary>
     public T GetAgeCompInfo<T>(Age age) where T : EntityDataComponentInfo
     {
-        if (!ageComponentsDict.ContainsKey(age))
+        List<EntityDataComponentInfo> info = GetAgeCompInfos(age);
+        if (info == null)
             return null;
 
-        List<EntityDataComponentInfo> info = ageComponentsDict[age];
         int index = info.Count;
 
         while (index-- > 0)
@@ -81,6 +81,17 @@ public class BuildingInfo : EntityInfo
         return null;
     }
 
+
+    /// <summary>
+    /// The age's components; a definition keyed only by default(Age) gives that set to every age.
+    /// </summary>
+    public List<EntityDataComponentInfo> GetAgeCompInfos(Age age)
+    {
+        List<EntityDataComponentInfo> info;
+        if (ageComponentsDict.TryGetValue(age, out info) || ageComponentsDict.TryGetValue(default(Age), out info))
+            return info;
+        return null;
+    }
 
     public bool HasAge(Age age)
     {

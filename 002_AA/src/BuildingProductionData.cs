@@ -41,8 +41,7 @@ public class BuildingProductionData : EntityDataComponent
 
     public virtual BuildingProductionDataInfo GetInfo()
     {
-        // A definition keyed only by default(Age) holds every age's production.
-        return building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(building.age) ?? building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(default(Age));
+        return building.GetInfo().GetAgeCompInfo<BuildingProductionDataInfo>(building.age);
     }
 
     public virtual BuildingProductionDataInfo GetUpgradeInfo()

@@ -373,6 +373,42 @@ public static class FloorTileLayerPathfinder
 		return result;
 	}
 
+	/// <summary>
+	/// Tiles from flag to the nearest other flag of player: along its roads and paths once it is
+	/// joined to them, else over the player's walkable land a road could take; int.MaxValue when
+	/// no flag lies within maxDistance (unconnected).
+	/// </summary>
+	public static int CalculateNearestFlagRouteLength(Player player, Flag flag, int maxDistance)
+	{
+		if (flag == null || flag.layer == null)
+		{
+			return int.MaxValue;
+		}
+		FloorTileLayer start = flag.layer;
+		bool isJoined = flag.outgoingTransportConnections.Count > 0;
+		Func<FloorTileLayer, bool> isRoute = l => l.GetRoadCount() > 0 || l.pathDirectionHash != null || l.occupier is Flag;
+		List<FloorTileLayer> result = new List<FloorTileLayer>();
+		FindRoute(result, start, l => l != start && l.occupier is Flag && l.parentTile.owner == player, FloorIntVector2.INVALID,
+			(a, b) => b.parentTile.owner == player && (isJoined ? isRoute(b) : IsWalkable(b)),
+			(a, b) => 1, maxDistance);
+		return result.Count > 0 ? result.Count - 1 : int.MaxValue;
+	}
+
+	/// <summary>
+	/// Route from flag to the nearest other flag of player over tiles a road may be laid on, flag
+	/// first; empty when none lies within maxDistance.
+	/// </summary>
+	public static List<FloorTileLayer> CalculateRoadRouteToNearestFlag(Player player, Flag flag, int maxDistance)
+	{
+		List<FloorTileLayer> result = new List<FloorTileLayer>();
+		FloorTileLayer start = flag.layer;
+		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag && l.parentTile.owner == player;
+		FindRoute(result, start, isGoal, FloorIntVector2.INVALID,
+			(a, b) => isGoal(b) || (b.occupier == null && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
+			(a, b) => 1, maxDistance);
+		return result;
+	}
+
 	/// <summary>Route from one layer to another over tiles of player a road may be laid on.</summary>
 	public static List<FloorTileLayer> CalculateFloorTileLayerRouteForRoads(Player player, AI2LogicData ai, FloorTileLayer from, FloorTileLayer to)
 	{
@@ -454,11 +490,13 @@ public static class FloorTileLayerPathfinder
 		while (open.Count > 0 && found < wantedCount)
 		{
 			FloorTileLayer layer = open.Dequeue();
-			if (!isFree(layer))
+			bool isLayerFree = isFree(layer);
+			// An occupied start (the farm's own entrance) still opens its neighbours.
+			if (!isLayerFree && layer != start)
 			{
 				continue;
 			}
-			if (structureInfo == null)
+			if (isLayerFree && structureInfo == null)
 			{
 				fieldLayerHash.Add(layer);
 				if (!allResults.Contains(layer))
@@ -467,7 +505,7 @@ public static class FloorTileLayerPathfinder
 				}
 				found = fieldLayerHash.Count;
 			}
-			else if (mainResultHash == null || !mainResultHash.Contains(layer))
+			else if (isLayerFree && (mainResultHash == null || !mainResultHash.Contains(layer)))
 			{
 				List<FloorTileLayer> fieldLayers = new List<FloorTileLayer>();
 				for (int i = 0; i < structureInfo.baseOffsets.Count; i++)

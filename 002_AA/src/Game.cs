@@ -412,9 +412,9 @@ public class Game : MonoBehaviour
     /// <summary>
     /// A new game on a generated map: the first player is this machine's, the others are AI.
     /// Yields 1 once the game runs; throws (with GameSettings.errorType set) when the map cannot
-    /// be made.
+    /// be made. The AI players play at aiDifficulty.
     /// </summary>
-    public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled)
+    public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled, ScenarioDifficulty aiDifficulty = ScenarioDifficulty.NORMAL)
     {
         ResetGame(mapSettings.seed);
         settings.isFogOfWar = isFogOfWar;
@@ -451,7 +451,7 @@ public class Game : MonoBehaviour
             if (player.IsAI())
             {
                 player.ai2 = new AI2LogicData();
-                player.ai2.OnCreation(player, ScenarioDifficulty.NORMAL, null);
+                player.ai2.OnCreation(player, aiDifficulty, null);
             }
         }
 
@@ -737,7 +737,7 @@ public class Game : MonoBehaviour
         ScenarioDifficulty difficulty = sandboxSettings.aiSetting == GameSettingAI.CASUAL ? ScenarioDifficulty.CASUAL : sandboxSettings.aiSetting == GameSettingAI.HARD ? ScenarioDifficulty.HARD : ScenarioDifficulty.NORMAL;
         IEnumerator start = scenarioGame != null
             ? PlayScenarioCo(scenarioGame, difficulty, isScenarioTest, publishedFileId, modIds)
-            : PlayRandomGameCo(sandboxSettings.mapGenerationSettings ?? new MapGenerationSettings(), null, sandboxSettings.fogOfWarSetting == GameSettingFogOfWar.ON, modIds, false);
+            : PlayRandomGameCo(sandboxSettings.mapGenerationSettings ?? new MapGenerationSettings(), null, sandboxSettings.fogOfWarSetting == GameSettingFogOfWar.ON, modIds, false, difficulty);
         object result = null;
         while (start.MoveNext())
         {
@@ -879,7 +879,7 @@ public class Game : MonoBehaviour
         }
         else
         {
-            IEnumerator random = PlayRandomGameCo(multiplayerSettings.mapGenerationSettings, null, multiplayerSettings.fogOfWar == GameSettingFogOfWar.ON, multiplayerSettings.modIds, multiplayerSettings.isDLC1Enabled);
+            IEnumerator random = PlayRandomGameCo(multiplayerSettings.mapGenerationSettings, null, multiplayerSettings.fogOfWar == GameSettingFogOfWar.ON, multiplayerSettings.modIds, multiplayerSettings.isDLC1Enabled, multiplayerSettings.difficulty);
             while (random.MoveNext())
             {
                 if (random.Current is int)

@@ -125,6 +125,8 @@ public class Player : ISerialisable
                 dict[buildingTypeId] = new List<Building>();
             ageBuildingsDict[age] = dict;
         }
+        foreach (Item.Category category in System.Enum.GetValues(typeof(Item.Category)))
+            itemCategoryQuantityDict[category] = 0;
         InitVisibility();
         tutorialManager.player = this;
         if (Game.instance != null && Game.instance.codex != null)

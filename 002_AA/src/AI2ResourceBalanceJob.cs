@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Keeps the AI player's stock of building materials and drink up. Every pass each check
+/// weighting grows by the shortage of its item (or category) below its wanted stock; the most
+/// wanted one runs: a category with a check entry (alcohol) runs that entry, an item has its
+/// level 1 producer (researched, and affordable from the player's stock) placed beside the
+/// player's flags through that building type's AI2BuildingPlacement, unless one is already under
+/// construction or the player has MAX_CONSTRUCTIONS buildings under construction. New buildings are joined to
+/// their nearest flag by road at once.
+/// </summary>
+public class AI2ResourceBalanceJob : AI2Job
+{
+    private const int WANTED_ITEM_STOCK = 20;
+    private const int WANTED_CATEGORY_STOCK = 10;
+    /// <summary>
+    /// No producer is placed while the player has this many buildings under construction; the
+    /// other placing jobs stop one earlier, so materials come first.
+    /// </summary>
+    public const int MAX_CONSTRUCTIONS = 3;
+
+    private List<AI2ResourceBalanceCheckWeighting> checkWeightings = new List<AI2ResourceBalanceCheckWeighting>();
+    private List<AI2CheckResourceEntry> checkEntries = new List<AI2CheckResourceEntry>();
+    private List<AI2BuildingPlacement> buildingPlacements = new List<AI2BuildingPlacement>();
+    private List<BuildingID> buildingPlacementTypeIds = new List<BuildingID>();
+
+    private List<BuildingAge> tempBuildingAges = new List<BuildingAge>();
+
+    public override byte byteTypeId
+    {
+        get
+        {
+            return (byte)Type.ResourceBalance;
+        }
+        set
+        {
+        }
+    }
+
+    /// <summary>
+    /// One weighting per item that level 1 buildings cost, and one for the alcohol category with
+    /// its check entry.
+    /// </summary>
+    private void AddCheckWeightings()
+    {
+        foreach (BuildingInfo buildingInfo in Game.instance.codex.buildings)
+        {
+            BuildingConstructionDataInfo constructionInfo = buildingInfo.isAvailable ? buildingInfo.GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1) : null;
+            if (constructionInfo == null)
+            {
+                continue;
+            }
+            foreach (Cost cost in constructionInfo.costs)
+            {
+                if (cost.itemTypeId != ItemID._NONE && checkWeightings.Find(_w => _w.itemTypeId == cost.itemTypeId) == null)
+                {
+                    AI2ResourceBalanceCheckWeighting weighting = new AI2ResourceBalanceCheckWeighting();
+                    weighting.itemTypeId = cost.itemTypeId;
+                    checkWeightings.Add(weighting);
+                }
+            }
+        }
+        AI2ResourceBalanceCheckWeighting alcoholWeighting = new AI2ResourceBalanceCheckWeighting();
+        alcoholWeighting.itemCategory = Item.Category.ALCOHOL;
+        checkWeightings.Add(alcoholWeighting);
+        checkEntries.Add(new AI2CheckResourceAlcoholEntry());
+    }
+
+    public override bool Process(ref AI2JobProcessLog processLog)
+    {
+        if (checkWeightings.Count == 0)
+        {
+            AddCheckWeightings();
+        }
+        AI2ResourceBalanceCheckWeighting best = null;
+        foreach (AI2ResourceBalanceCheckWeighting checkWeighting in checkWeightings)
+        {
+            // An item counts only while the player can place a producer of it.
+            checkWeighting.weighting = checkWeighting.itemTypeId != ItemID._NONE && GetProducerTypeId(checkWeighting.itemTypeId) == BuildingID.Any
+                ? 0 : System.Math.Max(0, GetWantedStock(checkWeighting) - GetStock(checkWeighting));
+            checkWeighting.ProcessWeighting();
+            if (checkWeighting.totalWeighting > 0 && (best == null || checkWeighting.totalWeighting > best.totalWeighting))
+            {
+                best = checkWeighting;
+            }
+        }
+        if (best == null)
+        {
+            return true;
+        }
+        Log("RESOURCE", best.ToString());
+        best.ClearWeighting();
+
+        float maximumSurplusFactor = GetStock(best) / (float)GetWantedStock(best);
+        if (best.itemTypeId == ItemID._NONE)
+        {
+            foreach (AI2CheckResourceEntry checkEntry in checkEntries)
+            {
+                if (checkEntry.type == AI2CheckResourceEntry.Type.Alcohol && best.itemCategory == Item.Category.ALCOHOL)
+                {
+                    Building lastBuilding = logicData.lastCreatedBuilding;
+                    checkEntry.Process(ref processLog, logicData, player, best, maximumSurplusFactor);
+                    JoinCreatedBuilding(lastBuilding);
+                }
+            }
+            return true;
+        }
+
+        BuildingID producerTypeId = GetProducerTypeId(best.itemTypeId);
+        if (producerTypeId == BuildingID.Any)
+        {
+            return true;
+        }
+        if (player.buildingsConstructionDict[producerTypeId].Count > 0 || logicData.GetConstructionCount() >= MAX_CONSTRUCTIONS)
+        {
+            return true;
+        }
+        int index = buildingPlacementTypeIds.IndexOf(producerTypeId);
+        if (index < 0)
+        {
+            AI2BuildingPlacement newPlacement = new AI2BuildingPlacement();
+            newPlacement.OnCreation(producerTypeId);
+            buildingPlacements.Add(newPlacement);
+            buildingPlacementTypeIds.Add(producerTypeId);
+            index = buildingPlacements.Count - 1;
+        }
+        Building previousBuilding = logicData.lastCreatedBuilding;
+        buildingPlacements[index].Process(logicData);
+        JoinCreatedBuilding(previousBuilding);
+        return true;
+    }
+
+    /// <summary>
+    /// The level 1 building that produces the item and whose research the player has; Any when none.
+    /// </summary>
+    private BuildingID GetProducerTypeId(ItemID itemTypeId)
+    {
+        tempBuildingAges.Clear();
+        Game.instance.codex.GetBuildingTypesByItemProduction(itemTypeId, tempBuildingAges);
+        foreach (BuildingAge buildingAge in tempBuildingAges)
+        {
+            if (buildingAge.age > Age.LEVEL_1)
+            {
+                continue;
+            }
+            BuildingInfo buildingInfo = buildingAge.buildingTypeId.ToInfo();
+            BuildingConstructionDataInfo constructionInfo = buildingInfo.GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
+            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && Cost.HasCosts(player, constructionInfo.costs))
+            {
+                return buildingAge.buildingTypeId;
+            }
+        }
+        return BuildingID.Any;
+    }
+
+    private void JoinCreatedBuilding(Building previousBuilding)
+    {
+        Building building = logicData.lastCreatedBuilding;
+        if (building != null && building != previousBuilding && !building.isDestroyed)
+        {
+            logicData.BuildRoadToNearestFlag(building);
+        }
+    }
+
+    private int GetWantedStock(AI2ResourceBalanceCheckWeighting checkWeighting)
+    {
+        return checkWeighting.itemTypeId != ItemID._NONE ? WANTED_ITEM_STOCK : WANTED_CATEGORY_STOCK;
+    }
+
+    private int GetStock(AI2ResourceBalanceCheckWeighting checkWeighting)
+    {
+        int stock;
+        if (checkWeighting.itemTypeId != ItemID._NONE)
+        {
+            player.itemQuantityDict.TryGetValue(checkWeighting.itemTypeId, out stock);
+        }
+        else
+        {
+            player.itemCategoryQuantityDict.TryGetValue(checkWeighting.itemCategory, out stock);
+        }
+        return stock;
+    }
+
+    public override int Serialise(byte[] buffer, int offset)
+    {
+        offset = DataEncoder.EncodeList(checkWeightings, buffer, offset);
+        offset = DataEncoder.EncodeExtList(checkEntries, buffer, offset);
+        offset = DataEncoder.EncodeList(buildingPlacements, buffer, offset);
+        offset = DataEncoder.EncodeList(buildingPlacementTypeIds, buffer, offset);
+        return base.Serialise(buffer, offset);
+    }
+
+    public override int Deserialise(byte[] buffer, int offset)
+    {
+        offset = DataEncoder.DecodeList(out checkWeightings, buffer, offset);
+        offset = DataEncoder.DecodeExtList(out checkEntries, buffer, offset);
+        offset = DataEncoder.DecodeList(out buildingPlacements, buffer, offset);
+        offset = DataEncoder.DecodeList(out buildingPlacementTypeIds, buffer, offset);
+        return base.Deserialise(buffer, offset);
+    }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Research for the AI player: without a research building it places the first one the codex
+/// names beside its headquarters and joins it to its nearest flag by road; with one, idle research
+/// buildings start the tech with the highest AITechResearchWeighting.
+/// </summary>
+public class AI2TechResearchJob : AI2Job
+{
+    private const int BUILD_MAX_DISTANCE = 12;
+
+    public override byte byteTypeId
+    {
+        get
+        {
+            return (byte)Type.TechResearch;
+        }
+        set
+        {
+        }
+    }
+
+    public override bool Process(ref AI2JobProcessLog processLog)
+    {
+        foreach (BuildingID researchBuildingTypeId in Game.instance.codex.researchBuildings)
+        {
+            if (player.buildingsDict[researchBuildingTypeId].Count > 0)
+            {
+                logicData.ProcessTechResearch();
+                return true;
+            }
+            if (player.buildingsConstructionDict[researchBuildingTypeId].Count > 0)
+            {
+                return true;
+            }
+        }
+        if (player.headquarters == null || Game.instance.codex.researchBuildings.Count == 0 || logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1)
+        {
+            return true;
+        }
+        BuildingID buildingTypeId = Game.instance.codex.researchBuildings[0];
+        if (logicData.TryBuildBuildingClosestToLayer(buildingTypeId, player.headquarters.occupierData.GetMainEntranceLayer(), BUILD_MAX_DISTANCE))
+        {
+            Building building = logicData.lastCreatedBuilding;
+            Log("RESEARCH", "placed " + building);
+            logicData.BuildRoadToNearestFlag(building);
+        }
+        return true;
+    }
+}
