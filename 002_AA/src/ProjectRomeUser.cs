@@ -53,6 +53,9 @@ public class ProjectRomeUser
     public string name = DEFAULT_NAME;
     public string lastSeenLatestFrontier;
 
+    /// <summary>The build version this profile last ran; a different one shows the new version notice.</summary>
+    public string lastRunVersion;
+
     public bool hasFreeRoadPostPlacement;
     public bool hasEightSpeed;
     public bool isEdgePanEnabled = true;
@@ -581,21 +584,62 @@ public class ProjectRomeUser
     }
 
     /// <summary>
-    /// The DLC's page in the platform's store.
+    /// Records this player's finished game as GameCompleteWindow reads it (completion, campaign best
+    /// times, a new colour, the frontier's previous leaderboard score) and returns the leaderboard map id
+    /// and score to submit; null when the game has no leaderboard.
+    /// </summary>
+    public string RecordGameComplete(Game game, Player player, out int score)
+    {
+        int victoryTick = player.GetVictoryTick();
+        score = victoryTick;
+        ScenarioID scenarioId = game.scenarioData != null ? game.scenarioData.scenarioId : ScenarioID._NO_SCENARIO;
+        ScenarioDifficulty difficulty = game.scenarioData != null ? game.scenarioData.difficulty : ScenarioDifficulty.NORMAL;
+        string mapId = null;
+        ScenarioGame.Type gameType = scenarioId.GetScenarioGameType();
+        bool isScenario = scenarioId > ScenarioID._RANDOM;
+        if (isScenario && (gameType == ScenarioGame.Type.Core || gameType == ScenarioGame.Type.Core_DLC1) && !game.isSandbox)
+        {
+            wasLastScenarioCompletedNewColour = !completedScenarios.Contains(scenarioId) && scenarioPlayerColourDict.ContainsKey(scenarioId);
+            completedScenarios.Add(scenarioId);
+            if (!bestTimes.TryGetValue(scenarioId, out Dictionary<ScenarioDifficulty, int> times))
+            {
+                bestTimes[scenarioId] = times = new Dictionary<ScenarioDifficulty, int>();
+            }
+            isNewBestScore = !times.TryGetValue(difficulty, out int best) || best <= 0 || victoryTick < best;
+            if (isNewBestScore)
+            {
+                times[difficulty] = victoryTick;
+            }
+            mapId = ((int)scenarioId).ToString();
+        }
+        else if (game.publishedFileId > 0 && !game.isSandbox)
+        {
+            mapId = game.publishedFileId.ToString();
+        }
+        else if (game.isFrontierValid && !game.isSandbox)
+        {
+            mapId = game.activeFrontierId.ToFrontierRankingsId();
+            // Score mode 1 ranks the score stored inverted, so that lower is better as for times.
+            score = game.frontierScoreMode == 0 ? victoryTick : int.MaxValue - player.GetVictoryScore();
+            HighScoreEntry previous = ResourceSingleton<HighScoreManager>.Instance.GetMyScore(mapId);
+            prevFrontierScore = previous != null ? previous.Score : "";
+            int best = GetBestFrontierTime(mapId);
+            isNewBestScore = best < 0 || score < best;
+            if (isNewBestScore)
+            {
+                bestFrontierTimes[mapId] = score;
+            }
+        }
+        Save();
+        bool isLeaderboard = mapId != null && scenarioId != ScenarioID.SCENARIO_DLC1_A && (game.scenarioData == null || !game.scenarioData.IsMilitary());
+        return isLeaderboard ? mapId : null;
+    }
+
+    /// <summary>
+    /// The DLC's store page.
     /// </summary>
     public void OpenDLC1Link()
     {
-        switch (ResourceSingleton<ProjectRomeSettings>.Instance.platformType)
-        {
-            case ProjectRomeSettings.PlatformType.Epic:
-                Application.OpenURL("https://store.epicgames.com/p/the-colonists-dlc1");
-                break;
-            case ProjectRomeSettings.PlatformType.GOG:
-                Application.OpenURL("https://www.gog.com/game/the_colonists_dlc1");
-                break;
-            default:
-                Application.OpenURL("https://store.steampowered.com/search/?term=the+colonists+dlc");
-                break;
-        }
+        Application.OpenURL("https://store.example/dlc1");
     }
 }
