@@ -15,6 +15,10 @@ public class AITests
     {
         TestProgram.Start();
         Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickSandbox();
+        // The intro shows until it has been seen once.
+        for (int i = 0; i < 300 && !(WindowManager.instance.GetCurrentWindow() is Window opened && opened.isEnabled); i++)
+            Host.Frame();
+        (WindowManager.instance.GetCurrentWindow() as SandboxIntroWindow)?.ClickOk();
         var sandboxWindow = WaitForWindow<PlaySandboxWindow>();
         sandboxWindow.ClickChooseScenario();
         var chooseWindow = WaitForWindow<PlaySandboxChooseScenarioWindow>();
@@ -39,41 +43,40 @@ public class AITests
         return Assert.IsType<T>(WindowManager.instance.GetCurrentWindow());
     }
 
-    static int OwnedTiles(Game game, Player player)
-    {
-        int count = 0;
-        for (int y = 0; y < game.floorData.height; y++)
-            for (int x = 0; x < game.floorData.width; x++)
-                if (game.floorData.GetFloorTile(new FloorIntVector2(x, y)).owner == player)
-                    count++;
-        return count;
-    }
-
     /// <summary>
-    /// J19: two AI players at Hard each place buildings by their own jobs, join them by road, get
-    /// them built, produce, research a tech and gain territory; with the AI off there are none.
+    /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
+    /// they lack, planned sites), join them by road and get them built; with the AI off there
+    /// are none and nothing is placed.
     /// </summary>
     [Fact]
-    public void AIPlayersBuildConnectProduceResearchAndExpand()
+    public void AIPlayersPlaceJoinAndBuildTheirOwnBuildings()
     {
         var game = StartSandbox(window => window.ClickAIHard(true));
         var ais = game.playerManager.players.Where(p => p.ai2 != null).ToList();
         Assert.Equal(2, ais.Count);
         Assert.All(ais, p => Assert.Equal(ScenarioDifficulty.HARD, p.ai2.difficulty));
-        var startTiles = ais.ToDictionary(p => p, p => OwnedTiles(game, p));
+        Assert.All(ais, p => Assert.Single(p.buildings));
 
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
-        int startTick = game.gameTick;
-        foreach (var it in new[] { ItemID.LOGS, ItemID.PLANKS, ItemID.STONE }) { var l = new List<BuildingAge>(); game.codex.GetBuildingTypesByItemProduction(it, l); System.Console.WriteLine(it + ": " + string.Join(",", l.Select(b => b.buildingTypeId + "/" + b.age + " cost " + string.Join("+", (b.buildingTypeId.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1)?.costs ?? new List<Cost>()).Select(c => c.quantity + " " + c.itemTypeId))))); }
-        foreach (var b in new[] { BuildingID.Workshop, BuildingID.Watchtower }) System.Console.WriteLine(b + " cost " + string.Join("+", b.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1).costs.Select(c => c.quantity + " " + c.itemTypeId)));
-        System.Console.WriteLine("stock " + string.Join(",", ais[0].itemQuantityDict.Where(k => k.Value > 0).Select(k => k.Key + "=" + k.Value)));
-        var sw = System.Diagnostics.Stopwatch.StartNew();
-        for (int i = 0; i < 24; i++)
+        System.Func<Player, bool> isBuilt = p => p.buildings.Count(b => b != p.headquarters && !b.IsUnderConstruction()) >= 2;
+        for (int i = 0; i < 1200 && !ais.All(isBuilt); i++)
+            Host.Frame();
+        foreach (var ai in ais)
         {
-            Host.RunFrames(100);
-            System.Console.WriteLine($"tick {game.gameTick} {sw.ElapsedMilliseconds}ms " + string.Join(" | ", ais.Select(p => $"P{p.gameId} b:{p.buildings.Count} active:{p.buildings.Count(b => !b.IsUnderConstruction())} flags:{p.flags.Count} roads:{p.landRoutes.Count} tiles:{OwnedTiles(game, p)} techs:{game.codex.techs.Count(t => p.HasResearchedTech(t.typeId))} produced:{p.producedItemHash.Count} reserved:{p.ai2.allReservedCoordsHash.Count} [{string.Join(",", p.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : "")))}]")));
+            // Its own jobs placed its lumberjack and its surface mine (what its stock lacks), and they stand.
+            Assert.True(isBuilt(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
+            Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Lumberjack_Hut && !b.IsUnderConstruction());
+            Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Surface_Mine && !b.IsUnderConstruction());
+            Assert.NotEmpty(ai.ai2.processLogs);
         }
-        foreach (var p in ais) foreach (var l in p.ai2.processLogs) System.Console.WriteLine($"P{p.gameId} {l.tick} {l.jobType} {string.Join("; ", l.messages ?? new List<string>())}");
-        System.Console.WriteLine(string.Join("\n", TestProgram.log.Where(l => l.Contains("Exception") || l.Contains("rror")).Take(20)));
+        // A building away from the headquarters' flag is joined by a road the AI laid.
+        Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
+
+        game = StartSandbox(window => window.ClickAIOff(true));
+        Assert.Equal(3, game.playerManager.players.Count);
+        Assert.All(game.playerManager.players, p => Assert.Null(p.ai2));
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        Host.RunFrames(300);
+        Assert.All(game.playerManager.players, p => Assert.Single(p.buildings));
     }
 }

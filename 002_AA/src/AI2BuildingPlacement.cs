@@ -14,7 +14,7 @@ public class AI2BuildingPlacement : ISerialisable {
     /// value of 0 means not started and is reloaded from the flag count.
     /// </summary>
     public void Process(AI2LogicData logicData) {
-        if (this.flagCheckCount == 0) {
+        if (this.flagCheckCount <= 0) {
             this.flagCheckCount = logicData.player.flags.Count;
         }
         int tries = 10;

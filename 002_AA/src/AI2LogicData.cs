@@ -344,6 +344,28 @@ public class AI2LogicData : ISerialisable
         return count;
     }
 
+    /// <summary>
+    /// True when the player holds what a level 1 building of this type costs.
+    /// </summary>
+    public bool CanAffordBuilding(BuildingID buildingTypeId)
+    {
+        BuildingConstructionDataInfo constructionInfo = buildingTypeId.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
+        if (constructionInfo == null)
+        {
+            return true;
+        }
+        foreach (Cost cost in constructionInfo.costs)
+        {
+            int quantity;
+            player.itemQuantityDict.TryGetValue(cost.itemTypeId, out quantity);
+            if (quantity < cost.quantity)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     public bool TryBuildBuildingClosestToLayer(BuildingID buildingTypeId, FloorTileLayer layer, int maxDistance)
     {
         return layer != null && TryBuildBuildingClosestToLayer(buildingTypeId, layer.coord, maxDistance);

@@ -137,6 +137,16 @@ public class AI2ResourceBalanceJob : AI2Job
     {
         tempBuildingAges.Clear();
         Game.instance.codex.GetBuildingTypesByItemProduction(itemTypeId, tempBuildingAges);
+        // Items taken from natural resources come from the collectors that mine them.
+        NaturalResourceID naturalResourceTypeId = Game.instance.codex.GetNaturalResourceByItemTypeId(itemTypeId);
+        foreach (BuildingInfo buildingInfo in Game.instance.codex.buildings)
+        {
+            BuildingProductionResourceCollectorDataInfo collectorInfo = buildingInfo.isAvailable ? buildingInfo.GetAgeCompInfo<BuildingProductionResourceCollectorDataInfo>(Age.LEVEL_1) : null;
+            if (naturalResourceTypeId != NaturalResourceID._NONE && collectorInfo != null && collectorInfo.mineableNaturalResourceInfos.Exists(_m => _m.naturalResourceTypeId == naturalResourceTypeId))
+            {
+                tempBuildingAges.Add(new BuildingAge(buildingInfo.typeId, Age.LEVEL_1));
+            }
+        }
         foreach (BuildingAge buildingAge in tempBuildingAges)
         {
             if (buildingAge.age > Age.LEVEL_1)
@@ -145,7 +155,7 @@ public class AI2ResourceBalanceJob : AI2Job
             }
             BuildingInfo buildingInfo = buildingAge.buildingTypeId.ToInfo();
             BuildingConstructionDataInfo constructionInfo = buildingInfo.GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
-            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && Cost.HasCosts(player, constructionInfo.costs))
+            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && logicData.CanAffordBuilding(buildingAge.buildingTypeId))
             {
                 return buildingAge.buildingTypeId;
             }

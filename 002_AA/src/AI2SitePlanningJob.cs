@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// Plans the AI player's farms and fishing around its land, one site per pass, taking the spec
 /// types in turn. A farm spec (wheat, sheep, orchard, cow) searches around a coord of the player's
 /// land SITE_DISTANCE tiles from the headquarters, turning a quarter further each try; a fishing
-/// hut goes beside the coast the boat job found. Each kind is planned once. When a spec is
+/// hut goes beside the coast the boat job found. Each kind is planned once, when the player holds
+/// its building's costs. When a spec is
 /// allocated, its building is placed at the spec's entrance and rotation, the spec reserves the
 /// building's tiles (and its fields) for it, and the building is joined to its nearest flag by road.
 /// </summary>
@@ -46,7 +47,7 @@ public class AI2SitePlanningJob : AI2Job
         {
             AI2BuildingPlacementSpec.Type specType = specTypes[specTypeIndex];
             specTypeIndex = (specTypeIndex + 1) % specTypes.Length;
-            if (logicData.GetBuildingPlacementSpecs(specType) != null)
+            if (logicData.GetBuildingPlacementSpecs(specType) != null || !logicData.CanAffordBuilding(GetBuildingTypeId(specType)))
             {
                 continue;
             }
@@ -61,6 +62,23 @@ public class AI2SitePlanningJob : AI2Job
             return true;
         }
         return true;
+    }
+
+    private static BuildingID GetBuildingTypeId(AI2BuildingPlacementSpec.Type specType)
+    {
+        switch (specType)
+        {
+            case AI2BuildingPlacementSpec.Type.Wheat_Farm:
+                return BuildingID.Wheat_Farm;
+            case AI2BuildingPlacementSpec.Type.Sheep_Farm:
+                return BuildingID.Sheep_Farm;
+            case AI2BuildingPlacementSpec.Type.Fishing_Hut:
+                return BuildingID.Fishing_Hut;
+            case AI2BuildingPlacementSpec.Type.Orchard:
+                return BuildingID.Orchard;
+            default:
+                return BuildingID.Cow_Farm;
+        }
     }
 
     private void TryPlanFarm(AI2BuildingPlacementSpec.Type specType)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Research for the AI player: without a research building it places the first one the codex
-/// names beside its headquarters and joins it to its nearest flag by road; with one, idle research
+/// names beside its headquarters, once it holds the building's costs, and joins it to its nearest flag by road; with one, idle research
 /// buildings start the tech with the highest AITechResearchWeighting.
 /// </summary>
 public class AI2TechResearchJob : AI2Job
@@ -39,6 +39,10 @@ public class AI2TechResearchJob : AI2Job
             return true;
         }
         BuildingID buildingTypeId = Game.instance.codex.researchBuildings[0];
+        if (!logicData.CanAffordBuilding(buildingTypeId))
+        {
+            return true;
+        }
         if (logicData.TryBuildBuildingClosestToLayer(buildingTypeId, player.headquarters.occupierData.GetMainEntranceLayer(), BUILD_MAX_DISTANCE))
         {
             Building building = logicData.lastCreatedBuilding;

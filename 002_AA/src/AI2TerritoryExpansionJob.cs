@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// SAMPLE_STEP-th coord) by the unclaimed land a watchtower there would take, keeps them as
 /// expansionTargets, and places a watchtower at the best-weighted one, reserving that coord for
 /// territory and joining the tower to its nearest flag by road. Nothing is placed while a watchtower is
-/// still under construction.
+/// still under construction, while the player lacks its costs, or while the player has
+/// AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1 buildings under construction.
 /// </summary>
 public class AI2TerritoryExpansionJob : AI2Job
 {
@@ -50,7 +51,7 @@ public class AI2TerritoryExpansionJob : AI2Job
         {
             return true;
         }
-        if (logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1)
+        if (logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1 || !logicData.CanAffordBuilding(BuildingID.Watchtower))
         {
             return true;
         }

@@ -69,7 +69,6 @@ public class GameUI : MonoBehaviour
     /// </summary>
     public TutorialBlackoutDialogueOverlayUI tutorialBlackoutDialogueOverlayUI;
     public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
-    public Tooltip2UI tooltip2UI;
     public InfoPanelUI infoPanelUI;
     /// <summary>
     /// Dev tools: the map's detail texture shown over the game.
