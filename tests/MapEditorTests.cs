@@ -188,8 +188,8 @@ public class MapEditorTests
         Assert.Empty(scenarioData.GetVictoryConditions(scenarioData.difficulty));
         manage.ClickClose();
 
-        // Saved under a name (an empty one is refused) from the menu that Escape opens.
-        var menu = OpenMenu();
+        // Saved under a name (an empty one is refused) from the menu the conditions window goes back to.
+        var menu = SharedGroundTests.WaitForWindow<ScenarioMenuWindow>();
         ui.OnEndEditTitle("Editor test map");
         menu.ClickSave();
         var save = SharedGroundTests.WaitForWindow<SaveScenarioWindow>();
@@ -287,9 +287,12 @@ public class MapEditorTests
         // Shift + click removes it; Escape goes back to select mode, a second one opens the menu.
         ClickTile(floraAt, true);
         Assert.Null(game.floorData.GetLandLayer(floraAt).occupier);
+        Assert.True(ui.floraIconHolderTfm.gameObject.activeSelf);
         Host.TapKey(KeyCode.Escape);
         Host.RunFrames(2);
         Assert.IsType<InputGodSelectState>(InputManager.instance.currentInputState);
+        Assert.False(ui.floraIconHolderTfm.gameObject.activeSelf);
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
         OpenMenu();
     }
 
@@ -358,8 +361,15 @@ public class MapEditorTests
         Assert.Equal(heights, Enumerable.Range(0, 120).Select(i => second.floorData.GetLandLayer(new FloorIntVector2(i, i)).upperHeightData[0]));
     }
 
+    /// <summary>Escape: a tool goes back to select mode first, and in select mode it opens the menu.</summary>
     static ScenarioMenuWindow OpenMenu()
     {
+        if (!(InputManager.instance.currentInputState is InputGodSelectState))
+        {
+            Host.TapKey(KeyCode.Escape);
+            Host.RunFrames(2);
+            Assert.IsType<InputGodSelectState>(InputManager.instance.currentInputState);
+        }
         Host.TapKey(KeyCode.Escape);
         return SharedGroundTests.WaitForWindow<ScenarioMenuWindow>();
     }

@@ -44,6 +44,7 @@ public class MapEditorUI : MonoBehaviour
 
     private readonly Dictionary<FloorIntVector2, InWorldFixedCoordOverlayUI> coordOverlays = new Dictionary<FloorIntVector2, InWorldFixedCoordOverlayUI>();
     private bool isEditing;
+    private int inputModeFrame = -1;
 
     void Awake()
     {
@@ -56,6 +57,24 @@ public class MapEditorUI : MonoBehaviour
         floraIconTemplate.gameObject.SetActive(false);
         naturalResourcesIconTemplate.gameObject.SetActive(false);
         DrawIcons();
+        InputManager.onInputModeUpdated += InputManager_onInputModeUpdated;
+    }
+
+    void OnDestroy()
+    {
+        InputManager.onInputModeUpdated -= InputManager_onInputModeUpdated;
+    }
+
+    /// <summary>
+    /// Back in select mode (Escape or right click), the tool's panel closes: it acts on its tool's state.
+    /// </summary>
+    private void InputManager_onInputModeUpdated(InputManager.InputMode inputMode, InputManager.InputMode prevMode)
+    {
+        inputModeFrame = Time.frameCount;
+        if (isEditing && inputMode == InputManager.InputMode.GOD_SELECT)
+        {
+            CloseToolPanels();
+        }
     }
 
     /// <summary>
@@ -183,7 +202,9 @@ public class MapEditorUI : MonoBehaviour
             UnInitGame();
             return;
         }
-        if (Input.GetKeyDown(KeyCode.Escape) && WindowManager.instance.GetCurrentWindow() == null)
+        // Escape in a tool only goes back to select mode; in select mode it opens the menu.
+        if (Input.GetKeyDown(KeyCode.Escape) && WindowManager.instance.GetCurrentWindow() == null
+            && InputManager.instance.currentInputState.inputMode == InputManager.InputMode.GOD_SELECT && inputModeFrame != Time.frameCount)
         {
             OpenMenu();
         }
@@ -246,10 +267,10 @@ public class MapEditorUI : MonoBehaviour
         switch (hotKeyId)
         {
             case HotKeyID.MapEditorSelectPaintFlora:
-                InputManager.instance.SwitchInputMode(InputManager.InputMode.GOD_PAINT_FLORA);
+                SelectTool(InputManager.InputMode.GOD_PAINT_FLORA);
                 break;
             case HotKeyID.MapEditorSelectPaintNaturalResources:
-                InputManager.instance.SwitchInputMode(InputManager.InputMode.GOD_PAINT_NATURAL_RESOURCES);
+                SelectTool(InputManager.InputMode.GOD_PAINT_NATURAL_RESOURCES);
                 break;
         }
     }
