@@ -229,7 +229,12 @@ public class MapEditorTests
         Assert.Equal(240, test.floorData.width);
         Assert.Equal(Heights(loaded, blockAt), Heights(test, blockAt));
         Assert.Equal(new FloorIntVector2(30, 30), test.playerManager.players[0].headquarters.occupierData.mainBaseLayer.coord);
-        WindowManager.instance.OpenWindow<GameMenuWindow>();
+        // Escape backs out of the editor's select mode to the game's, then opens the game menu.
+        for (int i = 0; i < 3 && !(WindowManager.instance.GetCurrentWindow() is GameMenuWindow); i++)
+        {
+            Host.TapKey(KeyCode.Escape);
+            Host.RunFrames(3);
+        }
         SharedGroundTests.WaitForWindow<GameMenuWindow>().ClickBackToMapEditor();
         for (int i = 0; i < 60 && Game.instance == test; i++) Host.Frame();
         var back = WaitForEditor();

@@ -37,10 +37,6 @@ public class GameUI : MonoBehaviour
     public ConstructionPanelUI constructionPanelUI;
     public UITooltip2UI uiTooltip2UI;
     /// <summary>
-    /// The tooltip that follows the pointer over the map.
-    /// </summary>
-    public Tooltip2UI tooltip2UI;
-    /// <summary>
     /// The game's panels and widgets; hidden in screenshot mode.
     /// </summary>
     public GameObject mainGrp;
