@@ -65,6 +65,10 @@ public class GameUI : MonoBehaviour
     /// </summary>
     public TutorialBlackoutDialogueOverlayUI tutorialBlackoutDialogueOverlayUI;
     public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
+    /// <summary>
+    /// The tooltip that follows the pointer over the map.
+    /// </summary>
+    public Tooltip2UI tooltip2UI;
     public InfoPanelUI infoPanelUI;
     /// <summary>
     /// Dev tools: the map's detail texture shown over the game.
