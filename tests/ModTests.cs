@@ -15,7 +15,7 @@ public class ModTests
     {
         for (int i = 0; i < limit && !condition(); i++)
             Host.Frame();
-        Assert.True(condition(), string.Join("\n", TestProgram.log.TakeLast(40)));
+        Assert.True(condition(), WindowManager.instance.GetCurrentWindow()?.name + " " + (WindowManager.instance.GetCurrentWindow() as AlertWindow)?.messageLbl.text + "\n" + string.Join("\n", TestProgram.log.TakeLast(40)));
     }
 
     static T Current<T>() where T : Window
@@ -174,6 +174,91 @@ public class ModTests
             panel.ClickConfirmUnpublish();
             FramesUntil(() => !Directory.Exists(item));
             FramesUntil(() => panel.modEntry.workshopPublishedFileId == 0);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
+            Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
+            Host.Shutdown();
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>
+    /// J24 maps through the Workshop: a map made and saved in the map editor is published from My Maps,
+    /// found by search in another user's map browser, subscribed (the list of Workshop maps follows the
+    /// install) and played.
+    /// </summary>
+    [Fact]
+    public void J24_MapPublishedFromTheEditorIsFoundSubscribedAndPlayed()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
+        string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", Path.Combine(root, "workshop"));
+        try
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(root, "a"));
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", "1");
+            TestProgram.Start(() => PlayerPrefs.SetInt("PP_SEEN_MAP_EDITOR_INTRO", 1));
+            Current<MainMenuWindow>().ClickMapEditor();
+            Current<MapEditorMenuWindow>().ClickNewScenario();
+            var create = Current<NewScenarioWindow>();
+            create.ClickToggleFlat(true);
+            create.ClickCreateScenario();
+            FramesUntil(() => Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR && Game.instance.floorData != null && WindowManager.instance.GetCurrentWindow() == null);
+            var start = new FloorIntVector2(Game.instance.floorData.width / 2, Game.instance.floorData.height / 2);
+            MapEditorUI.instance.ClickAddPlayer();
+            CameraManager.instance.CentreOnFloorPosition(start);
+            Host.Frame();
+            Host.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(start.x + 0.5f, Game.instance.floorData.GetLandLayer(start).avgLayerHeight * 0.1f, start.y + 0.5f)));
+            Host.Frame();
+            Host.Click(0);
+            Host.RunFrames(3);
+            Assert.Single(Game.instance.editorCurrentScenarioGame.scenarioData.players);
+
+            // Saved from the editor's menu, then published from My Maps.
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            Current<ScenarioMenuWindow>().ClickSave();
+            var save = Current<SaveScenarioWindow>();
+            save.nameIpt.text = "island";
+            save.ClickSave();
+            FramesUntil(() => File.Exists(Path.Combine(root, "a", "Scenarios", "island" + ScenarioManager.EXTENSION)));
+            // No victory condition yet: saved, but not verified as playable.
+            Assert.Equal("MapSavedFailVer", Current<AlertWindow>().messageLbl.text);
+            Current<AlertWindow>().okBtn.onClick.Invoke();
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            Current<ScenarioMenuWindow>().ClickMyMaps();
+            var maps = Current<ScenarioManagerWindow>();
+            FramesUntil(() => maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Length == 1);
+            maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Single().Select(true);
+            Assert.True(maps.scenarioPanel.publishGrp.activeSelf);
+            string title = maps.scenarioPanel.scenarioGame.title;
+            maps.scenarioPanel.ClickPublish();
+            var publishing = Current<PublishingScenarioWindow>();
+            FramesUntil(() => publishing.okButtonGameObject.activeSelf);
+            Assert.Equal("MapPublished\n\nMapPublishedNew", publishing.messageLbl.text);
+            ulong itemId = ResourceSingleton<ScenarioManager>.Instance.GetUserScenario("island" + ScenarioManager.EXTENSION).workshopPublishedFileId;
+            Assert.NotEqual(0ul, itemId);
+
+            // Another user finds it in the map browser, subscribes and plays it once installed.
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(root, "b"));
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", "2");
+            TestProgram.Start();
+            Current<MainMenuWindow>().ClickCustomMaps();
+            var browser = Current<ScenarioBrowserWindow>();
+            browser.SetSearchType_All(true);
+            browser.OnEndEditSearchText(title);
+            FramesUntil(() => browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Length > 0);
+            var row = browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Single();
+            Assert.Equal(itemId, row.scenarioDetails.m_nPublishedFileId.m_PublishedFileId);
+            row.Select();
+            browser.scenarioBrowserPanel.ClickSubscribe();
+            FramesUntil(() => ResourceSingleton<ScenarioManager>.Instance.GetWorkshopScenarioFiles().Count == 1);
+            browser.scenarioBrowserPanel.ClickPlayNormal();
+            FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+            Assert.Equal(itemId, Game.instance.publishedFileId);
+            Assert.NotNull(Player.me);
         }
         finally
         {

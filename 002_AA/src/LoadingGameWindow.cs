@@ -161,6 +161,15 @@ public class LoadingGameWindow : ProjectRomeWindow
             {
                 MapEditorUI.instance.InitGame();
             }
+            // A save or map whose mods are not all installed any more shows what changed, unless
+            // the player has already chosen to go on without them.
+            bool isBypassingModVerification = CoreManager.instance.injectIsBypassingModVerification;
+            CoreManager.instance.injectIsBypassingModVerification = false;
+            if (!isBypassingModVerification && (param.saveGame != null || param.scenarioGameFilename != null)
+                && Game.instance.activeModInstances.Exists(modInstance => ResourceSingleton<ModManager>.Instance.GetMod(modInstance.id, Game.instance.publishedFileId) == null))
+            {
+                SetCloseFunc(() => WindowManager.instance.OpenWindow<ModsChangedWindow>(new ModsChangedWindow.Params { modInstances = Game.instance.activeModInstances }));
+            }
             CloseSelf();
         }
         catch (System.Exception exception)

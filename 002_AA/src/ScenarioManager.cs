@@ -48,6 +48,24 @@ public class ScenarioManager : ResourceSingleton<ScenarioManager>
 	List<ScenarioFile> userScenarioFiles = new List<ScenarioFile>();
 	List<ScenarioFile> workshopScenarioFiles = new List<ScenarioFile>();
 
+	void Awake()
+	{
+		WorkshopManager.onInstallEvent += WorkshopManagerOnWorkshopChanged;
+		WorkshopManager.onUnsubscribeEvent += WorkshopManagerOnWorkshopChanged;
+	}
+
+	protected override void OnDestroy()
+	{
+		WorkshopManager.onInstallEvent -= WorkshopManagerOnWorkshopChanged;
+		WorkshopManager.onUnsubscribeEvent -= WorkshopManagerOnWorkshopChanged;
+		base.OnDestroy();
+	}
+
+	void WorkshopManagerOnWorkshopChanged(ulong publishedFileId)
+	{
+		RefreshScenarios(ScenarioGame.Type.Workshop);
+	}
+
 	#region Directories and files
 
 	public string GetScenarioDirectory(ScenarioGame.Type type)
