@@ -269,4 +269,32 @@ public class ModTests
             Directory.Delete(root, true);
         }
     }
+
+    /// <summary>
+    /// A save whose mod is no longer installed opens ModsChangedWindow listing it (as an error); going on
+    /// reloads the save with the check bypassed once, so the game runs without the window.
+    /// </summary>
+    [Fact]
+    public void SaveWithAMissingModOpensModsChangedUnlessBypassed()
+    {
+        TestProgram.Start();
+        CoreManager.instance.PlayRandomGame(new MapGenerationSettings(), "", true, new System.Collections.Generic.List<string> { "__LM_gone" });
+        FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+        var saves = ResourceSingleton<SaveGameManager>.Instance;
+        saves.WriteSaveGame("mods changed test", false);
+        CoreManager.instance.LoadGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+        var changed = Current<ModsChangedWindow>();
+        var row = changed.contents.GetComponentsInChildren<ModsChangedRowUI>().Single();
+        Assert.Equal("__LM_gone", row.modInstance.id);
+        Assert.True(row.hasError);
+        Assert.True(changed.continueWarningImg.activeSelf);
+
+        changed.ClickContinue();
+        Current<AlertWindow>().yesBtn.onClick.Invoke();
+        FramesUntil(() => Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null && !CoreManager.instance.injectIsBypassingModVerification);
+        Assert.Equal(new[] { "__LM_gone" }, Game.instance.activeModIds);
+        Host.RunFrames(30);
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
+        saves.DeleteSaveGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+    }
 }
