@@ -297,4 +297,48 @@ public class ModTests
         Assert.Null(WindowManager.instance.GetCurrentWindow());
         saves.DeleteSaveGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
     }
+
+    /// <summary>
+    /// The mods menu (a GOG build's mod manager button) opens the mod manager listing the local mods; with
+    /// dev tools on it also offers the developers' mod manager, which exports the base codex.
+    /// </summary>
+    [Fact]
+    public void ModsMenuOpensTheModManagersWindows()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
+        string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        try
+        {
+            WriteMod(Path.Combine(root, "Mods", "one"), "{\"title\": \"One\"}");
+            StartAs(root, 1);
+            var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+            settings.platformType = ProjectRomeSettings.PlatformType.GOG;
+            Current<MainMenuWindow>().ClickModManager();
+            var menu = Current<ModsMenuWindow>();
+            Assert.False(menu.devModManagerBtn.gameObject.activeSelf);
+            menu.ClickModManager();
+            var manager = Current<ModManagerWindow>();
+            FramesUntil(() => manager.contents.GetComponentsInChildren<ModManagerRowUI>().Length == 1);
+            Assert.Equal("one", manager.contents.GetComponentInChildren<ModManagerRowUI>().modEntry.id);
+
+            WindowManager.instance.OpenWindow<ModsMenuWindow>();
+            menu = Current<ModsMenuWindow>();
+            ResourceSingleton<DevTools>.Instance.isOn = true;
+            Assert.True(menu.devModManagerBtn.gameObject.activeSelf);
+            menu.ClickDevModManager();
+            var dev = Current<DevModManagerWindow>();
+            dev.ClickExportBaseCodex();
+            Assert.True(dev.exportedGrp.activeSelf);
+            Assert.True(File.Exists(Path.Combine(root, "Codex", "Buildings.json")));
+            settings.platformType = ProjectRomeSettings.PlatformType.Steam;
+            ResourceSingleton<DevTools>.Instance.isOn = false;
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
+            Host.Shutdown();
+            Directory.Delete(root, true);
+        }
+    }
 }

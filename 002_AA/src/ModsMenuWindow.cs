@@ -16,6 +16,11 @@ using I2.Loc;
 public class ModsMenuWindow : ProjectRomeWindow {
 
     /// <summary>
+    /// Opens the developers' mod manager; shown only while dev tools are on.
+    /// </summary>
+    public Button devModManagerBtn;
+
+    /// <summary>
     /// Enable this instance.
     /// </summary>
     protected override void Enable() {
@@ -37,6 +42,7 @@ public class ModsMenuWindow : ProjectRomeWindow {
     /// Handles DevTools toggle.
     /// </summary>
     private void DevTools_onToggled(bool isOn) {
+        devModManagerBtn.gameObject.SetActive(isOn);
     }
 
     /// <summary>
@@ -81,6 +87,18 @@ public class ModsMenuWindow : ProjectRomeWindow {
     public void ClickMyMods() {
 
         WindowManager.instance.OpenWindow<ModBrowserWindow>(new ModBrowserWindow.ModBrowserWindowParams { sourceType = ModBrowserWindow.SourceType.ModsMenu, pageMode = ModBrowserWindow.PageMode.ManageMyMods });
+    }
+
+    public void ClickModManager() {
+        WindowManager.instance.OpenWindow<ModManagerWindow>();
+    }
+
+    public void ClickDevModManager() {
+        WindowManager.instance.OpenWindow<DevModManagerWindow>();
+    }
+
+    public void ClickWorkshopTesterIntro() {
+        WindowManager.instance.OpenWindow<WorkshopTesterIntroWindow>();
     }
 
     /// <summary>

@@ -88,6 +88,14 @@ public class ScenarioMenuWindow : ProjectRomeWindow {
         WindowManager.instance.OpenWindow<OptionsWindow>();
     }
 
+    /// <summary>
+    /// The edited map's mods, over this menu; closing it comes back here.
+    /// </summary>
+    public void ClickMods()
+    {
+        WindowManager.instance.OpenWindowOverlay<MapEditorModManagerWindow>();
+    }
+
     public void ClickHelp()
     {
     }
