@@ -15,7 +15,7 @@ public class ModTests
     {
         for (int i = 0; i < limit && !condition(); i++)
             Host.Frame();
-        Assert.True(condition(), string.Join("\n", TestProgram.log.TakeLast(40)));
+        Assert.True(condition(), WindowManager.instance.GetCurrentWindow()?.name + " " + (WindowManager.instance.GetCurrentWindow() as AlertWindow)?.messageLbl.text + "\n" + string.Join("\n", TestProgram.log.TakeLast(40)));
     }
 
     static T Current<T>() where T : Window
@@ -180,6 +180,163 @@ public class ModTests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
             Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
             Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
+            Host.Shutdown();
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>
+    /// J24 maps through the Workshop: a map made and saved in the map editor is published from My Maps,
+    /// found by search in another user's map browser, subscribed (the list of Workshop maps follows the
+    /// install) and played.
+    /// </summary>
+    [Fact]
+    public void J24_MapPublishedFromTheEditorIsFoundSubscribedAndPlayed()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
+        string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", Path.Combine(root, "workshop"));
+        try
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(root, "a"));
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", "1");
+            TestProgram.Start(() => PlayerPrefs.SetInt("PP_SEEN_MAP_EDITOR_INTRO", 1));
+            Current<MainMenuWindow>().ClickMapEditor();
+            Current<MapEditorMenuWindow>().ClickNewScenario();
+            var create = Current<NewScenarioWindow>();
+            create.ClickToggleFlat(true);
+            create.ClickCreateScenario();
+            FramesUntil(() => Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR && Game.instance.floorData != null && WindowManager.instance.GetCurrentWindow() == null);
+            var start = new FloorIntVector2(Game.instance.floorData.width / 2, Game.instance.floorData.height / 2);
+            MapEditorUI.instance.ClickAddPlayer();
+            CameraManager.instance.CentreOnFloorPosition(start);
+            Host.Frame();
+            Host.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(start.x + 0.5f, Game.instance.floorData.GetLandLayer(start).avgLayerHeight * 0.1f, start.y + 0.5f)));
+            Host.Frame();
+            Host.Click(0);
+            Host.RunFrames(3);
+            Assert.Single(Game.instance.editorCurrentScenarioGame.scenarioData.players);
+
+            // Saved from the editor's menu, then published from My Maps.
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            Current<ScenarioMenuWindow>().ClickSave();
+            var save = Current<SaveScenarioWindow>();
+            save.nameIpt.text = "island";
+            save.ClickSave();
+            FramesUntil(() => File.Exists(Path.Combine(root, "a", "Scenarios", "island" + ScenarioManager.EXTENSION)));
+            // No victory condition yet: saved, but not verified as playable.
+            Assert.Equal("MapSavedFailVer", Current<AlertWindow>().messageLbl.text);
+            Current<AlertWindow>().okBtn.onClick.Invoke();
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            Current<ScenarioMenuWindow>().ClickMyMaps();
+            var maps = Current<ScenarioManagerWindow>();
+            FramesUntil(() => maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Length == 1);
+            maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Single().Select(true);
+            Assert.True(maps.scenarioPanel.publishGrp.activeSelf);
+            string title = maps.scenarioPanel.scenarioGame.title;
+            maps.scenarioPanel.ClickPublish();
+            var publishing = Current<PublishingScenarioWindow>();
+            FramesUntil(() => publishing.okButtonGameObject.activeSelf);
+            Assert.Equal("MapPublished\n\nMapPublishedNew", publishing.messageLbl.text);
+            ulong itemId = ResourceSingleton<ScenarioManager>.Instance.GetUserScenario("island" + ScenarioManager.EXTENSION).workshopPublishedFileId;
+            Assert.NotEqual(0ul, itemId);
+
+            // Another user finds it in the map browser, subscribes and plays it once installed.
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(root, "b"));
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", "2");
+            TestProgram.Start();
+            Current<MainMenuWindow>().ClickCustomMaps();
+            var browser = Current<ScenarioBrowserWindow>();
+            browser.SetSearchType_All(true);
+            browser.OnEndEditSearchText(title);
+            FramesUntil(() => browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Length > 0);
+            var row = browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Single();
+            Assert.Equal(itemId, row.scenarioDetails.m_nPublishedFileId.m_PublishedFileId);
+            row.Select();
+            browser.scenarioBrowserPanel.ClickSubscribe();
+            FramesUntil(() => ResourceSingleton<ScenarioManager>.Instance.GetWorkshopScenarioFiles().Count == 1);
+            browser.scenarioBrowserPanel.ClickPlayNormal();
+            FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+            Assert.Equal(itemId, Game.instance.publishedFileId);
+            Assert.NotNull(Player.me);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
+            Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
+            Host.Shutdown();
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>
+    /// A save whose mod is no longer installed opens ModsChangedWindow listing it (as an error); going on
+    /// reloads the save with the check bypassed once, so the game runs without the window.
+    /// </summary>
+    [Fact]
+    public void SaveWithAMissingModOpensModsChangedUnlessBypassed()
+    {
+        TestProgram.Start();
+        CoreManager.instance.PlayRandomGame(new MapGenerationSettings(), "", true, new System.Collections.Generic.List<string> { "__LM_gone" });
+        FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+        var saves = ResourceSingleton<SaveGameManager>.Instance;
+        saves.WriteSaveGame("mods changed test", false);
+        CoreManager.instance.LoadGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+        var changed = Current<ModsChangedWindow>();
+        var row = changed.contents.GetComponentsInChildren<ModsChangedRowUI>().Single();
+        Assert.Equal("__LM_gone", row.modInstance.id);
+        Assert.True(row.hasError);
+        Assert.True(changed.continueWarningImg.activeSelf);
+
+        changed.ClickContinue();
+        Current<AlertWindow>().yesBtn.onClick.Invoke();
+        FramesUntil(() => Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null && !CoreManager.instance.injectIsBypassingModVerification);
+        Assert.Equal(new[] { "__LM_gone" }, Game.instance.activeModIds);
+        Host.RunFrames(30);
+        Assert.Null(WindowManager.instance.GetCurrentWindow());
+        saves.DeleteSaveGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+    }
+
+    /// <summary>
+    /// The mods menu (a GOG build's mod manager button) opens the mod manager listing the local mods; with
+    /// dev tools on it also offers the developers' mod manager, which exports the base codex.
+    /// </summary>
+    [Fact]
+    public void ModsMenuOpensTheModManagersWindows()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
+        string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        try
+        {
+            WriteMod(Path.Combine(root, "Mods", "one"), "{\"title\": \"One\"}");
+            StartAs(root, 1);
+            var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+            settings.platformType = ProjectRomeSettings.PlatformType.GOG;
+            Current<MainMenuWindow>().ClickModManager();
+            var menu = Current<ModsMenuWindow>();
+            Assert.False(menu.devModManagerBtn.gameObject.activeSelf);
+            menu.ClickModManager();
+            var manager = Current<ModManagerWindow>();
+            FramesUntil(() => manager.contents.GetComponentsInChildren<ModManagerRowUI>().Length == 1);
+            Assert.Equal("one", manager.contents.GetComponentInChildren<ModManagerRowUI>().modEntry.id);
+
+            WindowManager.instance.OpenWindow<ModsMenuWindow>();
+            menu = Current<ModsMenuWindow>();
+            ResourceSingleton<DevTools>.Instance.isOn = true;
+            Assert.True(menu.devModManagerBtn.gameObject.activeSelf);
+            menu.ClickDevModManager();
+            var dev = Current<DevModManagerWindow>();
+            dev.ClickExportBaseCodex();
+            Assert.True(dev.exportedGrp.activeSelf);
+            Assert.True(File.Exists(Path.Combine(root, "Codex", "Buildings.json")));
+            settings.platformType = ProjectRomeSettings.PlatformType.Steam;
+            ResourceSingleton<DevTools>.Instance.isOn = false;
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
             Host.Shutdown();
             Directory.Delete(root, true);
         }
