@@ -116,4 +116,50 @@ public class InGameUITests
         // A segment with objectives offers no Next.
         Assert.False(dialogue.nextBtn.gameObject.activeSelf);
     }
+
+    /// <summary>
+    /// A trade terminal's info panel: its orders section opens for it, the item pick adds a one-off
+    /// rule or order for one of the picked item and no longer offers an item already ruled; the
+    /// contract pick lists what the active contracts still want; the prioritise command records.
+    /// </summary>
+    [Fact]
+    public void TradeTerminalPanelAddsRulesFromTheItemPick()
+    {
+        Building terminal = TradeTests.StartWithTerminal(out Game game);
+        GameUI ui = GameUI.instance;
+        ui.SelectEntity(terminal);
+        var panel = ui.entityInfoPanel2UI;
+        Assert.Equal(EntityInfo2PanelUI.Section.TRADE_TERMINAL_ORDERS, panel.currentSection);
+        Assert.True(panel.tradeTerminalOrdersUI.gameObject.activeSelf);
+        Assert.False(panel.summaryUI.gameObject.activeSelf);
+
+        SelectResourceTypeRowUI[] PickRows(Action open)
+        {
+            open();
+            var window = SharedGroundTests.WaitForWindow<SelectResourceTypeWindow>();
+            return window.rowHolderTfm.GetComponentsInChildren<SelectResourceTypeRowUI>();
+        }
+        PickRows(panel.tradeTerminalOrdersUI.ClickAddSellRule).Single(row => row.nameLbl.text == ItemID.STONE.ToName()).Click();
+        var rule = Assert.Single(terminal.tradeTerminalData.sellingRules);
+        Assert.Equal((ItemID.STONE, BuildingTradeTerminalSellingRule.Type.ONE_OFF), (rule.itemTypeId, rule.type));
+        Host.RunFrames(30);
+        Assert.DoesNotContain(PickRows(panel.tradeTerminalOrdersUI.ClickAddSellRule), row => row.nameLbl.text == ItemID.STONE.ToName());
+        MiroRix.UI.WindowManager.instance.GetCurrentWindow().CloseSelf();
+        Host.RunFrames(30);
+
+        PickRows(panel.tradeTerminalOrdersUI.ClickAddPurchaseOrder).Single(row => row.nameLbl.text == ItemID.TOOLS.ToName()).Click();
+        var order = Assert.Single(terminal.tradeTerminalData.purchaseOrders);
+        Assert.Equal((ItemID.TOOLS, BuildingTradeTerminalPurchaseOrder.Type.ONE_OFF), (order.itemTypeId, order.type));
+        Host.RunFrames(30);
+
+        panel.tradeTerminalOrdersUI.ClickEngageMarketContract();
+        Assert.True(panel.selectMarketContractSidePanelUI.gameObject.activeSelf);
+        Assert.Equal(game.marketData.activeContracts.Sum(contract => contract.runningCosts.Count), panel.selectMarketContractSidePanelUI.rowHolderTfm.GetComponentsInChildren<EntityInfoSelectMarketContractRunningCostRowUI>().Length);
+
+        // Outside the tutorial a building's panel offers prioritising.
+        Assert.True(panel.commandPanelUI.gameObject.activeSelf);
+        panel.commandPanelUI.ClickPrioritise();
+        Assert.True(Player.me.IsPreparedPrioritisedBuilding(terminal));
+        Assert.True(panel.commandPanelUI.deprioritiseBtn.gameObject.activeSelf);
+    }
 }

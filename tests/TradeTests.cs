@@ -7,7 +7,7 @@ using Xunit;
 public class TradeTests
 {
     /// <summary>A running game at full speed with a finished trade terminal near the headquarters.</summary>
-    static Building StartWithTerminal(out Game game)
+    internal static Building StartWithTerminal(out Game game)
     {
         game = CommandTests.StartGame();
         FloorTileLayer site = CommandTests.SiteNearHome(game, BuildingID.Space_Port);

@@ -60,6 +60,16 @@ public class EntityInfo2PanelUI : MonoBehaviour
     private EntitySubInfoUI currentSubInfoUI;
     private float nextRefreshTime;
 
+    void Awake()
+    {
+        // Every section starts hidden, as in the scene; GoToSection shows one.
+        foreach (EntitySubInfoUI subInfo in new EntitySubInfoUI[] { summaryUI, buildingStructuresUI, buildingTechResearchUI, buildingTechResearchStatsUI, stationTrainsUI, trainControlUI, trainReadyUI, tradeTerminalOrdersUI })
+        {
+            subInfo.gameObject.SetActive(false);
+        }
+        selectMarketContractSidePanelUI.gameObject.SetActive(false);
+    }
+
     public void Activate(Entity entity, Section section)
     {
         this.entity = entity;
