@@ -89,6 +89,13 @@ public class InGameUITests
         ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
         Assert.False(ui.mapOverviewPanelUI.gameObject.activeSelf);
 
+        // Selected, the idle workshop shows its research section.
+        ui.SelectEntity(workshop);
+        Assert.Equal(EntityInfo2PanelUI.Section.BUILDING_TECH_RESEARCH, ui.entityInfoPanel2UI.currentSection);
+        Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.gameObject.activeSelf);
+        Assert.False(ui.entityInfoPanel2UI.summaryUI.gameObject.activeSelf);
+        Host.RunFrames(30);
+
         // The tech overview, opened for the workshop: a group per workshop age, and a research started there.
         ui.OpenTechResearchOverviewPanel(workshop);
         var tech = ui.techResearchOverview2PanelUI;
@@ -100,6 +107,7 @@ public class InGameUITests
         tech.ClickStartResearch();
         Assert.Equal(TechID.LAND_ROUTES_STONE, workshop.techResearchData.GetActiveResearchProject().techId);
         Assert.False(tech.gameObject.activeSelf);
+        Host.RunFrames(30);
 
         // The first tutorial, started by hand (its map is a scenario file that isn't shipped): its
         // panel opens and its dialogue follows the segments as Next is clicked.

@@ -243,6 +243,7 @@ public class EntityBuildingTechResearchSubPanelProgressUI : MonoBehaviour {
     }
 
     private void RefreshOutputItems() {
+        activeOutputItem.Refresh();
     }
 
     /// <summary>

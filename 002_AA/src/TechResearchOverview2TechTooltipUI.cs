@@ -146,10 +146,19 @@ public class TechResearchOverview2TechTooltipUI : BaseMonoBehaviour
 
     private void RefreshRepeatable()
     {
-        
+        repeatableGrp.SetActive(techInfo.repeatAmount > 0);
+        if (techInfo.repeatAmount > 0)
+        {
+            repeatableCurrentLbl.text = Player.me.GetRepeatableResearchAmount(techTypeId).ToString();
+            repeatableTotalLbl.text = techInfo.repeatAmount.ToString();
+        }
     }
 
+    /// <summary>
+    /// While shown, the repeat count follows researches finished meanwhile.
+    /// </summary>
     public void CustomRefresh()
     {
+        RefreshRepeatable();
     }
 }
