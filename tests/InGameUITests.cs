@@ -107,6 +107,8 @@ public class InGameUITests
         tech.ClickStartResearch();
         Assert.Equal(TechID.LAND_ROUTES_STONE, workshop.techResearchData.GetActiveResearchProject().techId);
         Assert.False(tech.gameObject.activeSelf);
+        // The workshop's open section follows the running project.
+        Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.progressGrp.gameObject.activeSelf);
         Host.RunFrames(30);
 
         // The first tutorial, started by hand (its map is a scenario file that isn't shipped): its
@@ -123,6 +125,8 @@ public class InGameUITests
         Assert.Equal(Lexicon.GetTutorialDialogue(TutorialDialogueID.T1_KeyboardControls).ParseGameText(), dialogue.bodyLbl.text);
         // A segment with objectives offers no Next.
         Assert.False(dialogue.nextBtn.gameObject.activeSelf);
+        string exception = TestProgram.log.FirstOrDefault(line => line.Contains("Exception"));
+        Assert.True(exception == null, exception);
     }
 
     /// <summary>

@@ -348,6 +348,11 @@ public class GameUI : MonoBehaviour
         {
             techResearchOverview2PanelUI.Close();
         }
+        // A research started there shows at once in the open info panel.
+        if (entityInfoPanel2UI.gameObject.activeSelf && entityInfoPanel2UI.entity != null)
+        {
+            entityInfoPanel2UI.GoToSection(entityInfoPanel2UI.currentSection);
+        }
     }
 
     public void ClickOpenMarketPanel()
