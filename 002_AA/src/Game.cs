@@ -211,6 +211,8 @@ public class Game : MonoBehaviour
         }
         if (!CanRunNextTick())
             tickAccumulator = Mathf.Min(tickAccumulator, 1f);
+        if (isRunning && networkMode == NetworkMode.NETWORKED && IsHost())
+            SendMultiplayerTicks();
         if (playbackMode == PlaybackMode.REPLAY && !userCommandQueue.HasPendingCommands())
         {
             playbackMode = PlaybackMode.LIVE;
@@ -417,6 +419,8 @@ public class Game : MonoBehaviour
     public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled)
     {
         ResetGame(mapSettings.seed);
+        scenarioData.scenarioId = ScenarioID._RANDOM;
+        mapGenerationSettings = mapSettings;
         settings.isFogOfWar = isFogOfWar;
         settings.isTerritoryEnabled = !mapSettings.isTerritoryDisabled;
         activeFrontierId = frontierId;
@@ -428,7 +432,8 @@ public class Game : MonoBehaviour
         int playerCount = Mathf.Max(1, mapSettings.playerSpecs.Count);
         for (int i = 0; i < playerCount; i++)
         {
-            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), i > 0, mapSettings.seed);
+            bool isAI = networkMode == NetworkMode.NETWORKED ? !IsMultiplayerHuman(multiplayerGameSettings, i) : i > 0;
+            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), isAI, mapSettings.seed);
             player.OnCreation(startingMoney);
         }
         Player.me = playerManager.players[0];
@@ -500,6 +505,7 @@ public class Game : MonoBehaviour
         }
         isSandbox |= isForceSandbox;
         RefreshActiveModInstances();
+        ApplyActiveMods();
         RefreshPlayerVisibility();
         if (loadMultiplayerGameSettings != null)
         {
@@ -568,6 +574,20 @@ public class Game : MonoBehaviour
     {
         activeModIds = modIds != null ? new List<string>(modIds) : new List<string>();
         RefreshActiveModInstances();
+        ApplyActiveMods();
+    }
+
+    /// <summary>
+    /// Applies each installed active mod's data over the codex.
+    /// </summary>
+    void ApplyActiveMods()
+    {
+        foreach (string modId in activeModIds)
+        {
+            ModEntry mod = ResourceSingleton<ModManager>.Instance.GetMod(modId, publishedFileId);
+            if (mod != null)
+                codex.ApplyMod(mod.rootDirectory);
+        }
     }
 
     /// <summary>
@@ -777,6 +797,13 @@ public class Game : MonoBehaviour
         mode = Mode.MAP_EDITOR;
         yield return null;
         ReadScenarioMap(scenarioGame);
+        // The start markers saved with the map are made again for the scenario's own players.
+        foreach (Entity entity in new List<Entity>(entityDict.Values))
+        {
+            if (entity is ScenarioPlayerStartMarker)
+                DestroyEntity(entity);
+        }
+        scenarioData.OnPostDeserialise();
         editorCurrentScenarioGame = scenarioGame;
         SetActiveMods(scenarioGame.scenarioData != null ? scenarioGame.scenarioData.requiredModIds : null);
         ProcessNaturalGroups();
@@ -942,18 +969,19 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The player slot of this machine's network player; -1 when it has none.
+    /// The player slot of this machine's network player; -1 when it has none. Slots are the seats
+    /// in their order across players and teams (a seat's playerIndex restarts in each team).
     /// </summary>
     static int GetMultiplayerMeIndex(MultiplayerGameSettings multiplayerSettings)
     {
         int localId = GameNetworkManager.instance.LocalClientID;
-        MultiplayerPlayerSpec spec = GetPlayerSpecs(multiplayerSettings).Find(_s => _s.actorNumber == localId && !_s.isAI);
-        return spec != null ? spec.playerIndex : -1;
+        return GetPlayerSpecs(multiplayerSettings).FindIndex(_s => _s.actorNumber == localId && !_s.isAI);
     }
 
     static bool IsMultiplayerHuman(MultiplayerGameSettings multiplayerSettings, int playerIndex)
     {
-        return GetPlayerSpecs(multiplayerSettings).Exists(_s => _s.playerIndex == playerIndex && !_s.isAI && _s.actorNumber > -1);
+        List<MultiplayerPlayerSpec> specs = GetPlayerSpecs(multiplayerSettings);
+        return playerIndex < specs.Count && !specs[playerIndex].isAI && specs[playerIndex].actorNumber > -1;
     }
 
     #endregion
@@ -996,6 +1024,28 @@ public class Game : MonoBehaviour
         isRunning = true;
         if (GameNetworkManager.instance.IsHost())
             targetMultiplayerTick = int.MaxValue;
+        GameNetworkManager.instance.TryApplyGameSpeedDict();
+    }
+
+    /// <summary>
+    /// Ticks a client may run ahead of the host's tick.
+    /// </summary>
+    public const int MULTIPLAYER_TARGET_TICK_INTERVAL = CoreManager.ticksPerSecond / 4;
+    float lastHostGameTickSendTime;
+
+    /// <summary>
+    /// Host: tells the clients the tick they may run to (and so measures their ping); while paused,
+    /// its own tick, once a second.
+    /// </summary>
+    void SendMultiplayerTicks()
+    {
+        if (!CoreManager.instance.IsPaused())
+            GameNetworkManager.instance.SendGameTargetTick(gameTick, MULTIPLAYER_TARGET_TICK_INTERVAL);
+        else if (Time.unscaledTime - lastHostGameTickSendTime > 1f)
+        {
+            lastHostGameTickSendTime = Time.unscaledTime;
+            GameNetworkManager.instance.SendHostGameTick(gameTick);
+        }
     }
 
     /// <summary>
@@ -1918,6 +1968,8 @@ public class Game : MonoBehaviour
         {
             AddUpdateEntity(entity);
             AddToOwnerLists(entity);
+            if (GameRender.instance != null)
+                GameRender.instance.QueueEntityRenderCreation(entity);
         }
         foreach (int uid in dirtyUIds)
         {
@@ -2148,12 +2200,14 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Makes the entity of the class that fits T and the type id and gives it a uid; the caller
-    /// then runs its creation.
+    /// then runs its creation. Its render is made at the end of the frame.
     /// </summary>
     public T CreateEntity<T>(byte byteTypeId) where T : Entity
     {
         T entity = Entity.GenerateObject<T>(byteTypeId);
         RegisterEntity(entity);
+        if (GameRender.instance != null)
+            GameRender.instance.QueueEntityRenderCreation(entity);
         return entity;
     }
 

@@ -37,6 +37,10 @@ public class GameUI : MonoBehaviour
     public ConstructionPanelUI constructionPanelUI;
     public UITooltip2UI uiTooltip2UI;
     /// <summary>
+    /// The tooltip that follows the pointer over the map.
+    /// </summary>
+    public Tooltip2UI tooltip2UI;
+    /// <summary>
     /// The game's panels and widgets; hidden in screenshot mode.
     /// </summary>
     public GameObject mainGrp;
@@ -97,6 +101,11 @@ public class GameUI : MonoBehaviour
         scenarioCustomIntroPanelUI.gameObject.SetActive(false);
         tutorialBlackoutDialogueOverlayUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
+        GameEventAggregator.Listen<Player>(this, "playerDefeated", player =>
+        {
+            if (player == Player.me)
+                MiroRix.UI.WindowManager.instance.OpenWindow<GameFailedWindow>();
+        });
     }
 
     /// <summary>
@@ -106,6 +115,11 @@ public class GameUI : MonoBehaviour
     /// </summary>
     void OpenGameCompleteWindow()
     {
+        if (Game.instance.networkMode == Game.NetworkMode.NETWORKED)
+        {
+            MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteMultiplayerWindow>();
+            return;
+        }
         string mapId = ProjectRomeUser.me.RecordGameComplete(Game.instance, Player.me, out int score);
         bool isNamed = ProjectRomeUser.me.HasValidName() || Game.instance.isFrontierValid || ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.Steam;
         if (mapId != null && isNamed)
@@ -120,6 +134,7 @@ public class GameUI : MonoBehaviour
     void OnDestroy()
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
+        GameEventAggregator.StopListening(this, "playerDefeated");
     }
 
     /// <summary>
