@@ -40,6 +40,9 @@ public class InGameUITests
         Assert.Equal(speed + 1, CoreManager.instance.GetGameSpeedIndex());
         Assert.EndsWith(": x2", ui.gameSpeedWidgetUI.mainLbl.text);
 
+        // The landing holds input back until it ends.
+        for (int i = 0; i < 1200 && CameraManager.instance.introSequencer.mode != IntroSequencer.Mode._NONE; i++)
+            Host.Frame();
         // A click on the headquarters opens its info panel at its summary.
         Building hq = me.headquarters;
         CameraManager.instance.GoToSafeHeadquartersPos();

@@ -413,6 +413,8 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
         ClaimTerritory();
         foreach (FloorTile tile in heldTiles)
             tile.SetOwner(newOwner);
+        if (heldTiles.Count > 0)
+            oldOwner.AddNotification(new Notification2TerritoryLost { otherPlayerId = newOwner.gameId }, -1, building.occupierData.mainBaseLayer.coord);
         building.AddEvent(EntityEvent.Type.MilitaryWatchtowerCaptured);
         oldOwner.AddNotification(new Notification2WatchtowerLost { otherPlayerGameId = newOwner.gameId, buildingName = building.GetName() }, building.uid, building.occupierData.mainBaseLayer.coord);
         newOwner.AddNotification(new Notification2WatchtowerCaptured { otherPlayerGameId = oldOwner.gameId }, building.uid, building.occupierData.mainBaseLayer.coord);

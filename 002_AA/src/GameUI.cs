@@ -69,7 +69,6 @@ public class GameUI : MonoBehaviour
     /// </summary>
     public TutorialBlackoutDialogueOverlayUI tutorialBlackoutDialogueOverlayUI;
     public ScenarioCustomIntroPanelUI scenarioCustomIntroPanelUI;
-    public Tooltip2UI tooltip2UI;
     public InfoPanelUI infoPanelUI;
     /// <summary>
     /// Dev tools: the map's detail texture shown over the game.
@@ -146,8 +145,7 @@ public class GameUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The HUD for a game that has just started: widgets, top-left buttons, panels; input starts
-    /// in select mode.
+    /// The HUD for a game that has just started: widgets, top-left buttons, panels.
     /// </summary>
     public void InitGame()
     {
@@ -169,7 +167,6 @@ public class GameUI : MonoBehaviour
         mapOverviewPanelUI.InitGame();
         GameEventAggregator.Listen<Notification2>(this, "meNotificationAdded", OnNotificationAdded);
         GameEventAggregator.Listen<TutorialSegment, TutorialSegment>(this, "tutorialSegmentAdvanced", OnTutorialSegmentAdvanced);
-        InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
         if (Game.instance.tutorialManager2 != null)
         {
             tutorial1PanelUI.Activate();
