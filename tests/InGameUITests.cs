@@ -40,6 +40,9 @@ public class InGameUITests
         Assert.Equal(speed + 1, CoreManager.instance.GetGameSpeedIndex());
         Assert.EndsWith(": x2", ui.gameSpeedWidgetUI.mainLbl.text);
 
+        // The landing holds input back until it ends.
+        for (int i = 0; i < 1200 && CameraManager.instance.introSequencer.mode != IntroSequencer.Mode._NONE; i++)
+            Host.Frame();
         // A click on the headquarters opens its info panel at its summary.
         Building hq = me.headquarters;
         CameraManager.instance.GoToSafeHeadquartersPos();
@@ -89,6 +92,13 @@ public class InGameUITests
         ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
         Assert.False(ui.mapOverviewPanelUI.gameObject.activeSelf);
 
+        // Selected, the idle workshop shows its research section.
+        ui.SelectEntity(workshop);
+        Assert.Equal(EntityInfo2PanelUI.Section.BUILDING_TECH_RESEARCH, ui.entityInfoPanel2UI.currentSection);
+        Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.gameObject.activeSelf);
+        Assert.False(ui.entityInfoPanel2UI.summaryUI.gameObject.activeSelf);
+        Host.RunFrames(30);
+
         // The tech overview, opened for the workshop: a group per workshop age, and a research started there.
         ui.OpenTechResearchOverviewPanel(workshop);
         var tech = ui.techResearchOverview2PanelUI;
@@ -100,6 +110,9 @@ public class InGameUITests
         tech.ClickStartResearch();
         Assert.Equal(TechID.LAND_ROUTES_STONE, workshop.techResearchData.GetActiveResearchProject().techId);
         Assert.False(tech.gameObject.activeSelf);
+        // The workshop's open section follows the running project.
+        Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.progressGrp.gameObject.activeSelf);
+        Host.RunFrames(30);
 
         // The first tutorial, started by hand (its map is a scenario file that isn't shipped): its
         // panel opens and its dialogue follows the segments as Next is clicked.
@@ -115,5 +128,53 @@ public class InGameUITests
         Assert.Equal(Lexicon.GetTutorialDialogue(TutorialDialogueID.T1_KeyboardControls).ParseGameText(), dialogue.bodyLbl.text);
         // A segment with objectives offers no Next.
         Assert.False(dialogue.nextBtn.gameObject.activeSelf);
+        string exception = TestProgram.log.FirstOrDefault(line => line.Contains("Exception"));
+        Assert.True(exception == null, exception);
+    }
+
+    /// <summary>
+    /// A trade terminal's info panel: its orders section opens for it, the item pick adds a one-off
+    /// rule or order for one of the picked item and no longer offers an item already ruled; the
+    /// contract pick lists what the active contracts still want; the prioritise command records.
+    /// </summary>
+    [Fact]
+    public void TradeTerminalPanelAddsRulesFromTheItemPick()
+    {
+        Building terminal = TradeTests.StartWithTerminal(out Game game);
+        GameUI ui = GameUI.instance;
+        ui.SelectEntity(terminal);
+        var panel = ui.entityInfoPanel2UI;
+        Assert.Equal(EntityInfo2PanelUI.Section.TRADE_TERMINAL_ORDERS, panel.currentSection);
+        Assert.True(panel.tradeTerminalOrdersUI.gameObject.activeSelf);
+        Assert.False(panel.summaryUI.gameObject.activeSelf);
+
+        SelectResourceTypeRowUI[] PickRows(Action open)
+        {
+            open();
+            var window = SharedGroundTests.WaitForWindow<SelectResourceTypeWindow>();
+            return window.rowHolderTfm.GetComponentsInChildren<SelectResourceTypeRowUI>();
+        }
+        PickRows(panel.tradeTerminalOrdersUI.ClickAddSellRule).Single(row => row.nameLbl.text == ItemID.STONE.ToName()).Click();
+        var rule = Assert.Single(terminal.tradeTerminalData.sellingRules);
+        Assert.Equal((ItemID.STONE, BuildingTradeTerminalSellingRule.Type.ONE_OFF), (rule.itemTypeId, rule.type));
+        Host.RunFrames(30);
+        Assert.DoesNotContain(PickRows(panel.tradeTerminalOrdersUI.ClickAddSellRule), row => row.nameLbl.text == ItemID.STONE.ToName());
+        MiroRix.UI.WindowManager.instance.GetCurrentWindow().CloseSelf();
+        Host.RunFrames(30);
+
+        PickRows(panel.tradeTerminalOrdersUI.ClickAddPurchaseOrder).Single(row => row.nameLbl.text == ItemID.TOOLS.ToName()).Click();
+        var order = Assert.Single(terminal.tradeTerminalData.purchaseOrders);
+        Assert.Equal((ItemID.TOOLS, BuildingTradeTerminalPurchaseOrder.Type.ONE_OFF), (order.itemTypeId, order.type));
+        Host.RunFrames(30);
+
+        panel.tradeTerminalOrdersUI.ClickEngageMarketContract();
+        Assert.True(panel.selectMarketContractSidePanelUI.gameObject.activeSelf);
+        Assert.Equal(game.marketData.activeContracts.Sum(contract => contract.runningCosts.Count), panel.selectMarketContractSidePanelUI.rowHolderTfm.GetComponentsInChildren<EntityInfoSelectMarketContractRunningCostRowUI>().Length);
+
+        // Outside the tutorial a building's panel offers prioritising.
+        Assert.True(panel.commandPanelUI.gameObject.activeSelf);
+        panel.commandPanelUI.ClickPrioritise();
+        Assert.True(Player.me.IsPreparedPrioritisedBuilding(terminal));
+        Assert.True(panel.commandPanelUI.deprioritiseBtn.gameObject.activeSelf);
     }
 }

@@ -145,8 +145,7 @@ public class GameUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The HUD for a game that has just started: widgets, top-left buttons, panels; input starts
-    /// in select mode.
+    /// The HUD for a game that has just started: widgets, top-left buttons, panels.
     /// </summary>
     public void InitGame()
     {
@@ -168,7 +167,6 @@ public class GameUI : MonoBehaviour
         mapOverviewPanelUI.InitGame();
         GameEventAggregator.Listen<Notification2>(this, "meNotificationAdded", OnNotificationAdded);
         GameEventAggregator.Listen<TutorialSegment, TutorialSegment>(this, "tutorialSegmentAdvanced", OnTutorialSegmentAdvanced);
-        InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
         if (Game.instance.tutorialManager2 != null)
         {
             tutorial1PanelUI.Activate();
@@ -361,6 +359,11 @@ public class GameUI : MonoBehaviour
         if (isClosingPanel && techResearchOverview2PanelUI.gameObject.activeSelf)
         {
             techResearchOverview2PanelUI.Close();
+        }
+        // A research started there shows at once in the open info panel.
+        if (entityInfoPanel2UI.gameObject.activeSelf && entityInfoPanel2UI.entity != null)
+        {
+            entityInfoPanel2UI.GoToSection(entityInfoPanel2UI.currentSection);
         }
     }
 
