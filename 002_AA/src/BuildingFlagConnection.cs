@@ -73,8 +73,9 @@ public class BuildingFlagConnection : TransportConnection
     /// </summary>
     public static void Reconnect(Building building, Flag flag)
     {
-        // The saved links are replaced by fresh ones that keep their uids.
+        // The saved links are replaced by fresh ones that keep their uids and their place in the flag's list.
         int outUId = -1, inUId = -1;
+        int flagIndex = flag.outgoingTransportConnections.FindIndex(c => c is BuildingFlagConnection bfc && bfc.IsWith(building) && bfc.IsWith(flag));
         foreach (List<TransportConnection> list in new[] { flag.outgoingTransportConnections, flag.incomingTransportConnections, building.outgoingTransportConnections, building.incomingTransportConnections })
         {
             list.RemoveAll(c =>
@@ -93,6 +94,12 @@ public class BuildingFlagConnection : TransportConnection
             Find(building, flag, true).uid = outUId;
         if (inUId >= 0)
             Find(building, flag, false).uid = inUId;
+        if (flagIndex >= 0)
+        {
+            BuildingFlagConnection incoming = Find(building, flag, false);
+            flag.outgoingTransportConnections.Remove(incoming);
+            flag.outgoingTransportConnections.Insert(flagIndex, incoming);
+        }
     }
 
     bool IsWith(Flag flag)

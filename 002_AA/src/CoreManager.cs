@@ -218,6 +218,12 @@ public class CoreManager : MonoBehaviour
     Game OpenLoadingGameWindow(LoadingGameWindowParams loadParams, Game.Mode gameMode = Game.Mode.USER, bool isNewMap = false)
     {
         mode = gameMode == Game.Mode.MAP_EDITOR ? Mode.SCENARIO_EDITOR : Mode.GAMEPLAY;
+        // A game still running stops and ends, as QuitGame ends it, before the next is made.
+        if (Game.instance != null)
+        {
+            Game.instance.isRunning = false;
+            Destroy(Game.instance.gameObject);
+        }
         var game = CreateGame(gameMode);
         if (isNewMap)
         {

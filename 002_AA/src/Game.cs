@@ -1523,6 +1523,10 @@ public class Game : MonoBehaviour
         foreach (FloorTileLayer layer in layers)
         {
             road.AddLayer(layer);
+        }
+        // Each tile's road shape is worked out from its neighbours on the whole road.
+        foreach (FloorTileLayer layer in layers)
+        {
             layer.AddRoad(road, speed);
         }
         road.OnCreation(player);
