@@ -186,7 +186,7 @@ public class BuildingProductionData : EntityDataComponent
     }
 
     /// <summary>
-    /// A utility unit takes an input delivered to the incoming storage into the production
+    /// A utility unit takes an input or fuel delivered to the incoming storage into the production
     /// incoming storage; with nothing to take, the inputs are demanded again.
     /// </summary>
     bool OnIdleUtilityUnit(Unit unit)
@@ -200,7 +200,8 @@ public class BuildingProductionData : EntityDataComponent
         foreach (Item item in items)
         {
             BuildingProductionRequirement requirement = info.itemRequirements.Find(r => IsInput(r, item));
-            if (requirement != null && CountInputs(to, requirement, true) < requirement.amount * INPUT_RUNS_KEPT && to.AllocateItem(item) != null)
+            bool isWanted = requirement != null ? CountInputs(to, requirement, true) < requirement.amount * INPUT_RUNS_KEPT : building.fuelConsumptionData != null && building.fuelConsumptionData.IsFuelWanted(item);
+            if (isWanted && to.AllocateItem(item) != null)
             {
                 unit.FetchItem(item);
                 unit.SetSleeping(false);
@@ -394,7 +395,7 @@ public class BuildingProductionData : EntityDataComponent
 
     /// <summary>
     /// Asks for the workers of the building's unit positions that are not initial (those come
-    /// with the building) and not utility units.
+    /// with the building) and not utility units; the builder, still there, holds no position.
     /// </summary>
     void DemandWorkerUnits()
     {
@@ -406,7 +407,7 @@ public class BuildingProductionData : EntityDataComponent
         for (int i = 0; i < info.unitPositions.Count; i++)
         {
             UnitPositionInfo position = info.unitPositions[i];
-            if (!position.isInitial && position.unitTypeId != UnitID.UTILITY && !building.workerUnits.Exists(u => u.sourceDemand != null && u.sourceDemand.buildingUnitId == i))
+            if (!position.isInitial && position.unitTypeId != UnitID.UTILITY && !building.workerUnits.Exists(u => u.typeId == position.unitTypeId && u.sourceDemand != null && u.sourceDemand.buildingUnitId == i))
                 owner.DemandUnit(position.unitTypeId, building, i);
         }
     }
