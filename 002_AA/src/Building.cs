@@ -225,8 +225,8 @@ public class Building : Entity
         if (info == null)
             return;
         List<EntityDataComponentInfo> compInfos = new List<EntityDataComponentInfo>(info.componentInfos);
-        // A definition keyed only by default(Age) gives that set to every age.
-        if (info.ageComponentsDict.TryGetValue(age, out List<EntityDataComponentInfo> ageCompInfos) || info.ageComponentsDict.TryGetValue(default(Age), out ageCompInfos))
+        List<EntityDataComponentInfo> ageCompInfos = info.GetAgeCompInfos(age);
+        if (ageCompInfos != null)
             compInfos.AddRange(ageCompInfos);
         foreach (EntityDataComponentInfo compInfo in compInfos)
         {
@@ -243,7 +243,7 @@ public class Building : Entity
         BuildingInfo info = GetInfo();
         if (info == null)
             return null;
-        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetAgeCompInfo<T>(default(Age), compTypeId) ?? info.GetCompInfo<T>(compTypeId);
+        return info.GetAgeCompInfo<T>(age, compTypeId) ?? info.GetCompInfo<T>(compTypeId);
     }
 
     protected override void AssignDataComponent(EntityDataComponent dataComp)
@@ -406,6 +406,7 @@ public class Building : Entity
                 structure.OnConstructionComplete();
         }
         AddEvent(EntityEvent.Type.BuildingConstructionCompleted);
+        ownerData.owner.AddNotification(new Notification2BuildingConstructionComplete(), uid, occupierData.mainBaseLayer.coord);
     }
 
     public bool IsMilitaryBuilding()
@@ -536,6 +537,7 @@ public class Building : Entity
         CreateAgeComponents(age);
         AddEvent(EntityEvent.Type.BuildingUpgradeCompleted);
         onUpgraded?.Invoke(this);
+        ownerData.owner.AddNotification(new Notification2BuildingUpgradeComplete { age = age }, uid, occupierData.mainBaseLayer.coord);
     }
 
     #endregion
@@ -659,6 +661,7 @@ public class Building : Entity
         // Deconstruction takes the age's build time; then the building is removed.
         if (action == (int)TimestampAction.BUILDING_DECONSTRUCTION_COMPLETE && IsDeconstructing())
         {
+            ownerData.owner.AddNotification(new Notification2BuildingDismantled(), uid, occupierData.mainBaseLayer.coord);
             Game.instance.DestroyBuilding(this);
             return true;
         }

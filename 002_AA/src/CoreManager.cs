@@ -225,6 +225,8 @@ public class CoreManager : MonoBehaviour
             Destroy(Game.instance.gameObject);
         }
         var game = CreateGame(gameMode);
+        game.isChallengeEnabled = injectIsChallengeEnabled;
+        injectIsChallengeEnabled = false;
         if (isNewMap)
         {
             loadParams.createGame = game;
@@ -240,7 +242,7 @@ public class CoreManager : MonoBehaviour
             mapGenerationSettings = mapGenerationSettings,
             frontierId = frontierId,
             isFogOfWar = isFogOfWar,
-            activeModIds = activeModIds ?? new List<string>(),
+            activeModIds = activeModIds ?? ProjectRomeUser.me.GetLastSelectedModIds(),
             isDLC1Enabled = isDLC1Enabled
         }, isNewMap: true);
     }
@@ -274,7 +276,7 @@ public class CoreManager : MonoBehaviour
 
     public void PlayQueuedGame()
     {
-        OpenLoadingGameWindow(queuedGameParams);
+        OpenLoadingGameWindow(queuedGameParams, isNewMap: queuedGameParams.mapGenerationSettings != null);
     }
 
     /// <summary>Ends a test play of a map and opens that map in the editor again.</summary>
@@ -409,6 +411,13 @@ public class CoreManager : MonoBehaviour
     /// <summary>Ends the game and plays the built-in scenario again at the given difficulty.</summary>
     public void QuitGame(ScenarioID scenarioId, ScenarioDifficulty difficulty)
     {
+        // A random map is played again from its own settings.
+        if (scenarioId == ScenarioID._RANDOM)
+        {
+            queuedGameParams = new LoadingGameWindowParams() { mapGenerationSettings = Game.instance.mapGenerationSettings, isFogOfWar = Game.instance.settings.isFogOfWar, activeModIds = new List<string>(Game.instance.activeModIds), isDLC1Enabled = Game.instance.mapGenerationSettings.isDLC1Enabled };
+            QuitGame(UnloadingGameWindow.Mode.PlayScenario);
+            return;
+        }
         var scenarioGame = ResourceSingleton<ScenarioManager>.Instance.GetCoreScenario(scenarioId);
         queuedGameParams = new LoadingGameWindowParams()
         {
@@ -456,6 +465,48 @@ public class CoreManager : MonoBehaviour
         {
             SetGameSpeed(1, true);
         }
+    }
+
+    /// <summary>
+    /// The main menu, unless this build's version is new to the profile (the new version notice
+    /// first) or, off Steam, the player has no name yet (the name prompt first).
+    /// </summary>
+    void OpenStartWindow()
+    {
+        var user = ProjectRomeUser.me;
+        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+        string previousVersion = user.lastRunVersion;
+        user.lastRunVersion = settings.version;
+        user.Save();
+        if (!string.IsNullOrEmpty(previousVersion) && previousVersion != settings.version)
+        {
+            WindowManager.instance.OpenWindow<NewVersionWindow>(new NewVersionWindowParams { previousVersion = previousVersion, newVersion = settings.version });
+        }
+        else if (settings.platformType != ProjectRomeSettings.PlatformType.Steam && !user.HasValidName())
+        {
+            WindowManager.instance.OpenWindow<SetUsernameWindow>(new SetUsernameWindowParams { sourceType = SetUsernameWindow.SourceType.MainMenuPrompt });
+        }
+        else
+        {
+            TryOpenMainMenuWindow();
+        }
+    }
+
+    /// <summary>The first exception during a game's play is reported as a bug, automatically.</summary>
+    void OnLogMessageReceived(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception && mode == Mode.GAMEPLAY && Game.instance != null && Game.instance.isRunning && autoReportedGame != Game.instance)
+        {
+            autoReportedGame = Game.instance;
+            BugReportManager.QueueRegisterBug(null, false, condition + "\n" + stackTrace);
+        }
+    }
+
+    Game autoReportedGame;
+
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= OnLogMessageReceived;
     }
 
     /// <summary>Shows the main menu, unless a game or the editor has taken over meanwhile.</summary>
@@ -522,6 +573,8 @@ public class CoreManager : MonoBehaviour
 
     void Start()
     {
+        // The cursor confinement chosen in the visual settings, as stored.
+        Cursor.lockState = PlayerPrefs.GetInt("ppCursorConstrained3", 0) == 1 ? CursorLockMode.Confined : CursorLockMode.None;
         ResourceSingleton<AssetPoolManager>.Instance.CreateCache();
 
         // The managers the first scene held, each made from its prefab.
@@ -535,7 +588,9 @@ public class CoreManager : MonoBehaviour
         Instantiate(Resources.Load<MapEditorUI>("MapEditorUI"), transform);
         Instantiate(Resources.Load<GameNetworkManager>("GameNetworkManager"), transform);
         FetchFrontiers(false);
-        TryOpenMainMenuWindow();
+        ResourceSingleton<HighScoreManager>.Instance.Init();
+        Application.logMessageReceived += OnLogMessageReceived;
+        OpenStartWindow();
 
         if (ResourceSingleton<ProjectRomeSettings>.Instance.platformType == ProjectRomeSettings.PlatformType.Epic)
         {

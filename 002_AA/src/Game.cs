@@ -211,6 +211,8 @@ public class Game : MonoBehaviour
         }
         if (!CanRunNextTick())
             tickAccumulator = Mathf.Min(tickAccumulator, 1f);
+        if (isRunning && networkMode == NetworkMode.NETWORKED && IsHost())
+            SendMultiplayerTicks();
         if (playbackMode == PlaybackMode.REPLAY && !userCommandQueue.HasPendingCommands())
         {
             playbackMode = PlaybackMode.LIVE;
@@ -412,11 +414,13 @@ public class Game : MonoBehaviour
     /// <summary>
     /// A new game on a generated map: the first player is this machine's, the others are AI.
     /// Yields 1 once the game runs; throws (with GameSettings.errorType set) when the map cannot
-    /// be made.
+    /// be made. The AI players play at aiDifficulty.
     /// </summary>
-    public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled)
+    public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled, ScenarioDifficulty aiDifficulty = ScenarioDifficulty.NORMAL)
     {
         ResetGame(mapSettings.seed);
+        scenarioData.scenarioId = ScenarioID._RANDOM;
+        mapGenerationSettings = mapSettings;
         settings.isFogOfWar = isFogOfWar;
         settings.isTerritoryEnabled = !mapSettings.isTerritoryDisabled;
         activeFrontierId = frontierId;
@@ -428,7 +432,8 @@ public class Game : MonoBehaviour
         int playerCount = Mathf.Max(1, mapSettings.playerSpecs.Count);
         for (int i = 0; i < playerCount; i++)
         {
-            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), i > 0, mapSettings.seed);
+            bool isAI = networkMode == NetworkMode.NETWORKED ? !IsMultiplayerHuman(multiplayerGameSettings, i) : i > 0;
+            Player player = playerManager.AddPlayer(i == 0 ? "Player" : ReusableData.FormatString("AI {0}", i), isAI, mapSettings.seed);
             player.OnCreation(startingMoney);
         }
         Player.me = playerManager.players[0];
@@ -451,7 +456,7 @@ public class Game : MonoBehaviour
             if (player.IsAI())
             {
                 player.ai2 = new AI2LogicData();
-                player.ai2.OnCreation(player, ScenarioDifficulty.NORMAL, null);
+                player.ai2.OnCreation(player, aiDifficulty, null);
             }
         }
 
@@ -500,6 +505,7 @@ public class Game : MonoBehaviour
         }
         isSandbox |= isForceSandbox;
         RefreshActiveModInstances();
+        ApplyActiveMods();
         RefreshPlayerVisibility();
         if (loadMultiplayerGameSettings != null)
         {
@@ -568,6 +574,20 @@ public class Game : MonoBehaviour
     {
         activeModIds = modIds != null ? new List<string>(modIds) : new List<string>();
         RefreshActiveModInstances();
+        ApplyActiveMods();
+    }
+
+    /// <summary>
+    /// Applies each installed active mod's data over the codex.
+    /// </summary>
+    void ApplyActiveMods()
+    {
+        foreach (string modId in activeModIds)
+        {
+            ModEntry mod = ResourceSingleton<ModManager>.Instance.GetMod(modId, publishedFileId);
+            if (mod != null)
+                codex.ApplyMod(mod.rootDirectory);
+        }
     }
 
     /// <summary>
@@ -737,7 +757,7 @@ public class Game : MonoBehaviour
         ScenarioDifficulty difficulty = sandboxSettings.aiSetting == GameSettingAI.CASUAL ? ScenarioDifficulty.CASUAL : sandboxSettings.aiSetting == GameSettingAI.HARD ? ScenarioDifficulty.HARD : ScenarioDifficulty.NORMAL;
         IEnumerator start = scenarioGame != null
             ? PlayScenarioCo(scenarioGame, difficulty, isScenarioTest, publishedFileId, modIds)
-            : PlayRandomGameCo(sandboxSettings.mapGenerationSettings ?? new MapGenerationSettings(), null, sandboxSettings.fogOfWarSetting == GameSettingFogOfWar.ON, modIds, false);
+            : PlayRandomGameCo(sandboxSettings.mapGenerationSettings ?? new MapGenerationSettings(), null, sandboxSettings.fogOfWarSetting == GameSettingFogOfWar.ON, modIds, false, difficulty);
         object result = null;
         while (start.MoveNext())
         {
@@ -777,6 +797,13 @@ public class Game : MonoBehaviour
         mode = Mode.MAP_EDITOR;
         yield return null;
         ReadScenarioMap(scenarioGame);
+        // The start markers saved with the map are made again for the scenario's own players.
+        foreach (Entity entity in new List<Entity>(entityDict.Values))
+        {
+            if (entity is ScenarioPlayerStartMarker)
+                DestroyEntity(entity);
+        }
+        scenarioData.OnPostDeserialise();
         editorCurrentScenarioGame = scenarioGame;
         SetActiveMods(scenarioGame.scenarioData != null ? scenarioGame.scenarioData.requiredModIds : null);
         ProcessNaturalGroups();
@@ -785,16 +812,20 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The map editor on a new generated map (from CoreManager's scenario creation settings and
-    /// this game's seed).
+    /// The map editor on a new map made as the new-scenario window chose (CoreManager's scenario
+    /// creation settings, with its seed) at the size and start height of the given game settings:
+    /// a flat map is bare ground at that height, a random one is generated.
     /// </summary>
     public IEnumerator CreateRandomScenarioCo(List<string> modIds)
     {
-        int seed = settings.seed;
+        GameSettings createSettings = settings;
+        ScenarioCreationSettings creation = CoreManager.instance.scenarioCreationSettings;
+        int seed = creation.seed;
         ResetGame(seed);
+        settings = createSettings;
+        settings.seed = seed;
         mode = Mode.MAP_EDITOR;
         SetActiveMods(modIds);
-        ScenarioCreationSettings creation = CoreManager.instance.scenarioCreationSettings;
         MapGenerationSettings mapSettings = new MapGenerationSettings
         {
             seed = seed,
@@ -802,9 +833,20 @@ public class Game : MonoBehaviour
             waterAmountType = creation.waterAmountType,
             naturalResourceAmountType = creation.naturalResourceAmountType,
             treeAmountType = creation.treeAmountType,
+            fishAmountType = creation.fishType,
         };
         yield return null;
-        if (!TerrainGen.GenerateMap(this, mapSettings))
+        if (creation.terrainType == ScenarioCreationSettings.TerrainType.Flat)
+        {
+            floorData = new FloorData(settings.terrainSize, settings.terrainSize, settings.terrainStartHeight);
+            floorData.biomeId = creation.biomeId;
+            mapGenerationSettings = mapSettings;
+            TerrainGen.PaintTerrain(floorData);
+            floorData.CalculateLandMasses();
+            foreach (FloorTile tile in floorData.tiles)
+                tile.OnGeneration();
+        }
+        else if (!TerrainGen.GenerateMap(this, mapSettings, settings.terrainSize))
         {
             GameSettings.errorType = GameSettings.ErrorType.MAP_GENERATION_FAILED;
             throw new InvalidOperationException("Map generation failed");
@@ -879,7 +921,7 @@ public class Game : MonoBehaviour
         }
         else
         {
-            IEnumerator random = PlayRandomGameCo(multiplayerSettings.mapGenerationSettings, null, multiplayerSettings.fogOfWar == GameSettingFogOfWar.ON, multiplayerSettings.modIds, multiplayerSettings.isDLC1Enabled);
+            IEnumerator random = PlayRandomGameCo(multiplayerSettings.mapGenerationSettings, null, multiplayerSettings.fogOfWar == GameSettingFogOfWar.ON, multiplayerSettings.modIds, multiplayerSettings.isDLC1Enabled, multiplayerSettings.difficulty);
             while (random.MoveNext())
             {
                 if (random.Current is int)
@@ -927,18 +969,19 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The player slot of this machine's network player; -1 when it has none.
+    /// The player slot of this machine's network player; -1 when it has none. Slots are the seats
+    /// in their order across players and teams (a seat's playerIndex restarts in each team).
     /// </summary>
     static int GetMultiplayerMeIndex(MultiplayerGameSettings multiplayerSettings)
     {
         int localId = GameNetworkManager.instance.LocalClientID;
-        MultiplayerPlayerSpec spec = GetPlayerSpecs(multiplayerSettings).Find(_s => _s.actorNumber == localId && !_s.isAI);
-        return spec != null ? spec.playerIndex : -1;
+        return GetPlayerSpecs(multiplayerSettings).FindIndex(_s => _s.actorNumber == localId && !_s.isAI);
     }
 
     static bool IsMultiplayerHuman(MultiplayerGameSettings multiplayerSettings, int playerIndex)
     {
-        return GetPlayerSpecs(multiplayerSettings).Exists(_s => _s.playerIndex == playerIndex && !_s.isAI && _s.actorNumber > -1);
+        List<MultiplayerPlayerSpec> specs = GetPlayerSpecs(multiplayerSettings);
+        return playerIndex < specs.Count && !specs[playerIndex].isAI && specs[playerIndex].actorNumber > -1;
     }
 
     #endregion
@@ -981,6 +1024,28 @@ public class Game : MonoBehaviour
         isRunning = true;
         if (GameNetworkManager.instance.IsHost())
             targetMultiplayerTick = int.MaxValue;
+        GameNetworkManager.instance.TryApplyGameSpeedDict();
+    }
+
+    /// <summary>
+    /// Ticks a client may run ahead of the host's tick.
+    /// </summary>
+    public const int MULTIPLAYER_TARGET_TICK_INTERVAL = CoreManager.ticksPerSecond / 4;
+    float lastHostGameTickSendTime;
+
+    /// <summary>
+    /// Host: tells the clients the tick they may run to (and so measures their ping); while paused,
+    /// its own tick, once a second.
+    /// </summary>
+    void SendMultiplayerTicks()
+    {
+        if (!CoreManager.instance.IsPaused())
+            GameNetworkManager.instance.SendGameTargetTick(gameTick, MULTIPLAYER_TARGET_TICK_INTERVAL);
+        else if (Time.unscaledTime - lastHostGameTickSendTime > 1f)
+        {
+            lastHostGameTickSendTime = Time.unscaledTime;
+            GameNetworkManager.instance.SendHostGameTick(gameTick);
+        }
     }
 
     /// <summary>
@@ -1907,6 +1972,8 @@ public class Game : MonoBehaviour
         {
             AddUpdateEntity(entity);
             AddToOwnerLists(entity);
+            if (GameRender.instance != null)
+                GameRender.instance.QueueEntityRenderCreation(entity);
         }
         foreach (int uid in dirtyUIds)
         {
@@ -2137,12 +2204,14 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Makes the entity of the class that fits T and the type id and gives it a uid; the caller
-    /// then runs its creation.
+    /// then runs its creation. Its render is made at the end of the frame.
     /// </summary>
     public T CreateEntity<T>(byte byteTypeId) where T : Entity
     {
         T entity = Entity.GenerateObject<T>(byteTypeId);
         RegisterEntity(entity);
+        if (GameRender.instance != null)
+            GameRender.instance.QueueEntityRenderCreation(entity);
         return entity;
     }
 

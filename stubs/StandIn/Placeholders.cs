@@ -165,6 +165,25 @@ namespace StandIn
                 var v = Blank(f.FieldType, f.Name, owner, path, depth);
                 if (v != null) f.SetValue(target, v);
             }
+            AddClips(target);
+        }
+
+        // A prefab's legacy Animation holds the clips its scripts name: each clip field's clip is added to the script's Animation fields.
+        static void AddClips(object target)
+        {
+            if (!(target is Component)) return;
+            var clips = new List<AnimationClip>();
+            var anims = new List<Animation>();
+            foreach (var f in Cloner.SerializedFields(target.GetType()))
+            {
+                var v = f.GetValue(target);
+                if (v is AnimationClip clip) clips.Add(clip);
+                else if (v is Animation anim) anims.Add(anim);
+                else if (v is IEnumerable<AnimationClip> list) foreach (var c in list) if (c != null) clips.Add(c);
+            }
+            foreach (var anim in anims)
+                foreach (var clip in clips)
+                    if (anim[clip.name] == null) anim.AddClip(clip, clip.name);
         }
 
         // A blank value as Unity's deserializer leaves a serialized field: "" for strings, empty collections,
@@ -245,6 +264,9 @@ namespace StandIn
             foreach (var prop in data.Properties())
             {
                 if (prop.Name == "$type") continue;
+                if (prop.Name == "$tag") { if (target is Component tc) tc.gameObject.tag = (string)prop.Value; continue; }
+                // Further components the prefab's object carries, by type name.
+                if (prop.Name == "$components") { if (target is Component cc) foreach (var n in prop.Value) if (cc.gameObject.GetComponent(Engine.FindType((string)n)) == null) cc.gameObject.AddComponent(Engine.FindType((string)n)); continue; }
                 FieldInfo field = null;
                 foreach (var f in fields)
                 {
@@ -264,6 +286,12 @@ namespace StandIn
             {
                 if (tok is JObject jo)
                 {
+                    // A child the prefab already holds takes the data in place (and a "$tag" on its object).
+                    if (existing is Component ec && ec && (jo["$type"] == null || Engine.FindType((string)jo["$type"]) == ec.GetType()))
+                    {
+                        Apply(ec, jo, ec.gameObject);
+                        return ec;
+                    }
                     var t2 = jo["$type"] != null ? Engine.FindType((string)jo["$type"]) : type;
                     if (t2 == null || !type.IsAssignableFrom(t2) && type != typeof(GameObject)) { Debug.LogError("Resources: unknown type " + jo["$type"]); return null; }
                     if (typeof(Component).IsAssignableFrom(t2))

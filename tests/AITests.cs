@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Linq;
+using MiroRix.UI;
+using StandIn;
+using Xunit;
+
+[Collection("program")]
+public class AITests
+{
+    /// <summary>
+    /// Main menu, sandbox window, its random map (seed 777, one human and two more seats), the AI
+    /// toggle, Play; frames until the game runs.
+    /// </summary>
+    static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI)
+    {
+        TestProgram.Start();
+        Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickSandbox();
+        // The intro shows until it has been seen once.
+        for (int i = 0; i < 300 && !(WindowManager.instance.GetCurrentWindow() is Window opened && opened.isEnabled); i++)
+            Host.Frame();
+        (WindowManager.instance.GetCurrentWindow() as SandboxIntroWindow)?.ClickOk();
+        var sandboxWindow = WaitForWindow<PlaySandboxWindow>();
+        sandboxWindow.ClickChooseScenario();
+        var chooseWindow = WaitForWindow<PlaySandboxChooseScenarioWindow>();
+        chooseWindow.OnToggleFilterRandom(true);
+        var settings = ProjectRomeUser.me.mapGenerationSettings;
+        settings.seed = 777;
+        settings.playerSpecs = new List<MapGenerationSettings.PlayerSpec> { new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec() };
+        chooseWindow.randomGamePanelUI.ClickConfirm();
+        sandboxWindow = WaitForWindow<PlaySandboxWindow>();
+        chooseAI(sandboxWindow);
+        sandboxWindow.ClickPlay();
+        for (int i = 0; i < 900 && !(Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null); i++)
+            Host.Frame();
+        Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
+        return Game.instance;
+    }
+
+    static T WaitForWindow<T>() where T : Window
+    {
+        for (int i = 0; i < 300 && !(WindowManager.instance.GetCurrentWindow() is T window && window.isEnabled); i++)
+            Host.Frame();
+        return Assert.IsType<T>(WindowManager.instance.GetCurrentWindow());
+    }
+
+    /// <summary>
+    /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
+    /// they lack, planned sites), join them by road and get them built; with the AI off there
+    /// are none and nothing is placed.
+    /// </summary>
+    [Fact]
+    public void AIPlayersPlaceJoinAndBuildTheirOwnBuildings()
+    {
+        var game = StartSandbox(window => window.ClickAIHard(true));
+        var ais = game.playerManager.players.Where(p => p.ai2 != null).ToList();
+        Assert.Equal(2, ais.Count);
+        Assert.All(ais, p => Assert.Equal(ScenarioDifficulty.HARD, p.ai2.difficulty));
+        Assert.All(ais, p => Assert.Single(p.buildings));
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        System.Func<Player, bool> isBuilt = p => p.buildings.Count(b => b != p.headquarters && !b.IsUnderConstruction()) >= 2;
+        for (int i = 0; i < 1200 && !ais.All(isBuilt); i++)
+            Host.Frame();
+        foreach (var ai in ais)
+        {
+            // Its own jobs placed its lumberjack and its surface mine (what its stock lacks), and they stand.
+            Assert.True(isBuilt(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
+            Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Lumberjack_Hut && !b.IsUnderConstruction());
+            Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Surface_Mine && !b.IsUnderConstruction());
+            Assert.NotEmpty(ai.ai2.processLogs);
+        }
+        // A building away from the headquarters' flag is joined by a road the AI laid.
+        Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
+
+        game = StartSandbox(window => window.ClickAIOff(true));
+        Assert.Equal(3, game.playerManager.players.Count);
+        Assert.All(game.playerManager.players, p => Assert.Null(p.ai2));
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        Host.RunFrames(300);
+        Assert.All(game.playerManager.players, p => Assert.Single(p.buildings));
+    }
+}
