@@ -101,7 +101,8 @@ public class MultiplayerTests
             Host.Frame();
             joiner.Frame();
         }
-        Assert.True(condition(), what + "\n" + string.Join("\n", TestProgram.log.TakeLast(30)));
+        Assert.True(condition(), what + ": host " + NameOf(WindowManager.instance.GetCurrentWindow()) + " tick " + (Game.instance != null ? Game.instance.gameTick : -1)
+            + ", joiner " + NameOf(joiner.Window) + " tick " + (joiner.Game != null ? (int)joiner.Game.gameTick : -1) + "\n" + string.Join("\n", TestProgram.log.TakeLast(30)));
     }
 
     void RunFrames(int frames)
@@ -124,16 +125,23 @@ public class MultiplayerTests
     {
         string oldPort = Environment.GetEnvironmentVariable("PHOTON_RELAY_PORT");
         Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", FreeRelayPort().ToString());
+        string hostData = Path.Combine(Path.GetTempPath(), "mp-host-" + Guid.NewGuid().ToString("N"));
         string joinerData = Path.Combine(Path.GetTempPath(), "mp-joiner-" + Guid.NewGuid().ToString("N"));
         try
         {
             TestProgram.Start(() =>
             {
-                // A fresh profile's multiplayer settings; the random map is won by domination.
+                // Its saves (a resync writes several) go to a folder of its own, as the joiner's do.
+                object state = typeof(Host).Assembly.GetType("StandIn.Engine").GetField("s").GetValue(null);
+                state.GetType().GetField("persistentDataPath").SetValue(state, hostData);
+                Directory.CreateDirectory(hostData);
+                // A fresh profile's multiplayer settings, won by domination.
                 ProjectRomeUser.me.multiplayerGameSettings = new MultiplayerGameSettings();
+                ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
+                ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(new ScenarioVictoryDominationInfo());
                 ProjectRomeUser.me.mapGenerationSettings = new MapGenerationSettings();
-                ProjectRomeUser.me.mapGenerationSettings.victoryConditions.Add(new ScenarioVictoryDominationInfo());
             });
+            Directory.CreateDirectory(joinerData);
             joiner = new SecondProgram(joinerData);
             PlayBoth();
         }
@@ -142,6 +150,11 @@ public class MultiplayerTests
             joiner?.Shutdown();
             Host.Shutdown();
             Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", oldPort);
+            foreach (string folder in new[] { hostData, joinerData })
+            {
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
         }
     }
 
@@ -178,7 +191,7 @@ public class MultiplayerTests
         Assert.Equal(ProjectRomeUser.me.multiplayerGameSettings.gameId, (string)row.gameName);
         Assert.Equal(ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion, (int)row.gameSettings.bundleVersion);
         Assert.Equal(2, (int)row.gameSettings.playerSpecs.Count);
-        Assert.Equal(1, (int)row.gameSettings.mapGenerationSettings.victoryConditions.Count);
+        Assert.Equal((int)ScenarioVictoryID.Domination, (int)row.gameSettings.victoryConditionGroups[0].victoryConditionInfos[0].typeId);
         row.ClickJoin();
 
         // The host seats the joiner; once every human seat is filled it starts the game.
@@ -205,5 +218,64 @@ public class MultiplayerTests
         // Both run at the speed every player requested.
         Assert.Equal(2, CoreManager.instance.GetGameSpeedIndex());
         Assert.Equal(2, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
+
+        // A command from each player runs on both games, at the same tick: the tick it was given,
+        // which each game reaches in the frame it runs the command.
+        game.RecordUserCommand(new ChangeColonyNameUserCommand("Host Harbour"), Player.me);
+        other.RecordUserCommand((dynamic)Activator.CreateInstance(joiner.Type("ChangeColonyNameUserCommand"), "Joiner Bay"), joiner.Static("Player", "me"));
+        string[] names = { "Host Harbour", "Joiner Bay" };
+        var hostRan = new (int from, int to)[2];
+        var joinerRan = new (int from, int to)[2];
+        for (int frame = 0; frame < 3000 && !(hostRan.All(r => r.to > 0) && joinerRan.All(r => r.to > 0)); frame++)
+        {
+            int hostBefore = game.gameTick, joinerBefore = other.gameTick;
+            Host.Frame();
+            joiner.Frame();
+            for (int i = 0; i < 2; i++)
+            {
+                if (hostRan[i].to == 0 && game.playerManager.players[i].name == names[i])
+                    hostRan[i] = (hostBefore, game.gameTick);
+                if (joinerRan[i].to == 0 && (string)other.playerManager.players[i].name == names[i])
+                    joinerRan[i] = (joinerBefore, (int)other.gameTick);
+            }
+        }
+        for (int i = 0; i < 2; i++)
+        {
+            int tick = game.userCommandQueue.processedCommands.OfType<ChangeColonyNameUserCommand>().Single(c => c.name == names[i]).timestamp;
+            Assert.InRange(tick, hostRan[i].from + 1, hostRan[i].to);
+            Assert.InRange(tick, joinerRan[i].from + 1, joinerRan[i].to);
+        }
+
+        // A speed change takes effect once every player has asked for it.
+        joiner.Network.SendSpeedRequest(3, 0);
+        RunFrames(30);
+        Assert.Equal(2, CoreManager.instance.GetGameSpeedIndex());
+        Assert.Equal(2, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
+        GameNetworkManager.instance.SendSpeedRequest(3, 0);
+        RunUntil(() => CoreManager.instance.GetGameSpeedIndex() == 3 && (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex() == 3, "both at the agreed speed");
+
+        // The joiner's game drifts: the next sync check finds it, the host's save is uploaded and
+        // reloaded on both, and play goes on at the speed it had.
+        dynamic item = other.playerManager.players[0].items[0];
+        item.lastCurrentStorageSetTick = item.lastCurrentStorageSetTick + 7;
+        RunUntil(() => GameNetworkManager.instance.isResyncInProgress, "desync detected", 60);
+        RunUntil(() => GameNetworkManager.instance.isResyncComplete && (bool)joiner.Network.isResyncComplete
+            && WindowManager.instance.GetCurrentWindow() == null && joiner.Window == null, "resync complete", 60);
+        game = Game.instance;
+        other = joiner.Game;
+        Assert.Same(game.playerManager.players[0], Player.me);
+        Assert.Same(other.playerManager.players[1], joiner.Static("Player", "me"));
+        Assert.Equal(3, CoreManager.instance.GetGameSpeedIndex());
+        Assert.Equal(3, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
+        int hostTick = game.gameTick;
+        int joinerTick = other.gameTick;
+        RunFrames(60);
+        Assert.True(game.gameTick > hostTick && (int)other.gameTick > joinerTick);
+
+        // The joiner concedes: the host wins by domination, and both see the multiplayer complete window.
+        other.RecordUserCommand((dynamic)Activator.CreateInstance(joiner.Type("ConcedeGameUserCommand")), joiner.Static("Player", "me"));
+        RunUntil(() => WindowManager.instance.GetCurrentWindow() is GameCompleteMultiplayerWindow && NameOf(joiner.Window) == "GameCompleteMultiplayerWindow", "game complete on both");
+        Assert.True(Player.me.gameCompleteData.IsWinner());
+        Assert.True((bool)joiner.Static("Player", "me").didConcede);
     }
 }

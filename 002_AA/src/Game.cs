@@ -211,7 +211,7 @@ public class Game : MonoBehaviour
         }
         if (!CanRunNextTick())
             tickAccumulator = Mathf.Min(tickAccumulator, 1f);
-        if (isRunning && networkMode == NetworkMode.NETWORKED && IsHost())
+        if (isRunning && networkMode == NetworkMode.NETWORKED && IsHost() && !GameNetworkManager.instance.isResyncInProgress)
             SendMultiplayerTicks();
         if (playbackMode == PlaybackMode.REPLAY && !userCommandQueue.HasPendingCommands())
         {
@@ -458,7 +458,7 @@ public class Game : MonoBehaviour
             }
         }
 
-        victoryData.OnCreation(ScenarioDifficulty.NORMAL, mapSettings.victoryConditions, null, mapSettings.victoryMeasurements, null);
+        victoryData.OnCreation(ScenarioDifficulty.NORMAL, mapSettings.victoryConditions, GetMultiplayerVictoryConditionGroups(), mapSettings.victoryMeasurements, null);
         marketData.OnCreation();
         if (mapSettings.marketOverrideInfo != null)
             marketData.ProcessOverrides(mapSettings.marketOverrideInfo);
@@ -508,11 +508,17 @@ public class Game : MonoBehaviour
         {
             multiplayerGameSettings = loadMultiplayerGameSettings;
             networkMode = NetworkMode.NETWORKED;
+            int meIndex = GetMultiplayerMeIndex(loadMultiplayerGameSettings);
+            if (meIndex > -1 && meIndex < playerManager.players.Count)
+                Player.me = playerManager.players[meIndex];
         }
         lastLoadFileName = saveGame.filename;
         lastLoadGameData = saveGame.gameData;
         ResourceSingleton<SaveGameManager>.Instance.MarkUnchanged(this);
         isRunning = true;
+        // A networked load (a joined save or a resync's reload) tells the network it has loaded.
+        if (loadMultiplayerGameSettings != null)
+            GameNetworkManager.instance.OnStartGame();
         yield return 1;
     }
 
@@ -692,7 +698,7 @@ public class Game : MonoBehaviour
         scenarioData.difficulty = difficulty;
         settings.isFogOfWar = scenarioData.isTerritoryFogOfWarEnabled;
         victoryData = new VictoryData();
-        victoryData.OnCreation(difficulty, scenarioData.GetVictoryConditions(difficulty), null, null, scenarioData.GetVictoryMedalBoundaries(difficulty));
+        victoryData.OnCreation(difficulty, scenarioData.GetVictoryConditions(difficulty), GetMultiplayerVictoryConditionGroups(), null, scenarioData.GetVictoryMedalBoundaries(difficulty));
         marketData = new MarketData();
         marketData.OnCreation();
         if (scenarioData.marketOverrideInfo != null)
@@ -928,12 +934,16 @@ public class Game : MonoBehaviour
                 break;
             yield return load.Current;
         }
-        int meIndex = GetMultiplayerMeIndex(multiplayerSettings);
-        if (meIndex > -1 && meIndex < playerManager.players.Count)
-            Player.me = playerManager.players[meIndex];
         isRunning = false;
-        GameNetworkManager.instance.OnStartGame();
         yield return 1;
+    }
+
+    /// <summary>
+    /// A networked game is won by the groups its host chose; null (the map's own conditions) otherwise.
+    /// </summary>
+    List<ScenarioVictoryConditionGroup> GetMultiplayerVictoryConditionGroups()
+    {
+        return networkMode == NetworkMode.NETWORKED ? multiplayerGameSettings.GetVictoryConditionGroups() : null;
     }
 
     static List<MultiplayerPlayerSpec> GetPlayerSpecs(MultiplayerGameSettings multiplayerSettings)
@@ -966,7 +976,7 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Commands announced by the host and not yet arrived, by uid, with the tick each is played
-    /// at: the game does not pass that tick without them. A client also stops at the host's tick.
+    /// at: the game does not pass that tick without them. Nor does it pass the target tick (CanRunNextTick).
     /// </summary>
     readonly Dictionary<int, int> futureMultiplayerCommandTickDict = new Dictionary<int, int>();
     int targetMultiplayerTick = int.MaxValue;
@@ -1010,13 +1020,13 @@ public class Game : MonoBehaviour
     float lastHostGameTickSendTime;
 
     /// <summary>
-    /// Host: tells the clients the tick they may run to (and so measures their ping); while paused,
-    /// its own tick, once a second.
+    /// Host: tells the clients the tick they may run to (and so measures their ping), and runs no
+    /// further itself; while paused, its own tick, once a second.
     /// </summary>
     void SendMultiplayerTicks()
     {
         if (!CoreManager.instance.IsPaused())
-            GameNetworkManager.instance.SendGameTargetTick(gameTick, MULTIPLAYER_TARGET_TICK_INTERVAL);
+            targetMultiplayerTick = GameNetworkManager.instance.SendGameTargetTick(gameTick, MULTIPLAYER_TARGET_TICK_INTERVAL);
         else if (Time.unscaledTime - lastHostGameTickSendTime > 1f)
         {
             lastHostGameTickSendTime = Time.unscaledTime;
@@ -1026,14 +1036,15 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Whether the next tick may run: outside networked games always; else only when no awaited
-    /// command is due by it and (on a client) the host has reached it.
+    /// command is due by it and it is not past the target tick (a client's from the host; the
+    /// host's from its slowest client).
     /// </summary>
     bool CanRunNextTick()
     {
         if (networkMode != NetworkMode.NETWORKED)
             return true;
         int next = gameTick + 1;
-        if (!GameNetworkManager.instance.IsHost() && next > targetMultiplayerTick)
+        if (next > targetMultiplayerTick)
             return false;
         foreach (int tick in futureMultiplayerCommandTickDict.Values)
         {

@@ -63,6 +63,7 @@ public class GameUI : MonoBehaviour
         mapOverviewPanelUI.gameObject.SetActive(false);
         techResearchOverview2PanelUI.gameObject.SetActive(false);
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
+        GameEventAggregator.Listen(this, "PLAYER_GAMEPLAY_STATE_CHANGED", OpenDefeatedMultiplayerWindow);
     }
 
     /// <summary>
@@ -88,9 +89,22 @@ public class GameUI : MonoBehaviour
         MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteWindow>();
     }
 
+    /// <summary>
+    /// A networked game is over for a player defeated (or conceding) too.
+    /// </summary>
+    void OpenDefeatedMultiplayerWindow()
+    {
+        if (Game.instance.networkMode == Game.NetworkMode.NETWORKED && Player.me != null && Player.me.gameplayState == Player.GameplayState.Defeated
+            && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is GameCompleteMultiplayerWindow))
+        {
+            MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteMultiplayerWindow>();
+        }
+    }
+
     void OnDestroy()
     {
         GameEventAggregator.StopListening(this, "meGameCompleteRegistered");
+        GameEventAggregator.StopListening(this, "PLAYER_GAMEPLAY_STATE_CHANGED");
     }
 
     public void AddActiveInWorldOverlay(InWorldOverlayUI overlay)

@@ -135,11 +135,11 @@ public class HostMultiplayerWindow : ProjectRomeWindow
                 // The fallback replaces all victory groups with one group holding the scenario's
                 // NORMAL-difficulty conditions. Each condition is added as a Clone() rather than
                 // the scenario's own instance.
-                multiplayerGameSettings.victoryConditionGroups.Clear();
-                multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
-
                 if (scenarioGame != null)
                 {
+                    multiplayerGameSettings.victoryConditionGroups.Clear();
+                    multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
+
                     foreach (ScenarioVictoryConditionInfo scenarioVictoryConditionInfo in scenarioGame.scenarioData.GetVictoryConditions(ScenarioDifficulty.NORMAL))
                     {
                         multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(scenarioVictoryConditionInfo.Clone());
@@ -157,7 +157,6 @@ public class HostMultiplayerWindow : ProjectRomeWindow
             {
                 // No core multiplayer map ships: a random map for two players, as the choose
                 // window's random panel makes it.
-                multiplayerGameSettings.victoryConditionGroups.Clear();
                 ProjectRomeUser.me.mapGenerationSettings.terrainGenVersion = 0;
                 ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Clear();
                 multiplayerGameSettings.mapGenerationSettings = ProjectRomeUser.me.mapGenerationSettings;

@@ -91,7 +91,7 @@ public class VictoryData : ISerialisable
 
 	/// <summary>
 	/// Must run after the player manager holds every player, because the stored game ids are
-	/// resolved to Player objects here. The hash is rebuilt from victoryConditions only.
+	/// resolved to Player objects here. The hash is rebuilt from the conditions and the groups'.
 	/// </summary>
 	public void OnPostDeserialise()
 	{
@@ -99,6 +99,16 @@ public class VictoryData : ISerialisable
 		foreach (ScenarioVictoryConditionInfo victoryCondition in victoryConditions)
 		{
 			scenarioVictoryHash.Add(victoryCondition.typeId);
+		}
+		if (victoryConditionGroups != null)
+		{
+			foreach (ScenarioVictoryConditionGroup victoryConditionGroup in victoryConditionGroups)
+			{
+				foreach (ScenarioVictoryConditionInfo victoryConditionInfo in victoryConditionGroup.victoryConditionInfos)
+				{
+					scenarioVictoryHash.Add(victoryConditionInfo.typeId);
+				}
+			}
 		}
 		byte[] array = ppCompletedPlayerGamesIds;
 		foreach (byte gameId in array)

@@ -205,6 +205,9 @@ namespace MiroRix.Network
     {
       Debug.LogFormat("GNM.OnStartGame()");
       isGameActive = true;
+      // The loaded game numbers its commands afresh: none sent before it is awaited.
+      userCommandDict.Clear();
+      userCommandConfirmationDict.Clear();
       if (isResyncInProgress)
       {
         OnResyncGameLoaded();
