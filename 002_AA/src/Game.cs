@@ -419,6 +419,8 @@ public class Game : MonoBehaviour
     public IEnumerator PlayRandomGameCo(MapGenerationSettings mapSettings, string frontierId, bool isFogOfWar, List<string> modIds, bool isDLC1Enabled)
     {
         ResetGame(mapSettings.seed);
+        scenarioData.scenarioId = ScenarioID._RANDOM;
+        mapGenerationSettings = mapSettings;
         settings.isFogOfWar = isFogOfWar;
         settings.isTerritoryEnabled = !mapSettings.isTerritoryDisabled;
         activeFrontierId = frontierId;
@@ -503,6 +505,7 @@ public class Game : MonoBehaviour
         }
         isSandbox |= isForceSandbox;
         RefreshActiveModInstances();
+        ApplyActiveMods();
         RefreshPlayerVisibility();
         if (loadMultiplayerGameSettings != null)
         {
@@ -577,6 +580,20 @@ public class Game : MonoBehaviour
     {
         activeModIds = modIds != null ? new List<string>(modIds) : new List<string>();
         RefreshActiveModInstances();
+        ApplyActiveMods();
+    }
+
+    /// <summary>
+    /// Applies each installed active mod's data over the codex.
+    /// </summary>
+    void ApplyActiveMods()
+    {
+        foreach (string modId in activeModIds)
+        {
+            ModEntry mod = ResourceSingleton<ModManager>.Instance.GetMod(modId, publishedFileId);
+            if (mod != null)
+                codex.ApplyMod(mod.rootDirectory);
+        }
     }
 
     /// <summary>
@@ -786,6 +803,13 @@ public class Game : MonoBehaviour
         mode = Mode.MAP_EDITOR;
         yield return null;
         ReadScenarioMap(scenarioGame);
+        // The start markers saved with the map are made again for the scenario's own players.
+        foreach (Entity entity in new List<Entity>(entityDict.Values))
+        {
+            if (entity is ScenarioPlayerStartMarker)
+                DestroyEntity(entity);
+        }
+        scenarioData.OnPostDeserialise();
         editorCurrentScenarioGame = scenarioGame;
         SetActiveMods(scenarioGame.scenarioData != null ? scenarioGame.scenarioData.requiredModIds : null);
         ProcessNaturalGroups();
@@ -1955,6 +1979,8 @@ public class Game : MonoBehaviour
         {
             AddUpdateEntity(entity);
             AddToOwnerLists(entity);
+            if (GameRender.instance != null)
+                GameRender.instance.QueueEntityRenderCreation(entity);
         }
         foreach (int uid in dirtyUIds)
         {
@@ -2185,12 +2211,14 @@ public class Game : MonoBehaviour
 
     /// <summary>
     /// Makes the entity of the class that fits T and the type id and gives it a uid; the caller
-    /// then runs its creation.
+    /// then runs its creation. Its render is made at the end of the frame.
     /// </summary>
     public T CreateEntity<T>(byte byteTypeId) where T : Entity
     {
         T entity = Entity.GenerateObject<T>(byteTypeId);
         RegisterEntity(entity);
+        if (GameRender.instance != null)
+            GameRender.instance.QueueEntityRenderCreation(entity);
         return entity;
     }
 

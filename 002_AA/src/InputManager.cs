@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 /// is the class named after it ("Input" + the mode in Pascal case + "State": GOD_PAINT_WATER is
 /// InputGodPaintWaterState), made on first use. areKeysAvailable is off while a window is open and
 /// during the intro sequence nothing is handled. Escape or right click cancels; a state with
-/// nothing to cancel goes back to SELECT.
+/// nothing to cancel goes back to SELECT (GOD_SELECT in the map editor).
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -65,6 +65,7 @@ public class InputManager : MonoBehaviour
 
     private readonly Dictionary<InputMode, InputBaseState> states = new Dictionary<InputMode, InputBaseState>();
     private bool isIntroSequence;
+    private bool isEscapeForGameMenu;
 
     void Awake()
     {
@@ -144,10 +145,22 @@ public class InputManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1))
         {
-            if (currentInputState.Cancel() && currentInputState.inputMode != InputMode.SELECT)
+            // The map editor's own select mode is GOD_SELECT.
+            InputMode selectMode = Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR ? InputMode.GOD_SELECT : InputMode.SELECT;
+            if (currentInputState.Cancel() && currentInputState.inputMode != selectMode)
             {
-                SwitchInputMode(InputMode.SELECT);
+                SwitchInputMode(selectMode);
             }
+            // Nothing left to cancel: Escape opens the game menu once released (a window closes on the release).
+            else
+            {
+                isEscapeForGameMenu = Input.GetKeyDown(KeyCode.Escape) && currentInputState.inputMode == InputMode.SELECT && CoreManager.instance.IsInGame() && !GameUI.instance.isScreenshotMode;
+            }
+        }
+        if (isEscapeForGameMenu && Input.GetKeyUp(KeyCode.Escape))
+        {
+            isEscapeForGameMenu = false;
+            MiroRix.UI.WindowManager.instance.OpenWindow<GameMenuWindow>(new GameMenuWindowParams { isFromGame = true });
         }
 
         currentInputState.Update();
