@@ -102,7 +102,10 @@ public class GameUI : MonoBehaviour
         GameEventAggregator.Listen(this, "meGameCompleteRegistered", OpenGameCompleteWindow);
         GameEventAggregator.Listen<Player>(this, "playerDefeated", player =>
         {
-            if (player == Player.me)
+            // A networked game is over for the defeated (or conceding) player too.
+            if (player == Player.me && Game.instance.networkMode == Game.NetworkMode.NETWORKED)
+                MiroRix.UI.WindowManager.instance.OpenWindow<GameCompleteMultiplayerWindow>();
+            else if (player == Player.me)
                 MiroRix.UI.WindowManager.instance.OpenWindow<GameFailedWindow>();
         });
     }
