@@ -22,6 +22,7 @@ public class MenuWindowTests
     {
         System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
         Host.Shutdown();
+        System.IO.Directory.Delete(userFolder, true);
     }
 
     /// <summary>Frames until a game runs with no window over it (the headquarters has landed, or a load has closed).</summary>

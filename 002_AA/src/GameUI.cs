@@ -39,7 +39,6 @@ public class GameUI : MonoBehaviour
     /// <summary>
     /// The tooltip that follows the pointer over the map.
     /// </summary>
-    public Tooltip2UI tooltip2UI;
     /// <summary>
     /// The game's panels and widgets; hidden in screenshot mode.
     /// </summary>
