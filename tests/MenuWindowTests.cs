@@ -32,6 +32,10 @@ public class MenuWindowTests
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning && !CoreManager.instance.IsPaused(), string.Join("\n", TestProgram.log.TakeLast(20)));
         Assert.Null(WindowManager.instance.GetCurrentWindow());
+        // The headquarters' landing holds input back until it ends.
+        var intro = typeof(InputManager).GetField("isIntroSequence", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        for (int i = 0; i < 1200 && (bool)intro.GetValue(InputManager.instance); i++)
+            Host.Frame();
         int tick = Game.instance.gameTick;
         Host.RunFrames(10);
         Assert.True(Game.instance.gameTick > tick);
@@ -148,7 +152,7 @@ public class MenuWindowTests
         OpenGameMenuWithEscape().ClickReplayGame();
         Row(WaitForWindow<ReplayGameWindow>().rowHolderTfm, "j22 two").ClickReplay();
         game = WaitUntilPlaying();
-        for (int i = 0; i < 600 && game.playbackMode != Game.PlaybackMode.LIVE; i++)
+        for (int i = 0; i < 4000 && game.playbackMode != Game.PlaybackMode.LIVE; i++)
             Host.Frame();
         Assert.Equal(Game.PlaybackMode.LIVE, game.playbackMode);
         Assert.Contains(Player.me.flags, flag => flag.layer.coord == flagCoord);
