@@ -50,6 +50,7 @@ public class CommandTests
         for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is LoadingGameWindow)); i++)
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
+        TestProgram.SkipLanding();
         return Game.instance;
     }
 

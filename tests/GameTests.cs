@@ -19,6 +19,7 @@ public class GameTests
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log));
         Assert.Null(WindowManager.instance.GetCurrentWindow());
+        TestProgram.SkipLanding();
         return Game.instance;
     }
 

@@ -32,6 +32,7 @@ public class OnlineServicesTests
         frontier.settings.victoryConditions.Add(new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = BuildingID.Storehouse_Small });
         window.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().First().ClickPlay();
         RunUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+        TestProgram.SkipLanding();
         var game = Game.instance;
         Assert.Equal("2026-12-14", game.activeFrontierId);
 
@@ -63,6 +64,7 @@ public class OnlineServicesTests
 
         var mapId = "2026-12-14".ToFrontierRankingsId();
         ProjectRomeUser.me.bestFrontierTimes.Remove(mapId);
+        ProjectRomeUser.me.Save();
         WinTheFrontier(600);
         int firstTime = Player.me.GetVictoryTick();
         Assert.Equal(firstTime, ProjectRomeUser.me.GetBestFrontierTime(mapId));

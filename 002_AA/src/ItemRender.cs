@@ -38,7 +38,7 @@ public class ItemRender : EntityRender
     void PlaceInStorage(ItemStorageLocation location)
     {
         // An event dispatched after the item moved on may name a slot it has already left.
-        if (location.storageBlock == null)
+        if (location == null || location.storageBlock == null)
             return;
         transform.SetParent(GameRender.instance.effectsHolder);
         transform.position = GetStoragePosition(location, false, Space.World, item);
