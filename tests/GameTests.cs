@@ -7,7 +7,7 @@ using Xunit;
 public class GameTests
 {
     /// <summary>Main menu, random game window, its confirm; frames until the loading window has closed.</summary>
-    internal static Game StartRandomGame()
+    internal static Game StartRandomGame(bool isSkippingLanding = true)
     {
         TestProgram.Start();
         Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickRandomGame();
@@ -19,7 +19,8 @@ public class GameTests
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log));
         Assert.Null(WindowManager.instance.GetCurrentWindow());
-        TestProgram.SkipLanding();
+        if (isSkippingLanding)
+            TestProgram.SkipLanding();
         return Game.instance;
     }
 

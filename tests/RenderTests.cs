@@ -27,7 +27,7 @@ public class RenderTests
     [Fact]
     public void EntitiesGetRendersThatFollowThemShowTheirStateAndPlayTheirEffects()
     {
-        Game game = GameTests.StartRandomGame();
+        Game game = GameTests.StartRandomGame(isSkippingLanding: false);
         Player me = Player.me;
         Headquarters hq = (Headquarters)me.headquarters;
         Assert.All(game.GetAllEntities(), entity => Assert.NotNull(entity.GetRender()));
