@@ -24,6 +24,8 @@ public class BuildingRender : EntityRender
 
     public InWorldEntityOverlayHolderUI overlayHolder { get; private set; }
 
+    BuildingBlessingEffectRender blessingEffect;
+
     public override void OnCreation(Entity entity)
     {
         building = entity as Building;
@@ -53,6 +55,7 @@ public class BuildingRender : EntityRender
     public override void Reset()
     {
         ReleaseOverlayHolder();
+        ToggleBlessing(false);
         if (productionRender != null)
             productionRender.Reset();
         foreach (AnimationTriggerGroup group in animTriggerDict.Values)
@@ -120,6 +123,34 @@ public class BuildingRender : EntityRender
     protected override void OnEventStateChange()
     {
         InstantRefresh();
+    }
+
+    /// <summary>
+    /// A building placed as a construction site raises dust where it stands.
+    /// </summary>
+    protected override void OnEventCreation()
+    {
+        if (building.state != Building.State.UNDER_CONSTRUCTION)
+            return;
+        PlaceBuildingDustEffectRender dust = ResourceSingleton<AssetPoolManager>.Instance.Get<PlaceBuildingDustEffectRender>();
+        dust.Activate();
+        dust.transform.position = transform.position;
+        dust.AutoPlayAndDestroy();
+    }
+
+    void ToggleBlessing(bool isOn)
+    {
+        if (isOn && blessingEffect == null)
+        {
+            blessingEffect = ResourceSingleton<AssetPoolManager>.Instance.Get<BuildingBlessingEffectRender>();
+            blessingEffect.Activate(transform, true);
+            blessingEffect.AutoPlay();
+        }
+        else if (!isOn && blessingEffect != null)
+        {
+            ResourceSingleton<AssetPoolManager>.Instance.ResetItem(blessingEffect);
+            blessingEffect = null;
+        }
     }
 
     protected virtual void OnStartWorkerProcessing()
@@ -195,6 +226,8 @@ public class BuildingRender : EntityRender
             case EntityEvent.Type.BuildingDestructionComplete: OnDestructionComplete(); return true;
             case EntityEvent.Type.BuildingChangedOwner: OnOwnerChanged(); return true;
             case EntityEvent.Type.BuildingSubAction: OnSubActionEvent(entityEvent); return true;
+            // targetInt 1 means blessed.
+            case EntityEvent.Type.BuildingBlessingChanged: ToggleBlessing(entityEvent.targetInt == 1); return true;
             case EntityEvent.Type.MilitaryTakeHit:
                 BuildingMilitaryTakeHitEvent hitEvent = (BuildingMilitaryTakeHitEvent)entityEvent;
                 OnEventTakeHit(hitEvent.pos, hitEvent.isFirst);

@@ -49,9 +49,25 @@ public class FloorRender : MonoBehaviour
         changedLayers.Clear();
         foreach (var change in refreshing)
         {
-            GetFloorTileLayerRender(change.layer).Refresh(change.type);
+            FloorTileLayerRender render = GetFloorTileLayerRender(change.layer);
+            Color ownerColour = render.ownerColour;
+            render.Refresh(change.type);
+            // A tile won by a player (its first layer's colour turned to the new owner's) plays the gain effect.
+            Player owner = change.layer.parentTile.owner;
+            if (change.type == FloorTileLayerRender.RefreshTypes.OWNER && owner != null && render.ownerColour != ownerColour && change.layer == change.layer.parentTile.layers[0])
+                PlayTerritoryGain(change.layer, owner);
         }
         refreshing.Clear();
+    }
+
+    void PlayTerritoryGain(FloorTileLayer layer, Player owner)
+    {
+        TerritoryGainTileEffectRender effect = ResourceSingleton<AssetPoolManager>.Instance.Get<TerritoryGainTileEffectRender>();
+        effect.Activate();
+        SetGroundLocationDirect(effect.transform, layer);
+        effect.Init(owner);
+        effect.TriggerSound(owner);
+        effect.AutoPlayAndDestroy();
     }
 
     /// <summary>

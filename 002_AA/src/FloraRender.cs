@@ -23,6 +23,22 @@ public class FloraRender : EntityRender
         base.Reset();
     }
 
+    /// <summary>
+    /// A tree just planted (growing from its creation) shows the planting effect, the snow one on
+    /// snow.
+    /// </summary>
+    protected override void OnEventCreation()
+    {
+        if (flora.state != Flora.State.GROWING)
+            return;
+        EffectRender effect = flora.occupierData.mainBaseLayer.fullTerrainCategory == TerrainCategory.Snow
+            ? ResourceSingleton<AssetPoolManager>.Instance.Get<ForesterPlantTreeSnowEffectRender>()
+            : ResourceSingleton<AssetPoolManager>.Instance.Get<ForesterPlantTreeEffectRender>();
+        effect.Activate();
+        effect.transform.position = transform.position;
+        effect.AutoPlayAndDestroy();
+    }
+
     protected override void OnPositionUpdated()
     {
         if (flora.occupierData == null || flora.occupierData.mainBaseLayer == null)

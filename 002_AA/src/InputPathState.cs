@@ -87,6 +87,14 @@ public class InputPathState : InputBaseState
         }
         ClearPreview();
         Game.instance.RecordUserCommand(CreateCommand(new List<FloorTileLayer>(routeLayers)), Player.me);
+        // The laid tiles raise dust.
+        foreach (FloorTileLayer layer in routeLayers)
+        {
+            PlacePathRoadDustEffectRender dust = ResourceSingleton<AssetPoolManager>.Instance.Get<PlacePathRoadDustEffectRender>();
+            dust.Activate();
+            GameRender.instance.floorRender.SetGroundLocationDirect(dust.transform, layer);
+            dust.AutoPlayAndDestroy();
+        }
         startLayer = currentFloorTileLayer;
     }
 

@@ -160,12 +160,30 @@ public class TrainEngineRender : TrainEntityRender {
     OnStopMovingEffects();
   }
 
+  /// <summary>
+  /// The driver rides on the unit holder, at its origin, as a boat carries its captain.
+  /// </summary>
   public void AddUnit(Unit unit) {
-
+    EntityRender unitRender = unit?.GetRender();
+    if (unitRender == null) {
+      return;
+    }
+    unitRender.transform.SetParent(unitTransformHolder);
+    unitRender.transform.localPosition = Vector3.zero;
+    unitRender.transform.localRotation = Quaternion.identity;
   }
 
+  /// <summary>
+  /// A fuel item sits on its slot's holder, as a hopper holds its cargo.
+  /// </summary>
   public void AddFuel(Item item, int slot) {
-
+    EntityRender itemRender = item?.GetRender();
+    if (itemRender == null) {
+      return;
+    }
+    itemRender.transform.SetParent(fuelTransformHolders[slot]);
+    itemRender.transform.localPosition = Vector3.zero;
+    itemRender.transform.localRotation = Quaternion.identity;
   }
 
   public override bool ProcessEvent(EntityEvent entityEvent) {

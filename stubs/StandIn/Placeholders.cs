@@ -324,7 +324,8 @@ namespace StandIn
             {
                 var et = type.GetElementType();
                 var a = Array.CreateInstance(et, ja.Count);
-                for (int i = 0; i < ja.Count; i++) a.SetValue(Convert(ja[i], et, null, owner), i);
+                // An element the prefab already holds takes the data in place.
+                for (int i = 0; i < ja.Count; i++) a.SetValue(Convert(ja[i], et, existing is Array ea && i < ea.Length ? ea.GetValue(i) : null, owner), i);
                 return a;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && tok is JArray jl)

@@ -167,20 +167,24 @@ namespace UnityEngine
         }
         internal Data m_Data = new Data();
         bool m_Playing, m_Paused, m_Emitting;
-        float m_Time;
-        public bool isPlaying => m_Playing && !m_Paused;
+        float m_Time, m_RunFrom;
+        // Playing time runs with scaled time at the system's simulation speed.
+        float Elapsed => m_Time + (m_Playing && !m_Paused ? (Time.time - m_RunFrom) * m_Data.simulationSpeed : 0f);
+        // A system that doesn't loop has run out once its duration and its particles' lifetime have passed.
+        bool Running => m_Playing && (m_Data.loop || Elapsed < m_Data.duration + m_Data.startLifetime.constantMax);
+        public bool isPlaying => Running && !m_Paused;
         public bool isPaused => m_Paused;
-        public bool isStopped => !m_Playing && !m_Paused;
+        public bool isStopped => !Running && !m_Paused;
         public bool isEmitting => m_Emitting;
-        public float time { get => m_Time; set => m_Time = value; }
+        public float time { get => Elapsed; set { m_Time = value; m_RunFrom = Time.time; } }
         public int particleCount => 0;
         public bool useAutoRandomSeed { get; set; } = true;
         public uint randomSeed { get; set; }
 
         ParticleSystem[] Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
-        public void Play(bool withChildren) { foreach (var p in Tree(withChildren)) { if (p.isStopped) p.m_Time = 0f; p.m_Playing = true; p.m_Paused = false; p.m_Emitting = true; } }
-        public void Pause(bool withChildren = true) { foreach (var p in Tree(withChildren)) if (p.m_Playing) p.m_Paused = true; }
+        public void Play(bool withChildren) { foreach (var p in Tree(withChildren)) { p.m_Time = p.isStopped ? 0f : p.Elapsed; p.m_RunFrom = Time.time; p.m_Playing = true; p.m_Paused = false; p.m_Emitting = true; } }
+        public void Pause(bool withChildren = true) { foreach (var p in Tree(withChildren)) if (p.m_Playing) { p.m_Time = p.Elapsed; p.m_Paused = true; } }
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
@@ -188,10 +192,10 @@ namespace UnityEngine
         }
         public void Clear(bool withChildren = true) { }
         public void Emit(int count) { }
-        // Nothing is simulated, so a system is alive while it plays (and a looping one until stopped).
+        // No particle is simulated: a system is alive while it runs (a looping one until stopped).
         public bool IsAlive(bool withChildren = true)
         {
-            foreach (var p in Tree(withChildren)) if (p.m_Playing && (p.m_Data.loop || p.m_Time < p.m_Data.duration + p.m_Data.startLifetime.constantMax)) return true;
+            foreach (var p in Tree(withChildren)) if (p.Running) return true;
             return false;
         }
         public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
