@@ -95,4 +95,30 @@ public class RenderTests
         Assert.Null(mine.GetRender());
         Assert.True(mineRender == null);
     }
+
+    /// <summary>
+    /// Effects: each tile the players won at the start played its gain effect; a building placed by
+    /// the player raises dust where it stands; the one-shot effects go back to their pool once run.
+    /// </summary>
+    [Fact]
+    public void WonTilesAndAPlacedBuildingPlayEffectsThatGoBackToTheirPool()
+    {
+        Game game = GameTests.StartRandomGame();
+        var pools = ResourceSingleton<AssetPoolManager>.Instance.poolDict;
+        var territory = pools[typeof(TerritoryGainTileEffectRender)];
+        var dust = pools[typeof(PlaceBuildingDustEffectRender)];
+        int wonTiles = game.floorData.tiles.Cast<FloorTile>().Count(tile => tile.owner != null);
+        Assert.True(territory.takenPool.Count + territory.availablePool.Count >= wonTiles);
+
+        FloorTileLayer site = CommandTests.SiteNearHome(game, BuildingID.Surface_Mine);
+        var create = new CreateBuildingUserCommand(BuildingID.Surface_Mine, Age.LEVEL_1, 0, false, 0, site, isCreateFlag: true);
+        game.RecordUserCommand(create, Player.me);
+        Host.Frame();
+        AssetPoolItem placeDust = Assert.Single(dust.takenPool);
+        Assert.Equal(create.createdBuilding.GetRender().transform.position, placeDust.transform.position);
+        for (int i = 0; i < 300 && dust.takenPool.Count + territory.takenPool.Count > 0; i++)
+            Host.Frame();
+        Assert.Empty(dust.takenPool);
+        Assert.Empty(territory.takenPool);
+    }
 }

@@ -2419,7 +2419,8 @@ public class Game : MonoBehaviour
         projectile.targetBuilding = targetBuilding;
         FloorIntVector2 startCoord = sourceBuilding.occupierData.mainBaseCoord;
         FloorVector3 target = targetBuilding.militaryData.GetTargetFireLocation();
-        projectile.directLocomotorData.SetPath(new FloorVector2(startCoord.x + 0.5f, startCoord.y + 0.5f), new FloorVector2(target.x, target.z));
+        // Locomotor positions are in 1/10000-tile units.
+        projectile.directLocomotorData.SetPath(new FloorVector2((startCoord.x + 0.5f) * 10000f, (startCoord.y + 0.5f) * 10000f), new FloorVector2(target.x * 10000f, target.z * 10000f));
         AddUpdateEntity(projectile);
         return projectile;
     }
