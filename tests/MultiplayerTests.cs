@@ -24,12 +24,14 @@ public class MultiplayerTests
         readonly Assembly scripts;
         readonly Action frame;
 
-        public SecondProgram(string dataPath) : base("second player")
+        /// <param name="launchCommandLine">What Steam launched it with (a friend's connect string for Join Game).</param>
+        public SecondProgram(string dataPath, string launchCommandLine = "") : base("second player")
         {
             stubs = LoadFromAssemblyName(new AssemblyName("Stubs"));
             scripts = LoadFromAssemblyName(new AssemblyName("Scripts"));
             object state = stubs.GetType("StandIn.Engine").GetField("s").GetValue(null);
             state.GetType().GetField("persistentDataPath").SetValue(state, dataPath);
+            stubs.GetType("Steamworks.SteamApps").GetField("launchCommandLine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, launchCommandLine);
             Type host = stubs.GetType("StandIn.Host");
             host.GetMethod("Boot").Invoke(null, new object[] { scripts, "CoreManager" });
             frame = (Action)Delegate.CreateDelegate(typeof(Action), host.GetMethod("Frame"));
@@ -90,7 +92,11 @@ public class MultiplayerTests
         }
     }
 
+    /// <summary>The relay stays in this process on the port the first test started it on: the tests share it.</summary>
+    static readonly string relayPort = FreeRelayPort().ToString();
+
     SecondProgram joiner;
+    string joinerData;
 
     /// <summary>Frames on both programs, in turn, until the condition holds (at most the given seconds).</summary>
     void RunUntil(Func<bool> condition, string what, int seconds = 30)
@@ -99,10 +105,10 @@ public class MultiplayerTests
         while (!condition() && watch.Elapsed.TotalSeconds < seconds)
         {
             Host.Frame();
-            joiner.Frame();
+            joiner?.Frame();
         }
         Assert.True(condition(), what + ": host " + NameOf(WindowManager.instance.GetCurrentWindow()) + " tick " + (Game.instance != null ? Game.instance.gameTick : -1)
-            + ", joiner " + NameOf(joiner.Window) + " tick " + (joiner.Game != null ? (int)joiner.Game.gameTick : -1) + "\n" + string.Join("\n", TestProgram.log.TakeLast(30)));
+            + ", joiner " + (joiner == null ? "not started" : NameOf(joiner.Window) + " tick " + (joiner.Game != null ? (int)joiner.Game.gameTick : -1)) + "\n" + string.Join("\n", TestProgram.log.TakeLast(30)));
     }
 
     void RunFrames(int frames)
@@ -115,18 +121,15 @@ public class MultiplayerTests
     }
 
     /// <summary>
-    /// J25: one program hosts a random map for two, the other finds it in the public list and
-    /// joins (an unknown code refused); the host starts, both load the same map, each on their own
-    /// colony; commands from each run on both at the same tick; a speed both request changes both;
-    /// a desync is resynced and play goes on; a concession ends the game for both.
+    /// Boots the host here with a fresh profile's multiplayer settings (won by domination), runs
+    /// the play, and shuts down both programs; the second program is booted by the play.
     /// </summary>
-    [Fact]
-    public void TwoProgramsPlayOneGameThroughTheRelay()
+    void WithTwoPrograms(Action play)
     {
         string oldPort = Environment.GetEnvironmentVariable("PHOTON_RELAY_PORT");
-        Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", FreeRelayPort().ToString());
+        Environment.SetEnvironmentVariable("PHOTON_RELAY_PORT", relayPort);
         string hostData = Path.Combine(Path.GetTempPath(), "mp-host-" + Guid.NewGuid().ToString("N"));
-        string joinerData = Path.Combine(Path.GetTempPath(), "mp-joiner-" + Guid.NewGuid().ToString("N"));
+        joinerData = Path.Combine(Path.GetTempPath(), "mp-joiner-" + Guid.NewGuid().ToString("N"));
         try
         {
             TestProgram.Start(() =>
@@ -135,15 +138,13 @@ public class MultiplayerTests
                 object state = typeof(Host).Assembly.GetType("StandIn.Engine").GetField("s").GetValue(null);
                 state.GetType().GetField("persistentDataPath").SetValue(state, hostData);
                 Directory.CreateDirectory(hostData);
-                // A fresh profile's multiplayer settings, won by domination.
                 ProjectRomeUser.me.multiplayerGameSettings = new MultiplayerGameSettings();
                 ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
                 ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(new ScenarioVictoryDominationInfo());
                 ProjectRomeUser.me.mapGenerationSettings = new MapGenerationSettings();
             });
             Directory.CreateDirectory(joinerData);
-            joiner = new SecondProgram(joinerData);
-            PlayBoth();
+            play();
         }
         finally
         {
@@ -156,6 +157,55 @@ public class MultiplayerTests
                     Directory.Delete(folder, true);
             }
         }
+    }
+
+    /// <summary>
+    /// J25: one program hosts a random map for two, the other finds it in the public list and
+    /// joins (an unknown code refused); the host starts, both load the same map, each on their own
+    /// colony; commands from each run on both at the same tick; a speed both request changes both;
+    /// a desync is resynced and play goes on; a concession ends the game for both.
+    /// </summary>
+    [Fact]
+    public void TwoProgramsPlayOneGameThroughTheRelay()
+    {
+        WithTwoPrograms(() =>
+        {
+            joiner = new SecondProgram(joinerData);
+            PlayBoth();
+        });
+    }
+
+    /// <summary>
+    /// A private game, in no public list: a friend's program that Steam launches with the host's
+    /// invite (Join Game on the host's rich presence) offers it at the main menu, joins on Yes and
+    /// is seated by the host.
+    /// </summary>
+    [Fact]
+    public void AFriendLaunchedWithTheHostsInviteJoinsItsPrivateGame()
+    {
+        WithTwoPrograms(() =>
+        {
+            Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickMultiplayer();
+            Assert.IsType<MultiplayerMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickFreePlay();
+            RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled, "host in the lobby");
+            ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPrivateGame();
+            RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
+            ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostGame();
+            var presence = (System.Collections.Generic.Dictionary<string, string>)typeof(Steamworks.SteamFriends).GetField("richPresence", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerRoomWindow && presence.ContainsKey("connect"), "host's room open to friends");
+
+            string gameId = ProjectRomeUser.me.multiplayerGameSettings.gameId;
+            Assert.True(ProjectRomeUser.me.multiplayerGameSettings.isPrivateGame);
+            Assert.StartsWith(MultiplayerGameSettings.INVITE_PREFIX, presence["connect"]);
+            joiner = new SecondProgram(joinerData, presence["connect"]);
+            RunUntil(() => NameOf(joiner.Window) == "AlertWindow" && joiner.Window.isEnabled, "the invite offered");
+            Assert.Contains(gameId, (string)joiner.Window.messageLbl.text);
+            Click(joiner.Window, "ClickYes");
+
+            var room = (PlayMultiplayerRoomWindow)WindowManager.instance.GetCurrentWindow();
+            RunUntil(() => NameOf(joiner.Window) == "PlayMultiplayerRoomWindow" && room.startBtn.interactable, "friend seated");
+            Assert.Equal(gameId, (string)joiner.Network.GetRoomProperties()["GameID"]);
+        });
     }
 
     void PlayBoth()

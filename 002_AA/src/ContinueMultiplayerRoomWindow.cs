@@ -6,7 +6,8 @@
  * can move to an empty slot, and the host can hand a slot to the AI or take it back. In a live game
  * (players rejoining a game still running on the host) the host sends the setup to the rejoining
  * players once every human slot is filled, and the window closes; leaving is not offered there.
- * Otherwise leaving the room disconnects.
+ * Otherwise leaving the room disconnects. While the room is open, Steam friends can join it through
+ * the invite on the player's rich presence.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ public class ContinueMultiplayerRoomWindow : ProjectRomeWindow
         GameNetworkManager.instance.onRoomChange.RemoveListener(OnRoomChange);
         GameNetworkManager.instance.onPlayerConnectionChange.RemoveListener(OnPlayerConnectionChange);
         ClearRows();
+        Steamworks.SteamFriends.ClearRichPresence();
         base.FinaliseDestroy();
     }
 
@@ -100,6 +102,7 @@ public class ContinueMultiplayerRoomWindow : ProjectRomeWindow
         }
         settings = new MultiplayerGameSettings();
         settings.Deserialise(System.Convert.FromBase64String(settingsBase64), 0);
+        ProjectRomeUser.me.SetMultiplayerInvite(settings, false);
 
         bool amIHost = GameNetworkManager.instance.IsHost();
         int teamCount = settings.teamSpecs.Count > 0 ? settings.teamSpecs.Count : 1;

@@ -5,7 +5,8 @@
  * each player who joins in the first free human slot and frees the slot of one who leaves. Any
  * player can move to an empty slot; the host can hand a slot to the AI or take it back. Every
  * change is written back to the room's settings. Leaving the room disconnects. The host starts
- * the game once every human slot is filled.
+ * the game once every human slot is filled. While the room is open, Steam friends can join it
+ * through the invite on the player's rich presence.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +35,7 @@ public class PlayMultiplayerRoomWindow : ProjectRomeWindow
 		GameNetworkManager.instance.onRoomChange.RemoveListener(OnRoomChange);
 		GameNetworkManager.instance.onPlayerConnectionChange.RemoveListener(OnPlayerConnectionChange);
 		ClearRows();
+		Steamworks.SteamFriends.ClearRichPresence();
 		base.FinaliseDestroy();
 	}
 
@@ -86,6 +88,7 @@ public class PlayMultiplayerRoomWindow : ProjectRomeWindow
 		}
 		settings = new MultiplayerGameSettings();
 		settings.Deserialise(System.Convert.FromBase64String(settingsBase64), 0);
+		ProjectRomeUser.me.SetMultiplayerInvite(settings, true);
 
 		bool amIHost = GameNetworkManager.instance.IsHost();
 		startBtn.gameObject.SetActive(amIHost);

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using MiroRix.Network;
 using Newtonsoft.Json;
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
@@ -12,7 +14,6 @@ using UnityEngine;
 public class ProjectRomeUser
 {
     private const string FILENAME = "user.json";
-    private const string INVITE_ARG = "+invite";
 
     /// <summary>
     /// Raised when an installation (DLC) appears or disappears; see CheckInstallations.
@@ -426,8 +427,9 @@ public class ProjectRomeUser
     }
 
     /// <summary>
-    /// The game the program was launched to join ("+invite CODE" on the command line); given
-    /// out once.
+    /// The game the program was launched to join: Steam starts a friend who joins through the
+    /// inviter's rich presence with its connect string (an "mpInvite_" invite) on the launch
+    /// command line. Given out once, as the invite's game id.
     /// </summary>
     public bool TryGetMultiplayerInvite(out string inviteCode)
     {
@@ -435,16 +437,37 @@ public class ProjectRomeUser
         if (isInviteTaken) return false;
         isInviteTaken = true;
 
-        string[] args = Environment.GetCommandLineArgs();
-        for (int i = 0; i < args.Length - 1; i++)
+        SteamApps.GetLaunchCommandLine(out string commandLine, 1024);
+        foreach (string arg in commandLine.Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
-            if (args[i] == INVITE_ARG && !string.IsNullOrEmpty(args[i + 1]))
+            if (arg.StartsWith(MultiplayerGameSettings.INVITE_PREFIX, StringComparison.Ordinal))
             {
-                inviteCode = args[i + 1];
+                MultiplayerInvite invite = new MultiplayerInvite();
+                invite.Deserialise(Convert.FromBase64String(arg.Substring(MultiplayerGameSettings.INVITE_PREFIX.Length)));
+                Debug.LogFormat("Invited by {0} to {1} ({2})", invite.inviterName, invite.gameTitle, invite.gameId);
+                inviteCode = invite.gameId;
                 return true;
             }
         }
         return false;
+    }
+
+    /// <summary>
+    /// Lets Steam friends join the room this player is in: the invite rides on the rich
+    /// presence's connect string. The room windows take it down as they close.
+    /// </summary>
+    public void SetMultiplayerInvite(MultiplayerGameSettings settings, bool isNewGame)
+    {
+        MultiplayerInvite invite = new MultiplayerInvite()
+        {
+            bundleVersion = settings.bundleVersion,
+            gameId = settings.gameId,
+            gameTitle = settings.scenarioName,
+            isNewGame = isNewGame,
+            inviterName = GameNetworkManager.instance.GetMyName(),
+            isDLC1 = settings.isDLC1Enabled
+        };
+        SteamFriends.SetRichPresence("connect", MultiplayerGameSettings.INVITE_PREFIX + invite.GetSerialisationStr());
     }
 
     public List<string> GetLastSelectedModIds()
