@@ -296,12 +296,14 @@ public class MultiplayerTests
             Assert.InRange(tick, joinerRan[i].from + 1, joinerRan[i].to);
         }
 
-        // A speed change takes effect once every player has asked for it.
-        joiner.Network.SendSpeedRequest(3, 0);
+        // A speed change takes effect once every player has asked for it: the joiner clicks faster,
+        // the host's speed widget shows the requests differ, and the host clicks faster too.
+        joiner.Static("GameUI", "instance").gameSpeedWidgetUI.ClickIncSpeed();
         RunFrames(30);
         Assert.Equal(2, CoreManager.instance.GetGameSpeedIndex());
         Assert.Equal(2, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
-        GameNetworkManager.instance.SendSpeedRequest(3, 0);
+        Assert.True(GameUI.instance.gameSpeedWidgetUI.multiplayerSpeedRequestAlertGrp.activeSelf);
+        GameUI.instance.gameSpeedWidgetUI.ClickIncSpeed();
         RunUntil(() => CoreManager.instance.GetGameSpeedIndex() == 3 && (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex() == 3, "both at the agreed speed");
 
         // The joiner's game drifts: the next sync check finds it, the host's save is uploaded and
@@ -322,8 +324,11 @@ public class MultiplayerTests
         RunFrames(60);
         Assert.True(game.gameTick > hostTick && (int)other.gameTick > joinerTick);
 
-        // The joiner concedes: the host wins by domination, and both see the multiplayer complete window.
-        other.RecordUserCommand((dynamic)Activator.CreateInstance(joiner.Type("ConcedeGameUserCommand")), joiner.Static("Player", "me"));
+        // The joiner concedes from the game menu (Escape): the host wins by domination, and both see
+        // the multiplayer complete window.
+        joiner.Type("StandIn.Host").GetMethod("TapKey").Invoke(null, new[] { Enum.ToObject(joiner.Type("UnityEngine.KeyCode"), (int)UnityEngine.KeyCode.Escape) });
+        RunUntil(() => NameOf(joiner.Window) == "GameMenuWindow" && joiner.Window.isEnabled, "joiner's game menu");
+        joiner.Window.ClickConcedeGame();
         RunUntil(() => WindowManager.instance.GetCurrentWindow() is GameCompleteMultiplayerWindow && NameOf(joiner.Window) == "GameCompleteMultiplayerWindow", "game complete on both");
         Assert.True(Player.me.gameCompleteData.IsWinner());
         Assert.True((bool)joiner.Static("Player", "me").didConcede);
