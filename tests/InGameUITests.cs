@@ -7,13 +7,19 @@ using Xunit;
 [Collection("program")]
 public class InGameUITests
 {
-    /// <summary>The pointer on a map tile, a left click, and a few frames for the input to act.</summary>
-    static void ClickTile(FloorTileLayer layer)
+    /// <summary>The pointer on a map tile, and a few frames for the input to follow it.</summary>
+    static void PointAtTile(FloorTileLayer layer)
     {
         Vector3 world = layer.coord.ToWorldFloorVector3FromCoord().ToWorldVector3();
         world.y = layer.avgLayerHeight * 0.1f;
         Host.MoveMouse(CameraManager.instance.cam.WorldToScreenPoint(world));
         Host.RunFrames(2);
+    }
+
+    /// <summary>The pointer on a map tile, a left click, and a few frames for the input to act.</summary>
+    static void ClickTile(FloorTileLayer layer)
+    {
+        PointAtTile(layer);
         Host.Click(0);
         Host.RunFrames(3);
     }
@@ -67,6 +73,23 @@ public class InGameUITests
         shown.First(icon => icon.buildingInfo.typeId == BuildingID.Storehouse_Small).mainTgl.isOn = true;
         Assert.Equal(ConstructionBuildingGridUI.Tab.BUILDINGS, grid.tab);
         Assert.Equal(BuildingID.Storehouse_Small, grid.selectedBuildingTypeId);
+        // The pick puts the input in placement: the storehouse follows the pointer as a preview, a
+        // click orders it there, a right click leaves placement and its preview.
+        Assert.Equal(InputManager.InputMode.BUILDING, InputManager.instance.currentInputState.inputMode);
+        FloorTileLayer spot = game.floorData.GetLandLayer(CommandTests.SiteNearHome(game, BuildingID.Storehouse_Small).coord - FloorIntVector2.NORTH);
+        PointAtTile(spot);
+        Building preview = Assert.IsType<Building>(spot.preparedOccupier);
+        Assert.Equal((BuildingID.Storehouse_Small, Building.State.TEMPORARY), (preview.typeId, preview.state));
+        Host.Click(0);
+        Host.RunFrames(3);
+        Building placed = Assert.Single(me.buildings, building => building.typeId == BuildingID.Storehouse_Small);
+        Assert.Same(spot, placed.occupierData.mainBaseLayer);
+        Assert.True(placed.IsUnderConstruction());
+        Host.Click(1);
+        Host.RunFrames(2);
+        Assert.Equal(InputManager.InputMode.SELECT, InputManager.instance.currentInputState.inputMode);
+        Assert.Null(spot.preparedOccupier);
+        game.RecordUserCommand(new DestroyBuildingUserCommand(placed), me);
 
         // A finished construction is a notification, shown in the HUD's toast.
         var (store, workshop) = SaveAndResearchTests.BuildWorkshop(game);

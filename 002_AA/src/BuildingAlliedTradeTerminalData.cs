@@ -113,6 +113,16 @@ public class BuildingAlliedTradeTerminalData : EntityDataComponent, IBuildingEnt
             rule.OnItemContributed();
             itemsLoadedThisVisit++;
             building.AddEvent(EntityEvent.Type.BuildingItemContributed, (int)rule.itemTypeId, new BuildingItemTradedEvent { itemTypeId = rule.itemTypeId });
+            // The owner's teammates are told of the contribution.
+            Player owner = building.ownerData.owner;
+            if (owner.team != null)
+            {
+                foreach (Player teammate in owner.team.players)
+                {
+                    if (teammate != owner)
+                        teammate.AddNotification(new Notification2TeamStorageContribution { playerId = owner.gameId, itemTypeId = rule.itemTypeId }, building.uid, building.occupierData.mainBaseLayer.coord);
+                }
+            }
             if (rule.IsComplete())
             {
                 contributionRules.Remove(rule);

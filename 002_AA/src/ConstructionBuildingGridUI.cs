@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The grid of the build menu: what it shows (buildings, land routes, road bridges or tracks) and
 /// the entry picked there. Shown, it draws a category toggle per building category and an icon per
-/// buildable definition; a category toggle shows that category's icons, an icon picks its building.
+/// buildable definition; a category toggle shows that category's icons, an icon picks its building
+/// and puts the input in its placement.
 /// </summary>
 public class ConstructionBuildingGridUI : MonoBehaviour
 {
@@ -121,6 +122,8 @@ public class ConstructionBuildingGridUI : MonoBehaviour
         tab = Tab.BUILDINGS;
         selectedBuildingTypeId = typeId;
         selectedAge = age;
+        InputManager.instance.GetInputState<InputBuildingState>(InputManager.InputMode.BUILDING).ChangeBuilding(typeId, age);
+        InputManager.instance.SwitchInputMode(InputManager.InputMode.BUILDING);
     }
 
     public void SelectLandRoute(LandRouteID typeId)

@@ -2259,9 +2259,14 @@ public class Game : MonoBehaviour
     {
         Item item = CreateEntity<Item>((byte)itemTypeId);
         item.OnCreation(owner, sourceBuilding, creatorUnit);
-        // An item a building makes counts as produced by its owner.
+        // An item a building makes counts as produced by its owner; the first a unit makes of its
+        // type is announced.
         if (sourceBuilding != null && owner != null)
+        {
+            if (creatorUnit != null && !owner.HasProducedItem(itemTypeId))
+                owner.AddNotification(new Notification2FirstResourceGenerated { itemTypeId = itemTypeId, botName = creatorUnit.GetName() }, sourceBuilding.uid, sourceBuilding.occupierData.mainBaseLayer.coord);
             owner.RegisterItemProduced(itemTypeId);
+        }
         return item;
     }
 

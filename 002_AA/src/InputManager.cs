@@ -37,7 +37,8 @@ public class InputManager : MonoBehaviour
         GOD_PAINT_WATER_CONTENT,
         GOD_PAINT_CRASH_COLONY_SHIPS,
         GOD_PAINT_RUNESTONES,
-        GOD_CLEAR_ENTITIES
+        GOD_CLEAR_ENTITIES,
+        BUILDING
     }
 
     /// <summary>

@@ -825,13 +825,26 @@ public class Player : ISerialisable
     }
 
     /// <summary>
-    /// War or peace with another player is announced to this machine's player.
+    /// Set while a player seen for the first time is revealed, so its status change is announced
+    /// as a discovery.
+    /// </summary>
+    static bool isRevealingPlayer;
+
+    /// <summary>
+    /// Another player found, or war or peace with one, is announced to this machine's player.
     /// </summary>
     public void OnRelationshipChanged(PlayerRelationship relationship, PlayerRelationship.Status previousStatus)
     {
         if (!IsMe())
             return;
-        if (relationship.status == PlayerRelationship.Status.WAR)
+        if (isRevealingPlayer)
+        {
+            if (relationship.status == PlayerRelationship.Status.WAR)
+                AddNotification(new Notification2PlayerHostileDiscovered { player = relationship.otherPlayer }, -1, FloorIntVector2.ZERO);
+            else
+                AddNotification(new Notification2PlayerFriendlyDiscovered { player = relationship.otherPlayer }, -1, FloorIntVector2.ZERO);
+        }
+        else if (relationship.status == PlayerRelationship.Status.WAR)
             AddNotification(new Notification2PlayerWarDeclared { player = relationship.otherPlayer }, -1, FloorIntVector2.ZERO);
         else if (relationship.status == PlayerRelationship.Status.PEACE && previousStatus == PlayerRelationship.Status.WAR)
             AddNotification(new Notification2PlayerPeaceDeclared { player = relationship.otherPlayer }, -1, FloorIntVector2.ZERO);
@@ -1202,6 +1215,11 @@ public class Player : ISerialisable
     public Dictionary<WaterContentID, HashSet<int>> visibleWaterContentGroupIdDict = new Dictionary<WaterContentID, HashSet<int>>();
     public List<FloorLandMass> discoveredLandMasses = new List<FloorLandMass>();
     bool isVisibilityRefreshed;
+    /// <summary>
+    /// Deposit groups and mountain mines that have reached the player's territory.
+    /// </summary>
+    readonly HashSet<int> availableNaturalResourceGroupIds = new HashSet<int>();
+    readonly HashSet<int> availableMountainNaturalResourceMineUIds = new HashSet<int>();
 
     void InitVisibility()
     {
@@ -1227,7 +1245,8 @@ public class Player : ISerialisable
 
     /// <summary>
     /// Adds what the player now sees, recounts deposits and grown trees in its territory. Newly
-    /// seen deposit groups and islands are announced, except on the first refresh of a game.
+    /// seen deposit groups and islands, and deposit groups and mines newly in its territory, are
+    /// announced, except on the first refresh of a game.
     /// </summary>
     public void RefreshVisibility()
     {
@@ -1238,21 +1257,28 @@ public class Player : ISerialisable
         foreach (NaturalResourceGroup group in game.naturalResourceGroups)
         {
             bool isSeen = false;
+            int availableCount = 0;
             foreach (NaturalResource naturalResource in group.naturalResources)
             {
                 if (!naturalResource.isDestroyed && IsSeen(naturalResource))
                 {
                     isSeen = true;
                     visibleNaturalResourceCount[naturalResource.typeId]++;
+                    if (naturalResource.occupierData.mainBaseLayer.parentTile.owner == this)
+                        availableCount++;
                 }
             }
             if (isSeen && visibleNaturalResourceGroupIdDict[group.naturalResourceTypeId].Add(group.id) && isAnnounce)
                 AddNotification(new Notification2NaturalResourceGroupVisible { naturalResourceTypeId = group.naturalResourceTypeId, groupId = group.id, amount = group.naturalResources.Count }, -1, group.centreCoord);
+            if (availableCount > 0 && availableNaturalResourceGroupIds.Add(group.id) && isAnnounce)
+                AddNotification(new Notification2NaturalResourceGroupAvailable { naturalResourceTypeId = group.naturalResourceTypeId, groupId = group.id, amount = availableCount }, -1, group.centreCoord);
         }
         foreach (MountainNaturalResourceMine mine in game.mountainNaturalResourceMines)
         {
             if (!mine.isDestroyed && IsSeen(mine) && visibleMountainNaturalResourceMineUIdDict[mine.naturalResourceTypeId].Add(mine.uid) && isAnnounce)
                 AddNotification(new Notification2MountainNaturalResourceMineVisible { naturalResourceTypeId = mine.naturalResourceTypeId, amount = mine.amount }, mine.uid, mine.occupierData.mainBaseLayer.coord);
+            if (!mine.isDestroyed && mine.occupierData.mainBaseLayer.parentTile.owner == this && availableMountainNaturalResourceMineUIds.Add(mine.uid) && isAnnounce)
+                AddNotification(new Notification2MountainNaturalResourceMineAvailable { naturalResourceTypeId = mine.naturalResourceTypeId, amount = mine.amount }, mine.uid, mine.occupierData.mainBaseLayer.coord);
         }
         availableTreeCount = 0;
         foreach (Entity entity in game.GetAllEntities())
@@ -1270,6 +1296,14 @@ public class Player : ISerialisable
             }
             else if (entity is Tree tree && !tree.isDestroyed && tree.state == Flora.State.GROWN && tree.occupierData != null && tree.occupierData.mainBaseLayer != null && tree.occupierData.mainBaseLayer.parentTile.owner == this)
                 availableTreeCount++;
+            // Under fog of war, another player's building in sight reveals that player.
+            else if (game.settings.isFogOfWar && entity is Building building && !building.isDestroyed && building.ownerData.owner != null && building.ownerData.owner != this && IsSeen(building)
+                && !GetRelationship(building.ownerData.owner).IsKnown())
+            {
+                isRevealingPlayer = true;
+                GetRelationship(building.ownerData.owner).Reveal();
+                isRevealingPlayer = false;
+            }
         }
         if (game.floorData != null)
         {

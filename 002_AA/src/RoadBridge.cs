@@ -113,6 +113,8 @@ public class RoadBridge : Entity
         if (!IsComplete())
             return false;
         constructionDepot = null;
+        RoadBridgeSegment middle = GetMiddleSegment();
+        ownerData.owner.AddNotification(new Notification2RoadBridgeCompleted(), uid, middle != null ? middle.occupierData.mainBaseLayer.coord : FloorIntVector2.ZERO);
         return true;
     }
 
