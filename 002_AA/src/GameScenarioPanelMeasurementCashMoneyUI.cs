@@ -35,6 +35,6 @@ public class GameScenarioPanelMeasurementCashMoneyUI : BaseMonoBehaviour
 
     private void Refresh()
     {
-
+        cashMoneyTxt.text = Player.me.cashMoneyData.GetAmount().ToCashMoneyDisplay();
     }
 }

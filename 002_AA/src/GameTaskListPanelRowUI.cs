@@ -18,9 +18,12 @@ public class GameTaskListPanelRowUI : AssetPoolItem
 {
     #region Main
 
+    private int targetTicks;
+
     public void Init(int targetTicks)
     {
-
+        this.targetTicks = targetTicks;
+        mainLbl.text = targetTicks.FormatGameTimeRoundedWordy();
     }
 
     /// <summary>
@@ -58,9 +61,19 @@ public class GameTaskListPanelRowUI : AssetPoolItem
 
     #region Refresh
 
+    /// <summary>
+    /// The game time against the target: the time played (at most the target) and a bar that is
+    /// full once the target is reached; a target of 0 reads as reached.
+    /// </summary>
     public void Refresh()
     {
+        int amount = Mathf.Min(Game.instance.gameTick, targetTicks);
+        float progress = targetTicks > 0 ? (float)amount / targetTicks : 1.0f;
+        progressLbl.text = amount.FormatGameTimeShort();
 
+        var tempVector2 = widthBar.rectTransform.offsetMax;
+        tempVector2.x = -maxWidth + maxWidth * progress;
+        widthBar.rectTransform.offsetMax = tempVector2;
     }
 
     #endregion
