@@ -1277,7 +1277,7 @@ public class Player : ISerialisable
         {
             if (!mine.isDestroyed && IsSeen(mine) && visibleMountainNaturalResourceMineUIdDict[mine.naturalResourceTypeId].Add(mine.uid) && isAnnounce)
                 AddNotification(new Notification2MountainNaturalResourceMineVisible { naturalResourceTypeId = mine.naturalResourceTypeId, amount = mine.amount }, mine.uid, mine.occupierData.mainBaseLayer.coord);
-            if (!mine.isDestroyed && mine.occupierData.mainBaseLayer.parentTile.owner == this && availableMountainNaturalResourceMineUIds.Add(mine.uid) && isAnnounce)
+            if (!mine.isDestroyed && IsSeen(mine) && mine.occupierData.mainBaseLayer.parentTile.owner == this && availableMountainNaturalResourceMineUIds.Add(mine.uid) && isAnnounce)
                 AddNotification(new Notification2MountainNaturalResourceMineAvailable { naturalResourceTypeId = mine.naturalResourceTypeId, amount = mine.amount }, mine.uid, mine.occupierData.mainBaseLayer.coord);
         }
         availableTreeCount = 0;
