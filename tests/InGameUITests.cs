@@ -156,6 +156,29 @@ public class InGameUITests
     }
 
     /// <summary>
+    /// The first planks a sawmill's worker saws are announced with the worker's name, in the HUD's
+    /// toast; the planks after them are not.
+    /// </summary>
+    [Fact]
+    public void FirstProductOfAUnitIsANotification()
+    {
+        Game game = CommandTests.StartGame();
+        Player me = Player.me;
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Sawmill, Age.LEVEL_1, 0, false, 0, CommandTests.SiteNearHome(game, BuildingID.Sawmill), initialState: Building.State.ACTIVE, isCreateFlag: true), me);
+        Building sawmill = me.buildings.Last();
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, me.headquarters.flag.layer, sawmill.flag.layer)), me);
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        int Sawn() => sawmill.productionData.producedItemCounts.TryGetValue(ItemID.PLANKS, out int count) ? count : 0;
+        for (int i = 0; i < 40000 && Sawn() < 2; i++)
+            Host.Frame();
+        Assert.True(Sawn() >= 2);
+        var first = Assert.Single(me.notifications.OfType<Notification2FirstResourceGenerated>());
+        Assert.Equal((ItemID.PLANKS, sawmill.uid), (first.itemTypeId, first.entityUId));
+        Assert.Contains(sawmill.workerUnits, unit => unit.GetName() == first.botName);
+        Assert.True(GameUI.instance.infoToast.gameObject.activeSelf);
+    }
+
+    /// <summary>
     /// A trade terminal's info panel: its orders section opens for it, the item pick adds a one-off
     /// rule or order for one of the picked item and no longer offers an item already ruled; the
     /// contract pick lists what the active contracts still want; the prioritise command records.
