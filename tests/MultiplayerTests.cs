@@ -303,6 +303,8 @@ public class MultiplayerTests
         Assert.Equal(2, CoreManager.instance.GetGameSpeedIndex());
         Assert.Equal(2, (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex());
         Assert.True(GameUI.instance.gameSpeedWidgetUI.multiplayerSpeedRequestAlertGrp.activeSelf);
+        Assert.True(GameUI.instance.gameSpeedWidgetMultiplayerSpeedRequestsUI.gameObject.activeSelf);
+        Assert.Equal(2, GameUI.instance.gameSpeedWidgetMultiplayerSpeedRequestsUI.rowHolderTfm.childCount);
         GameUI.instance.gameSpeedWidgetUI.ClickIncSpeed();
         RunUntil(() => CoreManager.instance.GetGameSpeedIndex() == 3 && (int)joiner.Static("CoreManager", "instance").GetGameSpeedIndex() == 3, "both at the agreed speed");
 

@@ -988,6 +988,14 @@ public class Game : MonoBehaviour
         return GetPlayerSpecs(multiplayerSettings).FindIndex(_s => _s.actorNumber == localId && !_s.isAI);
     }
 
+    public int GetMultiplayerClientId(Player player)
+    {
+        if (networkMode != NetworkMode.NETWORKED)
+            return player.gameId;
+        List<MultiplayerPlayerSpec> specs = GetPlayerSpecs(multiplayerGameSettings);
+        return player.gameId < specs.Count ? specs[player.gameId].actorNumber : -1;
+    }
+
     static bool IsMultiplayerHuman(MultiplayerGameSettings multiplayerSettings, int playerIndex)
     {
         List<MultiplayerPlayerSpec> specs = GetPlayerSpecs(multiplayerSettings);

@@ -53,6 +53,7 @@ public class GameUI : MonoBehaviour
 
     [Header("HUD")]
     public GameSpeedWidgetUI gameSpeedWidgetUI;
+    public GameSpeedWidgetMultiplayerSpeedRequestsUI gameSpeedWidgetMultiplayerSpeedRequestsUI;
     public GameTimeWidgetUI gameTimeWidgetUI;
     public List<GameTopLeftButton> topLeftButtons = new List<GameTopLeftButton>();
     public GameTopLeftTechAlertUI topLeftTechAlertUI;
@@ -153,6 +154,7 @@ public class GameUI : MonoBehaviour
     public void InitGame()
     {
         gameSpeedWidgetUI.InitGame();
+        gameSpeedWidgetMultiplayerSpeedRequestsUI.InitGame();
         gameTimeWidgetUI.InitGame();
         topLeftTechAlertUI.InitGame();
         foreach (GameTopLeftButton button in topLeftButtons)
@@ -188,6 +190,7 @@ public class GameUI : MonoBehaviour
         GameEventAggregator.StopListening(this, "meNotificationAdded");
         GameEventAggregator.StopListening(this, "tutorialSegmentAdvanced");
         gameSpeedWidgetUI.UnInitGame();
+        gameSpeedWidgetMultiplayerSpeedRequestsUI.UnInitGame();
         GameEventAggregator.StopListening(gameTimeWidgetUI, "TICK_DISPLAYED_CHANGED");
         gameScenarioPanelUI.UnInitGame();
         gameTaskListPanelUI.UnInitGame();

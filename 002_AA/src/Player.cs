@@ -106,7 +106,11 @@ public class Player : ISerialisable
     public HashSet<ItemID> clipboardWhitelistItemTypeIdHash = new HashSet<ItemID>();
     public HashSet<ItemID> clipboardWhitelistStorageOnlyItemTypeIdHash = new HashSet<ItemID>();
 
-    public int uid { get { return gameId; } }
+    /// <summary>
+    /// The network client id of this player's seat in a networked game (the key of its speed
+    /// requests); else its game id.
+    /// </summary>
+    public int uid { get { return Game.instance.GetMultiplayerClientId(this); } }
 
     public Player()
     {
