@@ -142,4 +142,28 @@ public class OnlineServicesTests
         TestProgram.Start();
         WaitForWindow<MainMenuWindow>();
     }
+
+    [Fact]
+    public void DLCWindowStaysLockedWhenNotOwned()
+    {
+        TestProgram.Start();
+        var menu = WaitForWindow<MainMenuWindow>();
+        Assert.True(menu.dlc1LockedBtn.gameObject.activeSelf);
+        Assert.False(menu.dlc1Btn.gameObject.activeSelf);
+        menu.ClickNewDLC1Game();
+        Assert.True(WaitForWindow<DLC1Window>().steamButtonGrp.activeSelf);
+    }
+
+    [Fact]
+    public void AChallengeWithoutItsMapSaysSo()
+    {
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>().ClickChallenges();
+        var window = WaitForWindow<ChallengesWindow>();
+        var rows = window.rowHolder.GetComponentsInChildren<ChallengeWindowChallengeHeaderRowUI>();
+        Assert.Equal(4, rows.Length);
+        rows[0].Click();
+        Assert.Contains("Scenario not found", WaitForWindow<AlertWindow>().messageLbl.text);
+        Assert.False(CoreManager.instance.injectIsChallengeEnabled);
+    }
 }

@@ -42,6 +42,12 @@ public class ChallengeWindowChallengeHeaderRowUI : AssetPoolItem
 
     void DoClick()
     {
+        // No map ships for the challenge's scenario: say so and stay.
+        if (ResourceSingleton<ScenarioManager>.Instance.GetCoreScenario(scenarioId) == null)
+        {
+            WindowManager.instance.OpenWindowOverlay<AlertWindow>(new AlertWindowParams { message = "Scenario not found: " + scenarioId });
+            return;
+        }
         CoreManager.instance.injectIsChallengeEnabled = true;
         CoreManager.instance.PlayScenario(ResourceSingleton<ScenarioManager>.Instance.GetCoreScenario(scenarioId)
             , ScenarioDifficulty.NORMAL, false, "");
