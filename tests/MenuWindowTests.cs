@@ -256,7 +256,7 @@ public class MenuWindowTests
         WaitForWindow<GameMenuWindow>();
     }
 
-    /// <summary>Escape first cancels the tool in hand; only with nothing left to cancel does it open the game menu.</summary>
+    /// <summary>Escape first cancels the tool in hand; only with nothing left to cancel does it open the game menu. Dev tools' Ctrl+F locates an entity.</summary>
     [Fact]
     public void EscapeCancelsTheToolBeforeOpeningTheGameMenu()
     {
@@ -273,6 +273,30 @@ public class MenuWindowTests
         OpenGameMenuWithEscape();
         Host.TapKey(KeyCode.Escape);
         WaitUntilPlaying();
+
+        // With dev tools on, Ctrl+F asks for an entity uid: a wrong one is refused, a found one is selected.
+        ResourceSingleton<DevTools>.Instance.isOn = true;
+        try
+        {
+            Host.PressKey(KeyCode.LeftControl);
+            Host.Frame();
+            Host.TapKey(KeyCode.F);
+            Host.RunFrames(2);
+            Host.ReleaseKey(KeyCode.LeftControl);
+            var locate = WaitForWindow<LocateEntityWindow>();
+            locate.nameIpt.text = "abc";
+            locate.ClickOK();
+            Assert.Equal("Invalid input", locate.errorLbl.text);
+            var hq = Player.me.headquarters;
+            locate.nameIpt.text = " " + hq.uid + " ";
+            locate.ClickOK();
+            WaitUntilPlaying();
+            Assert.Same(hq, GameUI.instance.entityInfoPanel2UI.entity);
+        }
+        finally
+        {
+            ResourceSingleton<DevTools>.Instance.isOn = false;
+        }
     }
 
     /// <summary>Retry after a defeat in a random game plays the same map again from its start.</summary>

@@ -320,6 +320,14 @@ public class ModTests
             var manager = Current<ModManagerWindow>();
             FramesUntil(() => manager.contents.GetComponentsInChildren<ModManagerRowUI>().Length == 1);
             Assert.Equal("one", manager.contents.GetComponentInChildren<ModManagerRowUI>().modEntry.id);
+            // Delete in the mod's panel asks first; confirmed, the mod's folder and row are gone.
+            manager.contents.GetComponentInChildren<ModManagerRowUI>().Select(true);
+            manager.modLocalModPanelUI.ClickDeleteMap();
+            Assert.True(manager.modLocalModPanelUI.deleteConfirmGrp.activeSelf);
+            manager.modLocalModPanelUI.ClickConfirmDeleteMap();
+            Assert.False(Directory.Exists(Path.Combine(root, "Mods", "one")));
+            Assert.Empty(manager.contents.GetComponentsInChildren<ModManagerRowUI>());
+            Assert.Empty(ResourceSingleton<ModManager>.Instance.GetMods());
 
             WindowManager.instance.OpenWindow<ModsMenuWindow>();
             menu = Current<ModsMenuWindow>();

@@ -162,6 +162,11 @@ public class InputManager : MonoBehaviour
             isEscapeForGameMenu = false;
             MiroRix.UI.WindowManager.instance.OpenWindow<GameMenuWindow>(new GameMenuWindowParams { isFromGame = true });
         }
+        // Dev tools: Ctrl+F finds an entity by the uid the dev texts show.
+        if (ResourceSingleton<DevTools>.Instance.isOn && Input.GetKeyDown(KeyCode.F) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) && CoreManager.instance.IsInGame())
+        {
+            MiroRix.UI.WindowManager.instance.OpenWindow<LocateEntityWindow>();
+        }
 
         currentInputState.Update();
     }

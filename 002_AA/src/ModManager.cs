@@ -76,6 +76,15 @@ public class ModManager : ResourceSingleton<ModManager>
     }
 
     /// <summary>
+    /// Deletes a local mod's folder, then lists the mods again.
+    /// </summary>
+    public void DeleteMod(ModEntry modEntry)
+    {
+        Directory.Delete(modEntry.rootDirectory, true);
+        RefreshMods();
+    }
+
+    /// <summary>
     /// The local mods, as a new list the caller may sort.
     /// </summary>
     public List<ModEntry> GetMods()

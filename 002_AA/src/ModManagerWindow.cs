@@ -231,6 +231,7 @@ public class ModManagerWindow : ProjectRomeWindow {
     /// <param name="modEntry">Scenario game.</param>
     private void ModLocalModPanelUIOnDelete(ModEntry modEntry) {
         Debug.Log("ScenarioPanel_onDelete - doomedScenarioGame:" + modEntry);
+        ResourceSingleton<ModManager>.Instance.DeleteMod(modEntry);
 
         MasterAudio.PlaySoundAndForget(this.deleteGameButtonSFX);
 

@@ -29,6 +29,7 @@ public class ScenarioBrowserPanel : MonoBehaviour
     public GameObject playerCountCombatGrp;
     public GameObject dlc1RequiredBodyGrp;
     public Transform victoryRowHolderTfm;
+    public Transform dependencyRowHolderTfm;
     public GameObject emptyVictoryConditionsGrp;
     public TextMeshProUGUI descriptionText;
     public TextMeshProUGUI progressText;
@@ -164,6 +165,18 @@ public class ScenarioBrowserPanel : MonoBehaviour
     private void PopulateMapDependencies()
     {
         ClearMapDependenciesRows();
+
+        // A map's Workshop mods are its item's children, known once the map's query has answered.
+        if (ResourceSingleton<WorkshopManager>.Instance.TryGetChildren(this.scenarioDetails.m_nPublishedFileId.m_PublishedFileId, out List<ulong> childIds))
+        {
+            foreach (ulong childId in childIds)
+            {
+                var dependencyRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<ScenarioManagerPanelModDependencyRowUI>();
+                dependencyRowUI.Init(childId);
+                dependencyRowUI.Activate(this.dependencyRowHolderTfm, visible: true);
+                dependencyRowUIs.Add(dependencyRowUI);
+            }
+        }
     }
 
     private void ClearVictoryConditionRows()
