@@ -167,7 +167,7 @@ public class MenuWindowTests
     }
 
     /// <summary>
-    /// J22 options: a language, a full-screen mode with the cursor confined, and a key binding
+    /// J22 options: a language, a resolution and full-screen mode with the cursor confined, and a key binding
     /// (a key another action has is refused) are kept after the program restarts.
     /// </summary>
     [Fact]
@@ -199,6 +199,9 @@ public class MenuWindowTests
         var mode = Screen.fullScreenMode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
         bool isConfined = Cursor.lockState != CursorLockMode.Confined;
         options.ClickVisualSettings();
+        WaitForWindow<VisualSettingsWindow>().ClickResolution();
+        var resolution = WaitForWindow<ChooseResolutionWindow>().resolutionRowHolder.GetComponentsInChildren<ResolutionRowUI>().Skip(1).First(row => row.resolution.width != Screen.width);
+        resolution.Click();
         WaitForWindow<VisualSettingsWindow>().ClickFullScreen();
         WaitForWindow<ChooseFullScreenModeWindow>().resolutionRowHolder.GetComponentsInChildren<FullScreenModeRowUI>().First(row => row.fullScreenMode == mode).Click();
         var visual = WaitForWindow<VisualSettingsWindow>();
@@ -231,6 +234,7 @@ public class MenuWindowTests
         WaitForWindow<MainMenuWindow>();
         Assert.Equal("German", PlayerPrefs.GetString("I2 Language"));
         Assert.Equal(mode, Screen.fullScreenMode);
+        Assert.Equal(resolution.resolution.width, Screen.width);
         Assert.Equal(isConfined, Cursor.lockState == CursorLockMode.Confined);
         var stored = (ProjectRomeUser)typeof(ProjectRomeUser).GetMethod("Load", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         Assert.Equal(KeyCode.K, stored.customHotKeys[HotKeyID.SelectionTrack]);
@@ -320,7 +324,7 @@ public class MenuWindowTests
         Assert.Equal(Player.GameplayState.Active, Player.me.gameplayState);
     }
 
-    /// <summary>The campaign has no scenario maps shipped: play says so and the window stays.</summary>
+    /// <summary>The campaign has no scenario maps shipped: play says so and the window stays; its rankings still list the service's scores.</summary>
     [Fact]
     public void CampaignWithoutScenarioMapsSaysThereIsNone()
     {
@@ -334,5 +338,19 @@ public class MenuWindowTests
         Host.RunFrames(30);
         Assert.Same(campaign, WindowManager.instance.GetCurrentWindow());
         Assert.Equal(CoreManager.Mode.MAIN_MENU, CoreManager.instance.mode);
+
+        // The mission's rankings come from the service, a row per score, and the player's own line.
+        bool submitted = false;
+        ResourceSingleton<HighScoreManager>.Instance.SubmitHighScore(ScenarioID.SCENARIO_A, 5000, "", "", null, response => submitted = true).Send();
+        for (int i = 0; i < 600 && !submitted; i++)
+            Host.Frame();
+        campaign.ClickRankings();
+        for (int i = 0; i < 600 && campaign.rankingsLoadingGrp.activeSelf; i++)
+            Host.Frame();
+        Assert.True(campaign.rankingsGrp.activeSelf);
+        Assert.Contains(campaign.rankingsHolderTfm.GetComponentsInChildren<PlayScenario3WindowRankingEntryUI>(), row => row.score == 5000 && row.nameLbl.text == ProjectRomeUser.me.name);
+        Assert.Equal(ProjectRomeUser.me.name, campaign.rankingsMyRankingNameLbl.text);
+        campaign.ClickBackToScenario();
+        Assert.False(campaign.rankingsGrp.activeSelf);
     }
 }
