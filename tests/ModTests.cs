@@ -48,7 +48,8 @@ public class ModTests
     /// J24 mods and Workshop: the mod manager lists the local mods and marks the broken one; the base codex
     /// is exported as a template and a mod made from it changes a building's cost, which a random game
     /// chosen with it plays with; the mod is published, changed with notes (blank ones refused), found by
-    /// search and subscribed by another user, who installs it and unsubscribes; then it is unpublished.
+    /// search and subscribed by another user, who installs it and unsubscribes; then it is unpublished, and
+    /// the broken mod deleted.
     /// </summary>
     [Fact]
     public void J24_ModsReachTheGameAndTravelThroughTheWorkshop()
@@ -174,6 +175,13 @@ public class ModTests
             panel.ClickConfirmUnpublish();
             FramesUntil(() => !Directory.Exists(item));
             FramesUntil(() => panel.modEntry.workshopPublishedFileId == 0);
+
+            // The broken mod deleted from My Mods, once confirmed: its folder and its row are gone.
+            browser.mainRowHolderTfm.GetComponentsInChildren<ModBrowserLocalRowUI>().Single(row => row.modEntry.id == "broken").ClickToggle(true);
+            panel.ClickDeleteMap();
+            panel.ClickConfirmDeleteMap();
+            Assert.False(Directory.Exists(Path.Combine(userA, "Mods", "broken")));
+            Assert.Equal(2, browser.mainRowHolderTfm.GetComponentsInChildren<ModBrowserLocalRowUI>().Length);
         }
         finally
         {

@@ -702,6 +702,7 @@ public class ModBrowserWindow : ProjectRomeWindow
         WorkshopManager.onInstallEvent += OnInstallEvent;
         WorkshopManager.onModPublishComplete += WorkshopManagerOnonModPublishComplete;
         WorkshopManager.onModUnpublishComplete += WorkshopManagerOnonModUnpublishComplete;
+        modBrowserLocalModPanelUI.onDeleteMod += ModBrowserLocalModPanelUIOnDeleteMod;
         modBrowserWorkshopModPanelUI.Enable();
     }
 
@@ -715,6 +716,7 @@ public class ModBrowserWindow : ProjectRomeWindow
         WorkshopManager.onInstallEvent -= OnInstallEvent;
         WorkshopManager.onModPublishComplete -= WorkshopManagerOnonModPublishComplete;
         WorkshopManager.onModUnpublishComplete -= WorkshopManagerOnonModUnpublishComplete;
+        modBrowserLocalModPanelUI.onDeleteMod -= ModBrowserLocalModPanelUIOnDeleteMod;
         modBrowserWorkshopModPanelUI.Disable();
         // Only the workshop row reference is dropped; the stored ids remain for the next draw.
         selectedWorkshopRowUI = null;
@@ -761,6 +763,16 @@ public class ModBrowserWindow : ProjectRomeWindow
     private void WorkshopManagerOnonModPublishComplete(ModEntry arg1, ulong arg2, EResult arg3, bool arg4)
     {
         modBrowserLocalModPanelUI.Refresh();
+    }
+
+    /// <summary>
+    /// Delete confirmed in My Mods: the mod's folder goes and the list is drawn again without it.
+    /// </summary>
+    private void ModBrowserLocalModPanelUIOnDeleteMod(ModEntry modEntry)
+    {
+        ResourceSingleton<ModManager>.Instance.DeleteMod(modEntry);
+        modBrowserLocalModPanelUI.gameObject.SetActive(false);
+        DrawMods();
     }
 
     /// <summary>
