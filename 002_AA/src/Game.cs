@@ -2259,9 +2259,14 @@ public class Game : MonoBehaviour
     {
         Item item = CreateEntity<Item>((byte)itemTypeId);
         item.OnCreation(owner, sourceBuilding, creatorUnit);
-        // An item a building makes counts as produced by its owner.
+        // An item a building makes counts as produced by its owner; the first a unit makes of its
+        // type is announced.
         if (sourceBuilding != null && owner != null)
+        {
+            if (creatorUnit != null && !owner.HasProducedItem(itemTypeId))
+                owner.AddNotification(new Notification2FirstResourceGenerated { itemTypeId = itemTypeId, botName = creatorUnit.GetName() }, sourceBuilding.uid, sourceBuilding.occupierData.mainBaseLayer.coord);
             owner.RegisterItemProduced(itemTypeId);
+        }
         return item;
     }
 
@@ -2419,7 +2424,8 @@ public class Game : MonoBehaviour
         projectile.targetBuilding = targetBuilding;
         FloorIntVector2 startCoord = sourceBuilding.occupierData.mainBaseCoord;
         FloorVector3 target = targetBuilding.militaryData.GetTargetFireLocation();
-        projectile.directLocomotorData.SetPath(new FloorVector2(startCoord.x + 0.5f, startCoord.y + 0.5f), new FloorVector2(target.x, target.z));
+        // Locomotor positions are in 1/10000-tile units.
+        projectile.directLocomotorData.SetPath(new FloorVector2((startCoord.x + 0.5f) * 10000f, (startCoord.y + 0.5f) * 10000f), new FloorVector2(target.x * 10000f, target.z * 10000f));
         AddUpdateEntity(projectile);
         return projectile;
     }
