@@ -289,6 +289,8 @@ namespace StandIn
                     // A child the prefab already holds takes the data in place (and a "$tag" on its object).
                     if (existing is Component ec && ec && (jo["$type"] == null || Engine.FindType((string)jo["$type"]) == ec.GetType()))
                     {
+                        // A child made past the blank depth gets its own blank fields first, as a new one would.
+                        Fill(ec, ec.gameObject, new List<Type> { ec.GetType() }, 0);
                         Apply(ec, jo, ec.gameObject);
                         return ec;
                     }
