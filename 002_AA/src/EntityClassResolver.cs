@@ -46,7 +46,8 @@ public static class EntityClassResolver
             foreach (Type candidate in GetSubclasses(baseClass))
             {
                 string name = candidate.Name;
-                if (name.Length > bestLength && (idName.Contains(name) || withSuffix.Contains(name)))
+                // The base class itself is the fallback, not a candidate ("FirTreeFlora" holds "Flora").
+                if (candidate != baseClass && name.Length > bestLength && (idName.Contains(name) || withSuffix.Contains(name)))
                 {
                     found = candidate;
                     bestLength = name.Length;

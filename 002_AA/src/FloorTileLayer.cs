@@ -100,7 +100,10 @@ public class FloorTileLayer
 
 	/// <summary>Height above the layer taken by what stands on it (a tree, a rock).</summary>
 	public int heightOccupation;
-	/// <summary>Summed influence of nearby conifers, which keeps snow on the ground.</summary>
+	/// <summary>
+	/// Summed influence of nearby conifers, which keeps snow on the ground. Not saved: each tree
+	/// adds its own again on load (Tree.OnPostDeserialise).
+	/// </summary>
 	public float treeInfluence;
 
 	public int terrainTileOffsetX;
@@ -1520,7 +1523,6 @@ public class FloorTileLayer
 		offset = DataEncoder.Encode(originalUpperHeightData, buffer, offset);
 		offset = DataEncoder.Encode((int)terrainType1, buffer, offset);
 		offset = DataEncoder.Encode((int)terrainCategory1, buffer, offset);
-		offset = DataEncoder.Encode(treeInfluence, buffer, offset);
 		List<FloorTileLayerDataComponent> components = new List<FloorTileLayerDataComponent>();
 		if (!isPassable || bannedNeighbourDirectionHash.Count > 0)
 		{
@@ -1566,7 +1568,6 @@ public class FloorTileLayer
 		terrainType1 = (TerrainId)value;
 		offset = DataEncoder.Decode(out value, buffer, offset);
 		terrainCategory1 = (TerrainCategory)value;
-		offset = DataEncoder.Decode(out treeInfluence, buffer, offset);
 		byte count;
 		offset = DataEncoder.Decode(out count, buffer, offset);
 		ppComponents = new List<FloorTileLayerDataComponent>();
