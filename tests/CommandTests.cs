@@ -130,8 +130,11 @@ public class CommandTests
         Assert.True(game.gameTick > 1);
     }
 
-    /// <summary>A tile near the headquarters where the building may be placed facing north.</summary>
-    internal static FloorTileLayer SiteNearHome(Game game, BuildingID typeId)
+    /// <summary>
+    /// A tile near the headquarters where the building may be placed facing north, that a road can
+    /// reach from the headquarters' flag (or from the given flag's layer).
+    /// </summary>
+    internal static FloorTileLayer SiteNearHome(Game game, BuildingID typeId, FloorTileLayer from = null)
     {
         FloorIntVector2 home = Player.me.headquarters.flag.layer.coord;
         var result = new ValidityResult();
@@ -141,7 +144,7 @@ public class CommandTests
                 {
                     FloorTileLayer layer = game.floorData.GetLandLayer(home + new FloorIntVector2(dx, dy));
                     if (layer != null && game.IsValidBuildingPosition(Player.me, layer, typeId, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result)
-                        && GameTests.FindRoadPath(Player.me, Player.me.headquarters.flag.layer, layer) != null)
+                        && GameTests.FindRoadPath(Player.me, from ?? Player.me.headquarters.flag.layer, layer) != null)
                         return layer;
                 }
         throw new InvalidOperationException("no building site near home: " + result.type);

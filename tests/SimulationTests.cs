@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using Xunit;
@@ -12,13 +13,17 @@ public class SimulationTests
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
     }
 
-    /// <summary>A building placed by the player's command, with its flag, joined to the headquarters by a road.</summary>
+    /// <summary>
+    /// A building placed by the player's command, with its flag, joined by a road to the player's
+    /// newest flag (the headquarters' for the first building).
+    /// </summary>
     static Building Place(Game game, BuildingID typeId)
     {
         Player me = Player.me;
-        var create = new CreateBuildingUserCommand(typeId, Age.LEVEL_1, 0, false, 0, CommandTests.SiteNearHome(game, typeId), isCreateFlag: true);
+        FloorTileLayer from = me.flags.Last().layer;
+        var create = new CreateBuildingUserCommand(typeId, Age.LEVEL_1, 0, false, 0, CommandTests.SiteNearHome(game, typeId, from), isCreateFlag: true);
         game.RecordUserCommand(create, me);
-        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, me.headquarters.flag.layer, create.createdBuilding.flag.layer)), me);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, from, create.createdBuilding.flag.layer)), me);
         return create.createdBuilding;
     }
 
@@ -27,6 +32,53 @@ public class SimulationTests
         for (int i = 0; i < frames && building.IsUnderConstruction(); i++)
             Host.Frame();
         Assert.Equal(Building.State.ACTIVE, building.state);
+    }
+
+    /// <summary>
+    /// J10 rest: a lumberjack hut, a forestry and a sawmill (and a surface mine for the sawmill's
+    /// stone) placed by the player's commands and built. The forester plants trees on the tiles the
+    /// player gives the forestry; the lumberjack fells the map's trees into logs, which carriers take
+    /// to the sawmill, where they are sawn into planks.
+    /// </summary>
+    [Fact]
+    public void TreesAreFelledIntoLogsPlantedAndSawnIntoPlanks()
+    {
+        Game game = CommandTests.StartGame(new MapGenerationSettings { seed = 777 });
+        Player me = Player.me;
+        var mapTrees = game.GetAllEntities().OfType<Tree>().ToList();
+        Assert.NotEmpty(mapTrees);
+        Building hut = Place(game, BuildingID.Lumberjack_Hut);
+        Building forestry = Place(game, BuildingID.Forestry);
+        Building sawmill = Place(game, BuildingID.Sawmill);
+        Place(game, BuildingID.Surface_Mine);
+        FloorIntVector2 centre = forestry.occupierData.mainBaseLayer.coord;
+        string reason = null;
+        // The forestry's planting tiles, as the player marks them: its own land within 6 tiles.
+        var layers = (from dx in Enumerable.Range(-6, 13) from dy in Enumerable.Range(-6, 13) select game.floorData.GetLandLayer(centre + new FloorIntVector2(dx, dy)))
+            .Where(layer => layer != null && forestry.priorityLayersData.CanAddPriorityLayer(layer, ref reason)).ToList();
+        game.RecordUserCommand(new AddBuildingPriorityLayersUserCommand(forestry, layers), me);
+        Assert.Equal(layers.Count, forestry.priorityLayersData.GetLayers().Count);
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        var logs = new HashSet<Item>();
+        bool isCarried = false;
+        bool IsSawn(Item item) => item.isDestroyed && item.destinationArrivalBuildingUId == sawmill.uid;
+        Tree Planted() => game.GetAllEntities().OfType<Tree>().FirstOrDefault(tree => !mapTrees.Contains(tree) && layers.Contains(tree.occupierData.mainBaseLayer));
+        for (int i = 0; i < 20000 && !(logs.Any(IsSawn) && Planted() != null); i++)
+        {
+            Host.Frame();
+            foreach (Item item in me.items.Where(item => item.sourceBuilding == hut && item.typeId == ItemID.LOGS))
+            {
+                logs.Add(item);
+                isCarried |= item.assignedUnit != null && item.assignedUnit.typeId == UnitID.CARRIER;
+            }
+        }
+        Assert.Contains(mapTrees, tree => tree.isDestroyed);
+        Assert.Contains(logs, IsSawn);
+        Assert.True(isCarried);
+        Assert.True(sawmill.productionData.producedItemCounts[ItemID.PLANKS] > 0);
+        Assert.Equal(Flora.State.GROWING, Planted().state);
+        Assert.Contains(forestry.workerUnits, unit => unit.typeId == UnitID.FORESTER);
     }
 
     /// <summary>A game played past a building's construction, saved, then saved again after load and a rename.</summary>

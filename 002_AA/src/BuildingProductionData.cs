@@ -181,7 +181,10 @@ public class BuildingProductionData : EntityDataComponent
             return false;
         if (unit.typeId == UnitID.UTILITY)
             return OnIdleUtilityUnit(unit);
-        return TryWorkerUnitHeadToProduction(unit);
+        if (!TryWorkerUnitHeadToProduction(unit))
+            return false;
+        SendUnitToWork(unit);
+        return true;
     }
 
     /// <summary>
@@ -211,12 +214,13 @@ public class BuildingProductionData : EntityDataComponent
         return false;
     }
 
+    /// <summary>
+    /// Readies a worker's trip (a forester's sapling and route, a blessing's target); true when the
+    /// worker may be sent (SendUnitToWork).
+    /// </summary>
     protected virtual bool TryWorkerUnitHeadToProduction(Unit unit)
     {
-        if (GetReasonForIdleWorker().reasonType != BuildingIdleWorkerReason.ReasonType.None)
-            return false;
-        SendUnitToWork(unit);
-        return true;
+        return GetReasonForIdleWorker().reasonType == BuildingIdleWorkerReason.ReasonType.None;
     }
 
     /// <summary>
@@ -232,9 +236,14 @@ public class BuildingProductionData : EntityDataComponent
         SetState(State.PROCESSING);
     }
 
+    /// <summary>
+    /// The worker reached its work place out of the building (a forester's planting spot, a
+    /// priest's target) and works there.
+    /// </summary>
     public virtual bool OnWorkerUnitReachWork(Unit unit)
     {
-        return false;
+        unit.StartWorkerProcessing(GetProcessTime(unit));
+        return true;
     }
 
     /// <summary>
