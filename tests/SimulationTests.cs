@@ -115,6 +115,21 @@ public class SimulationTests
         Assert.True(first < 0, "first difference at byte " + first + " of " + saved.Length);
     }
 
+    /// <summary>A forestry loaded from a save keeps the height its tree type needs (not in the save).</summary>
+    [Fact]
+    public void LoadedForestryKeepsItsTreesHeightClearance()
+    {
+        Game game = CommandTests.StartGame();
+        game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Forestry, Age.LEVEL_1, 0, false, 0, CommandTests.SiteNearHome(game, BuildingID.Forestry), initialState: Building.State.ACTIVE, isCreateFlag: true), Player.me);
+        var saves = ResourceSingleton<SaveGameManager>.Instance;
+        saves.WriteSaveGame("forestry", false);
+        CoreManager.instance.LoadGame(saves.GetSaveGameFile("forestry" + SaveGameManager.EXTENSION));
+        Host.Frame();
+        WaitUntilRunning(game);
+        var forestry = (BuildingProductionForestryData)Assert.Single(Player.me.buildings, b => b.typeId == BuildingID.Forestry).productionData;
+        Assert.Equal(forestry.currentTreeTypeId.ToInfo().heightOccupation, forestry.currentTreeHeightLeewayNeeded);
+    }
+
     /// <summary>
     /// J18 after play: the save, loaded back, renamed by command and saved again, replays through its
     /// recorded commands to the live game, logging no exception.

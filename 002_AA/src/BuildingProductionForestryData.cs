@@ -95,6 +95,8 @@ public class BuildingProductionForestryData : BuildingProductionData
         {
             OnChangeTreeType();
         }
+        // The height clearance is not saved; it is the loaded tree type's.
+        currentTreeHeightLeewayNeeded = currentTreeTypeId.ToInfo().heightOccupation;
 
         // Layer refs are turned back into live layers, in order, once the floor exists.
         plantingLayers.Clear();
