@@ -45,7 +45,7 @@ public class SimulationTests
     {
         Game game = CommandTests.StartGame(new MapGenerationSettings { seed = 777 });
         Player me = Player.me;
-        var mapTrees = game.GetAllEntities().OfType<Tree>().ToList();
+        var mapTrees = game.GetAllEntities().OfType<Tree>().ToHashSet();
         Assert.NotEmpty(mapTrees);
         Building hut = Place(game, BuildingID.Lumberjack_Hut);
         Building forestry = Place(game, BuildingID.Forestry);
