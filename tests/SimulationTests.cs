@@ -152,8 +152,19 @@ public class SimulationTests
         file = saves.GetSaveGameFile("bar harbour replay 2" + SaveGameManager.EXTENSION);
         int tick = game.gameTick;
         int logged = TestProgram.log.Count;
+        byte[] live = saves.SerialiseToBytes(buffer => game.Serialise(buffer, 0));
 
         CoreManager.instance.QuitGameAndReplay(file);
+        // At the saved tick, with the commands given after it, the replay is the game it recorded.
+        for (int i = 0; i < 6000 && (Game.instance == game || Game.instance == null || !Game.instance.isRunning); i++)
+            Host.Frame();
+        CoreManager.instance.PauseGame();
+        while (Game.instance.gameTick < tick)
+            Game.instance.Tick();
+        Game.instance.userCommandQueue.ProcessTick(tick + 1);
+        byte[] replayed = saves.SerialiseToBytes(buffer => Game.instance.Serialise(buffer, 0));
+        int diff = Enumerable.Range(0, System.Math.Min(live.Length, replayed.Length)).FirstOrDefault(i => live[i] != replayed[i], -1);
+        Assert.True(diff < 0 && live.Length == replayed.Length, "the replay differs from the live game at byte " + diff);
         for (int i = 0; i < 6000 && (Game.instance == game || Game.instance == null || Game.instance.playbackMode != Game.PlaybackMode.LIVE || !Game.instance.isRunning); i++)
         {
             if (CoreManager.instance.IsPaused() && Game.instance != game && Game.instance != null && Game.instance.isRunning)
