@@ -46,7 +46,8 @@ public static class EntityClassResolver
             foreach (Type candidate in GetSubclasses(baseClass))
             {
                 string name = candidate.Name;
-                if (name.Length > bestLength && (idName.Contains(name) || withSuffix.Contains(name)))
+                // The base itself stays the default: "CypressTreeFlora" names Flora too, but Tree is meant.
+                if (candidate != baseClass && name.Length > bestLength && (idName.Contains(name) || withSuffix.Contains(name)))
                 {
                     found = candidate;
                     bestLength = name.Length;

@@ -1520,7 +1520,7 @@ public class FloorTileLayer
 		offset = DataEncoder.Encode(originalUpperHeightData, buffer, offset);
 		offset = DataEncoder.Encode((int)terrainType1, buffer, offset);
 		offset = DataEncoder.Encode((int)terrainCategory1, buffer, offset);
-		offset = DataEncoder.Encode(treeInfluence, buffer, offset);
+		// treeInfluence is not saved: each tree adds its own again on load (Tree.OnPostDeserialise).
 		List<FloorTileLayerDataComponent> components = new List<FloorTileLayerDataComponent>();
 		if (!isPassable || bannedNeighbourDirectionHash.Count > 0)
 		{
@@ -1566,7 +1566,6 @@ public class FloorTileLayer
 		terrainType1 = (TerrainId)value;
 		offset = DataEncoder.Decode(out value, buffer, offset);
 		terrainCategory1 = (TerrainCategory)value;
-		offset = DataEncoder.Decode(out treeInfluence, buffer, offset);
 		byte count;
 		offset = DataEncoder.Decode(out count, buffer, offset);
 		ppComponents = new List<FloorTileLayerDataComponent>();
