@@ -70,7 +70,8 @@ public class BuildingProductionLumberjackData : BuildingProductionData
             FloorTileLayerPathfinder.CalculateFloorTileLayerRoute(route, unit.locomotorData.currentLayer, tree.occupierData.mainBaseLayer, 25000);
         if (route.Count == 0)
         {
-            unit.ReturnToIdle();
+            // Out of reach: the worker looks again a little later, not on every tick.
+            unit.timestampData.MarkNextTimestamp(TimestampAction.UNIT_RETURN_TO_IDLE, 2f);
             return;
         }
         targetTree = tree;

@@ -83,7 +83,8 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
             FloorTileLayerPathfinder.CalculateFloorTileLayerRoute(route, unit.locomotorData.currentLayer, resource.occupierData.mainBaseLayer, 25000);
         if (route.Count == 0)
         {
-            unit.ReturnToIdle();
+            // Out of reach: the worker looks again a little later, not on every tick.
+            unit.timestampData.MarkNextTimestamp(TimestampAction.UNIT_RETURN_TO_IDLE, 2f);
             return;
         }
         targetNaturalResource = resource;
