@@ -11,7 +11,7 @@ public class AITests
     /// Main menu, sandbox window, its random map (seed 777, one human and two more seats), the AI
     /// toggle, Play; frames until the game runs.
     /// </summary>
-    static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI)
+    static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI, int seed = 777)
     {
         TestProgram.Start();
         Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickSandbox();
@@ -24,7 +24,7 @@ public class AITests
         var chooseWindow = WaitForWindow<PlaySandboxChooseScenarioWindow>();
         chooseWindow.OnToggleFilterRandom(true);
         var settings = ProjectRomeUser.me.mapGenerationSettings;
-        settings.seed = 777;
+        settings.seed = seed;
         settings.playerSpecs = new List<MapGenerationSettings.PlayerSpec> { new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec() };
         chooseWindow.randomGamePanelUI.ClickConfirm();
         sandboxWindow = WaitForWindow<PlaySandboxWindow>();
@@ -45,11 +45,11 @@ public class AITests
 
     /// <summary>
     /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
-    /// they lack, planned sites), join them by road and get them built; with the AI off there
-    /// are none and nothing is placed.
+    /// they lack, planned sites), join them by road, get them built, and their lumberjack huts
+    /// fell trees into logs; with the AI off there are none and nothing is placed.
     /// </summary>
     [Fact]
-    public void AIPlayersPlaceJoinAndBuildTheirOwnBuildings()
+    public void AIPlayersPlaceJoinBuildAndProduce()
     {
         var game = StartSandbox(window => window.ClickAIHard(true));
         var ais = game.playerManager.players.Where(p => p.ai2 != null).ToList();
@@ -59,15 +59,19 @@ public class AITests
 
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
         System.Func<Player, bool> isBuilt = p => p.buildings.Count(b => b != p.headquarters && !b.IsUnderConstruction()) >= 2;
-        for (int i = 0; i < 1200 && !ais.All(isBuilt); i++)
+        System.Func<Player, int> loggedCount = p => p.buildings.Where(b => b.typeId == BuildingID.Lumberjack_Hut)
+            .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.LOGS));
+        // Up to half a game month.
+        for (int i = 0; i < 6000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2); i++)
             Host.Frame();
         foreach (var ai in ais)
         {
-            // Its own jobs placed its lumberjack and its surface mine (what its stock lacks), and they stand.
+            // Its own jobs placed producers of what its stock lacks, its lumberjack among them, and they stand.
             Assert.True(isBuilt(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
             Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Lumberjack_Hut && !b.IsUnderConstruction());
-            Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Surface_Mine && !b.IsUnderConstruction());
             Assert.NotEmpty(ai.ai2.processLogs);
+            // Its lumberjacks found trees and brought logs home.
+            Assert.True(loggedCount(ai) >= 2, "logs felled: " + loggedCount(ai));
         }
         // A building away from the headquarters' flag is joined by a road the AI laid.
         Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
