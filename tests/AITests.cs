@@ -11,7 +11,7 @@ public class AITests
     /// Main menu, sandbox window, its random map (seed 777, one human and two more seats), the AI
     /// toggle, Play; frames until the game runs.
     /// </summary>
-    static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI, int seed = 777)
+    static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI)
     {
         TestProgram.Start();
         Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickSandbox();
@@ -24,7 +24,7 @@ public class AITests
         var chooseWindow = WaitForWindow<PlaySandboxChooseScenarioWindow>();
         chooseWindow.OnToggleFilterRandom(true);
         var settings = ProjectRomeUser.me.mapGenerationSettings;
-        settings.seed = seed;
+        settings.seed = 777;
         settings.playerSpecs = new List<MapGenerationSettings.PlayerSpec> { new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec() };
         chooseWindow.randomGamePanelUI.ClickConfirm();
         sandboxWindow = WaitForWindow<PlaySandboxWindow>();
