@@ -115,13 +115,14 @@ public class MarketData : ISerialisable
         ItemID itemTypeId = ItemID._NONE;
         bool alreadyTraded = false;
         int attempts = 0;
-        // Draws item IDs until one is not already a cost in any active contract, giving up after
-        // 10 draws; if all 10 collide, the last drawn item is used anyway.
+        // Draws item IDs the market trades until one is not already a cost in any active contract,
+        // giving up after 10 draws; if all 10 collide, the last drawn item is used anyway.
+        List<ItemID> tradedItemTypeIds = tradeDifficultyInfo.itemTypeIds.FindAll(id => this.itemDict.ContainsKey(id));
         do
         {
-            itemTypeId = tradeDifficultyInfo.itemTypeIds[me.GetRandomRange(0, tradeDifficultyInfo.itemTypeIds.Count - 1, 0)];
+            itemTypeId = tradedItemTypeIds[me.GetRandomRange(0, tradedItemTypeIds.Count - 1, 0)];
             // check contracts doesn't already contain item to be traded
-            alreadyTraded = !this.itemDict.ContainsKey(itemTypeId);
+            alreadyTraded = false;
             for (int i = activeContracts.Count - 1; 0 <= i; i--)
             {
                 for (int j = activeContracts[i].runningCosts.Count - 1; 0 <= j; j--)
