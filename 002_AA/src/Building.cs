@@ -694,6 +694,9 @@ public class Building : Entity
         }
         foreach (Item item in items)
         {
+            // An item put into a storehouse after its demand was placed is matched to it here.
+            if (!item.isDestroyed && item.assignedUnit == null && item.NeedsDestination() && IsStorageBuilding() && !IsUnderConstruction())
+                item.CalculateDestination(null, this);
             // A move between two storages of this building (production to outgoing, ...), to a slot still waiting for it.
             ItemStorageLocation target = item.nextStorageLocation ?? item.destinationStorageLocation;
             if (!item.isDestroyed && item.assignedUnit == null && target != null && target.storageBlock != null && target.storageBlock.IsExpecting(item) && item.currentStorageLocation != null && item.currentStorageLocation.storageBlock != null

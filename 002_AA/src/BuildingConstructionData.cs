@@ -155,13 +155,15 @@ public class BuildingConstructionData : EntityDataComponent, IBuildingEntityData
     /// </summary>
     Item FindBuildableItem()
     {
-        BuildingStorageData storage = building.constructionIncomingStorageData ?? building.constructionStorageData;
-        if (storage == null)
-            return null;
-        foreach (RunningCost runningCost in runningCosts)
+        foreach (BuildingStorageData storage in new[] { building.constructionIncomingStorageData, building.constructionStorageData })
         {
-            if (!runningCost.IsComplete() && storage.TryFindStoredItem(runningCost.cost.itemTypeId, out Item item))
-                return item;
+            if (storage == null)
+                continue;
+            foreach (RunningCost runningCost in runningCosts)
+            {
+                if (!runningCost.IsComplete() && storage.TryFindStoredItem(runningCost.cost.itemTypeId, out Item item))
+                    return item;
+            }
         }
         return null;
     }

@@ -228,7 +228,7 @@ public static class CustomEnumExt
     public static bool IsChurch(this BuildingID id) { return HasComponent<BuildingProductionBlessingBestowerDataInfo>(id); }
 
     /// <summary>
-    /// True when some level of the building's definition has a component of type T.
+    /// True when the building's definition, for all levels or some level, has a component of type T.
     /// </summary>
     static bool HasComponent<T>(BuildingID id) where T : EntityDataComponentInfo
     {
@@ -236,6 +236,10 @@ public static class CustomEnumExt
         if (info == null)
         {
             return false;
+        }
+        if (info.componentInfos != null && info.componentInfos.Exists(_info => _info is T))
+        {
+            return true;
         }
         foreach (List<EntityDataComponentInfo> componentInfos in info.ageComponentsDict.Values)
         {

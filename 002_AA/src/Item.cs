@@ -431,7 +431,9 @@ public class Item : Entity
             // Allocate items
             if (ItemDemandBase.SourceType.Construction == demandSourceType || ItemDemandBase.SourceType.Upgrade == demandSourceType)
             {
-                destinationBuilding.constructionIncomingStorageData.AllocateItem(this, true);
+                // Costs beyond the incoming stock's room wait in the site's construction stock.
+                if (destinationBuilding.constructionIncomingStorageData.AllocateItem(this, true) == null)
+                    destinationBuilding.constructionStorageData?.AllocateItem(this, true);
             }
             else if (ItemDemandBase.SourceType.Trade == demandSourceType)
             {

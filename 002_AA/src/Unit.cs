@@ -399,6 +399,13 @@ public class Unit : Entity
         if (state != State.IDLE || isDestroyed)
             return;
         jobComponentTypeId = -1;
+        // A unit woken during an idle activity ends it, so that the activity's end can't call it
+        // back to idle in the middle of a job it takes now.
+        if (subState == SubState.IDLING_1 || subState == SubState.IDLING_2)
+        {
+            subState = SubState._NONE;
+            timestampData.RemoveNextTimestamp(TimestampAction.UNIT_RETURN_TO_IDLE);
+        }
         if (typeId == UnitID.CARRIER && TryCarrierJob())
             return;
         if (workerBuilding != null && typeId == UnitID.UTILITY && workerBuilding.DoBaseUtilityUnitChecks(this))
