@@ -100,6 +100,13 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
                 UnloadPurchases();
                 break;
             case ShipState.SHIP_LANDED:
+                // Past its minimum dock time the ship waits for the items still coming for it, up
+                // to its visit's limit, until the next ship would have been due.
+                if (itemsLoadedThisVisit < maxItemsLoadedThisVisit && Game.instance.gameTick < startShipProcessTick + ToTicks(info.minShipDockDuration + info.shipInterval) && IsSaleItemComing())
+                {
+                    completionShipProcessTick = Mathf.Max(nextSaleTick, Game.instance.gameTick + 1);
+                    break;
+                }
                 foreach (BuildingTradeTerminalSellingRule rule in sellingRules)
                     rule.OnShipVisitComplete();
                 foreach (BuildingTradeTerminalPurchaseOrder order in purchaseOrders)
@@ -194,6 +201,30 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
             }
             return;
         }
+    }
+
+    /// <summary>
+    /// An item that an engaged contract or a selling rule still wants is stored here or on its way.
+    /// </summary>
+    bool IsSaleItemComing()
+    {
+        HashSet<ItemID> wanted = new HashSet<ItemID>();
+        foreach (MarketContractItemEngagement engagement in marketContractItemEngagements)
+        {
+            if (engagement.marketContract != null && engagement.marketContract.IsActive() && engagement.GetAmountNeeded() > 0)
+                wanted.Add(engagement.itemTypeId);
+        }
+        foreach (BuildingTradeTerminalSellingRule rule in sellingRules)
+        {
+            if (!rule.IsComplete() && rule.IsActivelyRequestingItem())
+                wanted.Add(rule.itemTypeId);
+        }
+        foreach (Item item in building.ownerData.owner.items)
+        {
+            if (wanted.Contains(item.typeId) && (item.destinationBuilding == building || (item.currentStorageLocation != null && item.currentStorageLocation.storageBlock != null && item.currentStorageLocation.storageBlock.entityStorage == building.incomingStorageData)))
+                return true;
+        }
+        return false;
     }
 
     /// <summary>
