@@ -101,8 +101,8 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
                 break;
             case ShipState.SHIP_LANDED:
                 // Past its minimum dock time the ship waits for the items still coming for it, up
-                // to its visit's limit, until the next ship would have been due.
-                if (itemsLoadedThisVisit < maxItemsLoadedThisVisit && Game.instance.gameTick < startShipProcessTick + ToTicks(info.minShipDockDuration + info.shipInterval) && IsSaleItemComing())
+                // to its visit's limit.
+                if (itemsLoadedThisVisit < maxItemsLoadedThisVisit && IsSaleItemComing())
                 {
                     completionShipProcessTick = Mathf.Max(nextSaleTick, Game.instance.gameTick + 1);
                     break;

@@ -98,7 +98,7 @@ public static class RoutePathfinder
             demands.AddRange(categoryDemands.Values);
         foreach (ItemDemandBase demand in demands)
         {
-            if (demand == null || demand.amount <= 0)
+            if (demand == null || demand.amount <= 0 || !HasRoomFor(building, demand.sourceType))
                 continue;
             RoutePathfinderResult result = new RoutePathfinderResult
             {
@@ -111,6 +111,23 @@ public static class RoutePathfinder
             BuildRoute(building, cameBy, result.solution);
             results.Add(result);
         }
+    }
+
+    /// <summary>
+    /// Whether the storage an item for the demand is kept in (as Item.SetDestinationBuilding picks
+    /// it) has a free slot; an item sent without one would wait at the flag and block those that
+    /// hold the slots.
+    /// </summary>
+    static bool HasRoomFor(Building building, ItemDemandBase.SourceType sourceType)
+    {
+        if (sourceType == ItemDemandBase.SourceType.Construction || sourceType == ItemDemandBase.SourceType.Upgrade)
+            return (building.constructionIncomingStorageData == null && building.constructionStorageData == null)
+                || (building.constructionIncomingStorageData != null && building.constructionIncomingStorageData.HasRoom())
+                || (building.constructionStorageData != null && building.constructionStorageData.HasRoom());
+        BuildingStorageData storage = sourceType == ItemDemandBase.SourceType.Trade ? building.incomingStorageData
+            : sourceType == ItemDemandBase.SourceType.Expedition ? building.harbourExpeditionStorageData
+            : building.temporaryStorageData ?? building.incomingStorageData;
+        return storage == null || storage.HasRoom();
     }
 
     /// <summary>
