@@ -28,7 +28,7 @@ public class MilitaryTests
     }
 
     /// <summary>A standing level-1 watchtower of the player's, placed by command on the first valid site the filter allows.</summary>
-    static Building PlaceTower(Game game, Player player, FloorIntVector2 centre, Func<FloorTileLayer, bool> isWanted, TerritoryOwnershipRequirementType territory = TerritoryOwnershipRequirementType.PlayerOwned)
+    internal static Building PlaceTower(Game game, Player player, FloorIntVector2 centre, Func<FloorTileLayer, bool> isWanted, TerritoryOwnershipRequirementType territory = TerritoryOwnershipRequirementType.PlayerOwned)
     {
         var result = new ValidityResult();
         for (int r = 0; r < 30; r++)

@@ -48,7 +48,7 @@ public class TrainTests
     }
 
     /// <summary>Entrances of two north-facing stations whose platform tracks lie on one row two tiles apart; the first reachable by road from the headquarters.</summary>
-    static (FloorTileLayer, FloorTileLayer) StationSites(Game game)
+    internal static (FloorTileLayer, FloorTileLayer) StationSites(Game game)
     {
         Player me = Player.me;
         FloorIntVector2 home = me.headquarters.flag.layer.coord;
