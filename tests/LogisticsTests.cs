@@ -252,5 +252,7 @@ public class LogisticsTests
         }
         Assert.True(byBoat);
         Assert.False(beyondHarbour.IsUnderConstruction());
+        // Contracts expired and were renewed on the way; nothing threw out of the game's tick.
+        Assert.DoesNotContain(TestProgram.log, line => line.Contains("Exception"));
     }
 }
