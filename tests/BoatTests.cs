@@ -198,45 +198,42 @@ public class BoatTests
     [Fact]
     public void FishingBoatFishesAndLandsItsCatch()
     {
-        Game game = CommandTests.StartGame();
-        // The station is not offered in the base definitions (isAvailable false); a codex may offer it.
-        BuildingInfo info = game.codex.GetBuildingInfo(BuildingID.Fishing_Station);
-        info.isAvailable = true;
-        try
-        {
-            foreach (int tech in new[] { 50, 65 })
-                game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);
-            FloorTileLayer site = CoastSiteNearHome(game, BuildingID.Fishing_Station, out FloorIntVector2 rotation);
-            var create = new CreateBuildingUserCommand(BuildingID.Fishing_Station, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
-            game.RecordUserCommand(create, Player.me);
-            Building station = create.createdBuilding;
-            var production = Assert.IsType<BuildingProductionFishingBoatData>(station.productionData);
-            FishingBoat boat = production.boat;
-            Assert.Same(boat, Assert.Single(Player.me.boats));
-            var captain = Assert.IsType<FishingBoatCaptainUnit>(Assert.Single(boat.workerUnits));
-            Assert.Contains(captain, station.workerUnits);
-            WaterContent spot = production.targetWaterContent;
-            Assert.NotNull(spot);
-            Assert.Equal(FishingBoat.TargetMode.WaterContent_PreQueue, boat.targetMode);
+        // The station is not offered in the base definitions (isAvailable false): a mod the player chooses offers it.
+        string mod = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Mods", "fishing");
+        System.IO.Directory.CreateDirectory(mod);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(mod, ModEntry.META_FILENAME), "{\"title\": \"Fishing\"}");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(mod, "Buildings.json"), "{\"buildings\": [], \"enabledBuildingIds\": [" + (int)BuildingID.Fishing_Station + "]}");
+        Game game = CommandTests.StartGame(null, new List<string> { "__LM_fishing" });
+        Assert.True(game.codex.GetBuildingInfo(BuildingID.Fishing_Station).isAvailable);
+        System.IO.Directory.Delete(mod, true);
+        foreach (int tech in new[] { 50, 65 })
+            game.RecordUserCommand(new DebugResearchTechUserCommand((TechID)tech), Player.me);
+        FloorTileLayer site = CoastSiteNearHome(game, BuildingID.Fishing_Station, out FloorIntVector2 rotation);
+        var create = new CreateBuildingUserCommand(BuildingID.Fishing_Station, Age.LEVEL_1, rotation.ToRotationInt(), false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true);
+        game.RecordUserCommand(create, Player.me);
+        Building station = create.createdBuilding;
+        var production = Assert.IsType<BuildingProductionFishingBoatData>(station.productionData);
+        FishingBoat boat = production.boat;
+        Assert.Same(boat, Assert.Single(Player.me.boats));
+        var captain = Assert.IsType<FishingBoatCaptainUnit>(Assert.Single(boat.workerUnits));
+        Assert.Contains(captain, station.workerUnits);
+        WaterContent spot = production.targetWaterContent;
+        Assert.NotNull(spot);
+        Assert.Equal(FishingBoat.TargetMode.WaterContent_PreQueue, boat.targetMode);
 
-            CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
-            bool fished = false;
-            for (int i = 0; i < 60000 && production.producedItemCounts.Count == 0; i++)
-            {
-                fished |= boat.IsFishing() && spot.fishProviderData.activeBoat == boat && !station.pierData.dockedBoats.Contains(boat);
-                Host.Frame();
-            }
-            Assert.True(fished);
-            ItemStack caught = spot.fishProviderData.GetInfo().resourcesGenerated[0];
-            Assert.Equal(caught.quantity, production.producedItemCounts[caught.itemTypeId]);
-            Assert.Equal(caught.quantity, station.productionStorageData.GetStoredAmountOfItem(caught.itemTypeId));
-            Assert.Empty(boat.GetCatchResourceStacks());
-            Assert.False(spot.isDestroyed);
-            Assert.Null(spot.fishProviderData.activeBoat);
-        }
-        finally
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        bool fished = false;
+        for (int i = 0; i < 60000 && production.producedItemCounts.Count == 0; i++)
         {
-            info.isAvailable = false;
+            fished |= boat.IsFishing() && spot.fishProviderData.activeBoat == boat && !station.pierData.dockedBoats.Contains(boat);
+            Host.Frame();
         }
+        Assert.True(fished);
+        ItemStack caught = spot.fishProviderData.GetInfo().resourcesGenerated[0];
+        Assert.Equal(caught.quantity, production.producedItemCounts[caught.itemTypeId]);
+        Assert.Equal(caught.quantity, station.productionStorageData.GetStoredAmountOfItem(caught.itemTypeId));
+        Assert.Empty(boat.GetCatchResourceStacks());
+        Assert.False(spot.isDestroyed);
+        Assert.Null(spot.fishProviderData.activeBoat);
     }
 }

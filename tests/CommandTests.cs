@@ -42,11 +42,11 @@ public class CommandTests
     }
 
     /// <summary>A running random game, started as the program does; territory is off (nothing claims tiles yet).</summary>
-    internal static Game StartGame(MapGenerationSettings settings = null)
+    internal static Game StartGame(MapGenerationSettings settings = null, List<string> modIds = null)
     {
         TestProgram.Start();
         Host.RunFrames(5);
-        CoreManager.instance.PlayRandomGame(settings ?? new MapGenerationSettings { isTerritoryDisabled = true }, null, false, null);
+        CoreManager.instance.PlayRandomGame(settings ?? new MapGenerationSettings { isTerritoryDisabled = true }, null, false, modIds);
         for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is LoadingGameWindow)); i++)
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
