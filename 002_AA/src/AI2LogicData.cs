@@ -394,6 +394,11 @@ public class AI2LogicData : ISerialisable
         {
             return BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer());
         }
+        if (building.flag.roads.Count > 0)
+        {
+            // Its flag is shared with a building already joined.
+            return true;
+        }
         List<FloorTileLayer> route = FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, building.flag, ROAD_MAX_DISTANCE);
         if (route.Count < 2)
         {

@@ -395,14 +395,16 @@ public static class FloorTileLayerPathfinder
 	}
 
 	/// <summary>
-	/// Route from flag to the nearest other flag of player over tiles a road may be laid on, flag
-	/// first; empty when none lies within maxDistance.
+	/// Route from flag to the nearest other flag of player on its road network (joined by a road,
+	/// or the headquarters' flag) over tiles a road may be laid on, flag first; empty when
+	/// none lies within maxDistance.
 	/// </summary>
 	public static List<FloorTileLayer> CalculateRoadRouteToNearestFlag(Player player, Flag flag, int maxDistance)
 	{
 		List<FloorTileLayer> result = new List<FloorTileLayer>();
 		FloorTileLayer start = flag.layer;
-		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag && l.parentTile.owner == player;
+		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag goal && l.parentTile.owner == player
+			&& (goal.roads.Count > 0 || (player.headquarters != null && goal == player.headquarters.flag));
 		FindRoute(result, start, isGoal, FloorIntVector2.INVALID,
 			(a, b) => isGoal(b) || (b.occupier == null && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
 			(a, b) => 1, maxDistance);
