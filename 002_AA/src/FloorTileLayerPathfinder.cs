@@ -385,7 +385,7 @@ public static class FloorTileLayerPathfinder
 			return int.MaxValue;
 		}
 		FloorTileLayer start = flag.layer;
-		bool isJoined = flag.roads.Count > 0;
+		bool isJoined = flag.roads.Count > 0 || start.pathDirectionHash != null;
 		Func<FloorTileLayer, bool> isRoute = l => l.GetRoadCount() > 0 || l.pathDirectionHash != null || l.occupier is Flag;
 		List<FloorTileLayer> result = new List<FloorTileLayer>();
 		FindRoute(result, start, l => l != start && l.occupier is Flag && l.parentTile.owner == player, FloorIntVector2.INVALID,
