@@ -194,20 +194,25 @@ public class LogisticsTests
         Train train = createTrain.createdTrain;
         game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
         game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { stationA, stationB }), me);
-        foreach (LandRoute road in stationB.flag.roads.ToArray())
-            game.RecordUserCommand(new DestroyLandRouteUserCommand(road), me);
-        var createSite = new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, TrainTests.SiteNear(game, stationB.flag.layer, BuildingID.Storehouse_Small), isCreateFlag: true);
-        game.RecordUserCommand(createSite, me);
-        Building beyondB = createSite.createdBuilding;
-        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, stationB.flag.layer, beyondB.flag.layer)), me);
-        bool byTrain = false;
-        for (int i = 0; i < 20000 && beyondB.IsUnderConstruction(); i += 50)
+        // A site beside a stop whose road is removed is built from items the vehicle carries in.
+        bool SiteBeyondIsBuiltBy(Building stop, Func<Item, bool> isAboard)
         {
-            RunUntil(game, store, () => !beyondB.IsUnderConstruction(), 50);
-            byTrain |= me.items.Any(item => item.destinationBuilding == beyondB && item.currentStorageLocation?.storageBlock?.entityStorage?.entity is TrainHopper);
+            foreach (LandRoute road in stop.flag.roads.ToArray())
+                game.RecordUserCommand(new DestroyLandRouteUserCommand(road), me);
+            var createSite = new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, TrainTests.SiteNear(game, stop.flag.layer, BuildingID.Storehouse_Small), isCreateFlag: true);
+            game.RecordUserCommand(createSite, me);
+            Building site = createSite.createdBuilding;
+            game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, stop.flag.layer, site.flag.layer)), me);
+            bool carried = false;
+            for (int i = 0; i < 20000 && site.IsUnderConstruction(); i += 50)
+            {
+                RunUntil(game, store, () => !site.IsUnderConstruction(), 50);
+                carried |= me.items.Any(item => item.destinationBuilding == site && isAboard(item));
+            }
+            Assert.False(site.IsUnderConstruction());
+            return carried;
         }
-        Assert.True(byTrain);
-        Assert.False(beyondB.IsUnderConstruction());
+        Assert.True(SiteBeyondIsBuiltBy(stationB, item => item.currentStorageLocation?.storageBlock?.entityStorage?.entity is TrainHopper));
 
         // J14: a market contract engaged at the terminal once the network is built, with a contract fresh from the market.
         RunUntil(game, store, () => game.marketData.activeContracts.Exists(c => c.expirationTick - game.gameTick > 12000), 40000);
@@ -238,20 +243,7 @@ public class LogisticsTests
         // site beside it gets its logs by boat.
         game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(boat.uid, true), me);
         game.RecordUserCommand(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { harbourA, harbourB }), me);
-        foreach (LandRoute road in harbourB.flag.roads.ToArray())
-            game.RecordUserCommand(new DestroyLandRouteUserCommand(road), me);
-        var createShore = new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, TrainTests.SiteNear(game, harbourB.flag.layer, BuildingID.Storehouse_Small), isCreateFlag: true);
-        game.RecordUserCommand(createShore, me);
-        Building beyondHarbour = createShore.createdBuilding;
-        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, harbourB.flag.layer, beyondHarbour.flag.layer)), me);
-        bool byBoat = false;
-        for (int i = 0; i < 20000 && beyondHarbour.IsUnderConstruction(); i += 50)
-        {
-            RunUntil(game, store, () => !beyondHarbour.IsUnderConstruction(), 50);
-            byBoat |= me.items.Any(item => item.destinationBuilding == beyondHarbour && item.currentStorageLocation?.storageBlock?.entityStorage == boat.storageData);
-        }
-        Assert.True(byBoat);
-        Assert.False(beyondHarbour.IsUnderConstruction());
+        Assert.True(SiteBeyondIsBuiltBy(harbourB, item => item.currentStorageLocation?.storageBlock?.entityStorage == boat.storageData));
         // Contracts expired and were renewed on the way; nothing threw out of the game's tick.
         Assert.DoesNotContain(TestProgram.log, line => line.Contains("Exception"));
     }
