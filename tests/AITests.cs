@@ -45,8 +45,9 @@ public class AITests
 
     /// <summary>
     /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
-    /// they lack, planned sites), join them by road, get them built, and their lumberjack huts
-    /// fell trees into logs; with the AI off there are none and nothing is placed.
+    /// they lack, planned sites) where a road can reach them, join them by road, get them built,
+    /// and their lumberjack huts fell trees into logs; with the AI off there are none and nothing
+    /// is placed.
     /// </summary>
     [Fact]
     public void AIPlayersPlaceJoinBuildAndProduce()
@@ -70,6 +71,8 @@ public class AITests
             Assert.True(isBuilt(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
             Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Lumberjack_Hut && !b.IsUnderConstruction());
             Assert.NotEmpty(ai.ai2.processLogs);
+            // No site is left where no road can reach it: every flag stands on the road network.
+            Assert.All(ai.buildings, b => Assert.True(b.flag == ai.headquarters.flag || b.flag.roads.Count > 0, b.typeId + " at " + b.occupierData.GetMainEntranceLayer().coord));
             // Its lumberjacks found trees and brought logs home.
             Assert.True(loggedCount(ai) >= 2, "logs felled: " + loggedCount(ai));
         }

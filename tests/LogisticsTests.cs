@@ -127,7 +127,7 @@ public class LogisticsTests
     {
         for (int i = 0; i < maxFrames && !done(); i++)
         {
-            if (i % 100 == 0)
+            if (i % 50 == 0)
                 GiveWhatIsAskedFor(game, store);
             Host.Frame();
         }

@@ -58,6 +58,9 @@ public class AI2LogicData : ISerialisable
 
     private HashSet<FloorIntVector2> tempReservedCoordsHash = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
     private List<FloorTileLayer> tempNeighbours = new List<FloorTileLayer>();
+    private HashSet<FloorIntVector2> roadNetworkReach = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
+    private List<FloorTileLayer> tempFootprintLayers = new List<FloorTileLayer>();
+    private List<FloorTileLayer> tempEntranceLayers = new List<FloorTileLayer>();
 
     public HumanPlayerScenarioData.Difficulty scenarioDifficulty
     {
@@ -284,13 +287,15 @@ public class AI2LogicData : ISerialisable
     /// <summary>
     /// Tries to place a level 1 building of buildingTypeId, with its flag, on the player's land
     /// nearest to coord, searching square rings out to maxDistance and every rotation, skipping
-    /// coords reserved for other buildings. On success the building exists (the command runs at
-    /// once outside networked games), lastCreatedBuilding is it, and the result is true.
+    /// coords reserved for other buildings and places its flag can't be joined by road from. On
+    /// success the building exists (the command runs at once outside networked games) with its
+    /// flag joined to the road network, lastCreatedBuilding is it, and the result is true.
     /// </summary>
     public bool TryBuildBuildingClosestToLayer(BuildingID buildingTypeId, FloorIntVector2 coord, int maxDistance)
     {
         HashSet<FloorIntVector2> reservedCoords = GetReservedCoords(buildingTypeId);
         List<BuildingBaseOffset> baseOffsets = buildingTypeId.ToInfo().baseOffsets;
+        bool isReachCalculated = false;
         for (int distance = 0; distance <= maxDistance; distance++)
         {
             for (int y = -distance; y <= distance; y++)
@@ -307,7 +312,8 @@ public class AI2LogicData : ISerialisable
                     foreach (FloorIntVector2 rotation in FloorIntVector2.directions)
                     {
                         if (IsFootprintReserved(layer.coord, rotation, baseOffsets, reservedCoords)
-                            || !Game.instance.IsValidBuildingPosition(player, layer, buildingTypeId, Age.LEVEL_1, rotation, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref ReusableData.tempValidityResult))
+                            || !Game.instance.IsValidBuildingPosition(player, layer, buildingTypeId, Age.LEVEL_1, rotation, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref ReusableData.tempValidityResult)
+                            || !CanJoinRoadNetwork(layer, rotation, buildingTypeId.ToInfo(), ref isReachCalculated))
                         {
                             continue;
                         }
@@ -323,6 +329,7 @@ public class AI2LogicData : ISerialisable
                             RegisterCreatedBuilding(command.createdBuilding);
                         }
                         lastCreatedBuilding = command.createdBuilding;
+                        BuildRoadToNearestFlag(command.createdBuilding);
                         return true;
                     }
                 }
@@ -384,6 +391,45 @@ public class AI2LogicData : ISerialisable
     }
 
     /// <summary>
+    /// True when a building placed at flagLayer with this rotation leaves its flag a side open
+    /// for a road and the flag stands on a road or the headquarters' flag, or a road from the
+    /// network reaches it round the building's footprint, so that BuildRoadToNearestFlag can join
+    /// the new site.
+    /// </summary>
+    public bool CanJoinRoadNetwork(BuildingID buildingTypeId, FloorTileLayer flagLayer, FloorIntVector2 rotation)
+    {
+        bool isReachCalculated = false;
+        return CanJoinRoadNetwork(flagLayer, rotation, buildingTypeId.ToInfo(), ref isReachCalculated);
+    }
+
+    private bool CanJoinRoadNetwork(FloorTileLayer flagLayer, FloorIntVector2 rotation, BuildingInfo buildingInfo, ref bool isReachCalculated)
+    {
+        Flag flag = flagLayer.flag;
+        if (flag == null && !Game.instance.CanPlaceFlag(player, flagLayer))
+        {
+            return false;
+        }
+        tempFootprintLayers.Clear();
+        tempEntranceLayers.Clear();
+        Game.instance.GetBuildingLayers(buildingInfo, flagLayer.coord - rotation, rotation, false, tempFootprintLayers, tempEntranceLayers);
+        tempNeighbours.Clear();
+        flagLayer.GetNeighbours(tempNeighbours);
+        if (flag != null)
+        {
+            bool isJoined = flag.roads.Count > 0 || (player.headquarters != null && flag == player.headquarters.flag);
+            return isJoined && tempNeighbours.Exists(_n => _n.occupier == null && !tempFootprintLayers.Contains(_n) && _n.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null);
+        }
+        if (!isReachCalculated)
+        {
+            FloorTileLayerPathfinder.CalculateRoadNetworkReach(player, ROAD_MAX_DISTANCE, roadNetworkReach);
+            isReachCalculated = true;
+        }
+        // The reach is a quick first test; the route itself must go round the footprint.
+        return tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && roadNetworkReach.Contains(_n.coord))
+            && FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, flagLayer, ROAD_MAX_DISTANCE, tempFootprintLayers).Count >= 2;
+    }
+
+    /// <summary>
     /// Joins the building's flag by a road of the player's current type to its nearest flag, at
     /// most ROAD_MAX_DISTANCE tiles away; else lays a path to the nearest land route. Returns
     /// false when neither is in reach.
@@ -399,7 +445,7 @@ public class AI2LogicData : ISerialisable
             // Its flag is shared with a building already joined.
             return true;
         }
-        List<FloorTileLayer> route = FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, building.flag, ROAD_MAX_DISTANCE);
+        List<FloorTileLayer> route = FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, building.flag.layer, ROAD_MAX_DISTANCE, null);
         if (route.Count < 2)
         {
             return BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer());

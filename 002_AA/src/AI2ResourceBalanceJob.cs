@@ -6,8 +6,7 @@ using System.Collections.Generic;
 /// wanted one runs: a category with a check entry (alcohol) runs that entry, an item has its
 /// level 1 producer (researched, and affordable from the player's stock) placed beside the
 /// player's flags through that building type's AI2BuildingPlacement, unless one is already under
-/// construction or the player has MAX_CONSTRUCTIONS buildings under construction. New buildings are joined to
-/// their nearest flag by road at once.
+/// construction or the player has MAX_CONSTRUCTIONS buildings under construction.
 /// </summary>
 public class AI2ResourceBalanceJob : AI2Job
 {
@@ -38,8 +37,9 @@ public class AI2ResourceBalanceJob : AI2Job
     }
 
     /// <summary>
-    /// One weighting per item that level 1 buildings cost, and one for the alcohol category with
-    /// its check entry.
+    /// One weighting per item that level 1 buildings cost or burn as fuel (energy, which
+    /// residences make) and per item that a level 1 producer of those takes in (water for
+    /// residences), and one for the alcohol category with its check entry.
     /// </summary>
     private void AddCheckWeightings()
     {
@@ -52,11 +52,30 @@ public class AI2ResourceBalanceJob : AI2Job
             }
             foreach (Cost cost in constructionInfo.costs)
             {
-                if (cost.itemTypeId != ItemID._NONE && checkWeightings.Find(_w => _w.itemTypeId == cost.itemTypeId) == null)
+                AddCheckWeighting(cost.itemTypeId);
+            }
+            BuildingFuelConsumptionDataInfo fuelInfo = buildingInfo.GetAgeCompInfo<BuildingFuelConsumptionDataInfo>(Age.LEVEL_1);
+            if (fuelInfo != null)
+            {
+                foreach (BuildingFuelConsumptionRequirement requirement in fuelInfo.fuelRequirements)
                 {
-                    AI2ResourceBalanceCheckWeighting weighting = new AI2ResourceBalanceCheckWeighting();
-                    weighting.itemTypeId = cost.itemTypeId;
-                    checkWeightings.Add(weighting);
+                    AddCheckWeighting(requirement.itemTypeId);
+                }
+            }
+        }
+        for (int i = 0; i < checkWeightings.Count; i++)
+        {
+            tempBuildingAges.Clear();
+            Game.instance.codex.GetBuildingTypesByItemProduction(checkWeightings[i].itemTypeId, tempBuildingAges);
+            foreach (BuildingAge buildingAge in tempBuildingAges)
+            {
+                BuildingProductionDataInfo productionInfo = buildingAge.age == Age.LEVEL_1 ? buildingAge.buildingTypeId.ToInfo().GetAgeCompInfo<BuildingProductionDataInfo>(Age.LEVEL_1) : null;
+                if (productionInfo != null)
+                {
+                    foreach (BuildingProductionRequirement requirement in productionInfo.itemRequirements)
+                    {
+                        AddCheckWeighting(requirement.itemTypeId);
+                    }
                 }
             }
         }
@@ -64,6 +83,16 @@ public class AI2ResourceBalanceJob : AI2Job
         alcoholWeighting.itemCategory = Item.Category.ALCOHOL;
         checkWeightings.Add(alcoholWeighting);
         checkEntries.Add(new AI2CheckResourceAlcoholEntry());
+    }
+
+    private void AddCheckWeighting(ItemID itemTypeId)
+    {
+        if (itemTypeId != ItemID._NONE && checkWeightings.Find(_w => _w.itemTypeId == itemTypeId) == null)
+        {
+            AI2ResourceBalanceCheckWeighting weighting = new AI2ResourceBalanceCheckWeighting();
+            weighting.itemTypeId = itemTypeId;
+            checkWeightings.Add(weighting);
+        }
     }
 
     public override bool Process(ref AI2JobProcessLog processLog)
@@ -98,9 +127,7 @@ public class AI2ResourceBalanceJob : AI2Job
             {
                 if (checkEntry.type == AI2CheckResourceEntry.Type.Alcohol && best.itemCategory == Item.Category.ALCOHOL)
                 {
-                    Building lastBuilding = logicData.lastCreatedBuilding;
                     checkEntry.Process(ref processLog, logicData, player, best, maximumSurplusFactor);
-                    JoinCreatedBuilding(lastBuilding);
                 }
             }
             return true;
@@ -124,14 +151,13 @@ public class AI2ResourceBalanceJob : AI2Job
             buildingPlacementTypeIds.Add(producerTypeId);
             index = buildingPlacements.Count - 1;
         }
-        Building previousBuilding = logicData.lastCreatedBuilding;
         buildingPlacements[index].Process(logicData);
-        JoinCreatedBuilding(previousBuilding);
         return true;
     }
 
     /// <summary>
-    /// The level 1 building that produces the item and whose research the player has; Any when none.
+    /// The level 1 building of the build menu that produces the item, whose research the player
+    /// has and whose inputs it holds; Any when none.
     /// </summary>
     private BuildingID GetProducerTypeId(ItemID itemTypeId)
     {
@@ -149,13 +175,15 @@ public class AI2ResourceBalanceJob : AI2Job
         }
         foreach (BuildingAge buildingAge in tempBuildingAges)
         {
-            if (buildingAge.age > Age.LEVEL_1)
+            BuildingInfo buildingInfo = buildingAge.buildingTypeId.ToInfo();
+            // Buildings the build menu leaves out (the headquarters) are not placed.
+            if (buildingAge.age > Age.LEVEL_1 || buildingInfo.category == Building.Category.None)
             {
                 continue;
             }
-            BuildingInfo buildingInfo = buildingAge.buildingTypeId.ToInfo();
             BuildingConstructionDataInfo constructionInfo = buildingInfo.GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
-            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && logicData.CanAffordBuilding(buildingAge.buildingTypeId))
+            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && logicData.CanAffordBuilding(buildingAge.buildingTypeId)
+                && HoldsProductionInputs(buildingInfo.GetAgeCompInfo<BuildingProductionDataInfo>(Age.LEVEL_1)))
             {
                 return buildingAge.buildingTypeId;
             }
@@ -163,13 +191,33 @@ public class AI2ResourceBalanceJob : AI2Job
         return BuildingID.Any;
     }
 
-    private void JoinCreatedBuilding(Building previousBuilding)
+    /// <summary>
+    /// True when the player holds some of every item and category the production takes in, so a
+    /// new producer would not stand idle (no residence before there is food).
+    /// </summary>
+    private bool HoldsProductionInputs(BuildingProductionDataInfo productionInfo)
     {
-        Building building = logicData.lastCreatedBuilding;
-        if (building != null && building != previousBuilding && !building.isDestroyed)
+        if (productionInfo == null)
         {
-            logicData.BuildRoadToNearestFlag(building);
+            return true;
         }
+        foreach (BuildingProductionRequirement requirement in productionInfo.itemRequirements)
+        {
+            int stock = 1;
+            if (requirement.itemTypeId != ItemID._NONE)
+            {
+                player.itemQuantityDict.TryGetValue(requirement.itemTypeId, out stock);
+            }
+            else if (requirement.itemCategory != default(Item.Category))
+            {
+                player.itemCategoryQuantityDict.TryGetValue(requirement.itemCategory, out stock);
+            }
+            if (stock <= 0)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private int GetWantedStock(AI2ResourceBalanceCheckWeighting checkWeighting)

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 /// types in turn. A farm spec (wheat, sheep, orchard, cow) searches around a coord of the player's
 /// land SITE_DISTANCE tiles from the headquarters, turning a quarter further each try; a fishing
 /// hut goes beside the coast the boat job found. Each kind is planned once, when the player holds
-/// its building's costs. When a spec is
-/// allocated, its building is placed at the spec's entrance and rotation, the spec reserves the
-/// building's tiles (and its fields) for it, and the building is joined to its nearest flag by road.
+/// its building's costs. When a spec is allocated where a road can join its flag, its building
+/// is placed at the spec's entrance and rotation, the spec reserves the building's tiles (and its
+/// fields) for it, and the building is joined to its nearest flag by road.
 /// </summary>
 public class AI2SitePlanningJob : AI2Job
 {
@@ -121,11 +121,11 @@ public class AI2SitePlanningJob : AI2Job
                 break;
         }
         Log("SITE", specType + " at " + baseCoord + " allocated:" + isAllocated);
-        if (!isAllocated)
+        FloorTileLayer entranceLayer = isAllocated ? Game.instance.floorData.GetLandLayer(spec.entranceCoord) : null;
+        if (entranceLayer == null || !logicData.CanJoinRoadNetwork(spec.GetBuildingTypeId(), entranceLayer, spec.rotation))
         {
             return;
         }
-        FloorTileLayer entranceLayer = Game.instance.floorData.GetLandLayer(spec.entranceCoord);
         CreateBuildingUserCommand command = new CreateBuildingUserCommand(spec.GetBuildingTypeId(), Age.LEVEL_1, spec.rotation.ToRotationInt(), spec.isFlipped, 0, entranceLayer,
             TerritoryOwnershipRequirementType.PlayerOwned, Building.State.UNDER_CONSTRUCTION, true);
         Game.instance.RecordUserCommand(command, player);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Research for the AI player: without a research building it places the first one the codex
-/// names beside its headquarters, once it holds the building's costs, and joins it to its nearest flag by road; with one, idle research
+/// names beside its headquarters, once it holds the building's costs; with one, idle research
 /// buildings start the tech with the highest AITechResearchWeighting.
 /// </summary>
 public class AI2TechResearchJob : AI2Job
@@ -45,9 +45,7 @@ public class AI2TechResearchJob : AI2Job
         }
         if (logicData.TryBuildBuildingClosestToLayer(buildingTypeId, player.headquarters.occupierData.GetMainEntranceLayer(), BUILD_MAX_DISTANCE))
         {
-            Building building = logicData.lastCreatedBuilding;
-            Log("RESEARCH", "placed " + building);
-            logicData.BuildRoadToNearestFlag(building);
+            Log("RESEARCH", "placed " + logicData.lastCreatedBuilding);
         }
         return true;
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Grows the AI player's territory. Each pass weighs owned land tiles near the border (every
 /// SAMPLE_STEP-th coord) by the unclaimed land a watchtower there would take, keeps them as
 /// expansionTargets, and places a watchtower at the best-weighted one, reserving that coord for
-/// territory and joining the tower to its nearest flag by road. Nothing is placed while a watchtower is
+/// territory. Nothing is placed while a watchtower is
 /// still under construction, while the player lacks its costs, or while the player has
 /// AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1 buildings under construction.
 /// </summary>
@@ -75,7 +75,6 @@ public class AI2TerritoryExpansionJob : AI2Job
                 placedTarget.priority = target.weighting;
                 placedTargets.Add(placedTarget);
                 Log("TERRITORY", target + " " + building);
-                logicData.BuildRoadToNearestFlag(building);
                 return true;
             }
         }

@@ -395,20 +395,55 @@ public static class FloorTileLayerPathfinder
 	}
 
 	/// <summary>
-	/// Route from flag to the nearest other flag of player on its road network (joined by a road,
-	/// or the headquarters' flag) over tiles a road may be laid on, flag first; empty when
-	/// none lies within maxDistance.
+	/// Route from a flag's tile to the nearest other flag of player on its road network (joined by
+	/// a road, or the headquarters' flag) over tiles a road may be laid on, off blockedLayers (may
+	/// be null), start first; empty when none lies within maxDistance.
 	/// </summary>
-	public static List<FloorTileLayer> CalculateRoadRouteToNearestFlag(Player player, Flag flag, int maxDistance)
+	public static List<FloorTileLayer> CalculateRoadRouteToNearestFlag(Player player, FloorTileLayer start, int maxDistance, List<FloorTileLayer> blockedLayers)
 	{
 		List<FloorTileLayer> result = new List<FloorTileLayer>();
-		FloorTileLayer start = flag.layer;
 		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag goal && l.parentTile.owner == player
 			&& (goal.roads.Count > 0 || (player.headquarters != null && goal == player.headquarters.flag));
 		FindRoute(result, start, isGoal, FloorIntVector2.INVALID,
-			(a, b) => isGoal(b) || (b.occupier == null && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
+			(a, b) => isGoal(b) || (b.occupier == null && (blockedLayers == null || !blockedLayers.Contains(b)) && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
 			(a, b) => 1, maxDistance);
 		return result;
+	}
+
+	/// <summary>
+	/// Into result (cleared first): the flags of player's road network (joined by a road, or the
+	/// headquarters' flag) and the tiles a road from them may be laid on within maxDistance steps.
+	/// </summary>
+	public static void CalculateRoadNetworkReach(Player player, int maxDistance, HashSet<FloorIntVector2> result)
+	{
+		result.Clear();
+		Queue<(FloorTileLayer, int)> open = new Queue<(FloorTileLayer, int)>();
+		foreach (Flag flag in player.flags)
+		{
+			if (flag.layer != null && (flag.roads.Count > 0 || (player.headquarters != null && flag == player.headquarters.flag)) && result.Add(flag.layer.coord))
+			{
+				open.Enqueue((flag.layer, 0));
+			}
+		}
+		List<FloorTileLayer> neighbours = new List<FloorTileLayer>();
+		while (open.Count > 0)
+		{
+			(FloorTileLayer layer, int distance) = open.Dequeue();
+			if (distance >= maxDistance)
+			{
+				continue;
+			}
+			neighbours.Clear();
+			layer.GetNeighbours(neighbours);
+			foreach (FloorTileLayer next in neighbours)
+			{
+				if (next.occupier == null && !result.Contains(next.coord) && next.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null)
+				{
+					result.Add(next.coord);
+					open.Enqueue((next, distance + 1));
+				}
+			}
+		}
 	}
 
 	/// <summary>Route from one layer to another over tiles of player a road may be laid on.</summary>
