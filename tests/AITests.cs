@@ -46,8 +46,8 @@ public class AITests
     /// <summary>
     /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
     /// they lack, planned sites) where a road can reach them, join them by road, get them built,
-    /// and their lumberjack huts fell trees into logs; with the AI off there are none and nothing
-    /// is placed.
+    /// their lumberjack huts fell trees into logs and their residences make energy from the food
+    /// and water of their own farm and wells; with the AI off there are none and nothing is placed.
     /// </summary>
     [Fact]
     public void AIPlayersPlaceJoinBuildAndProduce()
@@ -62,8 +62,10 @@ public class AITests
         System.Func<Player, bool> isBuilt = p => p.buildings.Count(b => b != p.headquarters && !b.IsUnderConstruction()) >= 2;
         System.Func<Player, int> loggedCount = p => p.buildings.Where(b => b.typeId == BuildingID.Lumberjack_Hut)
             .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.LOGS));
-        // Up to half a game month.
-        for (int i = 0; i < 6000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2); i++)
+        System.Func<Player, int> energyCount = p => p.buildings.Where(b => b.typeId == BuildingID.Residence)
+            .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.ENERGY_L1));
+        // Up to a game month.
+        for (int i = 0; i < 12000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1); i++)
             Host.Frame();
         foreach (var ai in ais)
         {
@@ -75,6 +77,8 @@ public class AITests
             Assert.All(ai.buildings, b => Assert.True(b.flag == ai.headquarters.flag || b.flag.roads.Count > 0, b.typeId + " at " + b.occupierData.GetMainEntranceLayer().coord));
             // Its lumberjacks found trees and brought logs home.
             Assert.True(loggedCount(ai) >= 2, "logs felled: " + loggedCount(ai));
+            // Its farm's food and its wells' water keep its residences making energy.
+            Assert.True(energyCount(ai) >= 1, string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
         }
         // A building away from the headquarters' flag is joined by a road the AI laid.
         Assert.Contains(ais, ai => ai.landRoutes.Count > 0);

@@ -5,9 +5,11 @@ using System.Collections.Generic;
 /// types in turn. A farm spec (wheat, sheep, orchard, cow) searches around a coord of the player's
 /// land SITE_DISTANCE tiles from the headquarters, turning a quarter further each try; a fishing
 /// hut goes beside the coast the boat job found. Each kind is planned once, when the player holds
-/// its building's costs. When a spec is allocated where a road can join its flag, its building
-/// is placed at the spec's entrance and rotation, the spec reserves the building's tiles (and its
-/// fields) for it, and the building is joined to its nearest flag by road.
+/// its building's costs, and while one construction fewer than the resource balance allows is
+/// under way (until the player has made meat or fish, as many). When a spec is allocated where a
+/// road can join its flag, its building is placed at the spec's entrance and rotation, the spec
+/// reserves the building's tiles (and its fields) for it, and the building is joined to its
+/// nearest flag by road.
 /// </summary>
 public class AI2SitePlanningJob : AI2Job
 {
@@ -39,7 +41,9 @@ public class AI2SitePlanningJob : AI2Job
 
     public override bool Process(ref AI2JobProcessLog processLog)
     {
-        if (player.headquarters == null || logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1)
+        // Until the player has food, its farms and fishing come before other sites.
+        bool hasFood = player.HasProducedItem(ItemID.MEAT) || player.HasProducedItem(ItemID.FISH);
+        if (player.headquarters == null || logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - (hasFood ? 1 : 0))
         {
             return true;
         }
