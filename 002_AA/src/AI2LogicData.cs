@@ -416,8 +416,8 @@ public class AI2LogicData : ISerialisable
         flagLayer.GetNeighbours(tempNeighbours);
         if (flag != null)
         {
-            bool isJoined = flag.roads.Count > 0 || (player.headquarters != null && flag == player.headquarters.flag);
-            return isJoined && tempNeighbours.Exists(_n => _n.occupier == null && !tempFootprintLayers.Contains(_n) && _n.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null);
+            return FloorTileLayerPathfinder.IsRoadNetworkFlag(player, flag)
+                && tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && FloorTileLayerPathfinder.IsFreeRoadLayer(player, _n));
         }
         if (!isReachCalculated)
         {

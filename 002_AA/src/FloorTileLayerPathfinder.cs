@@ -402,12 +402,23 @@ public static class FloorTileLayerPathfinder
 	public static List<FloorTileLayer> CalculateRoadRouteToNearestFlag(Player player, FloorTileLayer start, int maxDistance, List<FloorTileLayer> blockedLayers)
 	{
 		List<FloorTileLayer> result = new List<FloorTileLayer>();
-		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag goal && l.parentTile.owner == player
-			&& (goal.roads.Count > 0 || (player.headquarters != null && goal == player.headquarters.flag));
+		Func<FloorTileLayer, bool> isGoal = l => l != start && l.occupier is Flag goal && l.parentTile.owner == player && IsRoadNetworkFlag(player, goal);
 		FindRoute(result, start, isGoal, FloorIntVector2.INVALID,
-			(a, b) => isGoal(b) || (b.occupier == null && (blockedLayers == null || !blockedLayers.Contains(b)) && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
+			(a, b) => isGoal(b) || (IsFreeRoadLayer(player, b) && (blockedLayers == null || !blockedLayers.Contains(b))),
 			(a, b) => 1, maxDistance);
 		return result;
+	}
+
+	/// <summary>A flag of player's road network: joined by a road, or the headquarters' flag.</summary>
+	public static bool IsRoadNetworkFlag(Player player, Flag flag)
+	{
+		return flag.roads.Count > 0 || (player.headquarters != null && flag == player.headquarters.flag);
+	}
+
+	/// <summary>A free tile a road of player may be laid on.</summary>
+	public static bool IsFreeRoadLayer(Player player, FloorTileLayer layer)
+	{
+		return layer.occupier == null && layer.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null;
 	}
 
 	/// <summary>
@@ -420,7 +431,7 @@ public static class FloorTileLayerPathfinder
 		Queue<(FloorTileLayer, int)> open = new Queue<(FloorTileLayer, int)>();
 		foreach (Flag flag in player.flags)
 		{
-			if (flag.layer != null && (flag.roads.Count > 0 || (player.headquarters != null && flag == player.headquarters.flag)) && result.Add(flag.layer.coord))
+			if (flag.layer != null && IsRoadNetworkFlag(player, flag) && result.Add(flag.layer.coord))
 			{
 				open.Enqueue((flag.layer, 0));
 			}
@@ -437,7 +448,7 @@ public static class FloorTileLayerPathfinder
 			layer.GetNeighbours(neighbours);
 			foreach (FloorTileLayer next in neighbours)
 			{
-				if (next.occupier == null && !result.Contains(next.coord) && next.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null)
+				if (!result.Contains(next.coord) && IsFreeRoadLayer(player, next))
 				{
 					result.Add(next.coord);
 					open.Enqueue((next, distance + 1));
@@ -453,7 +464,7 @@ public static class FloorTileLayerPathfinder
 		if (to != null)
 		{
 			FindRoute(result, from, l => l == to, to.coord,
-				(a, b) => b == to || (b.occupier == null && b.GetLandRoutePlacementError(player, LandRouteID.DIRT_ROAD, true) == null),
+				(a, b) => b == to || IsFreeRoadLayer(player, b),
 				(a, b) => stepCost, defaultMaxCost);
 		}
 		return result;
