@@ -21,6 +21,14 @@ public class AI2LogicData : ISerialisable
     /// Longest new road, in tiles, that BuildRoadToNearestFlag lays.
     /// </summary>
     private const int ROAD_MAX_DISTANCE = 20;
+    /// <summary>
+    /// Layers of each road BuildRoadToNearestFlag lays, flag to flag.
+    /// </summary>
+    private const int ROAD_SEGMENT_LAYERS = 4;
+    /// <summary>
+    /// Most tiles of land a new site may cut off from the road network beyond its own footprint.
+    /// </summary>
+    private const int MAX_CUT_OFF_LAYERS = 3;
 
     public Player player;
     public ScenarioDifficulty difficulty;
@@ -59,6 +67,7 @@ public class AI2LogicData : ISerialisable
     private HashSet<FloorIntVector2> tempReservedCoordsHash = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
     private List<FloorTileLayer> tempNeighbours = new List<FloorTileLayer>();
     private HashSet<FloorIntVector2> roadNetworkReach = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
+    private HashSet<FloorIntVector2> tempRoadNetworkReach = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
     private List<FloorTileLayer> tempFootprintLayers = new List<FloorTileLayer>();
     private List<FloorTileLayer> tempEntranceLayers = new List<FloorTileLayer>();
 
@@ -373,6 +382,16 @@ public class AI2LogicData : ISerialisable
         return true;
     }
 
+    /// <summary>
+    /// True when the player makes (has produced) every item a level 1 building of this type costs,
+    /// so a site of it placed now gets them as they come.
+    /// </summary>
+    public bool MakesBuildingCosts(BuildingID buildingTypeId)
+    {
+        BuildingConstructionDataInfo constructionInfo = buildingTypeId.ToInfo().GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
+        return constructionInfo == null || !constructionInfo.costs.Exists(_cost => !player.HasProducedItem(_cost.itemTypeId));
+    }
+
     public bool TryBuildBuildingClosestToLayer(BuildingID buildingTypeId, FloorTileLayer layer, int maxDistance)
     {
         return layer != null && TryBuildBuildingClosestToLayer(buildingTypeId, layer.coord, maxDistance);
@@ -393,8 +412,9 @@ public class AI2LogicData : ISerialisable
     /// <summary>
     /// True when a building placed at flagLayer with this rotation leaves its flag a side open
     /// for a road and the flag stands on a road or the headquarters' flag, or a road from the
-    /// network reaches it round the building's footprint, so that BuildRoadToNearestFlag can join
-    /// the new site.
+    /// network reaches it round the building's footprint and leaves it another side open, so that
+    /// BuildRoadToNearestFlag can join the new site and later roads can start from its flag; and
+    /// the footprint walls no land off from the network.
     /// </summary>
     public bool CanJoinRoadNetwork(BuildingID buildingTypeId, FloorTileLayer flagLayer, FloorIntVector2 rotation)
     {
@@ -414,19 +434,38 @@ public class AI2LogicData : ISerialisable
         Game.instance.GetBuildingLayers(buildingInfo, flagLayer.coord - rotation, rotation, false, tempFootprintLayers, tempEntranceLayers);
         tempNeighbours.Clear();
         flagLayer.GetNeighbours(tempNeighbours);
-        if (flag != null)
-        {
-            return FloorTileLayerPathfinder.IsRoadNetworkFlag(player, flag)
-                && tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && FloorTileLayerPathfinder.IsFreeRoadLayer(player, _n));
-        }
         if (!isReachCalculated)
         {
-            FloorTileLayerPathfinder.CalculateRoadNetworkReach(player, ROAD_MAX_DISTANCE, roadNetworkReach);
+            FloorTileLayerPathfinder.CalculateRoadNetworkReach(player, int.MaxValue, roadNetworkReach);
             isReachCalculated = true;
         }
-        // The reach is a quick first test; the route itself must go round the footprint.
-        return tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && roadNetworkReach.Contains(_n.coord))
-            && FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, flagLayer, ROAD_MAX_DISTANCE, tempFootprintLayers).Count >= 2;
+        if (flag != null)
+        {
+            if (!FloorTileLayerPathfinder.IsRoadNetworkFlag(player, flag)
+                || !tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && FloorTileLayerPathfinder.IsFreeRoadLayer(player, _n)))
+            {
+                return false;
+            }
+        }
+        else
+        {
+            // The reach is a quick first test; the route itself must go round the footprint, and
+            // the new flag keeps a free side besides the road's, so the network is not walled in.
+            if (!tempNeighbours.Exists(_n => !tempFootprintLayers.Contains(_n) && roadNetworkReach.Contains(_n.coord)))
+            {
+                return false;
+            }
+            List<FloorTileLayer> route = FloorTileLayerPathfinder.CalculateRoadRouteToNearestFlag(player, flagLayer, ROAD_MAX_DISTANCE, tempFootprintLayers);
+            if (route.Count < 2 || !tempNeighbours.Exists(_n => _n != route[1] && !tempFootprintLayers.Contains(_n) && FloorTileLayerPathfinder.IsFreeRoadLayer(player, _n)))
+            {
+                return false;
+            }
+        }
+        // Nor may the footprint cut the network off from land beyond it: the land a road can
+        // reach shrinks by no more than the footprint and a small pocket.
+        int footprintInReach = tempFootprintLayers.FindAll(_l => roadNetworkReach.Contains(_l.coord)).Count;
+        FloorTileLayerPathfinder.CalculateRoadNetworkReach(player, int.MaxValue, tempRoadNetworkReach, tempFootprintLayers, flagLayer);
+        return tempRoadNetworkReach.Count + MAX_CUT_OFF_LAYERS >= roadNetworkReach.Count - footprintInReach;
     }
 
     /// <summary>
@@ -450,7 +489,13 @@ public class AI2LogicData : ISerialisable
         {
             return BuildPathToNearestLandRoute(building, building.occupierData.GetMainEntranceLayer());
         }
-        Game.instance.RecordUserCommand(new CreateRoadUserCommand(player.GetCurrentRoadTypeId(), route), player);
+        // Laid as roads of ROAD_SEGMENT_LAYERS layers, as the flags job lays its roads, so a flag
+        // stands every few tiles for later roads to start from.
+        for (int i = 0; i < route.Count - 1; i += ROAD_SEGMENT_LAYERS - 1)
+        {
+            List<FloorTileLayer> segment = route.GetRange(i, System.Math.Min(ROAD_SEGMENT_LAYERS, route.Count - i));
+            Game.instance.RecordUserCommand(new CreateRoadUserCommand(player.GetCurrentRoadTypeId(), segment), player);
+        }
         return true;
     }
 

@@ -13,8 +13,8 @@ public class AI2ResourceBalanceJob : AI2Job
     private const int WANTED_ITEM_STOCK = 20;
     private const int WANTED_CATEGORY_STOCK = 10;
     /// <summary>
-    /// No producer is placed while the player has this many buildings under construction; the
-    /// other placing jobs stop one earlier, so materials come first.
+    /// No producer is placed while the player has this many buildings under construction; site
+    /// planning and territory stop one earlier, so materials come first.
     /// </summary>
     public const int MAX_CONSTRUCTIONS = 3;
 

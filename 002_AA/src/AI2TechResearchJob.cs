@@ -2,8 +2,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Research for the AI player: without a research building it places the first one the codex
-/// names beside its headquarters, once it holds the building's costs; with one, idle research
-/// buildings start the tech with the highest AITechResearchWeighting.
+/// names beside its headquarters, once the player makes every item the building costs, however
+/// many other sites are under way; with one, idle research buildings start the tech with the
+/// highest AITechResearchWeighting.
 /// </summary>
 public class AI2TechResearchJob : AI2Job
 {
@@ -34,12 +35,13 @@ public class AI2TechResearchJob : AI2Job
                 return true;
             }
         }
-        if (player.headquarters == null || Game.instance.codex.researchBuildings.Count == 0 || logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1)
+        if (player.headquarters == null || Game.instance.codex.researchBuildings.Count == 0)
         {
             return true;
         }
         BuildingID buildingTypeId = Game.instance.codex.researchBuildings[0];
-        if (!logicData.CanAffordBuilding(buildingTypeId))
+        // Placed while there is room, once the player makes every item it costs.
+        if (!logicData.MakesBuildingCosts(buildingTypeId))
         {
             return true;
         }

@@ -465,7 +465,9 @@ public class BuildingProductionData : EntityDataComponent
     }
 
     /// <summary>
-    /// Makes items in the production storage, bound for the outgoing storage.
+    /// Makes items in the production storage, bound for the outgoing storage; a building with no
+    /// production storage (a residence) makes them in the outgoing storage, where they look for a
+    /// destination at once.
     /// </summary>
     protected void ProduceItem(ItemID itemTypeId, int quantity, Unit unit)
     {
@@ -478,7 +480,14 @@ public class BuildingProductionData : EntityDataComponent
                 building.productionStorageData.AddItem(item, true);
             }
             if (building.outgoingStorageData != null)
+            {
                 building.outgoingStorageData.AllocateItem(item, true);
+                if (building.productionStorageData == null)
+                {
+                    building.outgoingStorageData.AddItem(item, true);
+                    item.CalculateDestination(null, building);
+                }
+            }
             if (building.ownerData.owner.IsMe())
                 item.AddEvent(EntityEvent.Type.ItemCreation);
             if (building.buildingLifetimeStatsData != null)

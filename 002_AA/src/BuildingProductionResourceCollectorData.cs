@@ -10,6 +10,10 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
 {
     public NaturalResource targetNaturalResource;
     int ppTargetUId = -1;
+    /// <summary>
+    /// Most resources a worker sent out tries a route to before it waits and looks again.
+    /// </summary>
+    const int MAX_TARGET_TRIES = 5;
 
     public BuildingProductionResourceCollectorData()
     {
@@ -77,10 +81,19 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
 
     protected override void SendUnitToWork(Unit unit)
     {
-        NaturalResource resource = FindResource();
+        // The nearest resource the worker can walk to: a few out of reach (walled in by their
+        // patch, say) are passed over for the next nearest.
+        HashSet<NaturalResource> outOfReach = new HashSet<NaturalResource>();
+        NaturalResource resource = null;
         List<FloorTileLayer> route = new List<FloorTileLayer>();
-        if (resource != null)
+        while (route.Count == 0 && outOfReach.Count < MAX_TARGET_TRIES)
+        {
+            resource = FindNearestEntity<NaturalResource>(Info.radius, _resource => IsTarget(_resource) && !outOfReach.Contains(_resource));
+            if (resource == null)
+                break;
             FloorTileLayerPathfinder.CalculateFloorTileLayerRoute(route, unit.locomotorData.currentLayer, resource.occupierData.mainBaseLayer, 25000);
+            outOfReach.Add(resource);
+        }
         if (route.Count == 0)
         {
             // Out of reach: the worker looks again a little later, not on every tick.

@@ -423,9 +423,10 @@ public static class FloorTileLayerPathfinder
 
 	/// <summary>
 	/// Into result (cleared first): the flags of player's road network (joined by a road, or the
-	/// headquarters' flag) and the tiles a road from them may be laid on within maxDistance steps.
+	/// headquarters' flag, and extraFlagLayer when given) and the tiles a road from them may be laid
+	/// on within maxDistance steps, off blockedLayers (may be null).
 	/// </summary>
-	public static void CalculateRoadNetworkReach(Player player, int maxDistance, HashSet<FloorIntVector2> result)
+	public static void CalculateRoadNetworkReach(Player player, int maxDistance, HashSet<FloorIntVector2> result, List<FloorTileLayer> blockedLayers = null, FloorTileLayer extraFlagLayer = null)
 	{
 		result.Clear();
 		Queue<(FloorTileLayer, int)> open = new Queue<(FloorTileLayer, int)>();
@@ -435,6 +436,10 @@ public static class FloorTileLayerPathfinder
 			{
 				open.Enqueue((flag.layer, 0));
 			}
+		}
+		if (extraFlagLayer != null && result.Add(extraFlagLayer.coord))
+		{
+			open.Enqueue((extraFlagLayer, 0));
 		}
 		List<FloorTileLayer> neighbours = new List<FloorTileLayer>();
 		while (open.Count > 0)
@@ -448,7 +453,7 @@ public static class FloorTileLayerPathfinder
 			layer.GetNeighbours(neighbours);
 			foreach (FloorTileLayer next in neighbours)
 			{
-				if (!result.Contains(next.coord) && IsFreeRoadLayer(player, next))
+				if (!result.Contains(next.coord) && IsFreeRoadLayer(player, next) && (blockedLayers == null || !blockedLayers.Contains(next)))
 				{
 					result.Add(next.coord);
 					open.Enqueue((next, distance + 1));

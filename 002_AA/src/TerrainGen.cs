@@ -266,7 +266,7 @@ public class TerrainGen
 		return false;
 	}
 
-	/// <summary>Patches of 3 to 8 tiles of each resource type, more for a richer setting.</summary>
+	/// <summary>Patches of 3 to 8 tiles of each resource type, more for a richer setting; each tile's deposit is full (its type's maxAmount).</summary>
 	public static void PlaceResources(FloorData floorData, MapGenerationSettings settings, List<FloorTileLayer> landLayers)
 	{
 		if (landLayers.Count == 0)
@@ -286,7 +286,10 @@ public class TerrainGen
 			FloorTileLayer current = start;
 			for (int i = 0; i < count && current != null; i++)
 			{
-				current.TryAddNaturalResource(resourceTypeId);
+				if (current.TryAddNaturalResource(resourceTypeId) && current.occupier is NaturalResource deposit)
+				{
+					deposit.AdjustAmount(deposit.GetInfo<NaturalResourceInfo>().maxAmount - deposit.amount);
+				}
 				current = current.GetNeighbour(FloorIntVector2.GetDirection(Random.Range(0, 4)));
 			}
 		}

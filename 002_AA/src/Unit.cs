@@ -229,7 +229,10 @@ public class Unit : Entity
         SetSleeping(false);
         SetState(State.HEADING_TO_WORK);
         AddEvent(EntityEvent.Type.UnitHeadToWork);
-        if (route != null && route.Count > 0)
+        // A route of only its own layer: the unit already stands at its work place.
+        if (route != null && route.Count == 1 && route[0] == locomotorData.currentLayer)
+            ReachDestination();
+        else if (route != null && route.Count > 0)
             locomotorData.SetFloorTileLayerSequence(new List<FloorTileLayer>(route), endSubLocation, false);
         else if (workerBuilding == null || !FindLandRouteToBuilding(workerBuilding, GetWorkerHomeSubLoc().layer))
             ReachDestination();
