@@ -8,8 +8,8 @@ using Xunit;
 public class AITests
 {
     /// <summary>
-    /// Main menu, sandbox window, its random map (seed 777, one human and two more seats), the AI
-    /// toggle, Play; frames until the game runs.
+    /// Main menu, sandbox window, its random map (seed 10, plenty of natural resources, one human
+    /// and two more seats), the AI toggle, Play; frames until the game runs.
     /// </summary>
     static Game StartSandbox(System.Action<PlaySandboxWindow> chooseAI)
     {
@@ -24,7 +24,9 @@ public class AITests
         var chooseWindow = WaitForWindow<PlaySandboxChooseScenarioWindow>();
         chooseWindow.OnToggleFilterRandom(true);
         var settings = ProjectRomeUser.me.mapGenerationSettings;
-        settings.seed = 777;
+        settings.seed = 10;
+        chooseWindow.randomGamePanelUI.ClickIncNaturalResources();
+        chooseWindow.randomGamePanelUI.ClickIncNaturalResources();
         settings.playerSpecs = new List<MapGenerationSettings.PlayerSpec> { new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec(), new MapGenerationSettings.PlayerSpec() };
         chooseWindow.randomGamePanelUI.ClickConfirm();
         sandboxWindow = WaitForWindow<PlaySandboxWindow>();
@@ -46,8 +48,9 @@ public class AITests
     /// <summary>
     /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
     /// they lack, planned sites) where a road can reach them, join them by road, get them built,
-    /// their lumberjack huts fell trees into logs and their residences make energy from the food
-    /// and water of their own farm and wells; with the AI off there are none and nothing is placed.
+    /// their lumberjack huts fell trees into logs, their residences make energy from the food and
+    /// water of their own farm and wells, and they research a tech in their workshop from the stone
+    /// their mines bring; with the AI off there are none and nothing is placed.
     /// </summary>
     [Fact]
     public void AIPlayersPlaceJoinBuildAndProduce()
@@ -64,8 +67,9 @@ public class AITests
             .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.LOGS));
         System.Func<Player, int> energyCount = p => p.buildings.Where(b => b.typeId == BuildingID.Residence)
             .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.ENERGY_L1));
-        // Up to a game month.
-        for (int i = 0; i < 12000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1); i++)
+        System.Func<Player, bool> hasResearched = p => game.codex.techs.Exists(t => !t.isPreResearched && p.HasResearchedTech(t.typeId));
+        // Up to a game month and a half.
+        for (int i = 0; i < 18000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1 && hasResearched(ai)); i++)
             Host.Frame();
         foreach (var ai in ais)
         {
@@ -79,6 +83,10 @@ public class AITests
             Assert.True(loggedCount(ai) >= 2, "logs felled: " + loggedCount(ai));
             // Its farm's food and its wells' water keep its residences making energy.
             Assert.True(energyCount(ai) >= 1, string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
+            // The energy made is stored or carried, none made nowhere.
+            Assert.All(ai.items.Where(item => item.typeId == ItemID.ENERGY_L1), item => Assert.True(item.currentStorageLocation != null || item.assignedUnit != null));
+            // Its workshop researched a tech.
+            Assert.True(hasResearched(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
         }
         // A building away from the headquarters' flag is joined by a road the AI laid.
         Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
