@@ -49,8 +49,9 @@ public class AITests
     /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
     /// they lack, planned sites) where a road can reach them, join them by road, get them built,
     /// their lumberjack huts fell trees into logs, their residences make energy from the food and
-    /// water of their own farm and wells, and they research a tech in their workshop from the stone
-    /// their mines bring; with the AI off there are none and nothing is placed.
+    /// water of their own farm and wells, they research a tech in their workshop from the stone their
+    /// mines bring, and a watchtower built from their planks and stone takes land; with the AI off
+    /// there are none and nothing is placed.
     /// </summary>
     [Fact]
     public void AIPlayersPlaceJoinBuildAndProduce()
@@ -68,9 +69,24 @@ public class AITests
         System.Func<Player, int> energyCount = p => p.buildings.Where(b => b.typeId == BuildingID.Residence)
             .Sum(b => b.productionData.producedItemCounts.GetValueOrDefault(ItemID.ENERGY_L1));
         System.Func<Player, bool> hasResearched = p => game.codex.techs.Exists(t => !t.isPreResearched && p.HasResearchedTech(t.typeId));
-        // Up to a game month and a half.
-        for (int i = 0; i < 18000 && !ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1 && hasResearched(ai)); i++)
+        System.Func<Player, int> ownedTiles = p =>
+        {
+            int count = 0;
+            for (int x = 0; x < game.floorData.width; x++)
+                for (int y = 0; y < game.floorData.height; y++)
+                    if (game.floorData.GetFloorTile(new FloorIntVector2(x, y)).owner == p)
+                        count++;
+            return count;
+        };
+        var startTiles = ais.ToDictionary(ai => ai, ownedTiles);
+        bool hasExpanded = false;
+        // Up to two and a half game months, until an AI's watchtower has taken land.
+        for (int i = 0; i < 30000 && !(hasExpanded && ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1 && hasResearched(ai))); i++)
+        {
             Host.Frame();
+            if (i % 1000 == 0)
+                hasExpanded = ais.Exists(ai => ownedTiles(ai) > startTiles[ai]);
+        }
         foreach (var ai in ais)
         {
             // Its own jobs placed producers of what its stock lacks, its lumberjack among them, and they stand.
@@ -88,6 +104,9 @@ public class AITests
             // Its workshop researched a tech.
             Assert.True(hasResearched(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
         }
+        // An AI placed a watchtower at its border from its own planks and stone, and its land grew.
+        Assert.True(hasExpanded, string.Join(" | ", ais.Select(ai => string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))))));
+        Assert.Contains(ais, ai => ai.buildings.Exists(b => b.typeId == BuildingID.Watchtower && !b.IsUnderConstruction()));
         // A building away from the headquarters' flag is joined by a road the AI laid.
         Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Keeps the AI player's stock of building materials and drink up. Every pass each check
 /// weighting grows by the shortage of its item (or category) below its wanted stock; the most
 /// wanted one runs: a category with a check entry (alcohol) runs that entry, an item has its
-/// level 1 producer (researched, and affordable from the player's stock) placed beside the
+/// level 1 producer (researched, costing only items the player makes) placed beside the
 /// player's flags through that building type's AI2BuildingPlacement, unless one is already under
 /// construction or the player has MAX_CONSTRUCTIONS buildings under construction.
 /// </summary>
@@ -14,7 +14,7 @@ public class AI2ResourceBalanceJob : AI2Job
     private const int WANTED_CATEGORY_STOCK = 10;
     /// <summary>
     /// No producer is placed while the player has this many buildings under construction; site
-    /// planning and territory stop one earlier, so materials come first.
+    /// planning stops one earlier, so materials come first.
     /// </summary>
     public const int MAX_CONSTRUCTIONS = 3;
 
@@ -157,7 +157,8 @@ public class AI2ResourceBalanceJob : AI2Job
 
     /// <summary>
     /// The level 1 building of the build menu that produces the item, whose research the player
-    /// has and whose inputs it holds; Any when none.
+    /// has, whose costs it makes (its site takes them in as they come) and whose inputs it holds;
+    /// Any when none.
     /// </summary>
     private BuildingID GetProducerTypeId(ItemID itemTypeId)
     {
@@ -182,7 +183,7 @@ public class AI2ResourceBalanceJob : AI2Job
                 continue;
             }
             BuildingConstructionDataInfo constructionInfo = buildingInfo.GetAgeCompInfo<BuildingConstructionDataInfo>(Age.LEVEL_1);
-            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && logicData.CanAffordBuilding(buildingAge.buildingTypeId)
+            if (constructionInfo != null && Requirement.CheckRequirements(player, buildingInfo.requirements) && logicData.MakesBuildingCosts(buildingAge.buildingTypeId)
                 && HoldsProductionInputs(buildingInfo.GetAgeCompInfo<BuildingProductionDataInfo>(Age.LEVEL_1)))
             {
                 return buildingAge.buildingTypeId;

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 /// Grows the AI player's territory. Each pass weighs owned land tiles near the border (every
 /// SAMPLE_STEP-th coord) by the unclaimed land a watchtower there would take, keeps them as
 /// expansionTargets, and places a watchtower at the best-weighted one, reserving that coord for
-/// territory. Nothing is placed while a watchtower is
-/// still under construction, while the player lacks its costs, or while the player has
-/// AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1 buildings under construction.
+/// territory. Nothing is placed while a watchtower is still under construction or before the
+/// player makes every item it costs.
 /// </summary>
 public class AI2TerritoryExpansionJob : AI2Job
 {
@@ -51,7 +50,7 @@ public class AI2TerritoryExpansionJob : AI2Job
         {
             return true;
         }
-        if (logicData.GetConstructionCount() >= AI2ResourceBalanceJob.MAX_CONSTRUCTIONS - 1 || !logicData.CanAffordBuilding(BuildingID.Watchtower))
+        if (!logicData.MakesBuildingCosts(BuildingID.Watchtower))
         {
             return true;
         }
