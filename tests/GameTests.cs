@@ -76,13 +76,8 @@ public class GameTests
         var game = StartRandomGame();
         var me = Player.me;
         FloorTileLayer hqFlag = me.headquarters.flag.layer;
-        var result = new ValidityResult();
-        // A free place a few tiles from the headquarters' flag (the map's trees and deposits vary), a road's walk away.
-        var layer = Enumerable.Range(0, 7).SelectMany(r => Enumerable.Range(-r, 2 * r + 1).SelectMany(dx => Enumerable.Range(-r, 2 * r + 1)
-                .Where(dy => System.Math.Max(System.Math.Abs(dx), System.Math.Abs(dy)) == r).Select(dy => hqFlag.coord + new FloorIntVector2(-4 + dx, 4 + dy))))
-            .Select(coord => game.floorData.GetLandLayer(coord))
-            .First(l => l != null && game.IsValidBuildingPosition(me, l, BuildingID.Storehouse_Small, Age.LEVEL_1, FloorIntVector2.NORTH, false, 0, TerritoryOwnershipRequirementType.PlayerOwned, true, ref result)
-                && FindRoadPath(me, hqFlag, l) != null);
+        // A free place near the headquarters' flag (the map's trees and deposits vary), a road's walk away.
+        var layer = CommandTests.SiteNearHome(game, BuildingID.Storehouse_Small);
         game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, layer, isCreateFlag: true), me);
         var site = me.buildings.Last();
         Assert.Equal(BuildingID.Storehouse_Small, site.typeId);

@@ -51,9 +51,12 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
         return targetNaturalResourceTypeId == NaturalResourceID._NONE || resource.typeId == targetNaturalResourceTypeId;
     }
 
-    NaturalResource FindResource()
+    /// <summary>
+    /// The nearest target in range, passing over those in passedOver (may be null).
+    /// </summary>
+    NaturalResource FindResource(HashSet<NaturalResource> passedOver = null)
     {
-        return FindNearestEntity<NaturalResource>(Info.radius, IsTarget);
+        return FindNearestEntity<NaturalResource>(Info.radius, _resource => IsTarget(_resource) && (passedOver == null || !passedOver.Contains(_resource)));
     }
 
     public override bool OnIdleUnit(Unit unit)
@@ -88,7 +91,7 @@ public class BuildingProductionResourceCollectorData : BuildingProductionData
         List<FloorTileLayer> route = new List<FloorTileLayer>();
         while (route.Count == 0 && outOfReach.Count < MAX_TARGET_TRIES)
         {
-            resource = FindNearestEntity<NaturalResource>(Info.radius, _resource => IsTarget(_resource) && !outOfReach.Contains(_resource));
+            resource = FindResource(outOfReach);
             if (resource == null)
                 break;
             FloorTileLayerPathfinder.CalculateFloorTileLayerRoute(route, unit.locomotorData.currentLayer, resource.occupierData.mainBaseLayer, 25000);
