@@ -80,12 +80,12 @@ public class AITests
         };
         var startTiles = ais.ToDictionary(ai => ai, ownedTiles);
         bool hasExpanded = false;
-        // Up to two and a half game months, until an AI's watchtower has taken land.
-        for (int i = 0; i < 30000 && !(hasExpanded && ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1 && hasResearched(ai))); i++)
+        // Up to three game months, until each AI's watchtower has taken land.
+        for (int i = 0; i < 36000 && !(hasExpanded && ais.All(ai => isBuilt(ai) && loggedCount(ai) >= 2 && energyCount(ai) >= 1 && hasResearched(ai))); i++)
         {
             Host.Frame();
             if (i % 1000 == 0)
-                hasExpanded = ais.Exists(ai => ownedTiles(ai) > startTiles[ai]);
+                hasExpanded = ais.All(ai => ownedTiles(ai) > startTiles[ai]);
         }
         foreach (var ai in ais)
         {
@@ -104,9 +104,9 @@ public class AITests
             // Its workshop researched a tech.
             Assert.True(hasResearched(ai), string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))));
         }
-        // An AI placed a watchtower at its border from its own planks and stone, and its land grew.
+        // Each AI placed a watchtower on its land from its own planks and stone, and its land grew.
         Assert.True(hasExpanded, string.Join(" | ", ais.Select(ai => string.Join(",", ai.buildings.Select(b => b.typeId + (b.IsUnderConstruction() ? "*" : ""))))));
-        Assert.Contains(ais, ai => ai.buildings.Exists(b => b.typeId == BuildingID.Watchtower && !b.IsUnderConstruction()));
+        Assert.All(ais, ai => Assert.Contains(ai.buildings, b => b.typeId == BuildingID.Watchtower && !b.IsUnderConstruction()));
         // A building away from the headquarters' flag is joined by a road the AI laid.
         Assert.Contains(ais, ai => ai.landRoutes.Count > 0);
 

@@ -1,21 +1,19 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Grows the AI player's territory. Each pass weighs owned land tiles near the border (every
-/// SAMPLE_STEP-th coord) by the unclaimed land a watchtower there would take, keeps them as
-/// expansionTargets, and places a watchtower at the best-weighted one, reserving that coord for
-/// territory. Nothing is placed while a watchtower is still under construction or before the
+/// Grows the AI player's territory. Each pass weighs owned land tiles (every SAMPLE_STEP-th coord)
+/// by the unclaimed land a watchtower there would take, keeps those that take any as
+/// expansionTargets, and places a watchtower at the best-weighted one it can build near, reserving
+/// that coord for territory. Nothing is placed while a watchtower is still under construction or before the
 /// player makes every item it costs.
 /// </summary>
 public class AI2TerritoryExpansionJob : AI2Job
 {
     private const int SAMPLE_STEP = 3;
-    private const int BORDER_DISTANCE = 3;
     private const int BUILD_MAX_DISTANCE = 3;
-    private const int MAX_TARGETS = 10;
 
     /// <summary>
-    /// The best-weighted targets of the last pass, best first.
+    /// The targets of the last pass, best first.
     /// </summary>
     public List<AI2MilitaryExpansionTarget> expansionTargets = new List<AI2MilitaryExpansionTarget>();
     /// <summary>
@@ -81,7 +79,7 @@ public class AI2TerritoryExpansionJob : AI2Job
     }
 
     /// <summary>
-    /// Weighs the player's land near its border and keeps the MAX_TARGETS best.
+    /// Weighs the player's land and keeps the coords that would take land, best first.
     /// </summary>
     private void ProcessTargets()
     {
@@ -94,7 +92,7 @@ public class AI2TerritoryExpansionJob : AI2Job
             {
                 FloorIntVector2 coord = new FloorIntVector2(x, y);
                 FloorTile tile = floorData.GetFloorTile(coord);
-                if (tile == null || tile.owner != player || floorData.GetLandLayer(coord) == null || !IsNearBorder(floorData, coord))
+                if (tile == null || tile.owner != player || floorData.GetLandLayer(coord) == null)
                 {
                     continue;
                 }
@@ -107,10 +105,6 @@ public class AI2TerritoryExpansionJob : AI2Job
                 }
                 int index = expansionTargets.FindIndex(_t => _t.weighting < target.weighting);
                 expansionTargets.Insert(index < 0 ? expansionTargets.Count : index, target);
-                if (expansionTargets.Count > MAX_TARGETS)
-                {
-                    expansionTargets.RemoveAt(MAX_TARGETS);
-                }
             }
         }
     }
@@ -119,19 +113,6 @@ public class AI2TerritoryExpansionJob : AI2Job
     {
         BuildingMilitaryDataInfo militaryInfo = BuildingID.Watchtower.ToInfo().GetAgeCompInfo<BuildingMilitaryDataInfo>(Age.LEVEL_1);
         return militaryInfo != null ? militaryInfo.ownershipRange : 0;
-    }
-
-    private bool IsNearBorder(FloorData floorData, FloorIntVector2 coord)
-    {
-        foreach (FloorIntVector2 direction in FloorIntVector2.directions)
-        {
-            FloorTile tile = floorData.GetFloorTile(coord + direction * BORDER_DISTANCE);
-            if (tile != null && tile.owner != player)
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     /// <summary>
