@@ -45,6 +45,7 @@ public class MapEditorUI : MonoBehaviour
     private readonly Dictionary<FloorIntVector2, InWorldFixedCoordOverlayUI> coordOverlays = new Dictionary<FloorIntVector2, InWorldFixedCoordOverlayUI>();
     private bool isEditing;
     private int inputModeFrame = -1;
+    private bool isEscapeForMenu;
 
     void Awake()
     {
@@ -202,10 +203,16 @@ public class MapEditorUI : MonoBehaviour
             UnInitGame();
             return;
         }
-        // Escape in a tool only goes back to select mode; in select mode it opens the menu.
-        if (Input.GetKeyDown(KeyCode.Escape) && WindowManager.instance.GetCurrentWindow() == null
-            && InputManager.instance.currentInputState.inputMode == InputManager.InputMode.GOD_SELECT && inputModeFrame != Time.frameCount)
+        // Escape in a tool only goes back to select mode; in select mode it opens the menu once
+        // released (a window closes on the release).
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
+            isEscapeForMenu = WindowManager.instance.GetCurrentWindow() == null
+                && InputManager.instance.currentInputState.inputMode == InputManager.InputMode.GOD_SELECT && inputModeFrame != Time.frameCount;
+        }
+        if (isEscapeForMenu && Input.GetKeyUp(KeyCode.Escape))
+        {
+            isEscapeForMenu = false;
             OpenMenu();
         }
     }
