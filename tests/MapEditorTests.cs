@@ -118,7 +118,10 @@ public class MapEditorTests
         ui.ClickPaintWater();
         var waterAt = Enumerable.Range(45, 11).SelectMany(x => Enumerable.Range(45, 11).Select(y => new FloorIntVector2(x, y))).First(c => !game.floorData.GetLandLayer(c).IsFlat());
         ClickTile(waterAt);
-        Assert.Contains(game.floorData.GetFloorTile(waterAt).layers, layer => layer.type == FloorTileLayer.Type.WATER && !layer.isSea);
+        Assert.Single(game.floorData.GetFloorTile(waterAt).layers, layer => layer.type == FloorTileLayer.Type.WATER && !layer.isSea);
+        // A second click on the watered tile leaves it alone.
+        ClickTile(waterAt);
+        Assert.Single(game.floorData.GetFloorTile(waterAt).layers, layer => layer.type == FloorTileLayer.Type.WATER && !layer.isSea);
 
         // Fish in sea water: a tile block-sculpted below the sea first.
         ui.ClickBlockSculpt();
@@ -375,7 +378,9 @@ public class MapEditorTests
             Host.RunFrames(2);
             Assert.IsType<InputGodSelectState>(InputManager.instance.currentInputState);
         }
+        // The menu is still open once the key is up.
         Host.TapKey(KeyCode.Escape);
+        Host.RunFrames(2);
         return SharedGroundTests.WaitForWindow<ScenarioMenuWindow>();
     }
 

@@ -53,11 +53,17 @@ public class InputGodPaintWaterState : InputBaseState
 	{
 	}
 
+	// A watered tile's water is hit before its ground, so the check below leaves the tile alone.
+	public override InputManager.TerrainHitMode GetTerrainHitMode()
+	{
+		return InputManager.TerrainHitMode.BOTH_TOP_FIRST;
+	}
+
 	public override void Update()
 	{
 		// Control actions are skipped in Update, so a Control click applies its one-step shift
-		// only once per press, from StartPaint.
-		if (isPainting && !IsControlPressed())
+		// only once per press, from StartPaint; the press's own frame StartPaint has painted.
+		if (isPainting && !IsControlPressed() && !Input.GetMouseButtonDown(0))
 		{
 			PaintWater();
 		}

@@ -48,7 +48,9 @@ public class InputManager : MonoBehaviour
     {
         LAND,
         WATER,
-        BOTH
+        BOTH,
+        // Both, the layers laid last first: where water laid on a tile meets its ground, the water is hit.
+        BOTH_TOP_FIRST
     }
 
     private const float RAY_STEP = 0.1f;
@@ -207,8 +209,10 @@ public class InputManager : MonoBehaviour
             FloorIntVector2 coord = new FloorIntVector2(Mathf.FloorToInt(point.x), Mathf.FloorToInt(point.z));
             if (!floorData.IsInBounds(coord)) continue;
 
-            foreach (FloorTileLayer layer in floorData.GetFloorTile(coord).layers)
+            List<FloorTileLayer> layers = floorData.GetFloorTile(coord).layers;
+            for (int i = 0; i < layers.Count; i++)
             {
+                FloorTileLayer layer = layers[hitMode == TerrainHitMode.BOTH_TOP_FIRST ? layers.Count - 1 - i : i];
                 bool isWater = layer.IsWater();
                 if ((hitMode == TerrainHitMode.LAND && isWater) || (hitMode == TerrainHitMode.WATER && !isWater)) continue;
                 if (point.y <= layer.avgLayerHeight * 0.1f)
