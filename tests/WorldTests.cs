@@ -174,4 +174,38 @@ public class WorldTests
         Assert.DoesNotContain(resource, group.naturalResources);
         Assert.Null(resourceLayer.occupier);
     }
+
+    /// <summary>
+    /// Fog of war (on for a random game from the main menu) lifts over the player's land and the
+    /// tiles within the terrain's fog distance of it, at the start and where a watchtower claims.
+    /// </summary>
+    [Fact]
+    public void PlayersLandLiftsTheFogOfWar()
+    {
+        Game game = GameTests.StartRandomGame();
+        Player me = Player.me;
+        Assert.True(game.settings.isFogOfWar);
+        FloorTile[] tiles = game.floorData.tiles.Cast<FloorTile>().ToArray();
+        int distance = game.codex.terrainInfo.defaultFogOfWarDistance;
+        void AssertSeenRound(IEnumerable<FloorTile> land) => Assert.All(land, t => Assert.All(tiles.Where(n => FloorIntVector2.CheapDistanceCheck(t.coord, n.coord, distance)), n => Assert.Equal(FloorTile.FogOfWar.VISIBLE, n.GetFogOfWar(me))));
+        var home = tiles.Where(t => t.owner == me).ToList();
+        AssertSeenRound(home);
+        FloorTile hq = me.headquarters.occupierData.mainBaseLayer.parentTile;
+        Assert.Equal(FloorTile.FogOfWar.UNEXPLORED, tiles.MaxBy(t => FloorIntVector2.Distance(t.coord, hq.coord)).GetFogOfWar(me));
+        Host.RunFrames(Game.VISIBILITY_REFRESH_INTERVAL + 1);
+        GameUI.instance.ClickTopLeftButton(GameUI.instance.topLeftButtons.First(b => b.panelType == GameUI.TopLeftPanelType.MAP_OVERVIEW));
+        Assert.Contains(me.discoveredLandMasses, m => m.id == hq.landMassId);
+        Assert.Equal(me.discoveredLandMasses.Count.ToString(), GameUI.instance.mapOverviewPanelUI.currentDiscoveredIslandsLbl.text);
+
+        CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
+        game.RecordUserCommand(new DebugResearchTechUserCommand(TechID.CONSTRUCTION_MEDIEVAL), me);
+        FloorTileLayer hqFlag = me.headquarters.flag.layer;
+        Building tower = MilitaryTests.PlaceTower(game, me, hqFlag.coord, l => !FloorIntVector2.CheapDistanceCheck(l.coord, hqFlag.coord, 5) && GameTests.FindRoadPath(me, hqFlag, l) != null);
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, hqFlag, tower.flag.layer)), me);
+        for (int i = 0; i < 20000 && !tower.militaryData.hasSoldierOccupied; i++)
+            Host.Frame();
+        var claimed = tiles.Where(t => t.owner == me && !home.Contains(t)).ToList();
+        Assert.NotEmpty(claimed);
+        AssertSeenRound(claimed);
+    }
 }

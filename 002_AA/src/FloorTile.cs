@@ -255,6 +255,10 @@ public class FloorTile
 			return;
 		}
 		owner = newOwner;
+		if (newOwner != null)
+		{
+			RevealFogOfWar(newOwner, Game.instance.codex.terrainInfo.defaultFogOfWarDistance);
+		}
 		for (int i = 0; i < layers.Count; i++)
 		{
 			layers[i].OnChanged(FloorTileLayerRender.RefreshTypes.OWNER, false);
@@ -337,6 +341,30 @@ public class FloorTile
 		}
 		fogOfWarDict[player.gameId] = state;
 		return true;
+	}
+
+	/// <summary>
+	/// The tiles within distance of this one become VISIBLE for player, then each changed tile is
+	/// redrawn, as Boat.UpdateFogOfWar does for a boat's range.
+	/// </summary>
+	public void RevealFogOfWar(Player player, int distance)
+	{
+		List<FloorTile> affectedTiles = new List<FloorTile>();
+		for (int x = -distance; x <= distance; x++)
+		{
+			for (int y = -distance; y <= distance; y++)
+			{
+				FloorTile tile = Game.instance.floorData.GetFloorTile(coord + new FloorIntVector2(x, y));
+				if (tile != null && FloorIntVector2.CheapDistanceCheck(coord, tile.coord, distance) && tile.UpdateFogOfWar(player, FogOfWar.VISIBLE, false))
+				{
+					affectedTiles.Add(tile);
+				}
+			}
+		}
+		for (int i = 0; i < affectedTiles.Count; i++)
+		{
+			affectedTiles[i].OnPostUpdateFogOfWar(player);
+		}
 	}
 
 	/// <summary>The local player's view changed, so the tile is redrawn.</summary>
