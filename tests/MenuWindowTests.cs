@@ -167,8 +167,8 @@ public class MenuWindowTests
     }
 
     /// <summary>
-    /// J22 options: a language, a resolution and full-screen mode with the cursor confined, and a key binding
-    /// (a key another action has is refused) are kept after the program restarts.
+    /// J22 options: a language, sound and music volumes, a resolution and full-screen mode with the cursor confined,
+    /// and a key binding (a key another action has is refused) are kept after the program restarts.
     /// </summary>
     [Fact]
     public void OptionsChosenInTheMenusAreKeptAfterARestart()
@@ -194,6 +194,14 @@ public class MenuWindowTests
         WaitForWindow<ChooseLanguageWindow>().rowsTfm.GetComponentsInChildren<ChooseLanguageRowUI>().First(row => row.language == "German").Click();
         var options = WaitForWindow<OptionsWindow>();
         Assert.Equal("German", I2.Loc.LocalizationManager.CurrentLanguage);
+
+        // Sound and music volumes, from the audio settings' sliders.
+        options.ClickAudioSettings();
+        var audio = WaitForWindow<AudioSettingsWindow>();
+        audio.soundVolumeSld.value = 0.3f;
+        audio.musicVolumeSld.value = 0.6f;
+        audio.ClickBack();
+        options = WaitForWindow<OptionsWindow>();
 
         // Full screen mode and cursor confinement, kept once the verify window's keep is pressed.
         var mode = Screen.fullScreenMode == FullScreenMode.Windowed ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
@@ -236,6 +244,8 @@ public class MenuWindowTests
         Assert.Equal(mode, Screen.fullScreenMode);
         Assert.Equal(resolution.resolution.width, Screen.width);
         Assert.Equal(isConfined, Cursor.lockState == CursorLockMode.Confined);
+        Assert.Equal(0.3f, DarkTonic.MasterAudio.MasterAudio.MasterVolumeLevel);
+        Assert.Equal(0.6f, DarkTonic.MasterAudio.MasterAudio.PlaylistMasterVolume);
         var stored = (ProjectRomeUser)typeof(ProjectRomeUser).GetMethod("Load", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         Assert.Equal(KeyCode.K, stored.customHotKeys[HotKeyID.SelectionTrack]);
     }

@@ -279,31 +279,59 @@ public class ModTests
     }
 
     /// <summary>
-    /// A save whose mod is no longer installed opens ModsChangedWindow listing it (as an error); going on
-    /// reloads the save with the check bypassed once, so the game runs without the window.
+    /// A save keeps its mods as they were: one whose version changed since opens ModsChangedWindow; one no
+    /// longer installed is listed (as an error) with the title and version it had; going on reloads the
+    /// save with the check bypassed once, so the game runs without the window.
     /// </summary>
     [Fact]
     public void SaveWithAMissingModOpensModsChangedUnlessBypassed()
     {
-        TestProgram.Start();
-        CoreManager.instance.PlayRandomGame(new MapGenerationSettings(), "", true, new System.Collections.Generic.List<string> { "__LM_gone" });
-        FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
-        var saves = ResourceSingleton<SaveGameManager>.Instance;
-        saves.WriteSaveGame("mods changed test", false);
-        CoreManager.instance.LoadGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
-        var changed = Current<ModsChangedWindow>();
-        var row = changed.contents.GetComponentsInChildren<ModsChangedRowUI>().Single();
-        Assert.Equal("__LM_gone", row.modInstance.id);
-        Assert.True(row.hasError);
-        Assert.True(changed.continueWarningImg.activeSelf);
+        string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
+        string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        try
+        {
+            WriteMod(Path.Combine(root, "Mods", "alpha"), "{\"title\": \"Alpha Mod\", \"version\": \"1.1\", \"versionBundle\": 1}");
+            WriteMod(Path.Combine(root, "Mods", "beta"), "{\"title\": \"Beta\", \"version\": \"1.0\", \"versionBundle\": 1}");
+            StartAs(root, 1);
+            CoreManager.instance.PlayRandomGame(new MapGenerationSettings(), "", true, new System.Collections.Generic.List<string> { "__LM_alpha", "__LM_beta" });
+            FramesUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
+            var saves = ResourceSingleton<SaveGameManager>.Instance;
+            saves.WriteSaveGame("mods changed test", false);
 
-        changed.ClickContinue();
-        Current<AlertWindow>().yesBtn.onClick.Invoke();
-        FramesUntil(() => Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null && !CoreManager.instance.injectIsBypassingModVerification);
-        Assert.Equal(new[] { "__LM_gone" }, Game.instance.activeModIds);
-        Host.RunFrames(30);
-        Assert.Null(WindowManager.instance.GetCurrentWindow());
-        saves.DeleteSaveGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+            // Beta updated: the window opens and its row says so.
+            WriteMod(Path.Combine(root, "Mods", "beta"), "{\"title\": \"Beta\", \"version\": \"2.0\", \"versionBundle\": 2}");
+            StartAs(root, 1);
+            CoreManager.instance.LoadGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+            var changed = Current<ModsChangedWindow>();
+            var rows = changed.contents.GetComponentsInChildren<ModsChangedRowUI>();
+            Assert.True(rows.Single(r => r.modInstance.id == "__LM_beta").localModUpdatedGrp.activeSelf);
+            Assert.False(changed.continueWarningImg.activeSelf);
+
+            // Alpha deleted in My Mods: its row shows the title and version the save recorded.
+            ResourceSingleton<ModManager>.Instance.DeleteMod(ResourceSingleton<ModManager>.Instance.GetLocalMod("alpha"));
+            StartAs(root, 1);
+            CoreManager.instance.LoadGame(saves.GetSaveGameFile("mods changed test" + SaveGameManager.EXTENSION));
+            changed = Current<ModsChangedWindow>();
+            var row = changed.contents.GetComponentsInChildren<ModsChangedRowUI>().Single(r => r.modInstance.id == "__LM_alpha");
+            Assert.Equal("Alpha Mod", row.oldTitleLbl.text);
+            Assert.Equal("1.1", row.oldVersionLbl.text);
+            Assert.True(row.hasError);
+            Assert.True(changed.continueWarningImg.activeSelf);
+
+            changed.ClickContinue();
+            Current<AlertWindow>().yesBtn.onClick.Invoke();
+            FramesUntil(() => Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null && !CoreManager.instance.injectIsBypassingModVerification);
+            Assert.Equal(new[] { "__LM_alpha", "__LM_beta" }, Game.instance.activeModIds);
+            Host.RunFrames(30);
+            Assert.Null(WindowManager.instance.GetCurrentWindow());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", savedData);
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
+            Host.Shutdown();
+            Directory.Delete(root, true);
+        }
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public class OnlineServicesTests
     }
 
     /// <summary>
-    /// The frontier from the service's list, played from the frontiers window with a storehouse to
+    /// Today's frontier from the service's list, played from the frontiers window with a storehouse to
     /// build as its goal; the storehouse's road is laid after `roadDelay` frames. Returns the game
     /// complete window, opened once the score was submitted.
     /// </summary>
@@ -28,13 +28,14 @@ public class OnlineServicesTests
         WaitForWindow<MainMenuWindow>().ClickFrontiers();
         var window = WaitForWindow<FrontiersWindow>();
         RunUntil(() => window.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().Length > 0);
-        var frontier = CoreManager.instance.serverFrontiers.Single(f => f.id == "2026-12-14");
+        var frontier = CoreManager.instance.GetLatestActiveFrontier();
+        Assert.True(frontier.id.IsActiveFrontier());
         frontier.settings.victoryConditions.Add(new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = BuildingID.Storehouse_Small });
         window.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().First().ClickPlay();
         RunUntil(() => Game.instance != null && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null);
         TestProgram.SkipLanding();
         var game = Game.instance;
-        Assert.Equal("2026-12-14", game.activeFrontierId);
+        Assert.Equal(frontier.id, game.activeFrontierId);
 
         var me = Player.me;
         var layer = CommandTests.SiteNearHome(game, BuildingID.Storehouse_Small);
@@ -49,6 +50,18 @@ public class OnlineServicesTests
     [Fact]
     public void FinishedFrontierIsRankedAndABetterTimeReplacesIt()
     {
+        // On a later day the service serves that day's frontier as current and the earlier ones as archived.
+        System.Environment.SetEnvironmentVariable("GAME_SERVICE_DATE", "2027-01-15");
+        TestProgram.Start();
+        WaitForWindow<MainMenuWindow>().ClickFrontiers();
+        var frontiers = WaitForWindow<FrontiersWindow>();
+        RunUntil(() => frontiers.rowHolderTfm.GetComponentsInChildren<FrontiersWindowFrontierHeaderRowUI>().Length > 0, 6000);
+        frontiers.rowHolderTfm.GetComponentInChildren<FrontiersWindowLoadArchiveRowUI>().ClickLoad();
+        RunUntil(() => CoreManager.instance.serverFrontiers.Count > 1, 6000);
+        System.Environment.SetEnvironmentVariable("GAME_SERVICE_DATE", null);
+        Assert.Equal(new[] { "2027-01-11", "2026-12-28", "2026-12-14", "2026-11-30" }, CoreManager.instance.serverFrontiers.Select(f => f.id));
+        Assert.Equal("2027-01-11", CoreManager.instance.serverFrontiers.Single(f => f.status == CoreManager.ServerFrontier.Status.ACTIVE).id);
+
         // A name, from the options; a blank one is refused.
         TestProgram.Start();
         WaitForWindow<MainMenuWindow>().ClickOptions();
@@ -62,7 +75,9 @@ public class OnlineServicesTests
         nameWindow.ClickOK();
         Assert.Equal("Frontier Ada", ProjectRomeUser.me.name);
 
-        var mapId = "2026-12-14".ToFrontierRankingsId();
+        RunUntil(() => CoreManager.instance.GetLatestActiveFrontier() != null);
+        var frontierId = CoreManager.instance.GetLatestActiveFrontier().id;
+        var mapId = frontierId.ToFrontierRankingsId();
         ProjectRomeUser.me.bestFrontierTimes.Remove(mapId);
         ProjectRomeUser.me.Save();
         WinTheFrontier(600);
@@ -73,7 +88,7 @@ public class OnlineServicesTests
         Assert.Equal(1, myScore.Rank);
 
         // The rankings list it, from the service.
-        WindowManager.instance.OpenWindow<RankingsWindow>(new RankingsWindowParams { frontierId = "2026-12-14" });
+        WindowManager.instance.OpenWindow<RankingsWindow>(new RankingsWindowParams { frontierId = frontierId });
         var rankings = WaitForWindow<RankingsWindow>();
         RunUntil(() => rankings.rankingsHolderTfm.GetComponentsInChildren<PlayScenario3WindowRankingEntryUI>().Length > 0);
         var row = Assert.Single(rankings.rankingsHolderTfm.GetComponentsInChildren<PlayScenario3WindowRankingEntryUI>());

@@ -575,6 +575,9 @@ public class CoreManager : MonoBehaviour
     {
         // The cursor confinement chosen in the visual settings, as stored.
         Cursor.lockState = PlayerPrefs.GetInt("ppCursorConstrained3", 0) == 1 ? CursorLockMode.Confined : CursorLockMode.None;
+        // The sound and music volumes chosen in the audio settings, as stored.
+        DarkTonic.MasterAudio.MasterAudio.MasterVolumeLevel = PlayerPrefs.GetFloat(AudioSettingsWindow.PP_SOUND_VOLUME, 1f);
+        DarkTonic.MasterAudio.MasterAudio.PlaylistMasterVolume = PlayerPrefs.GetFloat(AudioSettingsWindow.PP_MUSIC_VOLUME, 1f);
         ResourceSingleton<AssetPoolManager>.Instance.CreateCache();
 
         // The managers the first scene held, each made from its prefab.

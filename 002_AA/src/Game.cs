@@ -504,7 +504,6 @@ public class Game : MonoBehaviour
             CoreManager.instance.currentDeserialiseBundleVersion = LATEST_BUNDLE_VERSION;
         }
         isSandbox |= isForceSandbox;
-        RefreshActiveModInstances();
         ApplyActiveMods();
         RefreshPlayerVisibility();
         if (loadMultiplayerGameSettings != null)
@@ -1902,6 +1901,7 @@ public class Game : MonoBehaviour
         offset = DataEncoder.Encode(gameTickLimit, buffer, offset);
         offset = DataEncoder.Encode(activeFrontierId ?? "", buffer, offset);
         offset = DataEncoder.EncodeList(activeModIds, buffer, offset);
+        offset = DataEncoder.EncodeList(activeModInstances, buffer, offset);
         offset = DataEncoder.EncodeObj(settings, buffer, offset);
         offset = DataEncoder.EncodeObj(mapGenerationSettings, buffer, offset);
         offset = playerManager.Serialise(buffer, offset);
@@ -1946,6 +1946,7 @@ public class Game : MonoBehaviour
         offset = DataEncoder.Decode(out gameTickLimit, buffer, offset);
         offset = DataEncoder.Decode(out activeFrontierId, buffer, offset);
         offset = DataEncoder.DecodeList(out activeModIds, buffer, offset);
+        offset = DataEncoder.DecodeList(out activeModInstances, buffer, offset);
         offset = DataEncoder.DecodeObj(out settings, buffer, offset);
         offset = DataEncoder.DecodeObj(out mapGenerationSettings, buffer, offset);
         playerManager = new PlayerManager();

@@ -173,12 +173,13 @@ public class LoadingGameWindow : ProjectRomeWindow
                 InputManager.instance.SwitchInputMode(InputManager.InputMode.SELECT);
             if (isStartOnLoad)
                 CoreManager.instance.StartGame();
-            // A save or map whose mods are not all installed any more shows what changed, unless
-            // the player has already chosen to go on without them.
+            // A save or map whose mods are not all installed any more, or installed at another
+            // version, shows what changed, unless the player has already chosen to go on.
             bool isBypassingModVerification = CoreManager.instance.injectIsBypassingModVerification;
             CoreManager.instance.injectIsBypassingModVerification = false;
             if (!isBypassingModVerification && (param.saveGame != null || param.scenarioGameFilename != null)
-                && Game.instance.activeModInstances.Exists(modInstance => ResourceSingleton<ModManager>.Instance.GetMod(modInstance.id, Game.instance.publishedFileId) == null))
+                && Game.instance.activeModInstances.Exists(modInstance => ResourceSingleton<ModManager>.Instance.GetMod(modInstance.id, Game.instance.publishedFileId) is not ModEntry mod
+                    || mod.metaData != null && mod.metaData.versionBundle != modInstance.versionBundle))
             {
                 SetCloseFunc(() => WindowManager.instance.OpenWindow<ModsChangedWindow>(new ModsChangedWindow.Params { modInstances = Game.instance.activeModInstances }));
             }

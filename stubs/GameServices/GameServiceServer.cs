@@ -1,6 +1,7 @@
 // Stand-in for the game's own web service (high scores, bug reports, frontiers): a small HTTP server on 127.0.0.1, started by the first program process that calls it and finds none.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -160,12 +161,35 @@ namespace GameServices
             return Results.Ok();
         }
 
-        /// <summary>The frontiers the service holds: its shipped data file (current and archived).</summary>
+        /// <summary>The day the service takes as today: GAME_SERVICE_DATE (yyyy-MM-dd) if set, else today in UTC.</summary>
+        static DateTime Today => DateTime.TryParseExact(Environment.GetEnvironmentVariable("GAME_SERVICE_DATE"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime day) ? day : DateTime.UtcNow.Date;
+
+        const int frontierDays = 14;
+
+        /// <summary>
+        /// The frontiers up to today: one starts every 14 days from the data file's first day; its id is the
+        /// day it starts, as the game reads frontier ids, and its seed that day as yyyyMMdd; the k-th takes
+        /// the file's k-th map, round again. The one whose 14 days hold today is current, earlier ones are
+        /// archived, newest first.
+        /// </summary>
         static JObject Frontiers()
         {
             using Stream stream = typeof(GameServiceServer).Assembly.GetManifestResourceStream("frontiers.json");
             using StreamReader reader = new StreamReader(stream);
-            return JObject.Parse(reader.ReadToEnd());
+            JObject data = JObject.Parse(reader.ReadToEnd());
+            DateTime first = DateTime.ParseExact((string)data["first"], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            JArray maps = (JArray)data["maps"];
+            int currentIndex = (int)Math.Floor((Today - first).TotalDays / frontierDays);
+            JArray current = new JArray(), archived = new JArray();
+            for (int k = currentIndex; k >= 0; k--)
+            {
+                DateTime start = first.AddDays(k * frontierDays);
+                JObject frontier = new JObject { ["id"] = start.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), ["status"] = k == currentIndex ? "ACTIVE" : "ENDED" };
+                frontier.Merge(maps[k % maps.Count]);
+                frontier["settings"]["seed"] = int.Parse(start.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+                (k == currentIndex ? current : archived).Add(frontier);
+            }
+            return new JObject { ["current"] = current, ["archived"] = archived };
         }
     }
 }
