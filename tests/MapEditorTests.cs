@@ -34,7 +34,7 @@ public class MapEditorTests
     }
 
     /// <summary>Points at the tile's ground through the input stand-in and clicks it (holding Shift when asked).</summary>
-    static void ClickTile(FloorIntVector2 coord, bool isShift = false)
+    internal static void ClickTile(FloorIntVector2 coord, bool isShift = false)
     {
         var layer = Game.instance.floorData.GetLandLayer(coord);
         CameraManager.instance.CentreOnFloorPosition(coord);

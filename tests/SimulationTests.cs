@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
+using UnityEngine;
 using Xunit;
 
 [Collection("program")]
@@ -53,11 +54,29 @@ public class SimulationTests
         Place(game, BuildingID.Surface_Mine);
         FloorIntVector2 centre = forestry.occupierData.mainBaseLayer.coord;
         string reason = null;
-        // The forestry's planting tiles, as the player marks them: its own land within 6 tiles.
-        var layers = (from dx in Enumerable.Range(-6, 13) from dy in Enumerable.Range(-6, 13) select game.floorData.GetLandLayer(centre + new FloorIntVector2(dx, dy)))
+        var layers = (from dx in Enumerable.Range(-4, 9) from dy in Enumerable.Range(-4, 9) select game.floorData.GetLandLayer(centre + new FloorIntVector2(dx, dy)))
             .Where(layer => layer != null && forestry.priorityLayersData.CanAddPriorityLayer(layer, ref reason)).ToList();
-        game.RecordUserCommand(new AddBuildingPriorityLayersUserCommand(forestry, layers), me);
-        Assert.Equal(layers.Count, forestry.priorityLayersData.GetLayers().Count);
+        // The player marks the forestry's planting tiles: its info panel's edit button, then a click on
+        // each tile; Shift+click takes one off, a tile it can't take is refused with its reason.
+        MapEditorTests.ClickTile(forestry.occupierData.mainBaseLayer.coord);
+        var control = GameUI.instance.entityInfoPanel2UI.buildingPriorityLayersUI;
+        control.ClickEdit();
+        Assert.Equal(InputManager.InputMode.PRIORITY_LAYERS, InputManager.instance.currentInputState.inputMode);
+        Assert.Equal("EntityStructuresEditingFinish", control.editButtonLbl.text);
+        foreach (FloorTileLayer layer in layers)
+            MapEditorTests.ClickTile(layer.coord);
+        MapEditorTests.ClickTile(layers[0].coord, isShift: true);
+        layers.RemoveAt(0);
+        Assert.Equal(layers.ToHashSet(), forestry.priorityLayersData.GetLayers().ToHashSet());
+        FloorTileLayer refused = (from r in Enumerable.Range(5, 20) from dx in Enumerable.Range(-r, 2 * r + 1) select game.floorData.GetLandLayer(centre + new FloorIntVector2(dx, r)))
+            .First(layer => layer != null && !forestry.priorityLayersData.CanAddPriorityLayer(layer, ref reason));
+        MapEditorTests.ClickTile(refused.coord);
+        Assert.DoesNotContain(refused, forestry.priorityLayersData.GetLayers());
+        Assert.Equal(reason, Tooltip2UI.instance.titleLbl.text);
+        Host.TapKey(KeyCode.Escape);
+        Host.RunFrames(2);
+        Assert.Equal(InputManager.InputMode.SELECT, InputManager.instance.currentInputState.inputMode);
+        Assert.Equal("EntityStructuresEditingChange", control.editButtonLbl.text);
 
         CoreManager.instance.SetGameSpeed(CoreManager.instance.GetMaxGameSpeedIndex());
         var logs = new HashSet<Item>();

@@ -46,6 +46,10 @@ public class EntityInfo2PanelUI : MonoBehaviour
     public EntityTrainControlUI trainControlUI;
     public EntityTrainReadyUI trainReadyUI;
     public EntityTradeTerminalOrdersUI tradeTerminalOrdersUI;
+    /// <summary>
+    /// Shown beside any section of a tree planter.
+    /// </summary>
+    public EntityBuildingPriorityLayersUI buildingPriorityLayersUI;
     public EntityInfo2CommandPanelUI commandPanelUI;
 
     /// <summary>
@@ -63,7 +67,7 @@ public class EntityInfo2PanelUI : MonoBehaviour
     void Awake()
     {
         // Every section starts hidden, as in the scene; GoToSection shows one.
-        foreach (EntitySubInfoUI subInfo in new EntitySubInfoUI[] { summaryUI, buildingStructuresUI, buildingTechResearchUI, buildingTechResearchStatsUI, stationTrainsUI, trainControlUI, trainReadyUI, tradeTerminalOrdersUI })
+        foreach (EntitySubInfoUI subInfo in new EntitySubInfoUI[] { summaryUI, buildingStructuresUI, buildingTechResearchUI, buildingTechResearchStatsUI, stationTrainsUI, trainControlUI, trainReadyUI, tradeTerminalOrdersUI, buildingPriorityLayersUI })
         {
             subInfo.gameObject.SetActive(false);
         }
@@ -131,6 +135,7 @@ public class EntityInfo2PanelUI : MonoBehaviour
                 summaryUI.Init(entity);
                 break;
         }
+        buildingPriorityLayersUI.Init(entity);
         commandPanelUI.Init(entity, currentSection);
         currentSubInfoUI.Refresh();
         nextRefreshTime = Time.realtimeSinceStartup + refreshDelay;

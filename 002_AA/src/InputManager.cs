@@ -24,6 +24,7 @@ public class InputManager : MonoBehaviour
         PATH,
         TRACK,
         STRUCTURE,
+        PRIORITY_LAYERS,
         SCENARIO_PLAYER_START_POSITION,
         GOD_SELECT,
         GOD_SCULPT,
