@@ -61,6 +61,7 @@ public class SimulationTests
         MapEditorTests.ClickTile(forestry.occupierData.mainBaseLayer.coord);
         var control = GameUI.instance.entityInfoPanel2UI.buildingPriorityLayersUI;
         control.ClickEdit();
+        Host.Frame();
         Assert.Equal(InputManager.InputMode.PRIORITY_LAYERS, InputManager.instance.currentInputState.inputMode);
         Assert.Equal("EntityStructuresEditingFinish", control.editButtonLbl.text);
         foreach (FloorTileLayer layer in layers)

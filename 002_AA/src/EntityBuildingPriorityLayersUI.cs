@@ -25,17 +25,10 @@ public class EntityBuildingPriorityLayersUI : EntitySubInfoUI
         }
     }
 
-    protected override void AddListeners()
-    {
-        InputManager.onInputModeUpdated += InputManager_onInputModeUpdated;
-    }
-
-    protected override void RemoveListeners()
-    {
-        InputManager.onInputModeUpdated -= InputManager_onInputModeUpdated;
-    }
-
-    private void InputManager_onInputModeUpdated(InputManager.InputMode mode, InputManager.InputMode prevMode)
+    /// <summary>
+    /// The label follows the mode, whichever way the mode was left (button, Escape, right click).
+    /// </summary>
+    void Update()
     {
         Refresh();
     }
