@@ -25,6 +25,23 @@ public class TradeTests
         Assert.True(done(), string.Join("\n", TestProgram.log.TakeLast(10)));
     }
 
+    /// <summary>A building site near home joined by road to the flag, passing over a place whose footprint shuts in its own flag.</summary>
+    static Building SiteJoinedTo(Game game, BuildingID typeId, Flag flag)
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            var create = new CreateBuildingUserCommand(typeId, Age.LEVEL_1, 0, false, 0, CommandTests.SiteNearHome(game, typeId, flag.layer), isCreateFlag: true);
+            game.RecordUserCommand(create, Player.me);
+            var path = GameTests.FindRoadPath(Player.me, flag.layer, create.createdBuilding.flag.layer);
+            if (path != null)
+            {
+                game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, path), Player.me);
+                return create.createdBuilding;
+            }
+        }
+        throw new InvalidOperationException("no site a road can reach");
+    }
+
     /// <summary>J14: a selling rule's stored items go to the docked ship for the market price, earning reputation.</summary>
     [Fact]
     public void SellingRuleSellsStoredItemsForCash()
@@ -82,6 +99,8 @@ public class TradeTests
         Building terminal = StartWithTerminal(out Game game);
         Player me = Player.me;
         Assert.Equal(2, game.marketData.activeContracts.Count);
+        // At the first level the two contracts ask for the two traded items the draw can give.
+        Assert.Equal(new[] { ItemID.LOGS, ItemID.STONE }, game.marketData.activeContracts.Select(c => c.runningCosts[0].cost.itemTypeId).OrderBy(id => id));
         MarketContract contract = game.marketData.activeContracts[0];
         RunningCost cost = Assert.Single(contract.runningCosts);
         ItemID itemTypeId = cost.cost.itemTypeId;
@@ -119,7 +138,8 @@ public class TradeTests
 
     /// <summary>
     /// J17: the player's trade commands add, change and remove selling rules, purchase orders and
-    /// contract engagements; aimed at a terminal that is gone, they return false.
+    /// contract engagements; a removed rule no longer pulls its item, which goes to a site instead;
+    /// aimed at a terminal that is gone, the commands return false.
     /// </summary>
     [Fact]
     public void TradeCommandsChangeRulesOrdersAndEngagements()
@@ -130,9 +150,9 @@ public class TradeTests
         MarketContract contract = game.marketData.activeContracts[0];
         ItemID contractItem = contract.runningCosts[0].cost.itemTypeId;
 
-        game.RecordUserCommand(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.RECURRING, ItemID.LOGS, 4), me);
+        game.RecordUserCommand(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.RECURRING, ItemID.LOGS, 14), me);
         game.RecordUserCommand(new ChangeTradeTerminalSellingRuleAmountUserCommand(terminal, ItemID.LOGS, 2), me);
-        Assert.Equal(6, Assert.Single(data.sellingRules).recurringTargetAmount);
+        Assert.Equal(16, Assert.Single(data.sellingRules).recurringTargetAmount);
         // One rule per item.
         Assert.False(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.ONE_OFF, ItemID.LOGS, 1).Process());
 
@@ -151,6 +171,13 @@ public class TradeTests
         game.RecordUserCommand(new RemoveTradeTerminalPurchaseOrderUserCommand(terminal, ItemID.TOOLS), me);
         Assert.Empty(data.sellingRules);
         Assert.Empty(data.purchaseOrders);
+        // The rule's demand for all the player's logs goes with it: joined by road, the terminal
+        // takes none of them and a site gets one.
+        Assert.Null(terminal.FindItemDemand(ItemID.LOGS, ItemDemandBase.SourceType.Trade));
+        game.RecordUserCommand(new CreateRoadUserCommand(LandRouteID.DIRT_ROAD, GameTests.FindRoadPath(me, me.headquarters.flag.layer, terminal.flag.layer)), me);
+        Building well = SiteJoinedTo(game, BuildingID.Well, terminal.flag);
+        RunUntil(() => !well.IsUnderConstruction());
+        Assert.Equal(0, terminal.incomingStorageData.GetAmountOfItem(ItemID.LOGS));
 
         game.RecordUserCommand(new DestroyBuildingUserCommand(terminal), me);
         Assert.True(terminal.isDestroyed);

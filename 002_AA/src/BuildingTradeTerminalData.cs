@@ -312,7 +312,10 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         if (rule == null)
             return false;
         sellingRules.Remove(rule);
+        // Its open demand is withdrawn; what engaged contracts still want is demanded again.
+        building.FindItemDemand(itemTypeId, ItemDemandBase.SourceType.Trade)?.Complete();
         onSellingRulesChanged?.Invoke(rule);
+        DemandItems();
         return true;
     }
 

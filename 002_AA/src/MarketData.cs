@@ -115,12 +115,18 @@ public class MarketData : ISerialisable
         ItemID itemTypeId = ItemID._NONE;
         bool alreadyTraded = false;
         int attempts = 0;
-        // Draws item IDs the market trades until one is not already a cost in any active contract,
-        // giving up after 10 draws; if all 10 collide, the last drawn item is used anyway.
-        List<ItemID> tradedItemTypeIds = tradeDifficultyInfo.itemTypeIds.FindAll(id => this.itemDict.ContainsKey(id));
+        // Draws item IDs until one is not already a cost in any active contract, giving up after
+        // 10 draws; if all 10 collide, the last drawn item is used anyway.
+        // An item the market doesn't trade is drawn again. GetRandomRange leaves out its top, so
+        // the last listed item is drawn only where the market trades none before it.
+        int drawCount = tradeDifficultyInfo.itemTypeIds.FindIndex(0, tradeDifficultyInfo.itemTypeIds.Count - 1, id => this.itemDict.ContainsKey(id)) < 0 ? tradeDifficultyInfo.itemTypeIds.Count : tradeDifficultyInfo.itemTypeIds.Count - 1;
         do
         {
-            itemTypeId = tradedItemTypeIds[me.GetRandomRange(0, tradedItemTypeIds.Count - 1, 0)];
+            do
+            {
+                itemTypeId = tradeDifficultyInfo.itemTypeIds[me.GetRandomRange(0, drawCount, 0)];
+            }
+            while (!this.itemDict.ContainsKey(itemTypeId));
             // check contracts doesn't already contain item to be traded
             alreadyTraded = false;
             for (int i = activeContracts.Count - 1; 0 <= i; i--)
