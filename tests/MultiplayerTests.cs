@@ -121,8 +121,8 @@ public class MultiplayerTests
     }
 
     /// <summary>
-    /// Boots the host here with a fresh profile's multiplayer settings (won by domination), runs
-    /// the play, and shuts down both programs; the second program is booted by the play.
+    /// Boots the host here with a fresh profile (a data folder of its own), runs the play, and
+    /// shuts down both programs; the second program is booted by the play.
     /// </summary>
     void WithTwoPrograms(Action play)
     {
@@ -138,10 +138,6 @@ public class MultiplayerTests
                 object state = typeof(Host).Assembly.GetType("StandIn.Engine").GetField("s").GetValue(null);
                 state.GetType().GetField("persistentDataPath").SetValue(state, hostData);
                 Directory.CreateDirectory(hostData);
-                ProjectRomeUser.me.multiplayerGameSettings = new MultiplayerGameSettings();
-                ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups.Add(new ScenarioVictoryConditionGroup());
-                ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups[0].victoryConditionInfos.Add(new ScenarioVictoryDominationInfo());
-                ProjectRomeUser.me.mapGenerationSettings = new MapGenerationSettings();
             });
             Directory.CreateDirectory(joinerData);
             play();
@@ -178,7 +174,8 @@ public class MultiplayerTests
     /// <summary>
     /// A private game, in no public list: a friend's program that Steam launches with the host's
     /// invite (Join Game on the host's rich presence) offers it at the main menu, joins on Yes and
-    /// is seated by the host.
+    /// is seated by the host. The host chose three seats and gave one to the AI: past the first
+    /// sync check both games sampled the same units and items, and the AI's sites stand on both.
     /// </summary>
     [Fact]
     public void AFriendLaunchedWithTheHostsInviteJoinsItsPrivateGame()
@@ -190,6 +187,7 @@ public class MultiplayerTests
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled, "host in the lobby");
             ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPrivateGame();
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
+            ChooseRandomMap(1);
             ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostGame();
             var presence = (System.Collections.Generic.Dictionary<string, string>)typeof(Steamworks.SteamFriends).GetField("richPresence", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerRoomWindow && presence.ContainsKey("connect"), "host's room open to friends");
@@ -197,15 +195,46 @@ public class MultiplayerTests
             string gameId = ProjectRomeUser.me.multiplayerGameSettings.gameId;
             Assert.True(ProjectRomeUser.me.multiplayerGameSettings.isPrivateGame);
             Assert.StartsWith(MultiplayerGameSettings.INVITE_PREFIX, presence["connect"]);
+            var room = (PlayMultiplayerRoomWindow)WindowManager.instance.GetCurrentWindow();
+            room.playerRowHolder.GetComponentsInChildren<PlayMultiplayerRoomPlayerRowUI>()[2].ClickSetToAI();
             joiner = new SecondProgram(joinerData, presence["connect"]);
             RunUntil(() => NameOf(joiner.Window) == "AlertWindow" && joiner.Window.isEnabled, "the invite offered");
             Assert.Contains(gameId, (string)joiner.Window.messageLbl.text);
             Click(joiner.Window, "ClickYes");
 
-            var room = (PlayMultiplayerRoomWindow)WindowManager.instance.GetCurrentWindow();
             RunUntil(() => NameOf(joiner.Window) == "PlayMultiplayerRoomWindow" && room.startBtn.interactable, "friend seated");
             Assert.Equal(gameId, (string)joiner.Network.GetRoomProperties()["GameID"]);
+
+            room.ClickStartGame();
+            RunUntil(() => Game.instance != null && Game.instance.gameTick > 900 && joiner.Game != null && (int)joiner.Game.gameTick > 900, "both past the first sync check", 120);
+            Game game = Game.instance;
+            dynamic other = joiner.Game;
+            Assert.Equal(3, game.playerManager.players.Count);
+            Assert.True(game.playerManager.players[2].IsAI() && (bool)other.playerManager.players[2].IsAI());
+            Assert.False(GameNetworkManager.instance.isResyncInProgress || (bool)joiner.Network.isResyncInProgress);
+            Assert.True(game.multiplayerSyncCheckDataDict.ContainsKey(600) && (bool)other.multiplayerSyncCheckDataDict.ContainsKey(600), "the games were resynced");
+            MultiplayerSyncCheckData sample = game.multiplayerSyncCheckDataDict[600];
+            Assert.Equal(sample.unitUIds, (int[])other.multiplayerSyncCheckDataDict[600].unitUIds);
+            Assert.Equal(sample.itemUIds, (int[])other.multiplayerSyncCheckDataDict[600].itemUIds);
+            var aiBuildings = game.playerManager.players[2].buildings.Select(b => b.uid).ToList();
+            var joinerAIBuildings = new System.Collections.Generic.List<int>();
+            foreach (dynamic building in other.playerManager.players[2].buildings)
+                joinerAIBuildings.Add((int)building.uid);
+            Assert.True(aiBuildings.Count > 1, "the AI placed no site");
+            Assert.Equal(aiBuildings, joinerAIBuildings);
         });
+    }
+
+    /// <summary>Host window: Choose map → Random, seed 4242 typed, the free-for-all seats raised by the given count, Confirm.</summary>
+    static void ChooseRandomMap(int moreSeats)
+    {
+        ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChooseScenario();
+        var choose = SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>();
+        choose.randomGamePanelUI.OnEndEdit("4242");
+        for (int i = 0; i < moreSeats; i++)
+            choose.ClickIncreasePvPPlayerCount();
+        choose.randomGamePanelUI.ClickConfirm();
+        SharedGroundTests.WaitForWindow<HostMultiplayerWindow>();
     }
 
     void PlayBoth()
@@ -218,9 +247,17 @@ public class MultiplayerTests
         RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled && NameOf(joiner.Window) == "PlayMultiplayerWindow" && joiner.Window.isEnabled, "both in the lobby");
         ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
         RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
-        // No core multiplayer map ships: a random map for two.
+        // No core multiplayer map ships: a random map for two; Choose map → Random keeps two seats.
+        // The host wins by domination, added on the victory conditions window.
         Assert.Equal(ScenarioGame.Type.Random, ProjectRomeUser.me.multiplayerGameSettings.scenarioGameType);
-        ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostGame();
+        ChooseRandomMap(0);
+        ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChangeVictoryConditions();
+        var manage = SharedGroundTests.WaitForWindow<ManageVictoryConditionsWindow>();
+        manage.ClickAddVictoryConditionGroup();
+        manage.victoryConditionRowHolderTfm.GetComponentInChildren<HostMultiplayerVictoryConditionGroupRowUI>().ClickAdd();
+        SharedGroundTests.WaitForWindow<CreateVictoryConditionWindow>().rowHolderTfm.GetComponentInChildren<CreateVictoryDominationConditionRowUI>().ClickAdd();
+        SharedGroundTests.WaitForWindow<ManageVictoryConditionsWindow>().ClickClose();
+        SharedGroundTests.WaitForWindow<HostMultiplayerWindow>().ClickHostGame();
 
         // Joiner: a blank code does nothing, an unknown one is refused and OK leads back to the lobby.
         joiner.Window.joinNameIpt.text = "  ";
@@ -241,6 +278,7 @@ public class MultiplayerTests
         Assert.Equal(ProjectRomeUser.me.multiplayerGameSettings.gameId, (string)row.gameName);
         Assert.Equal(ResourceSingleton<ProjectRomeSettings>.Instance.bundleVersion, (int)row.gameSettings.bundleVersion);
         Assert.Equal(2, (int)row.gameSettings.playerSpecs.Count);
+        Assert.Equal(2, (int)row.gameSettings.mapGenerationSettings.playerSpecs.Count);
         Assert.Equal((int)ScenarioVictoryID.Domination, (int)row.gameSettings.victoryConditionGroups[0].victoryConditionInfos[0].typeId);
         row.ClickJoin();
 

@@ -321,8 +321,9 @@ public class Game : MonoBehaviour
     public void QueueMultiplayerUserCommand(UserCommand command)
     {
         futureMultiplayerCommandTickDict.Remove(command.uid);
-        // This machine's own command comes back to be played: its preview goes.
-        if (Player.me != null && command.playerId == Player.me.gameId && localPreparedCommands.TryGetValue(command.preparedCommandUId, out UserCommand prepared))
+        // A command this machine prepared comes back to be played: its preview goes. Each seat's
+        // commands are prepared on one machine (the AI seats' on the host), so uid and seat name it.
+        if (localPreparedCommands.TryGetValue(command.preparedCommandUId, out UserCommand prepared) && prepared.playerId == command.playerId)
         {
             localPreparedCommands.Remove(command.preparedCommandUId);
             prepared.Unprepare();

@@ -156,10 +156,14 @@ public class HostMultiplayerWindow : ProjectRomeWindow
             else
             {
                 // No core multiplayer map ships: a random map for two players, as the choose
-                // window's random panel makes it.
+                // window's random panel makes it, on a copy of the user's map settings: the panel
+                // adds its players to the user's own, which keep none.
                 ProjectRomeUser.me.mapGenerationSettings.terrainGenVersion = 0;
                 ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Clear();
-                multiplayerGameSettings.mapGenerationSettings = ProjectRomeUser.me.mapGenerationSettings;
+                byte[] buffer = ResourceSingleton<SaveGameManager>.Instance.tempMultiplayerUploadBuffer;
+                SerialiseUtils.GetSerialisation(ProjectRomeUser.me.mapGenerationSettings, buffer);
+                multiplayerGameSettings.mapGenerationSettings = new MapGenerationSettings();
+                multiplayerGameSettings.mapGenerationSettings.Deserialise(buffer);
                 multiplayerGameSettings.scenarioGameType = ScenarioGame.Type.Random;
                 multiplayerGameSettings.scenarioName = multiplayerGameSettings.GetScenarioName();
                 multiplayerGameSettings.teamSpecs.Clear();
