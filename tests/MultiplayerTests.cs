@@ -247,9 +247,10 @@ public class MultiplayerTests
         RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled && NameOf(joiner.Window) == "PlayMultiplayerWindow" && joiner.Window.isEnabled, "both in the lobby");
         ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
         RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
-        // No core multiplayer map ships: a random map for two; Choose map → Random keeps two seats.
-        // The host wins by domination, added on the victory conditions window.
+        // No core multiplayer map ships: a random map for two; Choose map → Random, confirmed twice,
+        // keeps two seats. The host wins by domination, added on the victory conditions window.
         Assert.Equal(ScenarioGame.Type.Random, ProjectRomeUser.me.multiplayerGameSettings.scenarioGameType);
+        ChooseRandomMap(0);
         ChooseRandomMap(0);
         ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChangeVictoryConditions();
         var manage = SharedGroundTests.WaitForWindow<ManageVictoryConditionsWindow>();

@@ -336,8 +336,9 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
         param.multiplayerGameSettings.mapGenerationSettings = ProjectRomeUser.me.mapGenerationSettings;
         param.multiplayerGameSettings.scenarioGameType = ScenarioGame.Type.Random;
         
-        // Adds one map PlayerSpec for each match player spec; for example, three free-for-all
-        // players add three entries.
+        // One map PlayerSpec for each match player spec, in place of any an earlier confirm or
+        // game left; for example, three free-for-all players give three entries.
+        ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Clear();
         foreach (var _ in param.multiplayerGameSettings.playerSpecs)
         {
             ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
