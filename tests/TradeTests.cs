@@ -147,7 +147,8 @@ public class TradeTests
         Building terminal = StartWithTerminal(out Game game);
         Player me = Player.me;
         BuildingTradeTerminalData data = terminal.tradeTerminalData;
-        MarketContract contract = game.marketData.activeContracts[0];
+        // A contract for an item no rule sells.
+        MarketContract contract = game.marketData.activeContracts.Find(c => c.runningCosts[0].cost.itemTypeId != ItemID.LOGS);
         ItemID contractItem = contract.runningCosts[0].cost.itemTypeId;
 
         game.RecordUserCommand(new AddTradeTerminalSellingRuleUserCommand(terminal, BuildingTradeTerminalSellingRule.Type.RECURRING, ItemID.LOGS, 14), me);
@@ -162,10 +163,13 @@ public class TradeTests
 
         game.RecordUserCommand(new EngageMarketContractUserCommand(terminal, contract.uid, contractItem), me);
         Assert.True(data.HasEngagedMarketContract(contract, contractItem));
+        Assert.NotNull(terminal.FindItemDemand(contractItem, ItemDemandBase.SourceType.Trade));
         // Only the contract's own items can be engaged.
         Assert.False(new EngageMarketContractUserCommand(terminal, contract.uid, ItemID.GOLD).Process());
         game.RecordUserCommand(new UnengageMarketContractUserCommand(terminal, contract.uid, contractItem), me);
         Assert.Empty(data.marketContractItemEngagements);
+        // The engagement's demand goes with it.
+        Assert.Null(terminal.FindItemDemand(contractItem, ItemDemandBase.SourceType.Trade));
 
         game.RecordUserCommand(new RemoveTradeTerminalRuleUserCommand(terminal, ItemID.LOGS), me);
         game.RecordUserCommand(new RemoveTradeTerminalPurchaseOrderUserCommand(terminal, ItemID.TOOLS), me);

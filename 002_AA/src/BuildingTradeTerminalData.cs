@@ -279,6 +279,16 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         }
     }
 
+    /// <summary>
+    /// A rule or engagement is gone: the item's open demand is withdrawn, and what the others still
+    /// want is demanded again.
+    /// </summary>
+    void WithdrawDemand(ItemID itemTypeId)
+    {
+        building.FindItemDemand(itemTypeId, ItemDemandBase.SourceType.Trade)?.Complete();
+        DemandItems();
+    }
+
     #endregion
 
     #region RULES / ORDERS / CONTRACTS
@@ -312,10 +322,8 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         if (rule == null)
             return false;
         sellingRules.Remove(rule);
-        // Its open demand is withdrawn; what engaged contracts still want is demanded again.
-        building.FindItemDemand(itemTypeId, ItemDemandBase.SourceType.Trade)?.Complete();
         onSellingRulesChanged?.Invoke(rule);
-        DemandItems();
+        WithdrawDemand(itemTypeId);
         return true;
     }
 
@@ -379,6 +387,7 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
         if (removed == 0)
             return false;
         onEngagedMarketContractsChanged?.Invoke();
+        WithdrawDemand(itemTypeId);
         return true;
     }
 
@@ -387,8 +396,8 @@ public class BuildingTradeTerminalData : EntityDataComponent, IBuildingEntityDat
     /// </summary>
     public void OnMarketContractExpired(MarketContract marketContract)
     {
-        if (marketContractItemEngagements.RemoveAll(e => e.marketContract == marketContract) > 0)
-            onEngagedMarketContractsChanged?.Invoke();
+        foreach (MarketContractItemEngagement engagement in marketContractItemEngagements.FindAll(e => e.marketContract == marketContract))
+            UnengageMarketContract(marketContract.uid, engagement.itemTypeId);
     }
 
     #endregion
