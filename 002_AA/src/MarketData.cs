@@ -119,12 +119,14 @@ public class MarketData : ISerialisable
         // 10 draws; if all 10 collide, the last drawn item is used anyway.
         // An item the market doesn't trade is drawn again. GetRandomRange leaves out its top, so
         // the last listed item is drawn only where the market trades none before it.
-        int drawCount = tradeDifficultyInfo.itemTypeIds.FindIndex(0, tradeDifficultyInfo.itemTypeIds.Count - 1, id => this.itemDict.ContainsKey(id)) < 0 ? tradeDifficultyInfo.itemTypeIds.Count : tradeDifficultyInfo.itemTypeIds.Count - 1;
+        List<ItemID> itemTypeIds = tradeDifficultyInfo.itemTypeIds;
+        bool isTradedBeforeLast = itemTypeIds.FindIndex(0, itemTypeIds.Count - 1, id => this.itemDict.ContainsKey(id)) >= 0;
+        int drawCount = isTradedBeforeLast ? itemTypeIds.Count - 1 : itemTypeIds.Count;
         do
         {
             do
             {
-                itemTypeId = tradeDifficultyInfo.itemTypeIds[me.GetRandomRange(0, drawCount, 0)];
+                itemTypeId = itemTypeIds[me.GetRandomRange(0, drawCount, 0)];
             }
             while (!this.itemDict.ContainsKey(itemTypeId));
             // check contracts doesn't already contain item to be traded
