@@ -394,12 +394,23 @@ public class AssetPoolManager : ResourceSingleton<AssetPoolManager> {
     }
 
     /// <summary>
-    /// Destroys the registered custom prefabs. After this, ids that also have a built-in
+    /// Destroys the registered custom prefabs and their pooled copies. After this, ids that also have a built-in
     /// registration resolve to the built-in pool.
     /// </summary>
     public void ClearCustomSubAssets() {
         foreach (var one in customSubAssetPrefabDict.Values) {
             Destroy(one.gameObject);
+        }
+
+        if (customSubAssetPoolDict != null) {
+            foreach (var pool in customSubAssetPoolDict.Values) {
+                foreach (var item in pool.availablePool) {
+                    if (item) Destroy(item.gameObject);
+                }
+                foreach (var item in pool.takenPool) {
+                    if (item) Destroy(item.gameObject);
+                }
+            }
         }
 
         customSubAssetPrefabDict.Clear();
