@@ -227,7 +227,7 @@ public class AI2CowFarmPlacementSpec : AI2BuildingPlacementSpec
 
 	/// <summary>
 	/// Reruns the field search from the saved seed tile, with the saved footprint and path tiles as
-	/// exclusions. Layers are appended only when more are found, and then it returns true.
+	/// exclusions. Layers are replaced only when more are found, and then it returns true.
 	/// </summary>
 	public bool ReprocessFields()
 	{
@@ -235,8 +235,8 @@ public class AI2CowFarmPlacementSpec : AI2BuildingPlacementSpec
 
 		var buildingInfo = BuildingID.Cow_Farm.ToInfo();
 		var structureInfo = StructureID.Cow_Field.ToInfo();
-		// Unlike TryAllocateBuilding, this count is not multiplied by tiles per field.
-		int requiredFieldCount = buildingInfo.GetAgeCompInfo<BuildingStructuresDataInfo>(Age.LEVEL_1).structureAllowances[0].amount;
+		// As in TryAllocateBuilding, this count is multiplied by tiles per field.
+		int requiredFieldCount = buildingInfo.GetAgeCompInfo<BuildingStructuresDataInfo>(Age.LEVEL_1).structureAllowances[0].amount * structureInfo.baseOffsets.Count;
 
 		this.tempFieldLayerHash.Clear();
 
@@ -251,6 +251,8 @@ public class AI2CowFarmPlacementSpec : AI2BuildingPlacementSpec
 
 		if(this.tempFieldLayerHash.Count > this.fieldLayers.Count)
 		{
+			this.fieldLayers.Clear();
+
 			foreach(var layerAdd in this.tempFieldLayerHash)
 				this.fieldLayers.Add(layerAdd);
 
