@@ -194,7 +194,7 @@ public class AI2OrchardPlacementSpec : AI2BuildingPlacementSpec
 					if(this.tempFieldLayerHash.Count < 8)
 						continue;
 
-					if(this.tempFieldLayerHash.Count < requiredFieldCount && this.limitedReason == LimitedReason._Unset)
+					if(this.tempFieldLayerHash.Count < requiredFieldCount && limitedReason == LimitedReason._Unset)
 						continue;
 
 					// Passed all checks
