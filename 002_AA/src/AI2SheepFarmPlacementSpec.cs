@@ -274,6 +274,7 @@ public class AI2SheepFarmPlacementSpec : AI2BuildingPlacementSpec
             tempResultLayers, -1, ref limitedReason);
         if (tempFieldLayerHash.Count > fieldLayers.Count)
         {
+            fieldLayers.Clear();
             foreach (var t in tempFieldLayerHash)
             {
                 fieldLayers.Add(t);
