@@ -149,7 +149,7 @@ public class AI2WheatFarmPlacementSpec : AI2BuildingPlacementSpec
                             foundGoodEnough = false;
                         }
                         else if (tempFieldLayerHash.Count < structureAmount
-                            && limitedReason == LimitedReason._Unset)
+                            && tempLimitedReason == LimitedReason._Unset)
                         {
                             foundGoodEnough = false;
                         }
