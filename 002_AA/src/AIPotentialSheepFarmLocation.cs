@@ -60,6 +60,9 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
         this.fieldLayerHash.Clear();
         this.buildingCoordHash.Clear();
         this.pathCoordHash.Clear();
+        this.allReservedCoordsHash.Clear();
+        this.fieldCount = 0;
+        this.limitedReason = LimitedReason._Unset;
         this.player = null;
         base.Release();
     }
@@ -116,10 +119,10 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
                     // direction, i.e. (0,4) rotated by buildShift.
                     FloorIntVector2 planCoordOffset = new FloorIntVector2(0, 4);
                     planCoordOffset = FloorIntVector2.Rotate(planCoordOffset, buildShift);
-                    this.buildingInitialFieldLayer = Game.instance.floorData.GetLandLayer(buildingEntranceLayer.coord + planCoordOffset);
+                    FloorTileLayer buildingInitialFieldLayer = Game.instance.floorData.GetLandLayer(buildingEntranceLayer.coord + planCoordOffset);
                     
                     this.tempFieldLayerHash.Clear();
-                    this.tempFieldLayerHash.Add(this.buildingInitialFieldLayer);
+                    this.tempFieldLayerHash.Add(buildingInitialFieldLayer);
                     LimitedReason limitedReason = LimitedReason._Unset;
                     
                     this.lastProcessTick = Game.instance.gameTick;
@@ -139,6 +142,7 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
                     
                     if (isQualified) {
                         this.buildingEntranceLayer = buildingEntranceLayer;
+                        this.buildingInitialFieldLayer = buildingInitialFieldLayer;
                         this.limitedReason = limitedReason;
                         this.buildingCoordHash.Clear();
                         foreach (FloorIntVector2 buildingCoordToSave in this.tempBuildingCoordsHash)
