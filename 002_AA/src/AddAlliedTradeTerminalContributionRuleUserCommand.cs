@@ -46,7 +46,7 @@ public class AddAlliedTradeTerminalContributionRuleUserCommand : UserCommand
 
     public override FloorTileLayer GetFocusLayer()
     {
-        return Game.instance.GetEntityByUId<Building>(buildingUId).occupierData.mainBaseLayer;
+        return Game.instance.GetEntityByUId<Building>(buildingUId)?.occupierData.mainBaseLayer;
     }
 
     public override string ToString()
