@@ -54,7 +54,7 @@ public class AddBuildingStorageRuleUserCommand : UserCommand
 
     public override FloorTileLayer GetFocusLayer()
     {
-        return Game.instance.GetEntityByUId<Building>(buildingUId).occupierData.mainBaseLayer;
+        return Game.instance.GetEntityByUId<Building>(buildingUId)?.occupierData.mainBaseLayer;
     }
 
     public override string ToString()
