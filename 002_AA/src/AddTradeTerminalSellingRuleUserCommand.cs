@@ -35,7 +35,7 @@ public class AddTradeTerminalSellingRuleUserCommand : UserCommand
 
     public override FloorTileLayer GetFocusLayer()
     {
-        return Game.instance.GetEntityByUId<Building>(buildingUId).occupierData.mainBaseLayer;
+        return Game.instance.GetEntityByUId<Building>(buildingUId)?.occupierData.mainBaseLayer;
     }
 
     public override string ToString()
