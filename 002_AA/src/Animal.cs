@@ -127,6 +127,10 @@ public class Animal : Entity
 		{
 			offset = DataEncoder.Decode(out this.ppStructureUId, buffer, offset);
 		}
+		else
+		{
+			this.ppStructureUId = -1;
+		}
 		offset = DataEncoder.Decode(out this.nextMovementTimestamp, buffer, offset);
 		return base.Deserialise(buffer, offset);
 	}
