@@ -85,6 +85,7 @@ public class ArcMeshManager : BaseMonoBehaviour
         // at startPos.
         _mesh.transform.position = startPos;
         _mesh.transform.LookAt(endPos, Vector3.up);
+        _mesh.transform.Rotate(0, -90, 0);
 
         // Make the mesh an unlit mesh
         _mesh.gameObject.layer = LayerMask.NameToLayer("Default");
