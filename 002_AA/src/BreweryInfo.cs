@@ -95,7 +95,7 @@ public class BreweryInfo : BuildingInfo
 				{
 					coord = new FloorIntVector2(1, 2),
 					heightOccupation = 26,
-					inaccessibleDirections = new List<FloorIntVector2> { FloorIntVector2.NORTH }
+					inaccessibleDirections = new List<FloorIntVector2> { FloorIntVector2.NORTH, FloorIntVector2.EAST }
 				},
 				new BuildingBaseOffset
 				{
