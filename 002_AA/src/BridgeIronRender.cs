@@ -86,10 +86,10 @@ public class BridgeIronRender : BridgeRender
     {
         if (!isTemp)
         { // set normal material
-            // Without arguments this finds only active renderers, so children that are inactive
-            // now keep their material. Assigning .material gives each renderer its own material
+            // Passing true also finds inactive renderers, so children that are hidden now get the
+            // normal material too. Assigning .material gives each renderer its own material
             // instance.
-            MeshRenderer[] meshRenderers = GetComponentsInChildren<MeshRenderer>();
+            MeshRenderer[] meshRenderers = GetComponentsInChildren<MeshRenderer>(true);
             foreach (MeshRenderer _rend in meshRenderers)
             {
                 _rend.material = ResourceSingleton<GlobalAssetManager>.Instance.ironBridgeMat;
