@@ -58,7 +58,7 @@ public class BridgeRender : EntityRender
 
     public void UpdateState()
     {
-        constructionGrp.SetActive(bridge.state == Bridge.State.ACTIVE);
+        constructionGrp.SetActive(bridge.state == Bridge.State.UNDER_CONSTRUCTION);
         mainGrp.SetActive(bridge.state != Bridge.State.UNDER_CONSTRUCTION);
     }
 }
