@@ -110,17 +110,18 @@ public class BugReportRowUI : AssetPoolItem
                     string lastLoadPath = Path.Combine(directoryInfo.FullName, "last_load_commands.colonistsucs");
                     if (File.Exists(lastLoadPath))
                     {
-                        FileStream lastLoadFileStream = File.OpenRead(lastLoadPath);
-                        // The file is decompressed into a buffer on SaveGameManager shared by all
-                        // slots; Deserialise must read it before the next slot decompresses into
-                        // the same buffer.
-                        SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
-                        lastLoadFileStream.Close();
-
                         // A failed deserialise is logged and leaves lastLoadCommands null; the
                         // slot's save file stays set, so its load button still works.
                         try
                         {
+                            using (FileStream lastLoadFileStream = File.OpenRead(lastLoadPath))
+                            {
+                                // The file is decompressed into a buffer on SaveGameManager shared by all
+                                // slots; Deserialise must read it before the next slot decompresses into
+                                // the same buffer.
+                                SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
+                            }
+
                             UserCommandSet lastLoadCommandSet = new UserCommandSet();
                             lastLoadCommandSet.Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
                             lastLoadCommands = lastLoadCommandSet.commands;
@@ -144,12 +145,13 @@ public class BugReportRowUI : AssetPoolItem
                     string lastAutosavePath = Path.Combine(directoryInfo.FullName, "last_autosave_commands.colonistsucs");
                     if (File.Exists(lastAutosavePath))
                     {
-                        FileStream lastLoadFileStream = File.OpenRead(lastAutosavePath);
-                        SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
-                        lastLoadFileStream.Close();
-
                         try
                         {
+                            using (FileStream lastLoadFileStream = File.OpenRead(lastAutosavePath))
+                            {
+                                SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
+                            }
+
                             UserCommandSet lastLoadCommandSet = new UserCommandSet();
                             lastLoadCommandSet.Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
                             lastAutosaveCommands = lastLoadCommandSet.commands;
@@ -172,12 +174,13 @@ public class BugReportRowUI : AssetPoolItem
                     string lastLoadPath = Path.Combine(directoryInfo.FullName, "oldest_autosave_commands.colonistsucs");
                     if (File.Exists(lastLoadPath))
                     {
-                        FileStream lastLoadFileStream = File.OpenRead(lastLoadPath);
-                        SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
-                        lastLoadFileStream.Close();
-
                         try
                         {
+                            using (FileStream lastLoadFileStream = File.OpenRead(lastLoadPath))
+                            {
+                                SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
+                            }
+
                             UserCommandSet lastLoadCommandSet = new UserCommandSet();
                             lastLoadCommandSet.Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
                             oldestAutosaveCommands = lastLoadCommandSet.commands;
@@ -190,6 +193,10 @@ public class BugReportRowUI : AssetPoolItem
                 }
                 else if (fileNameNoExt.Contains("autosave"))
                 {
+                    if (lastAutosaveSaveGameFile != null && string.Equals(Path.GetFileNameWithoutExtension(lastAutosaveSaveGameFile.filename), "_last_autosave"))
+                    {
+                        continue;
+                    }
                     lastAutosaveSaveGameFile = new SaveGameFile { type = SaveGame.Type.BUG_REPORT, folder = directoryInfo.Name, filename = fileInfo.Name };
                     SaveGameMeta sgm = ResourceSingleton<SaveGameManager>.Instance.GetSaveGameMeta(lastAutosaveSaveGameFile.filename, Path.Combine(BugReportManager.GetUserBugReportDirectory(), lastAutosaveSaveGameFile.folder));
                     if (sgm != null)
@@ -200,12 +207,13 @@ public class BugReportRowUI : AssetPoolItem
                     string lastAutosavePath = Path.Combine(directoryInfo.FullName, "last_autosave_commands.colonistsucs");
                     if (File.Exists(lastAutosavePath))
                     {
-                        FileStream lastLoadFileStream = File.OpenRead(lastAutosavePath);
-                        SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
-                        lastLoadFileStream.Close();
-
                         try
                         {
+                            using (FileStream lastLoadFileStream = File.OpenRead(lastAutosavePath))
+                            {
+                                SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
+                            }
+
                             UserCommandSet lastLoadCommandSet = new UserCommandSet();
                             lastLoadCommandSet.Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
                             lastAutosaveCommands = lastLoadCommandSet.commands;
@@ -229,12 +237,13 @@ public class BugReportRowUI : AssetPoolItem
                     string continueCommandsPath = Path.Combine(directoryInfo.FullName, "continue_commands.colonistsucs");
                     if (File.Exists(continueCommandsPath))
                     {
-                        FileStream lastLoadFileStream = File.OpenRead(continueCommandsPath);
-                        SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
-                        lastLoadFileStream.Close();
-
                         try
                         {
+                            using (FileStream lastLoadFileStream = File.OpenRead(continueCommandsPath))
+                            {
+                                SaveGameManager.Decompress(lastLoadFileStream, ref ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
+                            }
+
                             UserCommandSet lastLoadCommandSet = new UserCommandSet();
                             lastLoadCommandSet.Deserialise(ResourceSingleton<SaveGameManager>.Instance.tempUserCommandSetBuffer);
                             continueCommands = lastLoadCommandSet.commands;
