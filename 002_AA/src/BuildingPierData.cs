@@ -192,7 +192,9 @@ public class BuildingPierData : EntityDataComponent
         {
             // The key's entity uid names the boat that owns the block, and FindStorageBlockByRef
             // picks the block out of that boat.
-            StorageBlock storageBlock = Game.instance.GetEntityByUId<Boat>(pair.Key.entityUId).FindStorageBlockByRef(pair.Key);
+            Boat ownerBoat = Game.instance.GetEntityByUId<Boat>(pair.Key.entityUId);
+            if (ownerBoat == null) continue;
+            StorageBlock storageBlock = ownerBoat.FindStorageBlockByRef(pair.Key);
             // Assigning by index replaces any list already stored for the block.
             this.dockedStorageBlockPierLayersDict[storageBlock] = new List<FloorTileLayer>();
             for (int i = 0; i < pair.Value.Count; i++)
@@ -275,6 +277,10 @@ public class BuildingPierData : EntityDataComponent
     public override void OnLose()
     {
         base.OnLose();
+        foreach (Boat expectedBoat in this.expectedBoats)
+        {
+            expectedBoat.onDestroyed -= this.Boat_onDestroyed;
+        }
         this.dockedStorageBlockPierLayersDict.Clear();
         this.pierDockingLayerOccupierDict.Clear();
         this.pierDockingLayersHash.Clear();
@@ -522,7 +528,11 @@ public class BuildingPierData : EntityDataComponent
             if (dockLoc != null)
             {
                 // In slot mode the slot is marked too, since that mark is what
-                // FindDockingLayersForBoat checks for slots.
+                // FindDockingLayersForBoat checks for slots. Any slot this boat held before is freed.
+                foreach (BuildingPierDataDockingLocation oldLoc in dockingLocations)
+                {
+                    if (oldLoc.assignedBoat == boat) oldLoc.assignedBoat = null;
+                }
                 dockLoc.assignedBoat = boat;
             }
             
@@ -596,6 +606,7 @@ public class BuildingPierData : EntityDataComponent
         // Docking ends the expected state, but the claimed layers stay in
         // pierDockingLayerOccupierDict until UndockBoat.
         this.expectedBoats.Remove(boat);
+        boat.onDestroyed -= this.Boat_onDestroyed;
         if (isAssignStorage)
         {
             var storageBlocks = boat.storageData.storageBlocks;
@@ -604,8 +615,9 @@ public class BuildingPierData : EntityDataComponent
                 StorageBlock storageBlock = boat.storageData.storageBlocks[i];
                 FloorIntVector2 blockCoord = storageBlock.coord;
                 // If no docking layer lines up with the block, this stays ZERO and the pier search
-                // below runs around that coordinate.
+                // below is skipped.
                 FloorIntVector2 targetPierCoord = FloorIntVector2.ZERO;
+                bool dockLayerFound = false;
 
                 // find the docking layer matching the block
                 for (int j = boat.targetPierDockingLayers.Count; j-- > 0;)
@@ -633,6 +645,7 @@ public class BuildingPierData : EntityDataComponent
                     if (FloorIntVector2.Rotate(boat.targetPierDockingLayers[j].coord - boat.boatLocomotorData.currentLayer.coord, rotations) == blockCoord)
                     {
                         targetPierCoord = boat.targetPierDockingLayers[j].coord;
+                        dockLayerFound = true;
                         break;
                     }
                 }
@@ -646,6 +659,7 @@ public class BuildingPierData : EntityDataComponent
                 {
                     dockedStorageBlockPierLayersDict[storageBlock] = new List<FloorTileLayer>();
                 }
+                if (!dockLayerFound) continue;
                 // get all pier connections to each storage space
                 var possDirs = FloorIntVector2.GetDirections();
                 // Every direction from GetDirections is tried around the berth tile. Each
