@@ -52,6 +52,9 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
     foreach (Unit unit in building.workerUnits) {
       RemoveBlessing(unit);
     }
+    if (activeTargetBuilding != null) {
+      activeTargetBuilding.onDestroyed -= ActiveTargetBuildingOnonDestroyed;
+    }
     base.OnLose();
   }
 
@@ -64,6 +67,9 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
       return false;
     }
 
+    if (activeTargetBuilding != null) {
+      activeTargetBuilding.onDestroyed -= ActiveTargetBuildingOnonDestroyed;
+    }
     activeTargetBuilding = targetEntity as Building;
     if (activeTargetBuilding != null) {
       // Unsubscribing first keeps repeated calls for the same building from registering the
@@ -122,7 +128,6 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
         }
       }
       UnityEngine.Debug.LogFormat("*** productionItem: {0}", productionItem);
-      Game.instance.ConsumeItem(building.ownerData.owner, productionItem);
 
       FloorTileLayer tileCoord = activeTargetBuilding.occupierData.mainBaseLayer;
 
@@ -133,6 +138,7 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
       UnityEngine.Debug.LogFormat("*** workRoute: {0}", workRoute.PrintCoordList());
 
       if (workRoute.Count > 0) {
+        Game.instance.ConsumeItem(building.ownerData.owner, productionItem);
         return true;
       }
     }
@@ -180,6 +186,9 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
 
   public override void OnCompleteWorkerProcessing(Unit unit) {
     RemoveBlessing(unit);
+    if (activeTargetBuilding != null) {
+      activeTargetBuilding.onDestroyed -= ActiveTargetBuildingOnonDestroyed;
+    }
     unit.ReturnToIdle(Unit.State.WORKER_FROM_PROCESSING);
   }
 
@@ -189,7 +198,10 @@ public class BuildingProductionBlessingBestowerData : BuildingProductionData {
   /// </summary>
   private void RemoveBlessing(Unit unit) {
     if (activeTargetBuilding != null) {
-      activeTargetBuilding.GetDataComponent<BuildingBlessingReceiverData>(TypeID.Building_Blessing_Receiver).RemoveActiveBlessing(unit.uid);
+      BuildingBlessingReceiverData receiverData = activeTargetBuilding.GetDataComponent<BuildingBlessingReceiverData>(TypeID.Building_Blessing_Receiver);
+      if (receiverData != null) {
+        receiverData.RemoveActiveBlessing(unit.uid);
+      }
       entity.GetDataComponent<BuildingPriorityEntitiesData>(TypeID.Building_Priority_Entities).AdvancePriorityIndex();
     }
   }
