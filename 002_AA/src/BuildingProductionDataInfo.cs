@@ -66,7 +66,7 @@ public class BuildingProductionDataInfo : EntityDataComponentInfo
 		if (!this.cachedRateDict.TryGetValue(itemTypeId, out text))
 		{
 			ItemStack itemStack = this.GetItemStack(itemTypeId);
-			if (this.processTime > 0f)
+			if (itemStack != null && this.processTime > 0f)
 			{
 				float num = this.processTime;
 				// displayProcessTime defaults to -1, so processTime is used unless a positive
@@ -97,7 +97,7 @@ public class BuildingProductionDataInfo : EntityDataComponentInfo
 		// With processTime 60 and factor 2 the cycle time becomes 30; a result that is not
 		// positive gives "-". Unlike GetOutputDisplayRate, nothing here is cached.
 		float processTimeNormalised = this.processTime / factor;
-		if (processTimeNormalised > 0f)
+		if (itemStack != null && processTimeNormalised > 0f)
 		{
 			float num = processTimeNormalised;
 			// A positive displayProcessTime replaces the scaled time completely, so factor then
