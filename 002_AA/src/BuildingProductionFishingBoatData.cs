@@ -189,7 +189,7 @@ public class BuildingProductionFishingBoatData : BuildingProductionData
         // A priority entity is cast to WaterContent, and the route runs from the boat's current
         // layer and heading to that water's main base layer. The boat is undocked and sent only
         // when a route exists. Otherwise it stays where it is and nothing here tries again.
-        if (building.priorityEntitiesData.TryGetCurrentPriorityEntity(out priorityEntity))
+        if (building.priorityEntitiesData != null && building.priorityEntitiesData.TryGetCurrentPriorityEntity(out priorityEntity))
         {
             WaterContent targetCoast = priorityEntity as WaterContent;
             EntityOccupierData targetCoastOccupierData = targetCoast.GetDataComponent<EntityOccupierData>(TypeID.Occupier);
