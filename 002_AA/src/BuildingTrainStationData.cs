@@ -72,7 +72,11 @@ public class BuildingTrainStationData : EntityDataComponent
 		{
 			foreach (int trainUId in dockedTrainUIds)
 			{
-				this.dockedTrains.Add(Game.instance.GetEntityByUId<Train>(trainUId));
+				Train dockedTrain = Game.instance.GetEntityByUId<Train>(trainUId);
+				if (dockedTrain != null)
+				{
+					this.dockedTrains.Add(dockedTrain);
+				}
 			}
 		}
 		if (this.building.structuresData != null)
