@@ -253,6 +253,6 @@ public class BuildingStorageTransportOutgoingDataInfo : BuildingStorageDataInfo
 	public BuildingStorageTransportOutgoingDataInfo()
 	{
 		typeId = TypeID.Building_Storage_Transport_Outgoing;
-		storageType = EntityStorageData.StorageType.Outgoing;
+		storageType = EntityStorageData.StorageType.Transport_Outgoing;
 	}
 }
