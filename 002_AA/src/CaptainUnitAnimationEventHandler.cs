@@ -8,6 +8,6 @@ public class CaptainUnitAnimationEventHandler : BaseMonoBehaviour {
   public SkinnedMeshRenderer skinnedMeshRenderer;
 
   public void ChangeFace(BotFace.FaceType faceType) {
-    botFace.ChangeFace(BotFace.FaceType.HAPPY);
+    botFace.ChangeFace(faceType);
   }
 }
