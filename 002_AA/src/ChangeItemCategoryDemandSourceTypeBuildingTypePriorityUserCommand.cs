@@ -24,6 +24,9 @@ public class ChangeItemCategoryDemandSourceTypeBuildingTypePriorityUserCommand :
 
 	public override bool Process () {
 		Player player = Game.instance.playerManager.GetPlayerByGameId(this.playerId);
+		if (player == null) {
+			return false;
+		}
 
 		Item.Category itemCategoryObj = this.itemCategory;
 
