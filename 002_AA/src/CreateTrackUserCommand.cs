@@ -72,6 +72,9 @@ public class CreateTrackUserCommand : UserCommand {
 			if(bridgeTypeId != BridgeID._NONE) {
 				// The last argument is true only for TrackLandMode.BRIDGE_SUPPORT.
 				Bridge bridge = Game.instance.CreateBridge(player, bridgeTypeId, pos, height, FloorIntVector2.CreateFromRotationInt(rotation), trackLandMode == TrackLandMode.BRIDGE_SUPPORT);
+				if(bridge == null) {
+					return false;
+				}
 
 				baseLayer = bridge.occupierData.mainBaseLayer;
 				// A separate list is built from the bridge's additional layers rather than sharing
