@@ -12,7 +12,7 @@ public class CreditsWindow : ProjectRomeWindow
 {
   protected override void OnRightClick()
   {
-    WindowManager.instance.OpenWindow<MainMenuWindow>();
+    ClickClose();
   }
 
   public void ClickClose()
