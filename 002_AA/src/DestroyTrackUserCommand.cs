@@ -19,7 +19,8 @@ public class DestroyTrackUserCommand : UserCommand {
     }
 
     public override FloorTileLayer GetFocusLayer() {
-        return Game.instance.GetEntityByUId<Track>(trackUId).occupierData.mainBaseLayer;
+        Track track = Game.instance.GetEntityByUId<Track>(trackUId);
+        return track == null ? null : track.occupierData.mainBaseLayer;
     }
 
     public override string ToString() {
