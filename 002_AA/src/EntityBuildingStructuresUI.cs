@@ -139,7 +139,7 @@ public class EntityBuildingStructuresUI : EntitySubInfoUI {
 
         // The bar is scaled to the allowance: 3 of 5 with a 290 maximum gives a width of 174,
         // while the height is kept.
-        progressImg.rectTransform.sizeDelta = new Vector2((float)preparedStructures / data.amount * maxBarWidth, progressImg.rectTransform.sizeDelta.y);
+        progressImg.rectTransform.sizeDelta = new Vector2(data.amount > 0 ? (float)preparedStructures / data.amount * maxBarWidth : 0f, progressImg.rectTransform.sizeDelta.y);
 
         // The button reads "finish" while editing and "change" otherwise, matching the toggle in
         // ClickEditStructures.
