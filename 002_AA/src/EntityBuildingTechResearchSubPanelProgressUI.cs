@@ -55,8 +55,8 @@ public class EntityBuildingTechResearchSubPanelProgressUI : MonoBehaviour {
     public BuildingTechResearchProject techResearchProject { get; private set; }
 
     /// <summary>
-    /// The first of the building's worker units. CheckWorkerUnit never clears it when the list is
-    /// empty; only Close does.
+    /// The first of the building's worker units. CheckWorkerUnit clears it when the list is
+    /// empty, and so does Close.
     /// </summary>
     public Unit workerUnit { get; private set; }
 
@@ -67,8 +67,8 @@ public class EntityBuildingTechResearchSubPanelProgressUI : MonoBehaviour {
     }
 
     public void Init(Building building, BuildingTechResearchProject techResearchProject) {
-        // Subscribes to unit updates only when no building is stored yet.
-        if (this.building == null) {
+        // Subscribes to unit updates only when no project is stored, that is on first use or after Close.
+        if (this.techResearchProject == null) {
             //build onw created.
             building.onUnitsUpdated += Building_onUnitsUpdated;
         }
@@ -152,6 +152,8 @@ public class EntityBuildingTechResearchSubPanelProgressUI : MonoBehaviour {
     private void CheckWorkerUnit() {
         if (building.workerUnits.Count > 0) {
             workerUnit = building.workerUnits[0];
+        } else {
+            workerUnit = null;
         }
     }
 
