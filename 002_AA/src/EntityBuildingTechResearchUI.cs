@@ -165,9 +165,10 @@ public class EntityBuildingTechResearchUI : EntitySubInfoUI {
     }
 
     public void ClickStartResearch() {
-        // Issued as Player.me. The selection is cleared, but the panel is not redrawn here.
+        // Issued as Player.me. The selection is cleared and the selection widgets are redrawn.
         Game.instance.RecordUserCommand(new StartTechResearchUserCommand(building, selectedTechInfo.typeId), Player.me);
         selectedTechInfo = null;
+        RefreshSelection();
     }
 
     public void ClickSelectTechResearch() {
