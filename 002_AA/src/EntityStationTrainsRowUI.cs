@@ -66,7 +66,7 @@ public class EntityStationTrainsRowUI : AssetPoolItem
 		{
 			sailingImg.gameObject.SetActive( true );
 
-			sailingImg.color = progressImg.color = (train.dockedStation == trainStation) ? ResourceSingleton<GameColours>.Instance.UI_PORT_BOAT_CURRENT : Color.white;
+			sailingImg.color = progressImg.color = (train.targetStation == trainStation) ? ResourceSingleton<GameColours>.Instance.UI_PORT_BOAT_CURRENT : Color.white;
 		}
 
 		progressImg.fillAmount = train.GetProgress();
