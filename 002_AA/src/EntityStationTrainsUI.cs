@@ -254,6 +254,7 @@ public class EntityStationTrainsUI : EntitySubInfoUI
 	public override void Close()
 	{
 		Clear();
+		ClearOverlays();
 
 		// Base Close removes the listeners, which reads trainStation, so the field is cleared only
 		// afterwards.
