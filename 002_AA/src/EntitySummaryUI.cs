@@ -442,6 +442,7 @@ public class EntitySummaryUI : EntitySubInfoUI
 			else
 			{
 				tempRemainingOverlayHash.Remove( overlay );
+				overlay.Clear();
 			}
 
 			foreach ( Structure structure in structuresData.structures )
@@ -476,6 +477,20 @@ public class EntitySummaryUI : EntitySubInfoUI
 					tempRemainingOverlayHash.Remove( overlay );
 				}
 			}
+		}
+
+		List<int> releasedKeys = new List<int>();
+		foreach ( KeyValuePair<int, HighlightOverlayGroup> pair in existingStructureOverlayGroupDict )
+		{
+			if ( tempRemainingOverlayHash.Contains( pair.Value ) )
+			{
+				releasedKeys.Add( pair.Key );
+			}
+		}
+
+		foreach ( int key in releasedKeys )
+		{
+			existingStructureOverlayGroupDict.Remove( key );
 		}
 
 		foreach ( HighlightOverlayGroup g in tempRemainingOverlayHash )
