@@ -42,8 +42,8 @@ public class EntityTrainStationPlatformRowUI : AssetPoolItem
 		else
 		{
 			sailingImg.gameObject.SetActive(true);
-			// The travelling icon also colours by comparing the docked station with this one.
-			sailingImg.color = progressImg.color = train.dockedStation == trainStation ? ResourceSingleton<GameColours>.Instance.UI_PORT_BOAT_CURRENT : UnityEngine.Color.white;
+			// The travelling icon colours by comparing the target station with this one.
+			sailingImg.color = progressImg.color = train.targetStation == trainStation ? ResourceSingleton<GameColours>.Instance.UI_PORT_BOAT_CURRENT : UnityEngine.Color.white;
 		}
 		progressImg.fillAmount = train.GetProgress();
 	}
