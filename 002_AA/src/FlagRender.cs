@@ -43,6 +43,8 @@ public class FlagRender : EntityRender
 		}
 		overlayHolder = null;
 
+		RemoveHighlighterOverlay();
+
 		base.Reset();
 	}
 
