@@ -39,6 +39,6 @@ public class FlagUnitAction : ObjectCacheItem
             item,
             unit != null ? unit.uid.ToString() : "-",
             overridePriority,
-            item.destinationBuilding != null ? ReusableData.FormatString("{0}[isP:{1}]", item.destinationBuilding, item.destinationBuilding.isPrioritised) : "-");
+            item != null && item.destinationBuilding != null ? ReusableData.FormatString("{0}[isP:{1}]", item.destinationBuilding, item.destinationBuilding.isPrioritised) : "-");
     }
 }
