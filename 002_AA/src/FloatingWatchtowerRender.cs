@@ -59,6 +59,7 @@ public class FloatingWatchtowerRender : BuildingRender {
         if (damageSoundResult != null) {
             damageSoundResult.ActingVariation.Stop();
         }
+        currentDamageId = 0;
 
         base.Reset();
     }
@@ -227,6 +228,6 @@ public class FloatingWatchtowerRender : BuildingRender {
                     return true;
             }
         }
-        return false;
+        return result;
     }
 }
