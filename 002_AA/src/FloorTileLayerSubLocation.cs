@@ -47,6 +47,7 @@ public class FloorTileLayerSubLocation : ObjectCacheItem, ISerialisable
         this.subX = 0;
         this.subY = 0;
         this.isReverse = false;
+        this.rotationY = 0;
 
         base.Release();
     }
