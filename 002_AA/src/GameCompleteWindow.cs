@@ -483,7 +483,11 @@ public class GameCompleteWindow : ProjectRomeWindow {
 			// itself from the fetch callback. The list is only drawn once
 			// HasLatestScoresByScenario reports the scores.
 			ResourceSingleton<HighScoreManager>.Instance.FetchScores(mapId, (ServerResponse resp) => {								
-				RefreshRankings(mapId);
+				if(ResourceSingleton<HighScoreManager>.Instance.HasLatestScoresByScenario(mapId)) {
+					RefreshRankings(mapId);
+				} else {
+					rankingsLoadingGrp.SetActive(false);
+				}
 			}).Send();
 			return;
 		}
