@@ -65,6 +65,7 @@ public class GameMenuWindow : ProjectRomeWindow
     void DoClose()
     {
         if (wasPaused) {
+            wasPaused = false;
             CoreManager.instance.TogglePauseGame();
         }
 
