@@ -36,6 +36,7 @@ public class GameScenarioPanelChallenge3GoalsUI : BaseMonoBehaviour
     private void ClearRows()
     {
         ResourceSingleton<AssetPoolManager>.Instance.ResetItems<GameScenarioPanelChallenge3ResourceSaleRowUI>();
+        rows.Clear();
     }
 
     private void DrawRows()
