@@ -61,7 +61,7 @@ public class GameScenarioPanelPanelActiveModRowUI : AssetPoolItem
         localIconImg.SetActive(modEntry != null && modEntry.type == ModEntry.Type.Local);
         workshopIconImg.SetActive(modEntry != null && modEntry.type == ModEntry.Type.Workshop);
 
-        linkBtn.gameObject.SetActive(modEntry.type == ModEntry.Type.Workshop);
+        linkBtn.gameObject.SetActive(modEntry != null && modEntry.type == ModEntry.Type.Workshop);
     }
 
     public override void Deactivate()
