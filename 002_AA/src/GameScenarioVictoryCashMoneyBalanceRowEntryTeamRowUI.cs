@@ -97,7 +97,7 @@ public class GameScenarioVictoryCashMoneyBalanceRowEntryTeamRowUI : AssetPoolIte
         }
 
         // Example: members holding 2,000 and 1,500 against a target of 5,000 give 3,500 and a fill
-        // of 0.7. At 5,000 or more the complete group shows and the fill keeps its previous value.
+        // of 0.7. At 5,000 or more the complete group shows and the fill is full.
         float progressPerc = netProgress / victoryCashMoneyBalanceInfo.targetAmount;
 
         bool complete = netProgress >= victoryCashMoneyBalanceInfo.targetAmount;
@@ -105,9 +105,6 @@ public class GameScenarioVictoryCashMoneyBalanceRowEntryTeamRowUI : AssetPoolIte
 
         progressLbl.text = netProgress.ToCashMoneyDisplay();
 
-        if (!complete)
-        {
-            progressImg.fillAmount = progressPerc;
-        }
+        progressImg.fillAmount = complete ? 1.0f : progressPerc;
     }
 }
