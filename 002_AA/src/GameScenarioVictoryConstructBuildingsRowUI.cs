@@ -75,14 +75,18 @@ public class GameScenarioVictoryConstructBuildingsRowUI : AssetPoolItem
 	}
 
 	/// <summary>
-	/// Only the free-for-all player rows in rowUIs are refreshed here. Team rows run their own
-	/// Refresh on Init and Activate.
+	/// Refreshes the free-for-all player rows in rowUIs and the team rows in teamRowUIs.
+	/// Team rows also run their own Refresh on Init and Activate.
 	/// </summary>
 	private void Refresh()
 	{
 		foreach (GameScenarioVictoryConstructBuildingsRowEntryRowUI rowUI in rowUIs)
 		{
 			rowUI.Refresh();
+		}
+		foreach (GameScenarioVictoryConstructBuildingsRowEntryTeamRowUI teamRowUI in teamRowUIs)
+		{
+			teamRowUI.Refresh();
 		}
 	}
 
