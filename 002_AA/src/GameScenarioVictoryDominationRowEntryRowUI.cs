@@ -70,10 +70,10 @@ public class GameScenarioVictoryDominationRowEntryRowUI : AssetPoolItem
 		{
 			titleLbl.color = ((team.gameplayState == Team.GameplayState.Defeated) ? Color.gray : Color.white);
 			// Players who conceded show no ship.
-			statusShipGrp.SetActive(!player.didConcede);
+			statusShipGrp.SetActive(player == null || !player.didConcede);
 			// The ship takes the colour of whoever defeated the player, otherwise the player's own
 			// colour.
-			statusShipImg.color = ((player.vanquisherPlayer != null) ? player.vanquisherPlayer.colourId.ToColour1() : team.colourId.ToColour1());
+			statusShipImg.color = ((player != null && player.vanquisherPlayer != null) ? player.vanquisherPlayer.colourId.ToColour1() : team.colourId.ToColour1());
 		}
 		else
 		{
