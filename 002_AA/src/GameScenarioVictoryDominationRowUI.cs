@@ -46,10 +46,15 @@ public class GameScenarioVictoryDominationRowUI : AssetPoolItem
 	}
 
 	/// <summary>
-	/// Updates the existing player rows in place instead of rebuilding them.
+	/// Updates the existing player rows in place; team rows are redrawn.
 	/// </summary>
 	private void OnGameplayStateChanged()
 	{
+		if (teamRowUIs.Count > 0)
+		{
+			DrawRows();
+			return;
+		}
 		foreach (GameScenarioVictoryDominationRowEntryRowUI rowUI in rowUIs)
 		{
 			rowUI.RefreshState();
