@@ -59,10 +59,14 @@ public class GameScenarioVictoryRecoverCrashedColonyShipRowUI : AssetPoolItem {
     }
 
     /// <summary>
-    /// Only solo player rows refresh here. Rows under team rows live in those team rows' own lists
-    /// and are not reached.
+    /// Solo player rows refresh here. Rows under team rows live in those team rows' own lists,
+    /// so team rows are redrawn instead.
     /// </summary>
     void OnCrashedColonyShipRecovered() {
+        if (teamRowUIs.Count > 0) {
+            DrawRows();
+            return;
+        }
         foreach (var rowUI in rowUIs) {
             rowUI.RefreshState();
         }
