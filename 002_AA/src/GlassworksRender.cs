@@ -13,6 +13,8 @@ public class GlassworksRender : BuildingRender {
     public string glassworksStartSFX;
     [SoundGroup]
     public string glassworksEndSFX;
+
+    bool workerProcessingEffectsActive;
     
     protected override void InstantRefresh() {
         base.InstantRefresh();
@@ -47,6 +49,7 @@ public class GlassworksRender : BuildingRender {
             smokePrt.Play();
         }
         MasterAudio.PlaySound3DAtTransformAndForget(glassworksStartSFX, customAudioTfm);
+        workerProcessingEffectsActive = true;
     }
 
     void StopWorkerProcessingEffects() {
@@ -57,8 +60,9 @@ public class GlassworksRender : BuildingRender {
 
         // Temporary buildings skip the end sound. Its pitch follows the audio game speed at volume
         // 1.
-        if (building.state != Building.State.TEMPORARY) {
+        if (workerProcessingEffectsActive && building.state != Building.State.TEMPORARY) {
             MasterAudio.PlaySound3DAtTransformAndForget(glassworksEndSFX, customAudioTfm, 1f, CoreManager.instance.GetAudioGameSpeed());
         }
+        workerProcessingEffectsActive = false;
     }
 }
