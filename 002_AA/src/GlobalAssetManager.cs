@@ -644,6 +644,7 @@ public class GlobalAssetManager : ResourceSingleton<GlobalAssetManager>
         customTerrainDetailTextureRefs = null;
         customTerrainOverlayTextureRefs = null;
         customTrackTextureRefs = null;
+        customPlayerColourRefs = null;
         customDynamicFloorTextureRefs = null;
         customStructureDynamicSpecs = null;
         customTerrainTypeDetailSpecs = null;
@@ -758,6 +759,9 @@ public class GlobalAssetManager : ResourceSingleton<GlobalAssetManager>
         // so the two stay apart only while there are at most 32 terrain colours. Player blocks are
         // painted later and end up on top of any block both reach.
         num = 32;
+        playerColourIdDict.Clear();
+        playerColourPrimaryColDict.Clear();
+        playerColourSecondaryColDict.Clear();
         foreach (PlayerColourRef defaultPlayerColourRef in defaultPlayerColourRefs)
         {
             Color color3 = defaultPlayerColourRef.color1;
@@ -1141,6 +1145,7 @@ public class GlobalAssetManager : ResourceSingleton<GlobalAssetManager>
         buildingFloorCoordDict.Clear();
         structureFloorCoordDict.Clear();
         landRouteFloorCoordDict.Clear();
+        trackFloorCoordDict.Clear();
         // This is the UV size of one floor tile: 128 px against a 4096 reference that scales with
         // the atlas. The width cancels, so the value is always 128 / 4096 = 0.03125. An offset of
         // 2 tiles moves a rect by 0.0625 in UV whether the packed atlas came out 2048 or 8192
