@@ -34,9 +34,13 @@ public class Headquarters : Building
 	// Token: 0x0600619C RID: 24988 RVA: 0x00438AD8 File Offset: 0x00436CD8
 	public override bool ProcessAction(int action)
 	{
-		// Returns true only for action 25 when the base did not handle it. In every other case,
-		// including actions the base handled, it returns false.
-		if (!base.ProcessAction(action) && action == 25)
+		// Returns true for actions the base handled, and for action 25 when the base did not
+		// handle it. In every other case it returns false.
+		if (base.ProcessAction(action))
+		{
+			return true;
+		}
+		if (action == 25)
 		{
 			this.botCreationSpecialData.OnBotCreationComplete();
 			return true;
