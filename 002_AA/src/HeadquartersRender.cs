@@ -256,6 +256,8 @@ public class HeadquartersRender : BuildingRender {
                     OnEventSpecialHQInit();
                     return true;
             }
+        } else {
+            return true;
         }
         
         return false;
