@@ -185,7 +185,6 @@ public class HighScoreManager : ResourceSingleton<HighScoreManager>
         queuedSubmitReq.Callback = (retRequest, retResponse) =>
         {
             OnReturnSubmitRequest(retRequest.GetFormFields().Find(f=>f.Name == "ScenarioID").Text, retRequest, retResponse, responseFunc);
-            responseFunc(new ServerResponse(){isSuccess = retResponse.IsSuccess, message = retResponse.DataAsText});
         };
 
         HTTPRequest temp = queuedSubmitReq;
