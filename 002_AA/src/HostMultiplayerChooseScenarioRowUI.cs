@@ -119,6 +119,7 @@ public class HostMultiplayerChooseScenarioRowUI : AssetPoolItem
     onSelectFile = null;
     onSelectWorkshopItem = null;
     scenarioFile = null;
+    scenarioFilename = null;
     scenarioId = ScenarioID._NO_SCENARIO;
     base.Deactivate();
   }
