@@ -163,7 +163,16 @@ public class HostMultiplayerUploadingSaveGameWindow : ProjectRomeWindow
 			{"Host", ""},
 			{"Settings", ""}
 		};
-		GameNetworkManager.instance.HostGame(param.multiplayerGameSettings.gameId, 2, param.multiplayerGameSettings.playerSpecs.Count, param.multiplayerGameSettings.isPrivateGame, roomProperties);
+		int playerCount = param.multiplayerGameSettings.playerSpecs.Count;
+		if(param.multiplayerGameSettings.teamSpecs.Count > 0)
+		{
+			playerCount = 0;
+			foreach(var team in param.multiplayerGameSettings.teamSpecs)
+			{
+				foreach(var p in team.playerSpecs) playerCount++;
+			}
+		}
+		GameNetworkManager.instance.HostGame(param.multiplayerGameSettings.gameId, 2, playerCount, param.multiplayerGameSettings.isPrivateGame, roomProperties);
 
 		// Started on CoreManager rather than on this window.
 		CoreManager.instance.StartCoroutine (WaitForHostProcessCo ());
@@ -229,16 +238,19 @@ public class HostMultiplayerUploadingSaveGameWindow : ProjectRomeWindow
 					}
 				}
 
-				// If our player is not in the list, assign the first p.
+				// If our player is not in the list, assign the first human.
 				if(!foundOurActorNumber)
 				{
 					foreach(var team in param.multiplayerGameSettings.teamSpecs)
 					{
 						foreach(var p in team.playerSpecs) 
 						{
-							p.actorNumber = 1;
-							foundOurActorNumber = true;
-							break;
+							if(!p.isAI)
+							{
+								p.actorNumber = 1;
+								foundOurActorNumber = true;
+								break;
+							}
 						}
 						if(foundOurActorNumber)
 							break;
