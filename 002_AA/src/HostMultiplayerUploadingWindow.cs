@@ -138,9 +138,12 @@ public class HostMultiplayerUploadingWindow : ProjectRomeWindow
 		}
 
 		Debug.Log ("Error check: " + GameNetworkManager.instance.GetError ());
-		// If hosting failed, only a log entry is written. This window stays open.
+		// If hosting failed, the error is logged and shown in an alert that returns to the host window.
 		if (!GameNetworkManager.instance.IsConnected ()) {
 			Debug.LogError ("Unable to host game: " + GameNetworkManager.instance.GetError ());
+			WindowManager.instance.OpenWindow<AlertWindow> (new AlertWindowParams { message = GameNetworkManager.instance.GetError (), closeFunc = delegate {
+				WindowManager.instance.OpenWindow<HostMultiplayerWindow> ();
+			} });
 		} else {
 			GameNetworkManager.instance.SetRoomProperty("C0", multiplayerGameSettings.gameId);
 			GameNetworkManager.instance.SetRoomProperty("GameID", multiplayerGameSettings.gameId);
