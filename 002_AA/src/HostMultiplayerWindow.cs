@@ -111,6 +111,7 @@ public class HostMultiplayerWindow : ProjectRomeWindow
             switch (multiplayerGameSettings.scenarioGameType)
             {
                 case ScenarioGame.Type.Core:
+                case ScenarioGame.Type.Core_Multiplayer:
                 case ScenarioGame.Type.Core_Multiplayer_Coop1:
                     scenarioGame = ResourceSingleton<ScenarioManager>.Instance.GetCoreScenario(multiplayerGameSettings.scenarioId);
                     break;
@@ -368,11 +369,11 @@ public class HostMultiplayerWindow : ProjectRomeWindow
     }
 
     /// <summary>
-    /// Removes the group from victoryConditionGroups and rebuilds all rows.
+    /// Removes the group from the shown group list and rebuilds all rows.
     /// </summary>
     void RowUIOnonRemove(HostMultiplayerVictoryConditionGroupRowUI obj)
     {
-        multiplayerGameSettings.victoryConditionGroups.Remove(obj.victoryConditionGroup);
+        (multiplayerGameSettings.timeLimitInMonths > 0 ? multiplayerGameSettings.timeLimitVictoryConditionGroups : multiplayerGameSettings.victoryConditionGroups).Remove(obj.victoryConditionGroup);
         DrawVictoryConditions();
     }
 
@@ -443,6 +444,10 @@ public class HostMultiplayerWindow : ProjectRomeWindow
 
         privatePrivateGrp.SetActive(multiplayerGameSettings.isPrivateGame);
         privatePublicGrp.SetActive(!multiplayerGameSettings.isPrivateGame);
+        privateOnTgl.SetIsOnWithoutNotify(multiplayerGameSettings.isPrivateGame);
+        privateOffTgl.SetIsOnWithoutNotify(!multiplayerGameSettings.isPrivateGame);
+        privatePasswordGrp.SetActive(multiplayerGameSettings.isPrivateGame);
+        privatePasswordValueLbl.text = multiplayerGameSettings.privateGamePassword;
         isSettingToggles = false;
     }
 
