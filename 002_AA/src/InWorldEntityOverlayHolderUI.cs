@@ -298,6 +298,9 @@ public class InWorldEntityOverlayHolderUI : InWorldOverlayUI, IPointerEnterHandl
 		// Cleared so a reused instance does not start forced open.
 		building = null;
 		isForceExpand = false;
+		isExpanded = false;
+		isMouseOver = false;
+		isEntityRollOver = false;
 
 		base.Deactivate();
 	}
