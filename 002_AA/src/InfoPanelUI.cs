@@ -314,7 +314,7 @@ public class InfoPanelUI : CorePanelUI
                 // actual size from GetSize; for example, sizeType 2 gives the key
                 // "RandomMap_Size2", and the size fills that translation's format placeholder.
                 randomSizeLbl.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("RandomMap_Size" + (int)Game.instance.mapGenerationSettings.sizeType), Game.instance.mapGenerationSettings.GetSize().ToString());
-                randomBiomeLbl.text = I2.Loc.LocalizationManager.GetTranslation(string.Format("Biome{0}", (int)Game.instance.mapGenerationSettings.biomeType));
+                randomBiomeLbl.text = I2.Loc.LocalizationManager.GetTranslation(string.Format("Biome_{0}", (int)Game.instance.mapGenerationSettings.biomeType));
                 randomWaterLbl.text = I2.Loc.LocalizationManager.GetTranslation("RandomMap_Water" + (int)Game.instance.mapGenerationSettings.waterAmountType);
                 randomTreesLbl.text = I2.Loc.LocalizationManager.GetTranslation("RandomMap_Trees" + (int)Game.instance.mapGenerationSettings.treeAmountType);
                 randomNaturalResourcesLbl.text = I2.Loc.LocalizationManager.GetTranslation("RandomMap_NaturalResources" + (int)Game.instance.mapGenerationSettings.naturalResourceAmountType);
@@ -429,11 +429,13 @@ public class InfoPanelUI : CorePanelUI
                 else
                 {
                     frontierBestTimeValueLbl.text = "-";
+                    frontierBestScoreValueLbl.text = "-";
                 }
             }
             else
             {
                 frontierBestTimeValueLbl.text = "-";
+                frontierBestScoreValueLbl.text = "-";
             }
 
             if (score != null)
