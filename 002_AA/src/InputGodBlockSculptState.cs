@@ -186,6 +186,7 @@ public class InputGodBlockSculptState : InputBaseState
     private void StartSculpt()
     {
         isSculpting = true;
+        lastValidSculptingHeightChange = 0;
         currentSculptMousePosition = Input.mousePosition;
         // Later frames project the pointer at this same depth, so only vertical mouse travel in
         // world space becomes height.
@@ -649,9 +650,9 @@ public class InputGodBlockSculptState : InputBaseState
                 {
                     var overlayType = TerrainOverlayTypeId._None;
 
-                    if (!currentFloorTileLayer.CanSetToHeight(vs[i].cornerIndex, -1, true))
+                    if (!vs[i].layer.CanSetToHeight(vs[i].cornerIndex, -1, true))
                     {
-                        return;
+                        continue;
                     }
 
                     switch (vs[i].cornerIndex)
