@@ -214,7 +214,7 @@ public class InputGodPaintCrashColonyShipsState : InputBaseState
         // Footprint tiles with no land layer are left out of the highlight.
         while (num-- > 0)
         {
-            FloorIntVector2 targetCoord = layer.coord + baseOffsets[num].coord;
+            FloorIntVector2 targetCoord = layer.coord + FloorIntVector2.Rotate(baseOffsets[num].coord, currentRotation);
             FloorTileLayer targetLayer = (FloorTileLayer)Game.instance.floorData.GetLandLayer(targetCoord);
 
             if (targetLayer != null)
