@@ -357,7 +357,6 @@ public class InputGodPaintRunestonesState : InputBaseState
             }
 
             mainSubTfm.rotation *= Quaternion.AngleAxis(rndRotation, Vector3.up);
-            mainSubTfm.Rotate(mainSubTfm.up, rndRotation, Space.World);
         }
 
         tempEntity.AddEvent(EntityEvent.Type.PositionUpdated);
