@@ -131,6 +131,8 @@ public class InputGodPaintWaterContentState : InputBaseState
 			num = 0;
 		}
 		currentWaterContentTypeId = (WaterContentID)num;
+		currentWaterContentInfo = currentWaterContentTypeId.ToInfo();
+		UpdateAllHighlights();
 		if (InputGodPaintWaterContentState.onTypeChanged != null)
 		{
 			InputGodPaintWaterContentState.onTypeChanged(currentWaterContentTypeId);
@@ -227,6 +229,7 @@ public class InputGodPaintWaterContentState : InputBaseState
 		{
 			mainOverlayGroup.Add(currentFloorTileLayer, TerrainOverlayTypeId.FishRemove);
 			iconOverlayGroup.Add(currentFloorTileLayer, TerrainOverlayTypeId.PriorityLayerRemoveIcon);
+			lastIsAnyKey = Input.anyKey;
 			return;
 		}
 		// The create preview is used only where placing would succeed: no Shift, land fully below
