@@ -91,7 +91,7 @@ public class InputGodPaintWaterState : InputBaseState
 
 	private void PaintWater()
 	{
-		if (Input.GetKey(KeyCode.I))
+		if (Input.GetKey(KeyCode.I) || currentFloorTileLayer == null)
 		{
 			return;
 		}
