@@ -44,6 +44,7 @@ public class InputGodSculptState : InputBaseState
 	public override void Exit()
 	{
 		GameRender.instance.godSculptPrj.gameObject.SetActive(false);
+		StopSculpting();
 	}
 
 	public override void OnLeftMouseDown()
