@@ -59,7 +59,10 @@ public class InputSculptWholeState : InputBaseState
 
     public override void OnLeftMouseUp()
     {
-        this.CompleteSculpting();
+        if (this.isSculpting)
+        {
+            this.CompleteSculpting();
+        }
     }
 
     public override void Update()
@@ -214,8 +217,7 @@ public class InputSculptWholeState : InputBaseState
                 this.sculptingFloorTileLayers[j].ConfirmUpperHeights(true);
             }
         }
-        // Emptied afterwards, so a release with no drag commits no layers; in single player it
-        // still records an empty command.
+        // Emptied afterwards, so no layers carry over to the next sculpt.
         this.sculptingFloorTileLayers.Clear();
     }
     #endregion
