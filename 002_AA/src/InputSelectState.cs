@@ -40,13 +40,15 @@ public class InputSelectState : InputBaseState
         if (previousEntityRender != null && previousEntityRender.entity != null)
         {
             if (previousEntityRender.entity.type == EntityInfo.Type.BUILDING)
-                (previousEntityRender as BuildingRender).overlayHolder.RemoveEntityRenderRollover();
+                (previousEntityRender as BuildingRender).overlayHolder?.RemoveEntityRenderRollover();
             else if (previousEntityRender.entity.type == EntityInfo.Type.FLAG)
                 (previousEntityRender as FlagRender).ContractOverlayHolder();
             else if (previousEntityRender.entity.type == EntityInfo.Type.BOAT)
                 (previousEntityRender as BoatRender).ContractOverlayHolder();
             else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_ENGINE)
                 (previousEntityRender as TrainEngineRender).ContractOverlayHolder();
+            else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_HOPPER && ((TrainHopper)previousEntityRender.entity).parentTrain.TryGetRender(out EntityRender previousEngineRender))
+                (previousEngineRender as TrainEngineRender).ContractOverlayHolder();
             else if (previousEntityRender.entity.type == EntityInfo.Type.ROAD_BRIDGE_SEGMENT)
                 (((RoadBridgeSegment)previousEntityRender.entity).parentRoadBridge.GetMiddleSegment().GetRender() as RoadBridgeSegmentRender).overlayHolder?.RemoveEntityRenderRollover();
         }
@@ -570,6 +572,12 @@ public class InputSelectState : InputBaseState
                     (previousEntityRender as BoatRender).ContractOverlayHolder();
                 else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_ENGINE)
                     (previousEntityRender as TrainEngineRender).ContractOverlayHolder();
+                else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_HOPPER)
+                {
+                    if (((TrainHopper)previousEntityRender.entity).parentTrain.TryGetRender(out EntityRender previousEngineRender) && previousEngineRender != currentEntityRender
+                        && (currentEntityRender.entity.type != EntityInfo.Type.TRAIN_HOPPER || ((TrainHopper)currentEntityRender.entity).parentTrain != ((TrainHopper)previousEntityRender.entity).parentTrain))
+                        (previousEngineRender as TrainEngineRender).ContractOverlayHolder();
+                }
                 else if (previousEntityRender.entity.type == EntityInfo.Type.ROAD_BRIDGE_SEGMENT && (
                     currentEntityRender.entity.type != EntityInfo.Type.ROAD_BRIDGE_SEGMENT || ((RoadBridgeSegment)currentEntityRender.entity).parentRoadBridge != ((RoadBridgeSegment)previousEntityRender.entity).parentRoadBridge))
                     (((RoadBridgeSegment)previousEntityRender.entity).parentRoadBridge.GetMiddleSegment().GetRender() as RoadBridgeSegmentRender).overlayHolder?.RemoveEntityRenderRollover();
@@ -618,6 +626,8 @@ public class InputSelectState : InputBaseState
                         (previousEntityRender as BoatRender).ContractOverlayHolder();
                     else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_ENGINE)
                         (previousEntityRender as TrainEngineRender).ContractOverlayHolder();
+                    else if (previousEntityRender.entity.type == EntityInfo.Type.TRAIN_HOPPER && ((TrainHopper)previousEntityRender.entity).parentTrain.TryGetRender(out EntityRender previousEngineRender))
+                        (previousEngineRender as TrainEngineRender).ContractOverlayHolder();
                     else if (previousEntityRender.entity.type == EntityInfo.Type.ROAD_BRIDGE_SEGMENT)
                         (((RoadBridgeSegment)previousEntityRender.entity).parentRoadBridge.GetMiddleSegment().GetRender() as RoadBridgeSegmentRender).overlayHolder?.RemoveEntityRenderRollover();
                 }
