@@ -38,7 +38,7 @@ public class ItemInfoSectionToggleUI : BaseMonoBehaviour {
     }
 
     public void InitGame() {
-        GameEventAggregator.Listen(this, "meFlagRulesChanged", Refresh);
+        GameEventAggregator.Listen(this, "meFlagRulesChanged", CustomRefresh);
     }
 
     public void UnInitGame() {
