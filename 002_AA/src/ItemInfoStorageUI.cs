@@ -165,6 +165,8 @@ public class ItemInfoStorageUI : ItemInfoSubPanelUI
                         building
                     });
                 }
+
+                break;
             }
         }
 
