@@ -34,8 +34,8 @@ public class ItemSpecGroup : ISerialisable {
     }
 
     public override int GetHashCode() {
-        // For example, item type 3 with category 2 hashes to 3 * 255 + 2 = 767.
-        return ((int)this.itemTypeId * 255) + (int)this.itemCategory;
+        // Groups can be equal through either the item type or the category, so all groups share one hash code.
+        return 0;
     }
 
     //////
