@@ -34,6 +34,9 @@ public class KeyBindingsWindowAlreadyAssignedUI : MonoBehaviour
 
   System.Collections.IEnumerator ShowCo() {
     yield return new WaitForSeconds(showTime);
+    if (this == null) {
+      yield break;
+    }
     gameObject.SetActive(false);
   }
 }
