@@ -41,7 +41,7 @@ public class LoadGameWindow : ProjectRomeWindow
     /// </summary>
     private bool isForceSandbox = true;
     /// <summary>
-    /// -1 means not yet counted; DrawSaveGames fills it once from the file list, and deletions
+    /// -1 means not yet counted; DrawSaveGames fills it from the file list, and deletions
     /// decrement it afterwards.
     /// </summary>
     private int totalCount = -1;
@@ -92,6 +92,8 @@ public class LoadGameWindow : ProjectRomeWindow
         // A null filename calls DrawSaveGames instead of removing a single row.
         if (filename == null)
         {
+            this.ClearRows();
+            totalCount = -1;
             this.DrawSaveGames();
             return;
         }
