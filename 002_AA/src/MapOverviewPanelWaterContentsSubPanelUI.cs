@@ -37,9 +37,7 @@ public class MapOverviewPanelWaterContentsSubPanelUI : MapOverviewPanelSubPanelU
 
 	private HashSet<WaterContentID> allowedWaterContentGroupTypeIdHash = new HashSet<WaterContentID>(WaterContentIDComparer.instance)
 	{
-		WaterContentID.ROCK_FISH,
-		WaterContentID.DEEP_SEA_ROCK_FISH,
-		WaterContentID.DEEP_SEA_LOBSTER
+		WaterContentID.ROCK_FISH
 	};
 
 	/// <summary>
