@@ -96,7 +96,7 @@ public class MarketData : ISerialisable
                 // below create nothing.
                 MarketItemData itemData = new MarketItemData();
                 itemData.OnCreation(overrideItem.itemTypeId, new MarketItemInfo() { startingPrice = overrideItem.startingPrice, availabilityType = overrideItem.availabilityType });
-                this.itemDict.Add(itemData.itemTypeId, itemData);
+                this.itemDict[itemData.itemTypeId] = itemData;
             }
         }
     }
