@@ -64,7 +64,7 @@ public class MarketPanel : CorePanelUI
 
 		// Recall last
 		ChangeSubPanel(currentSection);
-		base.Activate(-1);
+		base.Activate(customRefreshDelay);
 	}
 
 	public override void UnInitGame()
