@@ -270,6 +270,7 @@ namespace MiroRix.Network
 
       playerSetupCompleteDict.Clear();
       playerSetupCompleteDict[LocalClientID] = true;
+      gameLoadedCompleteDict.Clear();
 
       clientLastTickDict.Clear();
       clientRequestedSpeedDict.Clear();
@@ -416,7 +417,7 @@ namespace MiroRix.Network
       {
         if (kvp.Value < currentTick)
         {
-          amendedTargetTick = kvp.Value + targetTickInterval;
+          amendedTargetTick = Mathf.Min(amendedTargetTick, kvp.Value + targetTickInterval);
         }
       }
 
@@ -876,6 +877,7 @@ namespace MiroRix.Network
           isGameActive = false;
 
           playerSetupCompleteDict.Remove(actorNumber);
+          gameLoadedCompleteDict.Remove(actorNumber);
 
           //Host - un-ID the disconnected player in the Settings  
           if (Game.instance.multiplayerGameSettings.teamSpecs.Count > 0)
@@ -1067,6 +1069,10 @@ namespace MiroRix.Network
       if (IsHost())
       {
         resyncReadyDict[LocalClientID] = true;
+        if (!resyncReadyDict.Values.Contains(false))
+        {
+          OnAllClientsResyncsReady();
+        }
       }
       else
       {
