@@ -74,7 +74,7 @@ public class MissionaryOutpostInfo : BuildingInfo
 					inaccessibleDirections = new List<FloorIntVector2>
 					{
 						FloorIntVector2.EAST,
-						FloorIntVector2.SOUTH
+						FloorIntVector2.NORTH
 					}
 				}
 			},
