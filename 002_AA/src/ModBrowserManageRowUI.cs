@@ -89,6 +89,7 @@ public class ModBrowserManageRowUI : AssetPoolItem {
 			var t = ModEntry.GetTypeFromScenarioDataUniqueId(modId);
 			localIcon.SetActive(t == ModEntry.Type.Local);
 			workshopIcon.SetActive(t == ModEntry.Type.Workshop);
+			workshopUpdateIcon.SetActive(false);
 			return;
 		}
 
