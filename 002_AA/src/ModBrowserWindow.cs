@@ -472,7 +472,7 @@ public class ModBrowserWindow : ProjectRomeWindow
             // built from the raw id with no entry, so they stay visible and can be toggled off.
             // Example: activeModIds holds three ids and two were recognised above, so one such row
             // is added.
-            if (param.sourceType == SourceType.MapEditor)
+            if (param.sourceType == SourceType.MapEditor && activeModIds != null)
             {
                 Debug.LogFormat("__activeModIds: {0}", activeModIds.PrintList());
                 Debug.LogFormat("__recognisedModIds: {0}", recognisedModIds.PrintList());
@@ -512,7 +512,7 @@ public class ModBrowserWindow : ProjectRomeWindow
             for (int l = 0; l < mods2.Count; l++)
             {
                 ModEntry modEntry4 = mods2[l];
-                bool flag8 = selectedLocalRowUI != null && selectedLocalRowUI.modEntry.id == modEntry4.id;
+                bool flag8 = modEntry4.id == selectedLocalId;
                 ModBrowserLocalRowUI modBrowserLocalRowUI = ResourceSingleton<AssetPoolManager>.Instance.Get<ModBrowserLocalRowUI>();
                 modBrowserLocalRowUI.Init(modEntry4, flag8);
                 if (flag8)
@@ -606,7 +606,15 @@ public class ModBrowserWindow : ProjectRomeWindow
             }
             else if (rowUI.modEntry != null)
             {
-                activeModIds.Remove(rowUI.modEntry.GetUniqueId());
+                if (sourceType == SourceType.MapEditor)
+                {
+                    // The id DrawMods matched: MapEmbedded for a local mod, the entry's own for the rest.
+                    activeModIds.Remove(ModEntry.GetScenarioDataUniqueId(rowUI.modEntry.id, rowUI.modEntry.type == ModEntry.Type.Local ? ModEntry.Type.MapEmbedded : rowUI.modEntry.type));
+                }
+                else
+                {
+                    activeModIds.Remove(rowUI.modEntry.GetUniqueId());
+                }
             }
             else
             {
@@ -636,23 +644,23 @@ public class ModBrowserWindow : ProjectRomeWindow
     /// </summary>
     private void RowOnonSelect(ModBrowserManageRowUI rowUI)
     {
-        Debug.LogFormat("RowOnonSelect - rowUI: {0}", rowUI.modEntry.id);
+        Debug.LogFormat("RowOnonSelect - rowUI: {0}", rowUI.modEntry?.id ?? rowUI.modId);
         if (selectedManageRowUI != null)
         {
             selectedManageRowUI.Unselect();
         }
         selectedManageRowUI = rowUI;
-        selectedManageId = rowUI.modEntry.GetUniqueId();
+        selectedManageId = rowUI.modEntry?.GetUniqueId() ?? rowUI.modId;
         // Clearing this here means a query still pending for an earlier selection is ignored when
         // it answers.
         queryingWorkshopPublishedFileId = 0uL;
-        if (rowUI.modEntry.type == ModEntry.Type.Local)
+        if (rowUI.modEntry?.type == ModEntry.Type.Local)
         {
             modBrowserLocalModPanelUI.gameObject.SetActive(true);
             modBrowserWorkshopModPanelUI.gameObject.SetActive(false);
             modBrowserLocalModPanelUI.Init(rowUI.modEntry, currentTabType);
         }
-        else if (rowUI.modEntry.type == ModEntry.Type.Workshop)
+        else if (rowUI.modEntry?.type == ModEntry.Type.Workshop)
         {
             modBrowserLocalModPanelUI.gameObject.SetActive(false);
             modBrowserWorkshopModPanelUI.gameObject.SetActive(false);
