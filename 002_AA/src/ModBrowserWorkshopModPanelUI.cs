@@ -190,8 +190,8 @@ public class ModBrowserWorkshopModPanelUI : MonoBehaviour
             versionText.text = "";
         }
 
-        // Vote marks are cleared on every details redraw. Only OnScenerioRated and the vote
-        // buttons turn them back on.
+        // Vote marks are cleared on every details redraw, and the query completion handler puts
+        // back the marks it had. Only OnScenerioRated and the vote buttons turn them on.
         voteDownImage.gameObject.SetActive(false);
         voteUpImage.gameObject.SetActive(false);
     }
@@ -376,7 +376,11 @@ public class ModBrowserWorkshopModPanelUI : MonoBehaviour
         // The stored details are replaced with the manager's newer copy before redrawing.
         workshopDetails = ResourceSingleton<WorkshopManager>.Instance.GetDetails(obj);
 
+        bool votedUp = voteUpImage.gameObject.activeSelf;
+        bool votedDown = voteDownImage.gameObject.activeSelf;
         RefreshDetails();
+        voteUpImage.gameObject.SetActive(votedUp);
+        voteDownImage.gameObject.SetActive(votedDown);
         RefreshState();
     }
 
