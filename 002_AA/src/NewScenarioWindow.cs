@@ -112,7 +112,7 @@ public class NewScenarioWindow : ProjectRomeWindow
     void RefreshSize()
     {
         incSizeBtn.interactable = CoreManager.instance.scenarioCreationSettings.terrainSize < maxSize;
-        decSizeBtn.interactable = CoreManager.instance.scenarioCreationSettings.terrainSize > 0;
+        decSizeBtn.interactable = CoreManager.instance.scenarioCreationSettings.terrainSize > minSize;
 
         sizeLbl.text = CoreManager.instance.scenarioCreationSettings.terrainSize.ToString();
     }
@@ -234,7 +234,7 @@ public class NewScenarioWindow : ProjectRomeWindow
     /// </summary>
     void RefreshBiome()
     {
-        var currentBiome = (int)CoreManager.instance.scenarioCreationSettings.biomeId;
+        var currentBiome = mapGenerationSpec.biomeIds.FindIndex(_biomeId => _biomeId == CoreManager.instance.scenarioCreationSettings.biomeId);
 
         incBiomeBtn.interactable = currentBiome < mapGenerationSpec.biomeIds.Count - 1;
         decBiomeBtn.interactable = currentBiome > 0;
