@@ -23,7 +23,7 @@ public class Notification : ISerialisable
     /// These hold raw saved references between Deserialise and OnPostDeserialise; 254 means no
     /// focus player and -1 means no entity, matching the values Serialise writes for null.
     /// </summary>
-    private byte ppFocusPlayerGameId;
+    private byte ppFocusPlayerGameId = 254;
     private FloorTileLayer focusLayer;
     private FloorTileLayerRef ppFocusLayerRef;
     private int ppEntityUId;
@@ -68,6 +68,7 @@ public class Notification : ISerialisable
         this.entity = entity;
         this.focusLayer = focusLayer;
         this.focusPlayer = focusPlayer;
+        this.techTypeId = techTypeId;
         this.creationTime = creationTime;
         this.expiryTime = expiryTime;
     }
