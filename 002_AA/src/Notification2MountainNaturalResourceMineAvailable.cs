@@ -32,7 +32,7 @@ public class Notification2MountainNaturalResourceMineAvailable : Notification2
 
     public override string ToString()
     {
-        return "[Notification2MountainNaturalResourceMineVisible]";
+        return "[Notification2MountainNaturalResourceMineAvailable]";
     }
 
     public override int Serialise(byte[] buffer, int offset)
