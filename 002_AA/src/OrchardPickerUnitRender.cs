@@ -35,8 +35,9 @@ public class OrchardPickerUnitRender : UnitRender {
                     RefreshRawMaterials();
                     return true;
             }
+            return false;
         }
-        return false;
+        return true;
     }
     #endregion
 }
