@@ -248,14 +248,14 @@ public class PlantableField : Structure
                 dir = dir == 1 ? -1 : 1;
             }
         }
-        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(0, height)))
+        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(minX, maxY)))
         {
             int dir = 1;
-            for (int z = height; z >= 0; z--)
+            for (int z = maxY; z >= minY; z--)
             {
                 if (dir == 1)
                 {
-                    for (int x = 0; x <= width; x++)
+                    for (int x = minX; x <= maxX; x++)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
@@ -264,7 +264,7 @@ public class PlantableField : Structure
                 }
                 else
                 {
-                    for (int x = width; x >= 0; x--)
+                    for (int x = maxX; x >= minX; x--)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
@@ -274,15 +274,15 @@ public class PlantableField : Structure
                 dir = dir == 1 ? -1 : 1;
             }
         }
-        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(width, 0)))
+        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(maxX, minY)))
         {
-            // Starting from the x = width corner, the first row runs from high x down to low x.
+            // Starting from the x = maxX corner, the first row runs from high x down to low x.
             int dir = -1;
-            for (int z = 0; z <= height; z++)
+            for (int z = minY; z <= maxY; z++)
             {
                 if (dir == 1)
                 {
-                    for (int x = 0; x <= width; x++)
+                    for (int x = minX; x <= maxX; x++)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
@@ -291,7 +291,7 @@ public class PlantableField : Structure
                 }
                 else
                 {
-                    for (int x = width; x >= 0; x--)
+                    for (int x = maxX; x >= minX; x--)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
@@ -301,14 +301,14 @@ public class PlantableField : Structure
                 dir = dir == 1 ? -1 : 1;
             }
         }
-        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(width, height)))
+        else if (startLayer == occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(maxX, maxY)))
         {
             int dir = -1;
-            for (int z = height; z >= 0; z--)
+            for (int z = maxY; z >= minY; z--)
             {
                 if (dir == 1)
                 {
-                    for (int x = 0; x <= width; x++)
+                    for (int x = minX; x <= maxX; x++)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
@@ -317,7 +317,7 @@ public class PlantableField : Structure
                 }
                 else
                 {
-                    for (int x = width; x >= 0; x--)
+                    for (int x = maxX; x >= minX; x--)
                     {
                         layer = occupierData.GetAdditionalLayerByOffset(new FloorIntVector2(x, z));
                         if (layer != null)
