@@ -123,7 +123,7 @@ public class PlayMultiplayerWindow : ProjectRomeWindow {
 		Debug.LogFormat("GameNetworkManager.instance.GetPublicGames(): {0}", GameNetworkManager.instance.GetPublicGames().Count);
 		var count = 0;
 		// Each row's details come from room properties. A missing Settings value or malformed
-		// Base64 makes Convert.FromBase64String throw, which ends the rebuild at that row.
+		// Base64 makes Convert.FromBase64String throw, so that room gets no row.
 		foreach (var gameName in GameNetworkManager.instance.GetPublicGames()) {
 			var scenarioName = GameNetworkManager.instance.GetPublicRoomProperty(gameName, "ScenarioName");
 			var host = GameNetworkManager.instance.GetPublicRoomProperty(gameName, "Host");
@@ -131,7 +131,14 @@ public class PlayMultiplayerWindow : ProjectRomeWindow {
 			// If the count is missing or not a number, TryParse leaves playerCount at 0.
 			int.TryParse(GameNetworkManager.instance.GetPublicRoomProperty(gameName, "ActivePlayerCount"), out var playerCount);
 			var settings = new MultiplayerGameSettings();
-			var data = Convert.FromBase64String(settingsBase64);
+			byte[] data;
+			try {
+				data = Convert.FromBase64String(settingsBase64);
+			} catch (ArgumentNullException) {
+				continue;
+			} catch (FormatException) {
+				continue;
+			}
 			settings.Deserialise(data, 0);
 
 			var rowUi = ResourceSingleton<AssetPoolManager>.Instance.Get<PlayMultiplayerPublicGameRowUI>();
