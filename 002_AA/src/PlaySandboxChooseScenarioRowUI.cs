@@ -34,6 +34,7 @@ public class PlaySandboxChooseScenarioRowUI : AssetPoolItem
 	public void Init(ScenarioFile scenarioFile)
 	{
 		this.scenarioFile = scenarioFile;
+		((Component)this.filenameLbl).gameObject.SetActive(false);
 		((Component)this.thumbnailImg).gameObject.SetActive(true);
 		((Component)this.dlc1ThumbnailImg).gameObject.SetActive(false);
 		this.mapTypeIconUI.Init(ScenarioGame.Type.User);
