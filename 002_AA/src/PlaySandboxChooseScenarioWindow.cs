@@ -130,7 +130,7 @@ public class PlaySandboxChooseScenarioWindow : ProjectRomeWindow {
 	/// param.multiplayer is set.
 	/// </summary>
 	private void SelectCoreScenarioScenario(ScenarioID scenarioId) {
-		param.sandboxGameSettings.scenarioGameType = ScenarioGame.Type.Core;
+		param.sandboxGameSettings.scenarioGameType = filterType == FilterType.DLC1 ? ScenarioGame.Type.Core_DLC1 : ScenarioGame.Type.Core;
 		param.sandboxGameSettings.scenarioId = scenarioId;
 		param.sandboxGameSettings.scenarioRootDirectory = "";
 		param.sandboxGameSettings.loadedScenario = null;
@@ -238,9 +238,11 @@ public class PlaySandboxChooseScenarioWindow : ProjectRomeWindow {
 	}
 	private void ChangeFilter(FilterType filterType) {
 		this.filterType = filterType;
-		// Every filter change clears the random settings. They are non-null only after a random
-		// confirm and until the next filter change.
-		param.sandboxGameSettings.mapGenerationSettings = null;
+		// Every change to a filter other than Random clears the random settings. They are non-null
+		// only after a random confirm and until the next change to another filter.
+		if (filterType != FilterType.Random) {
+			param.sandboxGameSettings.mapGenerationSettings = null;
+		}
 		DrawScenarios();
 	}
 
