@@ -468,7 +468,7 @@ public class PlayScenario3Window : ProjectRomeWindow
     {
         isUnlockAll = !isUnlockAll;
 
-        foreach (var i in mode == Mode.DLC1 ? dlc1ScenarioSpecs : baseScenarioSpecs)
+        foreach (var i in mode switch { Mode.DLC1 => dlc1ScenarioSpecs, Mode.MPCoop1 => mpCoop1ScenarioSpecs, _ => baseScenarioSpecs })
             i.iconUI.OverrideUnlocked(isUnlockAll);
     }
 
