@@ -18,8 +18,8 @@ public class PlayScenario3WindowRankingEntryUI : AssetPoolItem
             nameLbl.text = entry.PlayerName;
 
         var time = 0;
-        if (int.TryParse(entry.Score, out time))
-            score = time;
+        int.TryParse(entry.Score, out time);
+        score = time;
 
         // Scores above 2^30-1 (1073741823) are shown as int.MaxValue minus the score with a "$"
         // prefix, e.g. 2147483547 shows "$100". Lower scores are formatted as times.
