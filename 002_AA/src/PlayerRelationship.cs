@@ -73,7 +73,6 @@ public class PlayerRelationship : ISerialisable
 		{
 			areAtWar = true;
 		}
-		areAtWar = true;
 
 		// ChangeStatus runs with isInitial at its default of true, so the other player's record is
 		// updated as well.
