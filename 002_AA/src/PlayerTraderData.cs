@@ -66,7 +66,12 @@ public class PlayerTraderData : ISerialisable
 	/// </summary>
 	public float GetProgressToNextAmount()
 	{
-		return (reputationAmount - achievedReputationAmount)/GetCurrentTargetAmount();
+		var currentTargetAmount = GetCurrentTargetAmount();
+		if (currentTargetAmount <= 0f)
+		{
+			return 1f;
+		}
+		return (reputationAmount - achievedReputationAmount)/currentTargetAmount;
 	}
 	public TraderReputationLevelInfo GetNextTraderReputationLevelInfo()
 	{
