@@ -45,6 +45,10 @@ public class RemovePortCallUserCommand : UserCommand
 
     public override FloorTileLayer GetFocusLayer()
     {
+        if (boat == null)
+        {
+            return null;
+        }
         return boat.boatLocomotorData.currentLayer;
     }
 
