@@ -20,8 +20,8 @@ public class ReplayGameWindow : ProjectRomeWindow
     private Queue<SaveGameRowUI> queuedMetaRows = new Queue<SaveGameRowUI>();
 
     /// <summary>
-    /// -1 means not yet counted. It is set from the file list on the first draw and after that only
-    /// decremented as rows are removed.
+    /// -1 means not yet counted. It is set from the file list on the first draw after a reset and
+    /// after that only decremented as rows are removed.
     /// </summary>
     private int totalCount = -1;
 
@@ -58,6 +58,8 @@ public class ReplayGameWindow : ProjectRomeWindow
     private void SaveGame_onSaveGamesChanged(string filename)
     {
         if (filename == null) {
+            ClearRows();
+            totalCount = -1;
             DrawSaveGames();
             return;
         }
