@@ -61,6 +61,8 @@ public class ResearcherUnitRender : UnitRender {
                     powerPack.CustomUpdate();
                     return true;
             }
+        } else {
+            return true;
         }
         return false;
     }
