@@ -68,6 +68,8 @@ public class ResolutionVerifyWindow : ProjectRomeWindow {
 		// These must be read before SetResolution below, since Revert restores exactly these
 		// values.
 		previousResolution = Screen.currentResolution;
+		previousResolution.width = Screen.width;
+		previousResolution.height = Screen.height;
 		previousFullScreenMode = Screen.fullScreenMode;
 		previouslyWasCursorConstrained = Cursor.lockState == CursorLockMode.Confined;
 		
