@@ -30,6 +30,7 @@ public class SaveGameWindow : ProjectRomeWindow {
 	/// </summary>
 	int totalCount = -1;
 	const int DRAW_INTERVAL = 50;
+	Coroutine metaCo;
 
 	#region Singleton events
 
@@ -57,6 +58,7 @@ public class SaveGameWindow : ProjectRomeWindow {
 				ResourceSingleton<AssetPoolManager>.Instance.ResetItem(row);
 				rows.RemoveAt(x);
 				totalCount--;
+				emptyGrp.SetActive(totalCount == 0);
 				return;
 			}
 		}
@@ -139,8 +141,10 @@ public class SaveGameWindow : ProjectRomeWindow {
 			}
 		}
 
-		CoreManager.instance.StopCoroutine(ProcessMetasCo());
-		CoreManager.instance.StartCoroutine(ProcessMetasCo());
+		if (metaCo != null) {
+			CoreManager.instance.StopCoroutine(metaCo);
+		}
+		metaCo = CoreManager.instance.StartCoroutine(ProcessMetasCo());
 	}
 
 	void DrawMoreSaves() {
@@ -182,7 +186,10 @@ public class SaveGameWindow : ProjectRomeWindow {
 	}
 
 	protected override IEnumerator ProcessClose() {
-		CoreManager.instance.StopCoroutine(ProcessMetasCo());
+		if (metaCo != null) {
+			CoreManager.instance.StopCoroutine(metaCo);
+			metaCo = null;
+		}
 		
 		return base.ProcessClose();
 	}
