@@ -282,6 +282,7 @@ public class SaveScenarioWindow : ProjectRomeWindow {
 
 	void ConfirmDelete(ScenarioFile scenarioFile) {
 		ResourceSingleton<ScenarioManager>.Instance.DeleteScenario(scenarioFile);
+		DrawScenarioRows();
 	}
 	#endregion
 
