@@ -173,6 +173,7 @@ public class ScenarioBrowserWindow : ProjectRomeWindow
 		foreach (ScenarioBrowserFeaturedItemUI scenarioBrowserFeaturedItemUI in featuredItemUIs)
 		{
 			scenarioBrowserFeaturedItemUI.Disable();
+			scenarioBrowserFeaturedItemUI.onClick -= FeaturedItemUIOnonClick;
 		}
 
 		scenarioBrowserPanel.Disable();
