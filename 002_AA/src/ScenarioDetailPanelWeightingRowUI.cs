@@ -28,6 +28,8 @@ public class ScenarioDetailPanelWeightingRowUI : AssetPoolItem
         {
             this.detailTypeDrp.options.Add(new Dropdown.OptionData(this.detailTypes[i].ToString()));
         }
+        this.detailTypeDrp.value = this.detailTypes.IndexOf(weighting.detailType);
+        this.detailTypeDrp.RefreshShownValue();
 
         // Keeps OnChangeWeight from writing the loaded weight back during setup.
         this.isPresetting = true;
@@ -43,15 +45,15 @@ public class ScenarioDetailPanelWeightingRowUI : AssetPoolItem
         base.Deactivate();
     }
 
-    public void OnSelectDetailType(float value)
+    public void OnSelectDetailType(int value)
     {
         this.weighting.detailType = this.detailTypes[(int)value];
     }
-    public void OnChangeWeight(int val)
+    public void OnChangeWeight(float val)
     {
         if(!this.isPresetting)
         {
-            this.weighting.weight = val;
+            this.weighting.weight = (int)val;
         }
     }
 
