@@ -86,6 +86,7 @@ public class ScenarioManagerRowUI : AssetPoolItem
             if (teams.Count == 1)
             {
                 playerCountLbl.text = LocalizationManager.GetTranslation("Multiplayer_TeamPlayerDescSolo").Format(teams[0].players.Count);
+                combatIconImg.SetActive(false);
             }
             else
             {
