@@ -22,7 +22,7 @@ public class ScenarioTeam : ISerialisable
 
 	public override string ToString()
 	{
-		return ReusableData.FormatString("ScenarioTeam[{0}] - players: {1}", players.Count);
+		return ReusableData.FormatString("ScenarioTeam - players: {0}", players.Count);
 	}
 
 	public int Serialise(byte[] buffer, int offset)
