@@ -296,7 +296,7 @@ public class ScenarioVictoryConstructBuildingsInfo : ScenarioVictoryConditionInf
 
     public override ScenarioVictoryConditionInfo Clone()
     {
-        return new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = buildingTypeId, buildingAge = buildingAge, amount = amount, timeLimitTicks = timeLimitTicks };
+        return new ScenarioVictoryConstructBuildingsInfo { buildingTypeId = buildingTypeId, buildingAge = buildingAge, amount = amount, timeLimitTicks = timeLimitTicks, energyGenerationMultipler = energyGenerationMultipler };
     }
 
     public override bool HasMet(Player player)
@@ -328,6 +328,8 @@ public class ScenarioVictoryConstructBuildingsInfo : ScenarioVictoryConditionInf
         int num = 0;
         foreach (Player player in team.players)
         {
+            if (!player.buildingsDict.ContainsKey(buildingTypeId))
+                continue;
             foreach (Building building in player.buildingsDict[buildingTypeId])
             {
                 if (!building.IsUnderConstruction() && !building.IsUnderDeconstruction() && !building.isDestroyed)
@@ -397,7 +399,7 @@ public class ScenarioVictoryDominationInfo : ScenarioVictoryConditionInfo
 
     public override ScenarioVictoryConditionInfo Clone()
     {
-        return new ScenarioVictoryDominationInfo { numPlayersToDefeat = numPlayersToDefeat, timeLimitTicks = timeLimitTicks };
+        return new ScenarioVictoryDominationInfo { numPlayersToDefeat = numPlayersToDefeat, timeLimitTicks = timeLimitTicks, energyGenerationMultipler = energyGenerationMultipler };
     }
 
     /// <summary>
@@ -619,7 +621,7 @@ public class ScenarioVictoryMostCashMoneyInfo : ScenarioVictoryConditionInfo
 
     public override ScenarioVictoryConditionInfo Clone()
     {
-        return new ScenarioVictoryMostCashMoneyInfo { timeLimitTicks = timeLimitTicks };
+        return new ScenarioVictoryMostCashMoneyInfo { timeLimitTicks = timeLimitTicks, energyGenerationMultipler = energyGenerationMultipler };
     }
 
     public override string GetDescription(bool useEnglishOverride = false)
@@ -650,7 +652,7 @@ public class ScenarioVictoryMostVictoryPointsInfo : ScenarioVictoryConditionInfo
 
     public override ScenarioVictoryConditionInfo Clone()
     {
-        return new ScenarioVictoryMostVictoryPointsInfo { timeLimitTicks = timeLimitTicks };
+        return new ScenarioVictoryMostVictoryPointsInfo { timeLimitTicks = timeLimitTicks, energyGenerationMultipler = energyGenerationMultipler };
     }
 
     public override string GetDescription(bool useEnglishOverride = false)
@@ -886,7 +888,7 @@ public class ScenarioVictoryVictoryPointsInfo : ScenarioVictoryConditionInfo
 
     public override ScenarioVictoryConditionInfo Clone()
     {
-        return new ScenarioVictoryVictoryPointsInfo { targetAmount = targetAmount, timeLimitTicks = timeLimitTicks };
+        return new ScenarioVictoryVictoryPointsInfo { targetAmount = targetAmount, timeLimitTicks = timeLimitTicks, energyGenerationMultipler = energyGenerationMultipler };
     }
 
     public override bool HasMet(Player player)
