@@ -124,7 +124,7 @@ public class Structure : Entity
 
         // The coords of the extra base layers are collected from last to first for the removed
         // event, before the occupier data is prepared for destruction.
-        int i = occupierData.additionalBaseLayers.Count;
+        int i = occupierData != null ? occupierData.additionalBaseLayers.Count : 0;
         while (i-- > 0)
         {
             removedLayerCoords.Add(occupierData.additionalBaseLayers[i].coord);
