@@ -1,9 +1,9 @@
 /*
  * Shows a submitting message, and once the window has finished opening it builds a submit file
- * through the high score manager and sends it. When the response comes back it shows the submitted
- * message, clears the submit file and opens the single or multiplayer game complete window,
- * depending on network mode. If building or sending throws, an alert shows the error, and closing
- * that alert closes this window.
+ * through the high score manager and sends it. When a successful response comes back it shows the
+ * submitted message, clears the submit file and opens the single or multiplayer game complete window,
+ * depending on network mode; a failed one shows an alert first and keeps the file. If building or
+ * sending throws, an alert shows the error, and closing that alert closes this window.
  */
 using System;
 using System.Collections;
@@ -57,11 +57,18 @@ public class SubmittingHighScoreWindow : ProjectRomeWindow
         Debug.LogFormat("serverResponse.isSuccess: {0}", serverResponse.isSuccess);
         Debug.LogFormat("serverResponse.message: {0}", serverResponse.message);
 
-        // The label change and the steps after it run whatever isSuccess says; the flag is only
-        // logged.
+        // A failed response keeps the submit file and shows an alert; closing it goes on to the
+        // completion window.
+        if (!serverResponse.isSuccess) {
+            WindowManager.instance.OpenWindowOverlay<AlertWindow>(new AlertWindowParams { message = "Couldn't submit high score - " + serverResponse.message, closeFunc = OpenGameCompleteWindow });
+            return;
+        }
         messageLbl.text = I2.Loc.LocalizationManager.GetTranslation("ScoreSubmitted");
         ResourceSingleton<HighScoreManager>.Instance.ClearSubmitFile();
+        OpenGameCompleteWindow();
+    }
 
+    private void OpenGameCompleteWindow() {
         // Networked games go to the multiplayer completion window, and every other mode goes to
         // the single-player one.
         if(Game.instance.networkMode == Game.NetworkMode.NETWORKED) {
