@@ -231,8 +231,8 @@ public class TerrainGen0 : TerrainGen
                                 // decreases.
                                 if (adjacentLayer.upperHeightData[0] < lowestResourceHeight)
                                 {
-                                    // The layer that sets the new low is not itself passed to
-                                    // SetTileHeight.
+                                    // The layer that sets the new low is levelled along with the
+                                    // previously added layers.
                                     lowestResourceHeight = adjacentLayer.upperHeightData[0];
 
                                     // We found a new lower resource, so have to update all previously added too
@@ -241,6 +241,8 @@ public class TerrainGen0 : TerrainGen
                                         layer.SetTileHeight(BuildingBaseOffset.AutoAdjustType.DEFAULT, lowestResourceHeight);
                                         layer.ConfirmUpperHeights(true);
                                     }
+                                    adjacentLayer.SetTileHeight(BuildingBaseOffset.AutoAdjustType.DEFAULT, lowestResourceHeight);
+                                    adjacentLayer.ConfirmUpperHeights(true);
                                 }
                                 else
                                 {
@@ -269,6 +271,8 @@ public class TerrainGen0 : TerrainGen
                                 layer.SetTileHeight(BuildingBaseOffset.AutoAdjustType.DEFAULT, lowestResourceHeight);
                                 layer.ConfirmUpperHeights(true);
                             }
+                            startLayer.SetTileHeight(BuildingBaseOffset.AutoAdjustType.DEFAULT, lowestResourceHeight);
+                            startLayer.ConfirmUpperHeights(true);
                         }
                         else
                         {
