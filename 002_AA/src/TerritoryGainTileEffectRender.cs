@@ -37,8 +37,8 @@ public class TerritoryGainTileEffectRender : NonGameEffectRender
 	private static int lastTick;
 	public void TriggerSound(Player player)
 	{
-		// Any later call in the same tick, or for an earlier tick, plays nothing.
-		if (lastTick >= Game.instance.gameTick)
+		// Any later call in the same tick plays nothing.
+		if (lastTick == Game.instance.gameTick)
 			return;
 
 		if (player.IsMe())
