@@ -70,6 +70,8 @@ public class TrainEngineRender : TrainEntityRender {
     overlayHolder = null;
 
     OnStopMovingEffects();
+    MasterAudio.StopSoundGroupOfTransform(transform, trainLoopSFX);
+    currentEnginePSR = null;
     
     GameRender.instance.DeregisterParticleEffect(smokePrt);
     GameRender.instance.DeregisterAnimatingEntityRender(this);
