@@ -65,6 +65,10 @@ public class TrainEntityRender : EntityRender {
   public override bool CustomUpdate() {
     bool isDirty = base.CustomUpdate();
     if (isDirty) {
+      // Without a track piece there is no pose to compute, so the transform is left as it is.
+      if (trainLocomotorData.currentTrackSubLoc.track == null) {
+        return true;
+      }
       float progress = trainLocomotorData.GetProgress();
       
       FloorVector2 pos = trainLocomotorData.currentTrackSubLoc.track.GetProgressPosition(trainLocomotorData.currentTrackSubLoc.entryDirection, progress);
