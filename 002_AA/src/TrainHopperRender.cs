@@ -30,7 +30,7 @@ public class TrainHopperRender : TrainEntityRender {
       }
     }
 
-    return false;
+    return isHandled;
   }
 
   public static void ResolveItem(TrainHopperRender trainHopperRender, EntityRender itemRender, ItemStorageLocation itemStorageLocation, bool isLiveAdd) {
