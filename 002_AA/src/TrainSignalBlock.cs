@@ -84,9 +84,13 @@ public class TrainSignalBlock : ISerialisable
 
 		if (blockedTrainQueue != null && blockedTrainQueue.Count > 0)
 		{
-			// A destroyed train is still dequeued, so it uses up this removal's release without
-			// being notified.
+			// Destroyed trains are dequeued and skipped, so this removal's release goes to the
+			// first live waiting train.
 			Train dequeuedTrain = blockedTrainQueue.Dequeue();
+			while (dequeuedTrain.isDestroyed && blockedTrainQueue.Count > 0)
+			{
+				dequeuedTrain = blockedTrainQueue.Dequeue();
+			}
 			
 			if (!dequeuedTrain.isDestroyed)
 			{
