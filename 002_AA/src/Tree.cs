@@ -26,7 +26,7 @@ public class Tree : Flora
     {
         base.OnPostDeserialise();
         // Forestry influence is applied again after load, but only in VERSUS. OnDestroy removes it
-        // only in VERSUS, while Plant adds it in every mode.
+        // and Plant adds it only in VERSUS as well.
         if (Game.instance.mode == Game.Mode.VERSUS)
         {
             this.OnAddForestryInfluence(true);
@@ -45,7 +45,10 @@ public class Tree : Flora
     public override void Plant(Unit unit)
     {
         base.Plant(unit);
-        this.OnAddForestryInfluence(true);
+        if (Game.instance.mode == Game.Mode.VERSUS)
+        {
+            this.OnAddForestryInfluence(true);
+        }
     }
 
     public bool HasBoost()
