@@ -12,10 +12,10 @@ public class TreeStump : Flora
 
     public override bool ProcessAction(int action)
     {
-        // When the base handles an action this returns false. Only action 70 destroys the stump.
+        // When the base handles an action this returns true. Only action 70 destroys the stump.
         if (base.ProcessAction(action))
         {
-            return false;
+            return true;
         }
         if (action == 70)
         {
