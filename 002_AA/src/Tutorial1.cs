@@ -190,7 +190,7 @@ public class Tutorial1 : TutorialCreator
                 {
                     new GameObjective() {  requirements = new List<Requirement>()
                     {
-                        new Requirement() { type = Requirement.Type.Has_Buildings, targetId = (int)BuildingID.Well, amount = 1 }
+                        new Requirement()
                     } }
                 },
                 startActions = new List<TutorialActionType> { TutorialActionType.ShowBottomRightUI, TutorialActionType.AddLumberjackToVisibleBuildingsHash }
