@@ -43,7 +43,7 @@ public class UnitDemand : ISerialisable
 
     public string GetDescription()
     {
-        return ("[" + checkTick) + "] " + sourcingEntity.GetName() + " wants a unit";
+        return ("[" + checkTick) + "] " + ((sourcingEntity != null) ? sourcingEntity.GetName() : "-") + " wants a unit";
     }
 
     public int Serialise(byte[] buffer, int offset)
