@@ -52,9 +52,9 @@ public class UnitInfo : EntityInfo
 		}
 		else
 		{
-			offset = DataEncoder.Encode(utilityDropOff2Time, buffer, offset);
-			offset = DataEncoder.Encode(utilityDropOff1Time, buffer, offset);
-			offset = DataEncoder.Encode(utilityDropOff0Time, buffer, offset);
+			utilityDropOff2Time = 0.7f;
+			utilityDropOff1Time = 0.5f;
+			utilityDropOff0Time = 0.3f;
 		}
 
 		return base.Deserialise(buffer, offset);
