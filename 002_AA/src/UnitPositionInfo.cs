@@ -39,8 +39,11 @@ public class UnitPositionInfo : ISerialisable
         return new UnitPositionInfo()
         {
             unitTypeId = this.unitTypeId,
+            isInitial = this.isInitial,
             homeLayerOffset = this.homeLayerOffset,
-            workLayerOffset = this.workLayerOffset
+            workLayerOffset = this.workLayerOffset,
+            homeLayerOffsetDict = new Dictionary<Age, FloorIntVector2SubLocation>(this.homeLayerOffsetDict),
+            workLayerOffsetDict = new Dictionary<Age, FloorIntVector2SubLocation>(this.workLayerOffsetDict)
         };
     }
 
