@@ -74,9 +74,9 @@ public class UnitPowerPackHolder : BaseMonoBehaviour {
 
         if (fuelConsumptionData == null) return;
         var currentPercentage = fuelConsumptionData.GetCurrentPercentage();
-        // Above 1 is full, below 0.2 is empty, and anything else is low. So 1.0 exactly is low,
+        // 1 or above is full, below 0.2 is empty, and anything else is low. So 1.0 exactly is full,
         // 0.5 is low and 0.1 is empty.
-        if (currentPercentage > 1) {
+        if (currentPercentage >= 1) {
             nextBounds = Bounds.FULL;
         } else if (currentPercentage < 0.2f) {
             nextBounds = Bounds.EMPTY;
