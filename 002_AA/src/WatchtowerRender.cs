@@ -59,6 +59,8 @@ public class WatchtowerRender : BuildingRender
         // The smoking loop keeps playing on its own, so it has to be stopped before the render is
         // reset.
         if (damageSoundResult != null) damageSoundResult.ActingVariation.Stop();
+        damageSoundResult = null;
+        currentDamageId = 0;
         base.Reset();
     }
 
@@ -125,6 +127,7 @@ public class WatchtowerRender : BuildingRender
                     GameRender.instance.DeregisterParticleEffect(prt);
                 }
                 if (damageSoundResult != null) damageSoundResult.ActingVariation.Stop();
+                damageSoundResult = null;
             }
             else if (currentDamageId == 2)
             {
@@ -237,6 +240,8 @@ public class WatchtowerRender : BuildingRender
                     return true;
             }
         }
+        else
+            return true;
         return false;
     }
 }
