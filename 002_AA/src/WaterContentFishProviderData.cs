@@ -63,7 +63,8 @@ public class WaterContentFishProviderData : EntityDataComponent {
     List<WaterContentFishProviderQueueingLocation> tempQueuingLocations = new List<WaterContentFishProviderQueueingLocation>();
 
     /// <summary>
-    /// Boat height passed to the sea-route check; it is set in OnPostDeserialise.
+    /// Boat height passed to the sea-route check; it is set in OnPostDeserialise and before the
+    /// locations are built.
     /// </summary>
     int ccBoatHeight;
 
@@ -107,7 +108,10 @@ public class WaterContentFishProviderData : EntityDataComponent {
                     zzz_queuedBoats.Enqueue(queuedBoat);
             }
             foreach (var boat in zzz_queuedBoats) {
-                AddBoatToAvailableQueueingLocation(boat as FishingBoat);
+                // These boats were already waiting, so they keep their place ahead of later arrivals.
+                var loc = AddBoatToAvailableQueueingLocation(boat as FishingBoat);
+                if (loc != null)
+                    loc.startedQueueingTick = 0;
             }
             zzz_queuedBoats.Clear();
         }
@@ -123,6 +127,10 @@ public class WaterContentFishProviderData : EntityDataComponent {
         // Each location resolves its own saved boat uid.
         foreach (var queueingLocation in queueingLocations) {
             queueingLocation.OnPostDeserialise();
+            if (queueingLocation.boat != null) {
+                queueingLocation.boat.onDestroyed -= QueueingLocationBoatOnonDestroyed;
+                queueingLocation.boat.onDestroyed += QueueingLocationBoatOnonDestroyed;
+            }
         }
 
         // Read from the fishing boat type's info, so every spot checks routes with the same
@@ -171,6 +179,7 @@ public class WaterContentFishProviderData : EntityDataComponent {
         // layer and a sea route from the spot's base layer exists for a boat of ccBoatHeight. If
         // no offset qualifies, the list stays empty and the build is tried again on the next call.
         if (queueingLocations.Count == 0) {
+            ccBoatHeight = BoatID.Fishing_Boat.ToInfo().height;
             var sourceFloorLayer = entity.occupierData.mainBaseLayer;
             var cachedLayerList = ReusableData.GetLayerList();
             foreach (var checkingOffset in queueingLocationOffsets) {
@@ -201,9 +210,7 @@ public class WaterContentFishProviderData : EntityDataComponent {
         {
             var dist1 = FloorIntVector2.VeryCheapDistance(fromCoord, loc1.coord);
             var dist2 = FloorIntVector2.VeryCheapDistance(fromCoord, loc2.coord);
-            if (dist2 < dist1)
-                return 1;
-            return -1;
+            return dist1.CompareTo(dist2);
         });
 
 
@@ -239,10 +246,13 @@ public class WaterContentFishProviderData : EntityDataComponent {
     /// destruction, which clears that claim.
     /// </summary>
     public WaterContentFishProviderQueueingLocation AddBoatToAvailableQueueingLocation(FishingBoat boat) {
-        // The result is used without a null check, so a free location must exist when this is
-        // called.
+        // Returns null and claims nothing when no free location exists.
         var loc = GetAvailableQueueingLocation(boat.boatLocomotorData.currentLayer.coord);
+        if (loc == null)
+            return null;
         loc.boat = boat;
+        // Until it arrives, the boat sorts after every boat already waiting.
+        loc.startedQueueingTick = int.MaxValue;
         boat.onDestroyed += QueueingLocationBoatOnonDestroyed;
         return loc;
     }
