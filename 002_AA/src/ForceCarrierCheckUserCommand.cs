@@ -22,7 +22,7 @@ public class ForceCarrierCheckUserCommand : UserCommand {
     }
 
     public override FloorTileLayer GetFocusLayer() {
-        return Game.instance.GetEntityByUId<Unit>(unitUId).locomotorData.currentLayer;
+        return Game.instance.GetEntityByUId<Unit>(unitUId)?.locomotorData.currentLayer;
     }
 
     public override string ToString() {
