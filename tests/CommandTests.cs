@@ -42,11 +42,11 @@ public class CommandTests
     }
 
     /// <summary>A running random game, started as the program does; territory is off (nothing claims tiles yet).</summary>
-    internal static Game StartGame(MapGenerationSettings settings = null, List<string> modIds = null)
+    internal static Game StartGame(MapGenerationSettings settings = null, List<string> modIds = null, bool isFogOfWar = false)
     {
         TestProgram.Start();
         Host.RunFrames(5);
-        CoreManager.instance.PlayRandomGame(settings ?? new MapGenerationSettings { isTerritoryDisabled = true }, null, false, modIds);
+        CoreManager.instance.PlayRandomGame(settings ?? new MapGenerationSettings { isTerritoryDisabled = true }, null, isFogOfWar, modIds);
         for (int i = 0; i < 600 && !(Game.instance != null && Game.instance.isRunning && !(MiroRix.UI.WindowManager.instance.GetCurrentWindow() is LoadingGameWindow)); i++)
             Host.Frame();
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
@@ -346,6 +346,25 @@ public class CommandTests
         Assert.False(new AddBuildingExportRuleUserCommand(store, bakery).Process());
         Assert.False(new RemoveBuildingExportRuleUserCommand(store, bakery).Process());
         Assert.False(new ClearBuildingExportRulesUserCommand(bakery).Process());
+    }
+
+    /// <summary>Under fog of war, a player whose building comes into sight is revealed at peace: neither side is a fully belligerent AI.</summary>
+    [Fact]
+    public void SeeingAnotherPlayerRevealsItAtPeace()
+    {
+        var settings = new MapGenerationSettings { isTerritoryDisabled = true };
+        settings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+        settings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
+        Game game = StartGame(settings, isFogOfWar: true);
+        Player me = Player.me;
+        Player other = game.playerManager.players.First(p => p != me);
+        Assert.False(me.GetRelationship(other).IsKnown());
+
+        other.headquarters.occupierData.mainBaseLayer.parentTile.RevealFogOfWar(me, 1);
+        Host.RunFrames(Game.VISIBILITY_REFRESH_INTERVAL + 1);
+        Assert.Equal(PlayerRelationship.Status.PEACE, me.GetRelationship(other).status);
+        Assert.Equal(PlayerRelationship.Status.PEACE, other.GetRelationship(me).status);
+        Assert.Contains(me.notifications, n => n is Notification2PlayerFriendlyDiscovered);
     }
 
     /// <summary>War, peace and alliance between two players, seen by both; then the rival concedes and the other wins by domination.</summary>
