@@ -26,7 +26,7 @@ public class EngageMarketContractUserCommand : UserCommand {
     }
 
     public override FloorTileLayer GetFocusLayer() {
-        return tradeTerminal.occupierData.mainBaseLayer;
+        return tradeTerminal == null ? null : tradeTerminal.occupierData.mainBaseLayer;
     }
 
     public override int Serialise(byte[] buffer, int offset) {

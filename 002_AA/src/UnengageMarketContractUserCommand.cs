@@ -48,7 +48,7 @@ public class UnengageMarketContractUserCommand : UserCommand
 
 	public override FloorTileLayer GetFocusLayer()
 	{
-		return tradeTerminal.occupierData.mainBaseLayer;
+		return tradeTerminal == null ? null : tradeTerminal.occupierData.mainBaseLayer;
 	}
 
 	/// <summary>
