@@ -7,9 +7,9 @@ using Xunit;
 public class TradeTests
 {
     /// <summary>A running game at full speed with a finished trade terminal near the headquarters.</summary>
-    internal static Building StartWithTerminal(out Game game)
+    internal static Building StartWithTerminal(out Game game, MapGenerationSettings settings = null)
     {
-        game = CommandTests.StartGame();
+        game = CommandTests.StartGame(settings);
         FloorTileLayer site = CommandTests.SiteNearHome(game, BuildingID.Space_Port);
         game.RecordUserCommand(new CreateBuildingUserCommand(BuildingID.Space_Port, Age.LEVEL_1, 0, false, 0, site, initialState: Building.State.ACTIVE, isCreateFlag: true), Player.me);
         Building terminal = Assert.Single(Player.me.buildings, b => b.typeId == BuildingID.Space_Port);
@@ -42,12 +42,17 @@ public class TradeTests
         throw new InvalidOperationException("no site a road can reach");
     }
 
-    /// <summary>J14: a selling rule's stored items go to the docked ship for the market price, earning reputation.</summary>
+    /// <summary>J14: a selling rule's stored items go to the docked ship for the market price, here the map's own price for stone, earning reputation.</summary>
     [Fact]
     public void SellingRuleSellsStoredItemsForCash()
     {
-        Building terminal = StartWithTerminal(out Game game);
+        // The map sets a price for an item the market already trades, keeping the others.
+        var settings = new MapGenerationSettings { isTerritoryDisabled = true, marketOverrideInfo = new MarketOverrideInfo { isClear = false } };
+        settings.marketOverrideInfo.overrideItems.Add(new MarketOverrideItemInfo { itemTypeId = ItemID.STONE, startingPrice = 7f });
+        Building terminal = StartWithTerminal(out Game game, settings);
         Player me = Player.me;
+        Assert.Equal(7f, game.marketData.itemDict[ItemID.STONE].currentPrice);
+        Assert.Equal(game.codex.marketInfo.itemInfoDict.Count, game.marketData.itemDict.Count);
         for (int i = 0; i < 3; i++)
             Assert.True(new DebugAddItemUserCommand(terminal, ItemID.STONE) { playerId = me.gameId }.Process());
         Assert.Equal(3, terminal.incomingStorageData.GetAmountOfItem(ItemID.STONE));
