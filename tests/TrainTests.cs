@@ -115,6 +115,12 @@ public class TrainTests
         Assert.True(train.IsDocked() && train.dockedStation == a);
         game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
         game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { a, b }), me);
+        // The first station's panel draws the train's route from it on the map; closing it takes it off.
+        GameUI.instance.SelectEntity(a);
+        Assert.Equal(EntityInfo2PanelUI.Section.STATION_TRAINS, GameUI.instance.entityInfoPanel2UI.currentSection);
+        Assert.Single(GameRender.instance.floorRender.routeOverlayRenderManager.activeOverlays);
+        GameUI.instance.entityInfoPanel2UI.ClickClose();
+        Assert.Empty(GameRender.instance.floorRender.routeOverlayRenderManager.activeOverlays);
 
         List<Item> logs = me.items.Where(item => item.destinationBuilding == site).ToList();
         Assert.Equal(3, logs.Count);
