@@ -59,6 +59,7 @@ public class FloatingWatchtowerRender : BuildingRender {
         if (damageSoundResult != null) {
             damageSoundResult.ActingVariation.Stop();
         }
+        damageSoundResult = null;
         currentDamageId = 0;
 
         base.Reset();
@@ -125,6 +126,7 @@ public class FloatingWatchtowerRender : BuildingRender {
                 if (damageSoundResult != null) {
                     damageSoundResult.ActingVariation.Stop();
                 }
+                damageSoundResult = null;
             } else if (currentDamageId == 2) {
                 foreach (var prt in damage2Prts) { 
                     prt.Stop();
