@@ -15,6 +15,8 @@ public class BreweryRender : BuildingRender
 	[DarkTonic.MasterAudio.SoundGroup]
 	public string breweryStopSFX;
 
+	bool workerProcessingEffectsActive;
+
 	protected override void InstantRefresh()
 	{
 		base.InstantRefresh();
@@ -60,6 +62,7 @@ public class BreweryRender : BuildingRender
 		}
 
 		DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(breweryStartSFX, customAudioTfm, 1f, CoreManager.instance.GetGameSpeed());
+		workerProcessingEffectsActive = true;
 	}
 
 	private void StopWorkerProcessingEffects()
@@ -71,10 +74,11 @@ public class BreweryRender : BuildingRender
 		}
 
 		// Temporary buildings stop silently.
-		if (building.state != Building.State.TEMPORARY)
+		if (workerProcessingEffectsActive && building.state != Building.State.TEMPORARY)
 		{
 			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(breweryStopSFX, customAudioTfm, 1f, CoreManager.instance.GetGameSpeed());
 		}
+		workerProcessingEffectsActive = false;
 	}
 
 	public override bool CustomUpdate()

@@ -11,6 +11,8 @@ public class BrickyardRender : BuildingRender
 	[DarkTonic.MasterAudio.SoundGroup]
 	public string brickyardEndSFX;
 
+	bool workerProcessingEffectsActive;
+
 	protected override void InstantRefresh()
 	{
 		base.InstantRefresh();
@@ -58,6 +60,7 @@ public class BrickyardRender : BuildingRender
 		// This loop keeps playing until the fade in StopWorkerProcessingEffects. That fade finds
 		// it by transform and group, so both calls must use customAudioTfm.
 		DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(brickyardLoopSFX, customAudioTfm, 1f, null);
+		workerProcessingEffectsActive = true;
 	}
 
 	private void StopWorkerProcessingEffects()
@@ -69,10 +72,11 @@ public class BrickyardRender : BuildingRender
 		}
 
 		// Temporary buildings skip only the end sound; the loop is still faded out below.
-		if (building.state != Building.State.TEMPORARY)
+		if (workerProcessingEffectsActive && building.state != Building.State.TEMPORARY)
 		{
 			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(brickyardEndSFX, customAudioTfm, 1f, CoreManager.instance.GetAudioGameSpeed());
 		}
 		DarkTonic.MasterAudio.MasterAudio.FadeOutSoundGroupOfTransform(customAudioTfm, brickyardLoopSFX, 1.5f);
+		workerProcessingEffectsActive = false;
 	}
 }

@@ -18,6 +18,8 @@ public class MetalsmithRender : BuildingRender
     [SoundGroup]
     public string blacksmithEndSFX;
 
+    bool workerProcessingEffectsActive;
+
     protected override void InstantRefresh()
     {
         base.InstantRefresh();
@@ -51,6 +53,7 @@ public class MetalsmithRender : BuildingRender
 
         MasterAudio.PlaySound3DAtTransformAndForget(blacksmithLoopSFX, customAudioTfm);
         MasterAudio.PlaySound3DAtTransformAndForget(blacksmithActivitySFX, customAudioTfm);
+        workerProcessingEffectsActive = true;
     }
 
     void StopWorkerProcessingEffects()
@@ -63,11 +66,12 @@ public class MetalsmithRender : BuildingRender
 
         // Temporary buildings skip the end sound. The loop cuts off at once, and the activity
         // sound fades over 0.5 s.
-        if (building.state != Building.State.TEMPORARY) {
+        if (workerProcessingEffectsActive && building.state != Building.State.TEMPORARY) {
             MasterAudio.PlaySound3DAtTransformAndForget(blacksmithEndSFX, customAudioTfm, 1f, CoreManager.instance.GetAudioGameSpeed());
         }
         MasterAudio.StopSoundGroupOfTransform(customAudioTfm, blacksmithLoopSFX);
         MasterAudio.FadeOutSoundGroupOfTransform(customAudioTfm, blacksmithActivitySFX, 0.5f);
+        workerProcessingEffectsActive = false;
     }
 
     protected override void OnStartWorkerProcessing()

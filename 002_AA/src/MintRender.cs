@@ -14,6 +14,8 @@ public class MintRender : BuildingRender {
     [SoundGroup]
     public string mintEndSFX;
 
+    bool workerProcessingEffectsActive;
+
     protected override void InstantRefresh()
     {
         base.InstantRefresh();
@@ -58,6 +60,7 @@ public class MintRender : BuildingRender {
 
         Debug.LogFormat("[MINT] MintRender.StartWorkerProcessingEffects()");
         MasterAudio.PlaySound3DAtTransformAndForget(mintLoopSFX, customAudioTfm);
+        workerProcessingEffectsActive = true;
     }
 
     void StopWorkerProcessingEffects()
@@ -67,7 +70,9 @@ public class MintRender : BuildingRender {
             smokePrt.Stop();
             GameRender.instance.DeregisterParticleEffect(smokePrt);
             MasterAudio.StopSoundGroupOfTransform(customAudioTfm, mintLoopSFX);
-            MasterAudio.PlaySound3DAtTransformAndForget(mintEndSFX, customAudioTfm, CoreManager.instance.GetAudioGameSpeed());
+            if (workerProcessingEffectsActive)
+                MasterAudio.PlaySound3DAtTransformAndForget(mintEndSFX, customAudioTfm, CoreManager.instance.GetAudioGameSpeed());
         }
+        workerProcessingEffectsActive = false;
     }
 }
