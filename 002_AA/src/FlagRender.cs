@@ -228,6 +228,8 @@ public class FlagRender : EntityRender
 					break;
 			}
 		}
+		else
+			return true;
 		
 		return false;
 	}

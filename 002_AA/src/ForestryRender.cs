@@ -120,8 +120,8 @@ public class ForestryRender : BuildingRender {
     }
 
     /// <summary>
-    /// A flora change is handled only if the base render did not take the event. All other events
-    /// return false.
+    /// A flora change is handled only if the base render did not take the event. Events the base
+    /// took return true; all other events return false.
     /// </summary>
     public override bool ProcessEvent(EntityEvent entityEvent) {
         if (!base.ProcessEvent(entityEvent)) {
@@ -130,6 +130,8 @@ public class ForestryRender : BuildingRender {
                     OnChangeTree((FloraID)entityEvent.targetInt);
                     return true;
             }
+        } else {
+            return true;
         }
 
         return false;

@@ -86,8 +86,8 @@ public class LumberjackUnitRender : UnitRender {
         return true;
     }
     /// <summary>
-    /// Events reach this switch only when the base returns false. Handled types return true;
-    /// anything else, including events the base consumed, returns false.
+    /// Events reach this switch only when the base returns false. Handled types and events the base
+    /// consumed return true; anything else returns false.
     /// </summary>
     public override bool ProcessEvent(EntityEvent entityEvent) {
         if (!base.ProcessEvent(entityEvent)) {
@@ -99,6 +99,8 @@ public class LumberjackUnitRender : UnitRender {
                     powerPack.CustomUpdate();
                     return true;
             }
+        } else {
+            return true;
         }
         return false;
     }

@@ -52,6 +52,8 @@ public class MountainMinerUnitRender : UnitRender {
                     return true;
                 }
             }
+        } else {
+            return true;
         }
 
         return false;

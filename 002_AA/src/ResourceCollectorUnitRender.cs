@@ -133,6 +133,8 @@ public class ResourceCollectorUnitRender : UnitRender {
                     powerPack.CustomUpdate();
                     return true;
             }
+        } else {
+            return true;
         }
         return false;
     }

@@ -45,7 +45,8 @@ public class RoadBridgeBuilderUnitRender : UnitRender {
         UpdateCarryingItems();
     }
     /// <summary>
-    /// Always returns false, including after it handles the carry event.
+    /// Returns true only for events the base handled; false otherwise, including after it handles
+    /// the carry event.
     /// </summary>
     public override bool ProcessEvent(EntityEvent entityEvent) {
         if (!base.ProcessEvent(entityEvent)) {
@@ -54,6 +55,8 @@ public class RoadBridgeBuilderUnitRender : UnitRender {
                     UpdateCarryingItems();
                     break;
             }
+        } else {
+            return true;
         }
         
         return false;

@@ -109,7 +109,7 @@ public class SoldierUnitRender : UnitRender {
     // Events
     public override bool ProcessEvent(EntityEvent entityEvent) {
         // Base handling comes first. These cases run only for events the base did not take, and
-        // true is returned only when one of them handled the event.
+        // true is returned when the base or one of them handled the event.
         if (!base.ProcessEvent(entityEvent)) {
             switch (entityEvent.type) {
                 case EntityEvent.Type.MilitaryChangeTarget: {
@@ -128,6 +128,8 @@ public class SoldierUnitRender : UnitRender {
                         return true;
                     }
             }
+        } else {
+            return true;
         }
         return false;
     }

@@ -90,6 +90,8 @@ public class TrainDriverUnitRender : UnitRender {
                         return true;
                     }
             }
+        } else {
+            return true;
         }
         return false;
     }

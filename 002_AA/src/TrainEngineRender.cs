@@ -208,7 +208,7 @@ public class TrainEngineRender : TrainEntityRender {
         return true;
       }
     }
-    return false;
+    return isHandled;
   }
 
   public override bool CustomUpdate() {

@@ -93,6 +93,8 @@ public class WaterContentRender : EntityRender
 				case EntityEvent.Type.WaterContentActiveFishingChanged: SetActiveFishingState(); break;
 			}
 		}
+		else
+			return true;
 		return false;
 	}
 }
