@@ -65,6 +65,7 @@ public class AssetPoolTests
         pools.ClearCustomSubAssets();
         Host.Frame();
         Assert.True(custom == null);
+        Assert.True(fromCustom == null);
         pools.ResetSubAssetItems(2, 5);
         Assert.Equal(2, pools.subAssetPoolDict[515].availablePool.Count);
         Assert.NotNull(pools.GetSubAssetItem<AssetPoolItem>(2, 5));
