@@ -182,6 +182,8 @@ public class ExpeditionAndStructureCommandTests
 
         game.RecordUserCommand(new AutoDrawStructuresUserCommand(orchard), me);
         Assert.NotEmpty(data.structures);
+        // Selected, its summary highlights every field while they change.
+        GameUI.instance.SelectEntity(orchard);
         Assert.All(data.structures, field => Assert.True(field is TreeField && field.parentBuilding == orchard && field.occupierData.mainBaseLayer.occupier == field));
         int drawn = data.structures.Count;
         Structure first = data.structures[0];
@@ -195,6 +197,7 @@ public class ExpeditionAndStructureCommandTests
         game.RecordUserCommand(new CreateStructureUserCommand(orchard, StructureID.Orchard_Field, 0, firstLayer), me);
         Assert.Equal(drawn, data.structures.Count);
         Assert.Same(orchard, Assert.IsType<TreeField>(firstLayer.occupier).parentBuilding);
+        Assert.All(((Structure)firstLayer.occupier).occupierData.additionalBaseLayers, layer => Assert.Equal(TerrainOverlayTypeId.StructureExisting, GameRender.instance.floorRender.GetFloorTileLayerRender(layer).overlayTypeId));
         var clear = new ClearStructuresUserCommand(orchard);
         game.RecordUserCommand(clear, me);
         Assert.Empty(data.structures);
