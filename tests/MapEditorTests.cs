@@ -98,6 +98,19 @@ public class MapEditorTests
         var sculptAt = new FloorIntVector2(50, 50);
         ClickTile(sculptAt);
         Assert.True(Heights(game, sculptAt).All(h => h > 140));
+        // Escape with the brush held leaves the tool; back in it, the brush waits for a new press.
+        Host.PressMouse(0);
+        Host.Frame();
+        Host.TapKey(KeyCode.Escape);
+        Host.RunFrames(2);
+        Host.ReleaseMouse(0);
+        Host.Frame();
+        ui.ClickSculpt();
+        var idleAt = new FloorIntVector2(30, 30);
+        CameraManager.instance.CentreOnFloorPosition(idleAt);
+        Host.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(idleAt.x + 0.5f, 14f, idleAt.y + 0.5f)));
+        Host.RunFrames(5);
+        Assert.True(Heights(game, idleAt).All(h => h == 140));
         ui.ClickBlockSculpt();
         var blockAt = new FloorIntVector2(60, 60);
         DragTile(blockAt, 80);
