@@ -415,13 +415,16 @@ public class PlayScenario3Window : ProjectRomeWindow
             rankingsMyRankingRankLbl.text = "";
             rankingsMyRankingScoreLbl.text = "";
 
-            // The callback ignores the response and calls this method again. It reads
+            // After a successful fetch the callback calls this method again. It reads
             // selectedScenarioId at that moment, so switching scenario while loading shows the new
-            // one. If the scores still aren't marked latest, another fetch is sent.
+            // one. A failed fetch only hides the loading panel.
             ResourceSingleton<HighScoreManager>.Instance
                 .FetchScores(selectedScenarioId, (ServerResponse resp) =>
                 {
-                    RefreshRankings();
+                    if (resp.isSuccess)
+                        RefreshRankings();
+                    else
+                        rankingsLoadingGrp.SetActive(false);
                 })
                 .Send();
             return;

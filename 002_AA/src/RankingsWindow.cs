@@ -76,8 +76,8 @@ public class RankingsWindow : ProjectRomeWindow
 
     /// <summary>
     /// If this id has no cached scores, shows the loading group, blanks the player's own row, and
-    /// requests the scores. The response calls this method again, which then renders from the
-    /// cache.
+    /// requests the scores. A successful response calls this method again, which then renders from
+    /// the cache; a failed one only hides the loading group.
     /// </summary>
     void RefreshRankings()
     {
@@ -119,7 +119,10 @@ public class RankingsWindow : ProjectRomeWindow
 
             ResourceSingleton<HighScoreManager>.Instance.FetchScores(scenarioId, delegate (ServerResponse resp)
             {
-                RefreshRankings();
+                if (resp.isSuccess)
+                    RefreshRankings();
+                else
+                    rankingsLoadingGrp.SetActive(false);
             }).Send();
 
             return;

@@ -473,13 +473,16 @@ public class ScenarioBrowserPanel : MonoBehaviour
         else
         {
             this.rankingsLoadingGrp.SetActive(true);
-            // Shows loading and fetches the scores. The callback re-enters this method, which
-            // takes the cached branch once the scores are current.
+            // Shows loading and fetches the scores. After a successful fetch the callback re-enters
+            // this method, which takes the cached branch; a failed fetch only hides the loading.
             ResourceSingleton<HighScoreManager>.Instance.FetchScores(
                 this.scenarioDetails.m_nPublishedFileId.ToString(),
-                (_) =>
+                (resp) =>
                 {
-                    RefreshRankings();
+                    if (resp.isSuccess)
+                        RefreshRankings();
+                    else
+                        this.rankingsLoadingGrp.SetActive(false);
                 }
             ).Send();
             return;
