@@ -334,7 +334,7 @@ public class MenuWindowTests
         Assert.Equal(Player.GameplayState.Active, Player.me.gameplayState);
     }
 
-    /// <summary>The campaign has no scenario maps shipped: play says so and the window stays; its rankings still list the service's scores.</summary>
+    /// <summary>The campaign has no scenario maps shipped: play says so and the window stays; its rankings still list the service's scores, and stop loading when the service can't be reached.</summary>
     [Fact]
     public void CampaignWithoutScenarioMapsSaysThereIsNone()
     {
@@ -348,6 +348,18 @@ public class MenuWindowTests
         Host.RunFrames(30);
         Assert.Same(campaign, WindowManager.instance.GetCurrentWindow());
         Assert.Equal(CoreManager.Mode.MAIN_MENU, CoreManager.instance.mode);
+
+        // With the service unreachable the rankings ask once, then stop loading.
+        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+        string serviceURL = settings.highScoreURL;
+        settings.highScoreURL = "http://127.0.0.1:1/";
+        int asked = TestProgram.log.Count(line => line == "RefreshRankings()");
+        campaign.ClickRankings();
+        Host.RunFrames(300);
+        settings.highScoreURL = serviceURL;
+        Assert.Equal(asked + 1, TestProgram.log.Count(line => line == "RefreshRankings()"));
+        Assert.False(campaign.rankingsLoadingGrp.activeSelf);
+        campaign.ClickBackToScenario();
 
         // The mission's rankings come from the service, a row per score, and the player's own line.
         bool submitted = false;

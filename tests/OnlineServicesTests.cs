@@ -80,12 +80,23 @@ public class OnlineServicesTests
         var mapId = frontierId.ToFrontierRankingsId();
         ProjectRomeUser.me.bestFrontierTimes.Remove(mapId);
         ProjectRomeUser.me.Save();
-        WinTheFrontier(600);
+        var complete = WinTheFrontier(600);
         int firstTime = Player.me.GetVictoryTick();
         Assert.Equal(firstTime, ProjectRomeUser.me.GetBestFrontierTime(mapId));
         var myScore = ResourceSingleton<HighScoreManager>.Instance.GetMyScore(mapId);
         Assert.Equal(firstTime.ToString(), myScore.Score);
         Assert.Equal(1, myScore.Rank);
+
+        // With the service unreachable the game complete window's leaderboard asks once, then stops loading.
+        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+        string serviceURL = settings.highScoreURL;
+        settings.highScoreURL = "http://127.0.0.1:1/";
+        int asked = TestProgram.log.Count(line => line == "RefreshRankings()");
+        complete.ClickLeaderboard();
+        Host.RunFrames(300);
+        settings.highScoreURL = serviceURL;
+        Assert.Equal(asked + 1, TestProgram.log.Count(line => line == "RefreshRankings()"));
+        Assert.False(complete.rankingsLoadingGrp.activeSelf);
 
         // The rankings list it, from the service.
         WindowManager.instance.OpenWindow<RankingsWindow>(new RankingsWindowParams { frontierId = frontierId });
