@@ -36,6 +36,7 @@ public class SavingGameWindow : ProjectRomeWindow {
 
 			// unpause if was paused and in gameplay
 			if (GameMenuWindow.wasPaused) {
+				GameMenuWindow.wasPaused = false;
 				CoreManager.instance.TogglePauseGame();
 			}
 		}
