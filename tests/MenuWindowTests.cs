@@ -158,6 +158,15 @@ public class MenuWindowTests
         Assert.Contains(Player.me.flags, flag => flag.layer.coord == flagCoord);
         Assert.True(CoreManager.instance.GetGameSpeed() > 0);
 
+        // The game menu opened and closed again, a later autosave leaves the game running.
+        OpenGameMenuWithEscape().ClickClose();
+        game = WaitUntilPlaying();
+        ProjectRomeUser.me.autoSaveInterval = 1;
+        for (int i = 0; i < 4000 && !(WindowManager.instance.GetCurrentWindow() is SavingGameWindow); i++)
+            Host.Frame();
+        Assert.IsType<SavingGameWindow>(WindowManager.instance.GetCurrentWindow());
+        game = WaitUntilPlaying();
+
         // Conceding ends the game for this player: the game-failed window.
         game.RecordUserCommand(new ConcedeGameUserCommand(), Player.me);
         var failed = WaitForWindow<GameFailedWindow>();
