@@ -124,7 +124,13 @@ public class HostMultiplayerUploadingWindow : ProjectRomeWindow
 			{"Settings", ""}
 		};
 
-		GameNetworkManager.instance.HostGame (multiplayerGameSettings.gameId, 2, multiplayerGameSettings.playerSpecs.Count, multiplayerGameSettings.isPrivateGame, roomProperties);
+		// Team games leave the flat player list empty, so each team's players are counted too.
+		int playerCount = multiplayerGameSettings.playerSpecs.Count;
+		foreach(var team in multiplayerGameSettings.teamSpecs)
+		{
+			playerCount += team.playerSpecs.Count;
+		}
+		GameNetworkManager.instance.HostGame (multiplayerGameSettings.gameId, 2, playerCount, multiplayerGameSettings.isPrivateGame, roomProperties);
 
 		// Started on CoreManager rather than on this window.
 		CoreManager.instance.StartCoroutine (WaitForHostProcessCo ());
