@@ -108,6 +108,7 @@ public class LoadGameWindow : ProjectRomeWindow
                 ResourceSingleton<AssetPoolManager>.Instance.ResetItem<SaveGameRowUI>(row);
                 rows.RemoveAt(i);
                 --totalCount;
+                this.emptyGrp.SetActive(totalCount == 0);
                 break;
             }
         }

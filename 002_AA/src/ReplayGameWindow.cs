@@ -69,6 +69,7 @@ public class ReplayGameWindow : ProjectRomeWindow
                 ResourceSingleton<AssetPoolManager>.Instance.ResetItem(rows[i]);
                 rows.RemoveAt(i);
                 totalCount--;
+                emptyGrp.SetActive(totalCount == 0);
                 break;
             }
         }
