@@ -2,7 +2,7 @@
  * Lists save games in pages and writes a new or overwritten save by handing the name to the saving
  * window. Rows are drawn 50 at a time, with more when the scroll view nears its bottom, and rows
  * without cached details are queued so their metadata loads one per frame. Save-manager change
- * events either remove the matching row or draw the next page, and a name that matches an existing
+ * events either remove the matching row or draw the list again, and a name that matches an existing
  * save asks for confirmation first.
  */
 using System;
@@ -25,8 +25,8 @@ public class SaveGameWindow : ProjectRomeWindow {
 	List<SaveGameRowUI> rows = new List<SaveGameRowUI>();
 	Queue<SaveGameRowUI> queuedMetaRows = new Queue<SaveGameRowUI>();
 	/// <summary>
-	/// Starts at -1 so the first draw takes the file count once; later draws keep it and deletions
-	/// decrement it, so the page limit tracks removed rows.
+	/// Starts at -1 so the first draw takes the file count; later draws keep it until the whole list
+	/// changes, and deletions decrement it, so the page limit tracks removed rows.
 	/// </summary>
 	int totalCount = -1;
 	const int DRAW_INTERVAL = 50;
@@ -45,9 +45,10 @@ public class SaveGameWindow : ProjectRomeWindow {
 	}
 
 	void SaveGame_onSaveGamesChanged(string filename) {
-		// A null filename draws the next page rather than a full redraw, because rows and
-		// totalCount are kept.
+		// A null filename means the whole list changed, so the rows are drawn again from the start.
 		if (filename == null) {
+			ClearRows();
+			totalCount = -1;
 			DrawSaveGames();
 			return;
 		}
