@@ -69,7 +69,7 @@ public class MenuWindowTests
     /// <summary>
     /// J22: a random map with a chosen size and seed from the main menu; Escape opens the game menu;
     /// two saves (an empty name refused, an existing name asks first); quit; continue, load and
-    /// replay each end running; conceding opens the game-failed window.
+    /// replay each end running; conceding opens the game-failed window; delete all empties the load window.
     /// </summary>
     [Fact]
     public void MenuWindowsStartSaveLoadReplayAndEndAGame()
@@ -172,7 +172,24 @@ public class MenuWindowTests
         var failed = WaitForWindow<GameFailedWindow>();
         Assert.Equal(Player.GameplayState.Defeated, Player.me.gameplayState);
         failed.ClickMainMenu();
-        WaitForWindow<MainMenuWindow>();
+        WaitForWindow<MainMenuWindow>().ClickLoadGame();
+
+        // Delete all (a dev tool) in the load window: no row is left and the empty notice shows.
+        ResourceSingleton<DevTools>.Instance.isOn = true;
+        try
+        {
+            var load = WaitForWindow<LoadGameWindow>();
+            Assert.NotEmpty(load.contents.GetComponentsInChildren<SaveGameRowUI>());
+            Assert.True(load.deleteAllBtn.gameObject.activeSelf);
+            load.ClickDeleteAll();
+            Assert.Empty(saves.GetSaveGameFiles());
+            Assert.Empty(load.contents.GetComponentsInChildren<SaveGameRowUI>());
+            Assert.True(load.emptyGrp.activeSelf);
+        }
+        finally
+        {
+            ResourceSingleton<DevTools>.Instance.isOn = false;
+        }
     }
 
     /// <summary>
