@@ -26,7 +26,7 @@ public class Notification2MilitaryBuildingOccupied : Notification2
 
     public override string ToString()
     {
-        return "[Notification2ConstructionComplete]";
+        return "[Notification2MilitaryBuildingOccupied]";
     }
 
     public override int Serialise(byte[] buffer, int offset)

@@ -26,7 +26,7 @@ public class Notification2WatchtowerLost : Notification2
 
     public override string ToString()
     {
-        return "[Notification2WatchtowerCaptured]";
+        return "[Notification2WatchtowerLost]";
     }
 
     public override int Serialise(byte[] buffer, int offset)

@@ -30,7 +30,7 @@ public class Notification2WaterContentGroupVisible : Notification2
 
     public override string ToString()
     {
-        return "[Notification2WaterContentVisible]";
+        return "[Notification2WaterContentGroupVisible]";
     }
 
     public override int Serialise(byte[] buffer, int offset)
