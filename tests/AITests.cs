@@ -46,7 +46,7 @@ public class AITests
     }
 
     /// <summary>
-    /// J19: two AI players at Hard each place buildings by their own jobs (producers of what
+    /// Two AI players at Hard each place buildings by their own jobs (producers of what
     /// they lack, planned sites) where a road can reach them, join them by road, get them built,
     /// their lumberjack huts fell trees into logs, their residences make energy from the food and
     /// water of their own farm and wells, they research a tech in their workshop from the stone their

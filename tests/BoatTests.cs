@@ -64,7 +64,7 @@ public class BoatTests
         Assert.Equal(ValidityResultType.InvalidTerrain, result.type);
     }
 
-    /// <summary>J12: a boatyard's dock lays down a lugger, its builder works the delivered planks and iron into it, and the boat is launched.</summary>
+    /// <summary>A boatyard's dock lays down a lugger, its builder works the delivered planks and iron into it, and the boat is launched.</summary>
     [Fact]
     public void BoatyardBuildsABoat()
     {
@@ -93,7 +93,7 @@ public class BoatTests
     }
 
     /// <summary>
-    /// J12: a storehouse site reached by road only from the second harbour demands logs; the headquarters' logs go
+    /// A storehouse site reached by road only from the second harbour demands logs; the headquarters' logs go
     /// by road to the first harbour, are loaded into a transport boat given both harbours as stops, unloaded at the
     /// second harbour and carried on to the site.
     /// </summary>
@@ -134,7 +134,7 @@ public class BoatTests
     }
 
     /// <summary>
-    /// J17 boat commands: a transport boat at the yard's berth is paused, sailed by hand to open water, its port calls
+    /// Boat commands: a transport boat at the yard's berth is paused, sailed by hand to open water, its port calls
     /// cleared and the boat destroyed; aimed at the gone boat, the commands return false.
     /// </summary>
     [Fact]
@@ -191,7 +191,7 @@ public class BoatTests
     }
 
     /// <summary>
-    /// J12: a fishing station placed finished launches its fishing boat with its captain aboard; the boat sails
+    /// A fishing station placed finished launches its fishing boat with its captain aboard; the boat sails
     /// to a deep-sea fish spot, fishes it and brings the catch home, where it is unloaded as items. Nothing in
     /// the code depletes a spot (the map overview counts them as infinite): it stays, free for the next boat.
     /// </summary>

@@ -47,7 +47,7 @@ public class BuildingCommandTests
     }
 
     /// <summary>
-    /// J17: a site paused and resumed is built; a residence upgrade waits for research, pauses,
+    /// A site paused and resumed is built; a residence upgrade waits for research, pauses,
     /// and completes once its costs arrive; a building deconstructed is removed. The commands return false once the building is gone.
     /// </summary>
     [Fact]
@@ -101,7 +101,7 @@ public class BuildingCommandTests
     }
 
     /// <summary>
-    /// J17: logs go where the player's orders say: construction priority (lower first), building
+    /// Logs go where the player's orders say: construction priority (lower first), building
     /// types ordered per category and per item (the item's order wins), purposes ordered per
     /// category and per item, and a prioritised building before all.
     /// </summary>
@@ -167,7 +167,7 @@ public class BuildingCommandTests
     }
 
     /// <summary>
-    /// J17: names, flag rules, storage links, clearance, tree type, planting zones and a mine's
+    /// Names, flag rules, storage links, clearance, tree type, planting zones and a mine's
     /// target change as set, and a yard is cleared; the commands return false once the building is gone.
     /// </summary>
     [Fact]
@@ -233,7 +233,7 @@ public class BuildingCommandTests
     }
 
     /// <summary>
-    /// J17: a depot assigned to a road bridge asks for the bridge's segment costs and drops them
+    /// A depot assigned to a road bridge asks for the bridge's segment costs and drops them
     /// when unassigned; a path tile is cleared of its road; no rail bridge, nothing destroyed.
     /// The commands return false once the bridge is gone.
     /// </summary>

@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the game's definitions register themselves at start, the codex answers from them
-/// (J5), and they survive DataEncoder and JSON round trips (J6).
+/// The game's definitions register themselves at start, the codex answers from them,
+/// and they survive DataEncoder and JSON round trips.
 /// </summary>
 [Collection("program")]
 public class DefinitionTests
@@ -69,7 +69,7 @@ public class DefinitionTests
     }
 
     [Fact]
-    public void J5_DefinitionsRegisterAtStartAndTheCodexAnswersLookups()
+    public void DefinitionsRegisterAtStartAndTheCodexAnswersLookups()
     {
         Codex codex = StartGame().codex;
 
@@ -96,7 +96,7 @@ public class DefinitionTests
     }
 
     [Fact]
-    public void J6_DefinitionsRoundTripThroughDataEncoderAndJson()
+    public void DefinitionsRoundTripThroughDataEncoderAndJson()
     {
         Codex codex = StartGame().codex;
 

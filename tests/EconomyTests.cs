@@ -22,7 +22,7 @@ public class EconomyTests
     }
 
     /// <summary>
-    /// J10 production chain and carriers: a sawmill joined to the headquarters by two roads through
+    /// Production chain and carriers: a sawmill joined to the headquarters by two roads through
     /// a middle flag demands logs; each road's carrier takes them a road further, the sawmill's
     /// utility unit takes them from its incoming storage into production and its worker saws two
     /// logs into a plank. Once the headquarters' starting logs are sawn, the logs its production
@@ -64,7 +64,7 @@ public class EconomyTests
     }
 
     /// <summary>
-    /// J10 residents' needs: water and simple food kept in a storehouse are demanded by a
+    /// Residents' needs: water and simple food kept in a storehouse are demanded by a
     /// residence, delivered there and used up by its resident, who makes energy from them.
     /// </summary>
     [Fact]

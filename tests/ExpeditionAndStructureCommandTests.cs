@@ -32,7 +32,7 @@ public class ExpeditionAndStructureCommandTests
     }
 
     /// <summary>
-    /// J17 expedition commands: a large harbour takes a lugger as its colony ship and gathers the
+    /// Expedition commands: a large harbour takes a lugger as its colony ship and gathers the
     /// provisions into its expedition storage; the boat is made the colony ship, its rules and
     /// navigation changed, the expedition cancelled; a boatyard's build is cancelled. Aimed at the
     /// gone boat, harbour or yard, the commands return false.
@@ -115,7 +115,7 @@ public class ExpeditionAndStructureCommandTests
     }
 
     /// <summary>
-    /// J17 allied trade commands: a contribution rule's stored stone goes onto the allied ship into
+    /// Allied trade commands: a contribution rule's stored stone goes onto the allied ship into
     /// the team's stock, and a withdrawal order takes one back out into the outgoing storage; rules
     /// and orders are changed and removed. Aimed at the gone terminal, the commands return false.
     /// </summary>
@@ -165,7 +165,7 @@ public class ExpeditionAndStructureCommandTests
     }
 
     /// <summary>
-    /// J17 structure and map commands: an orchard's fields are drawn, one removed, one placed by
+    /// Structure and map commands: an orchard's fields are drawn, one removed, one placed by
     /// hand, all cleared; resources are made only where the sandbox allows it; a tile is sculpted and
     /// reset, whole and by side. Aimed at the gone orchard or field, the commands return false.
     /// </summary>

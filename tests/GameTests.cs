@@ -66,7 +66,7 @@ public class GameTests
     }
 
     /// <summary>
-    /// J10 construction: a storehouse placed by command gets a builder printed at the headquarters;
+    /// Construction: a storehouse placed by command gets a builder printed at the headquarters;
     /// once a road joins it its logs are carried to its flag, the builder takes them in and builds
     /// them up until the storehouse stands.
     /// </summary>
@@ -109,7 +109,7 @@ public class GameTests
         Assert.DoesNotContain(me.units, unit => unit.typeId == UnitID.BUILDER && unit.workerBuilding == site);
     }
 
-    /// <summary>J16 game end: the game's one victory condition (build a storehouse) is met when the storehouse stands, and the game is complete.</summary>
+    /// <summary>Game end: the game's one victory condition (build a storehouse) is met when the storehouse stands, and the game is complete.</summary>
     [Fact]
     public void BuildingTheGoalBuildingWinsTheGame()
     {

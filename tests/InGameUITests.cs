@@ -25,7 +25,7 @@ public class InGameUITests
     }
 
     /// <summary>
-    /// J21 in-game UI: the HUD of a random game started from the main menu changes the speed,
+    /// In-game UI: the HUD of a random game started from the main menu changes the speed,
     /// selects the headquarters by a click, lists the build menu, shows a finished construction's
     /// notification, lists the market, lists the techs by age and starts a research, opens the map
     /// overview from its top-left button and follows the tutorial's first steps.

@@ -134,7 +134,7 @@ public class LogisticsTests
     }
 
     /// <summary>
-    /// J10-J14 in one grown network, as a player gets there: in a random game of two players with
+    /// The whole economy in one grown network, as a player gets there: in a random game of two players with
     /// territory on, a storehouse and a tower (whose territory reaches the coast) come first; then
     /// a station pair, a boatyard, two harbours and a trade terminal are placed as sites joined by
     /// roads and built from carried costs (the raw items a building asks for are given into the
@@ -175,7 +175,7 @@ public class LogisticsTests
         RunUntil(game, store, () => sites.All(b => !b.IsUnderConstruction()), 40000);
         Assert.All(sites, b => Assert.Equal(Building.State.ACTIVE, b.state));
 
-        // J11: the stations joined by two pieces of track and a train; with the second station's
+        // The stations joined by two pieces of track and a train; with the second station's
         // road removed, a site beside it gets its logs by train.
         Track source = null;
         var platform = new List<Track>();
@@ -214,16 +214,16 @@ public class LogisticsTests
         }
         Assert.True(SiteBeyondIsBuiltBy(stationB, item => item.currentStorageLocation?.storageBlock?.entityStorage?.entity is TrainHopper));
 
-        // J14: a market contract engaged at the terminal once the network is built, with a contract fresh from the market.
+        // A market contract engaged at the terminal once the network is built, with a contract fresh from the market.
         RunUntil(game, store, () => game.marketData.activeContracts.Exists(c => c.expirationTick - game.gameTick > 12000), 40000);
         MarketContract contract = game.marketData.activeContracts.OrderBy(c => c.expirationTick).Last();
         ItemID contractItem = contract.runningCosts[0].cost.itemTypeId;
         game.RecordUserCommand(new EngageMarketContractUserCommand(terminal, contract.uid, contractItem), me);
-        // J12: the boatyard lays down a lugger.
+        // The boatyard lays down a lugger.
         game.RecordUserCommand(new StartBoatConstructionUserCommand(yard, 0, BoatID.Lugger, false), me);
         BoatYardDock dock = yard.boatyardDocksData.docks[0];
         Assert.True(dock.IsWorking());
-        // J13: an enemy tower in range, fired on once arrows are carried in.
+        // An enemy tower in range, fired on once arrows are carried in.
         Building target = MilitaryTests.PlaceTower(game, enemy, tower.flag.layer.coord, l => ((l.coord.x - tower.flag.layer.coord.x) * (l.coord.x - tower.flag.layer.coord.x) + (l.coord.y - tower.flag.layer.coord.y) * (l.coord.y - tower.flag.layer.coord.y)) is > 200 and < 250, TerritoryOwnershipRequirementType.PlayerOwnerOrUnowned);
         game.RecordUserCommand(new ChangeBuildingMilitaryFireUserCommand(tower, enemy, true), me);
         var arrows = new HashSet<Item>();
@@ -239,7 +239,7 @@ public class LogisticsTests
         Assert.NotEmpty(arrows);
         Assert.Contains(tower.militaryData.interactionLog, e => e.type == BuildingMilitaryInteractionLogEntry.Type.ATTACK);
 
-        // J12: the yard's boat calls at both harbours; with the second harbour's road removed, a
+        // The yard's boat calls at both harbours; with the second harbour's road removed, a
         // site beside it gets its logs by boat.
         game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(boat.uid, true), me);
         game.RecordUserCommand(new ConfirmBoatModifiedVehicleStops2UserCommand(boat, new List<Building> { harbourA, harbourB }), me);

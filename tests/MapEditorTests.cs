@@ -82,7 +82,7 @@ public class MapEditorTests
     static int[] Heights(Game game, FloorIntVector2 coord) => game.floorData.GetLandLayer(coord).upperHeightData.ToArray();
 
     [Fact]
-    public void J23_MapEditorMakesSavesLoadsAndTestPlaysAMap()
+    public void MapEditorMakesSavesLoadsAndTestPlaysAMap()
     {
         var mapPath = Path.Combine(Application.persistentDataPath, "Scenarios", "editor test map" + ScenarioManager.EXTENSION);
         if (File.Exists(mapPath)) File.Delete(mapPath);

@@ -67,7 +67,7 @@ public class MenuWindowTests
     }
 
     /// <summary>
-    /// J22: a random map with a chosen size and seed from the main menu; Escape opens the game menu;
+    /// A random map with a chosen size and seed from the main menu; Escape opens the game menu;
     /// two saves (an empty name refused, an existing name asks first); quit; continue, load and
     /// replay each end running; conceding opens the game-failed window; delete all empties the load window.
     /// </summary>
@@ -193,7 +193,7 @@ public class MenuWindowTests
     }
 
     /// <summary>
-    /// J22 options: a language, sound and music volumes, a resolution and full-screen mode with the cursor confined,
+    /// Options: a language, sound and music volumes, a resolution and full-screen mode with the cursor confined,
     /// and a key binding (a key another action has is refused) are kept after the program restarts.
     /// </summary>
     [Fact]

@@ -73,7 +73,7 @@ public class MilitaryTests
     }
 
     /// <summary>
-    /// J13: a watchtower placed by the player and joined to the headquarters by road gets its
+    /// A watchtower placed by the player and joined to the headquarters by road gets its
     /// soldier, who mans it: the tower then holds the territory around it and asks for arrows.
     /// </summary>
     [Fact]
@@ -98,7 +98,7 @@ public class MilitaryTests
     }
 
     /// <summary>
-    /// J13: the player's manned tower, given arrows and set to fire at the enemy, shoots the
+    /// The player's manned tower, given arrows and set to fire at the enemy, shoots the
     /// enemy's tower nearby down to no hit points and captures it: the tower, and the tiles only it
     /// held, change hands.
     /// </summary>
@@ -128,7 +128,7 @@ public class MilitaryTests
     }
 
     /// <summary>
-    /// J17: the military commands change the tower as their Process says; aimed at a tower that is
+    /// The military commands change the tower as their Process says; aimed at a tower that is
     /// gone, each returns false.
     /// </summary>
     [Fact]

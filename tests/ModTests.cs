@@ -45,14 +45,14 @@ public class ModTests
     }
 
     /// <summary>
-    /// J24 mods and Workshop: the mod manager lists the local mods and marks the broken one; the base codex
+    /// Mods and Workshop: the mod manager lists the local mods and marks the broken one; the base codex
     /// is exported as a template and a mod made from it changes a building's cost, which a random game
     /// chosen with it plays with; the mod is published, changed with notes (blank ones refused), found by
     /// search and subscribed by another user, who installs it and unsubscribes; then it is unpublished, and
     /// the broken mod deleted.
     /// </summary>
     [Fact]
-    public void J24_ModsReachTheGameAndTravelThroughTheWorkshop()
+    public void ModsReachTheGameAndTravelThroughTheWorkshop()
     {
         string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
         string userA = Path.Combine(root, "a"), userB = Path.Combine(root, "b");
@@ -194,12 +194,12 @@ public class ModTests
     }
 
     /// <summary>
-    /// J24 maps through the Workshop: a map made and saved in the map editor is published from My Maps,
+    /// Maps through the Workshop: a map made and saved in the map editor is published from My Maps,
     /// found by search in another user's map browser, subscribed (the list of Workshop maps follows the
     /// install) and played.
     /// </summary>
     [Fact]
-    public void J24_MapPublishedFromTheEditorIsFoundSubscribedAndPlayed()
+    public void MapPublishedFromTheEditorIsFoundSubscribedAndPlayed()
     {
         string root = Path.Combine(Path.GetTempPath(), "modtests-" + Guid.NewGuid().ToString("N"));
         string savedData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");

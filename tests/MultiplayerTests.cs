@@ -156,7 +156,7 @@ public class MultiplayerTests
     }
 
     /// <summary>
-    /// J25: one program hosts a random map for two, the other finds it in the public list and
+    /// One program hosts a random map for two, the other finds it in the public list and
     /// joins (an unknown code refused); the host starts, both load the same map, each on their own
     /// colony; commands from each run on both at the same tick; a speed both request changes both;
     /// a desync is resynced and play goes on; a concession ends the game for both.

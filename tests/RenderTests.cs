@@ -18,7 +18,7 @@ public class RenderTests
     static bool IsIntro() => CameraManager.instance.introSequencer.mode != IntroSequencer.Mode._NONE;
 
     /// <summary>
-    /// J20 renders: every entity of a new random game has a render of its own class on its tile; the
+    /// Renders: every entity of a new random game has a render of its own class on its tile; the
     /// headquarters lands and starts the game; a placed mine's render stands on its tile with its
     /// construction overlay; walking units' renders follow them; the headquarters' production effects
     /// play while its worker works; a destroyed building's render is hidden through the queue and

@@ -22,7 +22,7 @@ public class SaveAndResearchTests
         Assert.True(Game.instance != null && Game.instance.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));
     }
 
-    /// <summary>J16: a saved game, loaded through CoreManager.LoadGame, serialises to the same bytes.</summary>
+    /// <summary>A saved game, loaded through CoreManager.LoadGame, serialises to the same bytes.</summary>
     [Fact]
     public void SavedGameLoadsBackToTheSameState()
     {
@@ -31,10 +31,10 @@ public class SaveAndResearchTests
         CoreManager.instance.PauseGame();
         Host.Frame();
         var saves = ResourceSingleton<SaveGameManager>.Instance;
-        saves.WriteSaveGame("J16 test", false);
+        saves.WriteSaveGame("Load test", false);
         byte[] saved = saves.SerialiseToBytes(buffer => game.Serialise(buffer, 0));
 
-        CoreManager.instance.LoadGame(saves.GetSaveGameFile("J16 test" + SaveGameManager.EXTENSION));
+        CoreManager.instance.LoadGame(saves.GetSaveGameFile("Load test" + SaveGameManager.EXTENSION));
         Host.Frame();
         WaitUntilRunning();
         Game loaded = Game.instance;
@@ -81,7 +81,7 @@ public class SaveAndResearchTests
     }
 
     /// <summary>
-    /// J15: a workshop researches stone land routes from delivered stone and fuel; the player then
+    /// A workshop researches stone land routes from delivered stone and fuel; the player then
     /// has the tech, builds stone roads and may research brick roads.
     /// </summary>
     [Fact]
@@ -116,7 +116,7 @@ public class SaveAndResearchTests
     }
 
     /// <summary>
-    /// J17: starting research demands its costs, one project at a time and only where research is
+    /// Starting research demands its costs, one project at a time and only where research is
     /// done; cancelling drops the project and its demands; both return false once the workshop is gone.
     /// </summary>
     [Fact]

@@ -36,7 +36,7 @@ public class SimulationTests
     }
 
     /// <summary>
-    /// J10 rest: a lumberjack hut, a forestry and a sawmill (and a surface mine for the sawmill's
+    /// Wood chain: a lumberjack hut, a forestry and a sawmill (and a surface mine for the sawmill's
     /// stone) placed by the player's commands and built. The forester plants trees on the tiles the
     /// player gives the forestry; the lumberjack fells the map's trees into logs, which carriers take
     /// to the sawmill, where they are sawn into planks.
@@ -115,7 +115,7 @@ public class SimulationTests
         return (game, saves.GetSaveGameFile(name + SaveGameManager.EXTENSION));
     }
 
-    /// <summary>J16 after play: the save of a game played past a building's construction loads back to the same state.</summary>
+    /// <summary>After play: the save of a game played past a building's construction loads back to the same state.</summary>
     [Fact]
     public void PlayedGameSavedLoadsBackToTheSameState()
     {
@@ -151,7 +151,7 @@ public class SimulationTests
     }
 
     /// <summary>
-    /// J18 after play: the save, loaded back, renamed by command and saved again, replays through its
+    /// After play: the save, loaded back, renamed by command and saved again, replays through its
     /// recorded commands to the live game, logging no exception.
     /// </summary>
     [Fact]

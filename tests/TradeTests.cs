@@ -42,7 +42,7 @@ public class TradeTests
         throw new InvalidOperationException("no site a road can reach");
     }
 
-    /// <summary>J14: a selling rule's stored items go to the docked ship for the market price, here the map's own price for stone, earning reputation.</summary>
+    /// <summary>A selling rule's stored items go to the docked ship for the market price, here the map's own price for stone, earning reputation.</summary>
     [Fact]
     public void SellingRuleSellsStoredItemsForCash()
     {
@@ -71,7 +71,7 @@ public class TradeTests
     }
 
     /// <summary>
-    /// J14: a purchase order's items come off the ship into the terminal, paid for with commission;
+    /// A purchase order's items come off the ship into the terminal, paid for with commission;
     /// a landing finds the player without cash and brings nothing.
     /// </summary>
     [Fact]
@@ -95,7 +95,7 @@ public class TradeTests
     }
 
     /// <summary>
-    /// J14: a contract of the market engaged at a terminal; its items delivered to the ship complete
+    /// A contract of the market engaged at a terminal; its items delivered to the ship complete
     /// it, and the trader's reputation and cash rise by its rewards.
     /// </summary>
     [Fact]
@@ -142,7 +142,7 @@ public class TradeTests
     }
 
     /// <summary>
-    /// J17: the player's trade commands add, change and remove selling rules, purchase orders and
+    /// The player's trade commands add, change and remove selling rules, purchase orders and
     /// contract engagements; a removed rule no longer pulls its item, which goes to a site instead;
     /// aimed at a terminal that is gone, the commands return false.
     /// </summary>

@@ -94,7 +94,7 @@ public class TrainTests
     }
 
     /// <summary>
-    /// J11: a storehouse site reached by road only from the second station demands logs; the
+    /// A storehouse site reached by road only from the second station demands logs; the
     /// headquarters' logs go by road to the first station, are loaded into the train there, unloaded
     /// at the second station and carried on to the site.
     /// </summary>
@@ -139,7 +139,7 @@ public class TrainTests
     }
 
     /// <summary>
-    /// J17: the track and train commands change the game as they say, and return false once their
+    /// The track and train commands change the game as they say, and return false once their
     /// track, train or station is gone.
     /// </summary>
     [Fact]
