@@ -917,7 +917,7 @@ public class Player : ISerialisable
     /// <summary>
     /// The legacy objective chain; its objectives are checked when the player lays routes.
     /// </summary>
-    public zzzTutorialManager tutorialManager = new zzzTutorialManager();
+    public TutorialManager tutorialManager = new TutorialManager();
 
     /// <summary>
     /// Advice that applies to the player now.

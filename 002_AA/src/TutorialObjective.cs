@@ -1,5 +1,5 @@
 /// <summary>
-/// The objectives of the first tutorial's chain (zzzTutorialManager), in the order the chain
+/// The objectives of the first tutorial's chain (TutorialManager), in the order the chain
 /// reaches them.
 /// </summary>
 public static class TutorialObjective

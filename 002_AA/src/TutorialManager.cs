@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Tutorial objective chain. activeTypes holds the current objectives, and completeTypes those
 /// already finished.
 /// </summary>
-public class zzzTutorialManager : ISerialisable
+public class TutorialManager : ISerialisable
 {
 	public List<TutorialObjective.Type> activeTypes = new List<TutorialObjective.Type>();
 
