@@ -47,7 +47,7 @@ public class ScenarioDetailPanelWeightingRowUI : AssetPoolItem
 
     public void OnSelectDetailType(int value)
     {
-        this.weighting.detailType = this.detailTypes[(int)value];
+        this.weighting.detailType = this.detailTypes[value];
     }
     public void OnChangeWeight(float val)
     {
