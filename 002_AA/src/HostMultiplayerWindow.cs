@@ -373,7 +373,7 @@ public class HostMultiplayerWindow : ProjectRomeWindow
     /// </summary>
     void RowUIOnonRemove(HostMultiplayerVictoryConditionGroupRowUI obj)
     {
-        (multiplayerGameSettings.timeLimitInMonths > 0 ? multiplayerGameSettings.timeLimitVictoryConditionGroups : multiplayerGameSettings.victoryConditionGroups).Remove(obj.victoryConditionGroup);
+        multiplayerGameSettings.GetVictoryConditionGroups().Remove(obj.victoryConditionGroup);
         DrawVictoryConditions();
     }
 

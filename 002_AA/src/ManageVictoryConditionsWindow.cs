@@ -140,7 +140,7 @@ public class ManageVictoryConditionsWindow : ProjectRomeWindow
 	private void RowUIOnonRemove(HostMultiplayerVictoryConditionGroupRowUI obj)
 	{
 		// Remove and add both act on the displayed list.
-		(ProjectRomeUser.me.multiplayerGameSettings.timeLimitInMonths > 0 ? ProjectRomeUser.me.multiplayerGameSettings.timeLimitVictoryConditionGroups : ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups).Remove(obj.victoryConditionGroup);
+		ProjectRomeUser.me.multiplayerGameSettings.GetVictoryConditionGroups().Remove(obj.victoryConditionGroup);
 		ProjectRomeUser.me.Save();
 		DrawVictoryConditions();
 	}
@@ -198,7 +198,7 @@ public class ManageVictoryConditionsWindow : ProjectRomeWindow
 			});
 			return;
 		}
-		(ProjectRomeUser.me.multiplayerGameSettings.timeLimitInMonths > 0 ? ProjectRomeUser.me.multiplayerGameSettings.timeLimitVictoryConditionGroups : ProjectRomeUser.me.multiplayerGameSettings.victoryConditionGroups).Add(new ScenarioVictoryConditionGroup());
+		ProjectRomeUser.me.multiplayerGameSettings.GetVictoryConditionGroups().Add(new ScenarioVictoryConditionGroup());
 		ProjectRomeUser.me.Save();
 
 		DrawVictoryConditions();
