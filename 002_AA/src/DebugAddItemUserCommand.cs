@@ -22,8 +22,7 @@ public class DebugAddItemUserCommand : UserCommand {
 		// is missing or full.
 		if(building.temporaryStorageData != null) {
 			if(building.temporaryStorageData.HasRoom()) {
-				// Items in temporary storage are owned by the command's player. Items in incoming storage are
-				// owned by the command's player.
+				// Items in either storage are owned by the command's player.
 				Item item = Game.instance.CreateItem(itemTypeId, this.GetPlayer(), building, null);
 				building.temporaryStorageData.AutoAddItem(item);
 				return true;

@@ -163,16 +163,7 @@ public class HostMultiplayerUploadingSaveGameWindow : ProjectRomeWindow
 			{"Host", ""},
 			{"Settings", ""}
 		};
-		int playerCount = param.multiplayerGameSettings.playerSpecs.Count;
-		if(param.multiplayerGameSettings.teamSpecs.Count > 0)
-		{
-			playerCount = 0;
-			foreach(var team in param.multiplayerGameSettings.teamSpecs)
-			{
-				foreach(var p in team.playerSpecs) playerCount++;
-			}
-		}
-		GameNetworkManager.instance.HostGame(param.multiplayerGameSettings.gameId, 2, playerCount, param.multiplayerGameSettings.isPrivateGame, roomProperties);
+		GameNetworkManager.instance.HostGame(param.multiplayerGameSettings.gameId, 2, param.multiplayerGameSettings.GetPlayerCount(), param.multiplayerGameSettings.isPrivateGame, roomProperties);
 
 		// Started on CoreManager rather than on this window.
 		CoreManager.instance.StartCoroutine (WaitForHostProcessCo ());

@@ -124,13 +124,7 @@ public class HostMultiplayerUploadingWindow : ProjectRomeWindow
 			{"Settings", ""}
 		};
 
-		// Team games leave the flat player list empty, so each team's players are counted too.
-		int playerCount = multiplayerGameSettings.playerSpecs.Count;
-		foreach(var team in multiplayerGameSettings.teamSpecs)
-		{
-			playerCount += team.playerSpecs.Count;
-		}
-		GameNetworkManager.instance.HostGame (multiplayerGameSettings.gameId, 2, playerCount, multiplayerGameSettings.isPrivateGame, roomProperties);
+		GameNetworkManager.instance.HostGame (multiplayerGameSettings.gameId, 2, multiplayerGameSettings.GetPlayerCount(), multiplayerGameSettings.isPrivateGame, roomProperties);
 
 		// Started on CoreManager rather than on this window.
 		CoreManager.instance.StartCoroutine (WaitForHostProcessCo ());

@@ -152,6 +152,19 @@ public class MultiplayerGameSettings : ISerialisable
         return victoryConditionGroups;
     }
 
+    /// <summary>
+    /// The room's size. Team games leave the flat player list empty, so each team's players are counted too.
+    /// </summary>
+    public int GetPlayerCount()
+    {
+        int playerCount = playerSpecs.Count;
+        foreach(var team in teamSpecs)
+        {
+            playerCount += team.playerSpecs.Count;
+        }
+        return playerCount;
+    }
+
     public string GetScenarioName()
     {
         switch (scenarioGameType)
