@@ -376,15 +376,7 @@ public class MenuWindowTests
         Assert.Equal(CoreManager.Mode.MAIN_MENU, CoreManager.instance.mode);
 
         // With the service unreachable the rankings ask once, then stop loading.
-        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
-        string serviceURL = settings.highScoreURL;
-        settings.highScoreURL = "http://127.0.0.1:1/";
-        int asked = TestProgram.log.Count(line => line == "RefreshRankings()");
-        campaign.ClickRankings();
-        Host.RunFrames(300);
-        settings.highScoreURL = serviceURL;
-        Assert.Equal(asked + 1, TestProgram.log.Count(line => line == "RefreshRankings()"));
-        Assert.False(campaign.rankingsLoadingGrp.activeSelf);
+        OnlineServicesTests.AssertRankingsAskOnceWhileServiceIsDown(campaign.ClickRankings, campaign.rankingsLoadingGrp);
         campaign.ClickBackToScenario();
 
         // The mission's rankings come from the service, a row per score, and the player's own line.

@@ -88,15 +88,7 @@ public class OnlineServicesTests
         Assert.Equal(1, myScore.Rank);
 
         // With the service unreachable the game complete window's leaderboard asks once, then stops loading.
-        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
-        string serviceURL = settings.highScoreURL;
-        settings.highScoreURL = "http://127.0.0.1:1/";
-        int asked = TestProgram.log.Count(line => line == "RefreshRankings()");
-        complete.ClickLeaderboard();
-        Host.RunFrames(300);
-        settings.highScoreURL = serviceURL;
-        Assert.Equal(asked + 1, TestProgram.log.Count(line => line == "RefreshRankings()"));
-        Assert.False(complete.rankingsLoadingGrp.activeSelf);
+        AssertRankingsAskOnceWhileServiceIsDown(complete.ClickLeaderboard, complete.rankingsLoadingGrp);
 
         // The rankings list it, from the service.
         WindowManager.instance.OpenWindow<RankingsWindow>(new RankingsWindowParams { frontierId = frontierId });
@@ -191,5 +183,19 @@ public class OnlineServicesTests
         rows[0].Click();
         Assert.Contains("Scenario not found", WaitForWindow<AlertWindow>().messageLbl.text);
         Assert.False(CoreManager.instance.injectIsChallengeEnabled);
+    }
+
+    /// <summary>With the score service unreachable, opening rankings asks once, then stops loading.</summary>
+    internal static void AssertRankingsAskOnceWhileServiceIsDown(System.Action openRankings, GameObject rankingsLoadingGrp)
+    {
+        var settings = ResourceSingleton<ProjectRomeSettings>.Instance;
+        string serviceURL = settings.highScoreURL;
+        settings.highScoreURL = "http://127.0.0.1:1/";
+        int asked = TestProgram.log.Count(line => line == "RefreshRankings()");
+        openRankings();
+        Host.RunFrames(300);
+        settings.highScoreURL = serviceURL;
+        Assert.Equal(asked + 1, TestProgram.log.Count(line => line == "RefreshRankings()"));
+        Assert.False(rankingsLoadingGrp.activeSelf);
     }
 }
