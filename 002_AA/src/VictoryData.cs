@@ -137,7 +137,7 @@ public class VictoryData : ISerialisable
 
 	/// <summary>
 	/// The contents are replaced in place, so references to the list object stay valid. The items
-	/// added are the core scenario's own objects.
+	/// added are the core scenario's own objects, and their types join the hash.
 	/// </summary>
 	public void ReassignVictoryConditionsFromLatestScenarioGame()
 	{
@@ -146,6 +146,7 @@ public class VictoryData : ISerialisable
 		foreach (ScenarioVictoryConditionInfo item in list)
 		{
 			victoryConditions.Add(item);
+			scenarioVictoryHash.Add(item.typeId);
 		}
 	}
 
