@@ -73,6 +73,12 @@ public class BuildingCommandTests
             game.RecordUserCommand(new DebugAddItemUserCommand(store, ItemID.PLANKS), me);
             game.RecordUserCommand(new DebugAddItemUserCommand(store, ItemID.STONE), me);
         }
+        game.RecordUserCommand(new ChangeResidenceAutoUpgradeUserCommand(residence, false), me);
+        Assert.False(residence.isUpgrading);
+        game.RecordUserCommand(new ChangeResidenceAutoUpgradeUserCommand(residence, true), me);
+        Assert.True(residence.isUpgrading);
+        game.RecordUserCommand(new ChangeResidenceAutoUpgradeUserCommand(residence, false), me);
+        Assert.False(residence.isUpgrading);
         game.RecordUserCommand(new ChangeResidenceAutoUpgradeUserCommand(residence, true), me);
         Assert.True(residence.isUpgrading);
         game.RecordUserCommand(new ChangeBuildingUpgradeUserCommand(residence, false), me);

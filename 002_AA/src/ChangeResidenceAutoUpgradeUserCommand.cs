@@ -20,7 +20,11 @@ public class ChangeResidenceAutoUpgradeUserCommand : UserCommand {
 	public override bool Process() {
 		Building residence = Game.instance.GetEntityByUId<Building>(buildingUId);
 		if (residence == null) { return false; }
-		residence.StartUpgrade();
+		if (isOn) {
+			residence.StartUpgrade();
+		} else {
+			residence.CancelUpgrade();
+		}
 		return true;
 	}
 
