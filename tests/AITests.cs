@@ -87,6 +87,31 @@ public class AITests
             if (i % 1000 == 0)
                 hasExpanded = ais.All(ai => ownedTiles(ai) > startTiles[ai]);
         }
+        // A producer placement that used up its ten flag checks goes on from the next flag in its
+        // following batch (its player's from the flag's land).
+        var batches = new List<(int start, List<string> checks)>();
+        foreach (string line in TestProgram.log.Where(l => l.StartsWith("#AI2 BUILDING# - ")))
+        {
+            if (line.Contains("flagCheckCount:"))
+                batches.Add((int.Parse(line.Substring(line.LastIndexOf(':') + 1)), new List<string>()));
+            else
+                batches[^1].checks.Add(line);
+        }
+        var lastBatches = new Dictionary<string, (int start, int checks)>();
+        int carriedOverCount = 0;
+        foreach (var batch in batches.Where(b => b.checks.Count > 0))
+        {
+            var match = System.Text.RegularExpressions.Regex.Match(batch.checks[0], @"\((\d+),(\d+)\).*buildingTypeId:(\w+)");
+            var flagCoord = new FloorIntVector2(int.Parse(match.Groups[1].Value), int.Parse(match.Groups[2].Value));
+            string key = game.floorData.GetFloorTile(flagCoord).owner.gameId + match.Groups[3].Value;
+            if (lastBatches.TryGetValue(key, out var last) && last.checks == 10 && last.start > 10)
+            {
+                Assert.Equal(last.start - 10, batch.start);
+                carriedOverCount++;
+            }
+            lastBatches[key] = (batch.start, batch.checks.Count);
+        }
+        Assert.True(carriedOverCount > 0);
         foreach (var ai in ais)
         {
             // Its own jobs placed producers of what its stock lacks, its lumberjack among them, and they stand.

@@ -19,7 +19,7 @@ public class AI2BuildingPlacement : ISerialisable {
         }
         int tries = 10;
         Debug.Log(string.Format("#AI2 BUILDING# - flagCheckCount:{0}", this.flagCheckCount));
-        while (this.flagCheckCount-- > 0 && tries-- > 0) {
+        while (tries-- > 0 && this.flagCheckCount-- > 0) {
             Flag checkFlag = logicData.player.flags[this.flagCheckCount];
             Debug.Log(string.Format("#AI2 BUILDING# - checkFlag.layer:{0}, buildingTypeId:{1}", checkFlag.layer, this.buildingTypeId));
             if (logicData.TryBuildBuildingClosestToLayer(this.buildingTypeId, checkFlag.layer, 5)) {
