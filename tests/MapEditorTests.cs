@@ -235,9 +235,24 @@ public class MapEditorTests
         Assert.Equal(2, loaded.editorCurrentScenarioGame.scenarioData.players.Count);
         Assert.Equal(new FloorIntVector2(200, 200), loaded.editorCurrentScenarioGame.scenarioData.players[1].GetStartMarker().occupierData.mainBaseLayer.coord);
 
-        // Test-played in sandbox on that map, then back to the editor.
+        // Test-played in sandbox on that map, then back to the editor. Stored from testing a map for
+        // one (no AI row, territory free): AI at Hard, territory off. On this map for two the AI
+        // takes territory back and locks it, on opening and when the AI is switched off and on again.
+        var sandboxSettings = ProjectRomeUser.me.testScenarioSandboxGameSettings;
+        sandboxSettings.aiSetting = GameSettingAI.HARD;
+        sandboxSettings.territorySetting = GameSettingTerritory.OFF;
         OpenMenu().ClickTestScenario();
-        SharedGroundTests.WaitForWindow<TestScenarioSandboxWindow>().ClickPlay();
+        var sandbox = SharedGroundTests.WaitForWindow<TestScenarioSandboxWindow>();
+        Assert.Equal(GameSettingTerritory.DEFAULT, sandboxSettings.territorySetting);
+        Assert.True(sandbox.territoryOnTgl.isOn);
+        Assert.False(sandbox.territoryOnTgl.interactable || sandbox.territoryOffTgl.interactable);
+        sandbox.ClickAIOff(true);
+        Assert.True(sandbox.territoryOffTgl.interactable);
+        sandbox.ClickTerritoryOff(true);
+        sandbox.ClickAIHard(true);
+        Assert.Equal(GameSettingTerritory.DEFAULT, sandboxSettings.territorySetting);
+        Assert.False(sandbox.territoryOnTgl.interactable || sandbox.territoryOffTgl.interactable);
+        sandbox.ClickPlay();
         for (int i = 0; i < 900 && !(Game.instance != null && Game.instance.mode == Game.Mode.USER && Game.instance.isRunning && WindowManager.instance.GetCurrentWindow() == null); i++) Host.Frame();
         var test = Game.instance;
         Assert.True(test.mode == Game.Mode.USER && test.isRunning, string.Join("\n", TestProgram.log.TakeLast(20)));

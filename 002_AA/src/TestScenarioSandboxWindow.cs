@@ -133,6 +133,10 @@ public class TestScenarioSandboxWindow : ProjectRomeWindow
         // Every Change method writes into this object, and PlayTestSandbox later receives it, so
         // it holds the player's choices until launch.
         sandboxGameSettings = ProjectRomeUser.me.testScenarioSandboxGameSettings;
+        // IsMilitary reads the map from these, so they name the map under test: the user file in
+        // MainMenu mode, the editor's map otherwise.
+        sandboxGameSettings.scenarioGameType = ScenarioGame.Type.User;
+        sandboxGameSettings.loadedScenario = param.mode == Mode.MainMenu ? ResourceSingleton<ScenarioManager>.Instance.GetUserScenario(param.scenarioFilename) : Game.instance.editorCurrentScenarioGame;
         // Elevated rail and monuments are reset to OFF on every open, whatever an earlier test
         // stored, before the toggles are drawn.
         sandboxGameSettings.unrestrictedElevatedRail = GameSettingUnrestrictedElevatedRail.OFF;
@@ -217,11 +221,13 @@ public class TestScenarioSandboxWindow : ProjectRomeWindow
     private void RefreshAll()
     {
         // Draws every rule from sandboxGameSettings onto the toggles; RefreshMarket also
-        // recomputes whether the space-port options are available.
+        // recomputes whether the space-port options are available, and RefreshTerritoryEnabled
+        // applies the stored AI level's territory lock.
         RefreshAI();
         RefreshTechResearch();
         RefreshFogOfWar();
         RefreshTerritory();
+        RefreshTerritoryEnabled();
         RefreshMarket();
         RefreshFreeConstruction();
         RefreshFreeLandRoutes();
