@@ -225,6 +225,87 @@ public class MultiplayerTests
         });
     }
 
+    /// <summary>
+    /// The host's choice of map on the desktop build: a map for two, made in the editor, published
+    /// from My Maps and subscribed in the map browser, is listed once under Workshop; its row leaves
+    /// the list with the filter, and a second search lists it once again.
+    /// </summary>
+    [Fact]
+    public void AHostChoosesAmongItsWorkshopMaps()
+    {
+        WithTwoPrograms(() =>
+        {
+            // A map for two, made in the editor, saved and published from My Maps.
+            Assert.IsType<MainMenuWindow>(WindowManager.instance.GetCurrentWindow()).ClickMapEditor();
+            SharedGroundTests.WaitForWindow<MapEditorMenuWindow>().ClickNewScenario();
+            var create = SharedGroundTests.WaitForWindow<NewScenarioWindow>();
+            create.ClickToggleFlat(true);
+            create.ClickCreateScenario();
+            SharedGroundTests.WaitForWindow<MapEditorIntroWindow>().ClickOk();
+            RunUntil(() => Game.instance != null && Game.instance.mode == Game.Mode.MAP_EDITOR && Game.instance.floorData != null && WindowManager.instance.GetCurrentWindow() == null, "editor");
+            int size = Game.instance.floorData.width;
+            foreach (int at in new[] { size / 3, size * 2 / 3 })
+            {
+                MapEditorUI.instance.ClickAddPlayer();
+                MapEditorTests.ClickTile(new FloorIntVector2(at, at));
+            }
+            Assert.Equal(2, Game.instance.editorCurrentScenarioGame.scenarioData.players.Count);
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            SharedGroundTests.WaitForWindow<ScenarioMenuWindow>().ClickSave();
+            var save = SharedGroundTests.WaitForWindow<SaveScenarioWindow>();
+            save.nameIpt.text = "duel";
+            save.ClickSave();
+            SharedGroundTests.WaitForWindow<AlertWindow>().okBtn.onClick.Invoke();
+            WindowManager.instance.OpenWindow<ScenarioMenuWindow>();
+            SharedGroundTests.WaitForWindow<ScenarioMenuWindow>().ClickMyMaps();
+            var maps = SharedGroundTests.WaitForWindow<ScenarioManagerWindow>();
+            RunUntil(() => maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Length == 1, "the map in My Maps");
+            maps.contents.GetComponentsInChildren<ScenarioManagerRowUI>().Single().Select(true);
+            string title = maps.scenarioPanel.scenarioGame.title;
+            maps.scenarioPanel.ClickPublish();
+            var publishing = SharedGroundTests.WaitForWindow<PublishingScenarioWindow>();
+            RunUntil(() => publishing.okButtonGameObject.activeSelf, "published");
+            ulong itemId = ResourceSingleton<ScenarioManager>.Instance.GetUserScenario("duel" + ScenarioManager.EXTENSION).workshopPublishedFileId;
+            publishing.ClickOK();
+            SharedGroundTests.WaitForWindow<ScenarioManagerWindow>().ClickClose();
+            SharedGroundTests.WaitForWindow<ScenarioMenuWindow>().ClickQuit();
+
+            // Subscribed in the map browser.
+            SharedGroundTests.WaitForWindow<MainMenuWindow>().ClickCustomMaps();
+            var browser = SharedGroundTests.WaitForWindow<ScenarioBrowserWindow>();
+            browser.SetSearchType_All(true);
+            browser.OnEndEditSearchText(title);
+            RunUntil(() => browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Length > 0, "the map found");
+            browser.contents.GetComponentsInChildren<ScenarioBrowserRowUI>().Single().Select();
+            browser.scenarioBrowserPanel.ClickSubscribe();
+            RunUntil(() => ResourceSingleton<ScenarioManager>.Instance.GetWorkshopScenarioFiles().Count == 1, "the map installed");
+            browser.ClickClose();
+
+            // The desktop build offers the Workshop to a host.
+            ResourceSingleton<ProjectRomeSettings>.Instance.platformType = ProjectRomeSettings.PlatformType.StandaloneWindows;
+            SharedGroundTests.WaitForWindow<MainMenuWindow>().ClickMultiplayer();
+            SharedGroundTests.WaitForWindow<MultiplayerMenuWindow>().ClickFreePlay();
+            RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled, "host in the lobby");
+            ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
+            RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
+
+            // Workshop: the map listed once; Official: gone; Workshop again: once.
+            ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChooseScenario();
+            var choose = SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>();
+            Assert.True(choose.workshopTgl.gameObject.activeSelf);
+            HostMultiplayerChooseScenarioRowUI[] WorkshopRows() => choose.resolutionRowHolder.GetComponentsInChildren<HostMultiplayerChooseScenarioRowUI>();
+            choose.OnToggleFilterWorkshop(true);
+            RunUntil(() => WorkshopRows().Length > 0, "the Workshop map listed");
+            Assert.Single(WorkshopRows());
+            choose.OnToggleFilterOfficial(true);
+            Assert.Empty(WorkshopRows());
+            choose.OnToggleFilterWorkshop(true);
+            RunUntil(() => WorkshopRows().Length > 0, "the Workshop map listed again");
+            Host.RunFrames(10);
+            Assert.Equal(itemId, Assert.Single(WorkshopRows()).details.m_nPublishedFileId.m_PublishedFileId);
+        });
+    }
+
     /// <summary>Host window: Choose map → Random, seed 4242 typed, the free-for-all seats raised by the given count, Confirm.</summary>
     static void ChooseRandomMap(int moreSeats)
     {

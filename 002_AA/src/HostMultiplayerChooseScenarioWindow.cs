@@ -99,12 +99,13 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
     #endregion
     
     /// <summary>
-    /// Returns every PlaySandboxChooseScenarioRowUI to the pool; used before each redraw and on
-    /// destroy.
+    /// Returns every PlaySandboxChooseScenarioRowUI and workshop HostMultiplayerChooseScenarioRowUI
+    /// to the pool; used before each redraw and on destroy.
     /// </summary>
     private void ClearScenarioRows()
     {
         ResourceSingleton<AssetPoolManager>.Instance.ResetItems<PlaySandboxChooseScenarioRowUI>();
+        ResourceSingleton<AssetPoolManager>.Instance.ResetItems<HostMultiplayerChooseScenarioRowUI>();
     }
     
     private void DrawScenarioRows()
