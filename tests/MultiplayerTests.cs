@@ -228,10 +228,11 @@ public class MultiplayerTests
     /// <summary>
     /// The host's choice of map on the desktop build: a map for two, made in the editor, published
     /// from My Maps and subscribed in the map browser, is listed once under Workshop; its row leaves
-    /// the list with the filter, and a second search lists it once again.
+    /// the list with the filter, and a second search lists it once again. A random map for one team
+    /// of two is generated for two players.
     /// </summary>
     [Fact]
-    public void AHostChoosesAmongItsWorkshopMaps()
+    public void AHostChoosesAmongItsWorkshopMapsAndRandomTeams()
     {
         WithTwoPrograms(() =>
         {
@@ -289,9 +290,18 @@ public class MultiplayerTests
             ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
 
-            // Workshop: the map listed once; Official: gone; Workshop again: once.
+            // Random, one team of two: a map for two.
             ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChooseScenario();
             var choose = SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>();
+            choose.OnToggleTeamModeTeam(true);
+            choose.randomGamePanelUI.ClickConfirm();
+            var hostWindow = SharedGroundTests.WaitForWindow<HostMultiplayerWindow>();
+            Assert.Equal(2, ProjectRomeUser.me.multiplayerGameSettings.GetPlayerCount());
+            Assert.Equal(2, ProjectRomeUser.me.multiplayerGameSettings.mapGenerationSettings.playerSpecs.Count);
+            hostWindow.ClickChooseScenario();
+
+            // Workshop: the map listed once; Official: gone; Workshop again: once.
+            choose = SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>();
             Assert.True(choose.workshopTgl.gameObject.activeSelf);
             HostMultiplayerChooseScenarioRowUI[] WorkshopRows() => choose.resolutionRowHolder.GetComponentsInChildren<HostMultiplayerChooseScenarioRowUI>();
             choose.OnToggleFilterWorkshop(true);

@@ -337,10 +337,11 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
         param.multiplayerGameSettings.mapGenerationSettings = ProjectRomeUser.me.mapGenerationSettings;
         param.multiplayerGameSettings.scenarioGameType = ScenarioGame.Type.Random;
         
-        // One map PlayerSpec for each match player spec, in place of any an earlier confirm or
-        // game left; for example, three free-for-all players give three entries.
+        // One map PlayerSpec for each seat of the match, the teams' seats included, in place of any
+        // an earlier confirm or game left; for example, three free-for-all players or two teams of
+        // two give three or four entries.
         ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Clear();
-        foreach (var _ in param.multiplayerGameSettings.playerSpecs)
+        for (int i = 0; i < param.multiplayerGameSettings.GetPlayerCount(); i++)
         {
             ProjectRomeUser.me.mapGenerationSettings.playerSpecs.Add(new MapGenerationSettings.PlayerSpec());
         }
