@@ -228,8 +228,8 @@ public class MultiplayerTests
     /// <summary>
     /// The host's choice of map on the desktop build: a map for two, made in the editor, published
     /// from My Maps and subscribed in the map browser, is listed once under Workshop; its row leaves
-    /// the list with the filter, and a second search lists it once again. A random map for one team
-    /// of two is generated for two players.
+    /// the list with the filter, and a second search lists it once again. Backing out of the choice
+    /// keeps the random map; a random map for one team of two is generated for two players.
     /// </summary>
     [Fact]
     public void AHostChoosesAmongItsWorkshopMapsAndRandomTeams()
@@ -289,6 +289,12 @@ public class MultiplayerTests
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is PlayMultiplayerWindow lobby && lobby.isEnabled, "host in the lobby");
             ((PlayMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickHostPublicGame();
             RunUntil(() => WindowManager.instance.GetCurrentWindow() is HostMultiplayerWindow host && host.isEnabled, "host window");
+
+            // Choose map opens on the random map, and Back keeps it.
+            ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChooseScenario();
+            SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>().ClickBack();
+            SharedGroundTests.WaitForWindow<HostMultiplayerWindow>();
+            Assert.NotNull(ProjectRomeUser.me.multiplayerGameSettings.mapGenerationSettings);
 
             // Random, one team of two: a map for two.
             ((HostMultiplayerWindow)WindowManager.instance.GetCurrentWindow()).ClickChooseScenario();

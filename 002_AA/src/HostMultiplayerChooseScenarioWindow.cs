@@ -1,12 +1,13 @@
 /*
  * Lets a host pick the map for a multiplayer match by writing the choice into the
  * MultiplayerGameSettings held by the window parameters, then returning to HostMultiplayerWindow.
- * Filter toggles call ChangeFilter, which clears mapGenerationSettings and redraws the pooled
- * rows. The rows are core scenarios filtered by type and player count, the user's own files newest
- * first, or subscribed workshop items that arrive later through WorkshopManager.onSearchCompleted;
- * the Random filter shows the random-map panel instead. Picking a row fills in the scenario
- * identity, name, players, fog of war and one victory condition group, then saves the user. In
- * random mode each counter change rebuilds teamSpecs or playerSpecs.
+ * Filter toggles call ChangeFilter, which clears mapGenerationSettings (but for Random) and
+ * redraws the pooled rows. The rows are core scenarios filtered by type and player count, the
+ * user's own files newest first, or subscribed workshop items that arrive later through
+ * WorkshopManager.onSearchCompleted; the Random filter shows the random-map panel instead.
+ * Picking a row fills in the scenario identity, name, players, fog of war and one victory
+ * condition group, then saves the user. In random mode each counter change rebuilds teamSpecs or
+ * playerSpecs.
  */
 using System;
 using System.Collections;
@@ -449,13 +450,16 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
     }
     
     /// <summary>
-    /// Every filter change, Random included, clears mapGenerationSettings;
+    /// Every change to a filter other than Random clears mapGenerationSettings;
     /// RandomGamePanelUI_onConfirm sets it again.
     /// </summary>
     private void ChangeFilter(FilterType filterType)
     {
         this.filterType = filterType;
-        param.multiplayerGameSettings.mapGenerationSettings = null;
+        if (filterType != FilterType.Random)
+        {
+            param.multiplayerGameSettings.mapGenerationSettings = null;
+        }
         DrawScenarioRows();
     }
 
