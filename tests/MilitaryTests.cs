@@ -100,7 +100,8 @@ public class MilitaryTests
     /// <summary>
     /// The player's manned tower, given arrows and set to fire at the enemy, shoots the
     /// enemy's tower nearby down to no hit points and captures it: the tower, and the tiles only it
-    /// held, change hands.
+    /// held, change hands. With the third arrow damage tier researched each shot does twice the
+    /// arrow's damage: the highest tier counts, the tiers don't multiply.
     /// </summary>
     [Fact]
     public void AttackCapturesEnemyTowerAndItsTerritory()
@@ -110,6 +111,8 @@ public class MilitaryTests
         (Building tower, Building target) = MannedTowers(game, enemy);
         Assert.Same(enemy, target.militaryData.coreLayer.parentTile.owner);
         var enemyTiles = game.floorData.tiles.Cast<FloorTile>().Where(t => t.owner == enemy && t.IsOnlyOwner(target)).ToList();
+        game.RecordUserCommand(new DebugResearchTechUserCommand(TechID.ARROWS_2), me);
+        game.RecordUserCommand(new DebugResearchTechUserCommand(TechID.ARROWS_3), me);
 
         for (int i = 0; i < 5; i++)
             game.RecordUserCommand(new DebugAddItemUserCommand(tower, ItemID.ARROWS), me);
@@ -122,9 +125,14 @@ public class MilitaryTests
         Assert.Equal(target.militaryData.GetInfo().hitPoints, target.militaryData.hitPoints);
         Assert.NotEmpty(enemyTiles);
         Assert.All(enemyTiles, t => Assert.Same(me, t.owner));
-        // 250 hit points at 10 an arrow shot: five loads of six shots, one arrow each.
-        Assert.Equal(0, tower.incomingStorageData.GetStoredAmountOfItem(ItemID.ARROWS));
+        // Each shot does 20 (twice the arrow's 10) and, the tower's armour multiplier being 1, each
+        // hit takes 20: 13 hits for 250 hit points.
         Assert.Contains(tower.militaryData.interactionLog, e => e.type == BuildingMilitaryInteractionLogEntry.Type.ATTACK);
+        Assert.All(tower.militaryData.interactionLog.Where(e => e.type == BuildingMilitaryInteractionLogEntry.Type.ATTACK), e => Assert.Equal(20, e.damage));
+        Assert.Equal(13, target.militaryData.interactionLog.Count(e => e.type == BuildingMilitaryInteractionLogEntry.Type.ATTACKED && e.damage == 20));
+        // Three loads of six shots, one arrow each; the soldier loads a fourth while the last
+        // shots fly, so one of the five arrows is left.
+        Assert.Equal(1, tower.incomingStorageData.GetStoredAmountOfItem(ItemID.ARROWS));
     }
 
     /// <summary>

@@ -429,7 +429,7 @@ public class BuildingMilitaryData : EntityDataComponent, IBuildingEntityDataComp
         BuildingMilitaryAttackRequirement attack = GetInfo().attackItemRequirement;
         ProjectileID projectileTypeId = attack != null && attack.itemTypeId == ItemID.ARROWS ? ProjectileID.ARROW : ProjectileID.CANNONBALL;
         ProjectileInfo projectileInfo = Game.instance.codex.GetEntityInfo(EntityInfo.Type.PROJECTILE, (byte)projectileTypeId) as ProjectileInfo;
-        int damage = projectileInfo != null ? projectileInfo.damage : 0;
+        int damage = projectileInfo != null ? Mathf.RoundToInt(projectileInfo.damage * building.ownerData.owner.GetProjectileDamageMultiplier(projectileTypeId)) : 0;
         bool isFirst = loadedShots == Mathf.Max(1, GetInfo().fireAmount);
         Game.instance.CreateProjectile(projectileTypeId, building, currentTarget, isFirst, damage);
         AddLogEntry(BuildingMilitaryInteractionLogEntry.Type.ATTACK, projectileTypeId, currentTarget, damage);

@@ -799,6 +799,26 @@ public class Player : ISerialisable
         return multiplier;
     }
 
+    /// <summary>
+    /// The damage multiplier of the highest damage tech researched for the projectile type; each
+    /// tier gives the whole multiplier, so tiers don't stack.
+    /// </summary>
+    public float GetProjectileDamageMultiplier(ProjectileID projectileTypeId)
+    {
+        float multiplier = 1f;
+        if (projectileTypeId == ProjectileID.ARROW)
+        {
+            foreach (ArrowDamageTechInfo techInfo in GetResearchedTechInfos<ArrowDamageTechInfo>())
+                multiplier = Mathf.Max(multiplier, techInfo.damageMultiplier);
+        }
+        else
+        {
+            foreach (CannonballDamageTechInfo techInfo in GetResearchedTechInfos<CannonballDamageTechInfo>())
+                multiplier = Mathf.Max(multiplier, techInfo.damageMultiplier);
+        }
+        return multiplier;
+    }
+
     public int GetRepeatableResearchAmount(TechID techTypeId)
     {
         return repeatableResearchAmountDict.TryGetValue(techTypeId, out int amount) ? amount : 0;
