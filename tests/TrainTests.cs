@@ -103,7 +103,7 @@ public class TrainTests
     {
         Game game = CommandTests.StartGame();
         Player me = Player.me;
-        var (a, b, _) = BuildLine(game);
+        var (a, b, laid) = BuildLine(game);
         var createSite = new CreateBuildingUserCommand(BuildingID.Storehouse_Small, Age.LEVEL_1, 0, false, 0, SiteNear(game, b.flag.layer, BuildingID.Storehouse_Small), isCreateFlag: true);
         game.RecordUserCommand(createSite, me);
         Building site = createSite.createdBuilding;
@@ -115,10 +115,16 @@ public class TrainTests
         Assert.True(train.IsDocked() && train.dockedStation == a);
         game.RecordUserCommand(new ChangeVehicleStopsModificationStateUserCommand(train.uid, true), me);
         game.RecordUserCommand(new ConfirmTrainModifiedVehicleStops2UserCommand(train, new List<Building> { a, b }), me);
-        // The first station's panel draws the train's route from it on the map; closing it takes it off.
+        // The first station's panel draws the train's route from it on the map, over the laid track to
+        // the second station's platform; closing it takes it off.
         GameUI.instance.SelectEntity(a);
         Assert.Equal(EntityInfo2PanelUI.Section.STATION_TRAINS, GameUI.instance.entityInfoPanel2UI.currentSection);
-        Assert.Single(GameRender.instance.floorRender.routeOverlayRenderManager.activeOverlays);
+        RouteOverlayRender route = Assert.Single(GameRender.instance.floorRender.routeOverlayRenderManager.activeOverlays);
+        Assert.Equal(RouteOverlayRender.Type.HARBOUR_ROUTES_OUT, route.type);
+        Assert.All(laid, track => Assert.Contains(track.occupierData.mainBaseLayer, route.layers));
+        var platformB = new List<Track>();
+        b.trainStationData.GetPlatform(0).GetTracks(platformB);
+        Assert.Contains(route.layers, layer => platformB.Any(track => track.occupierData.mainBaseLayer == layer));
         GameUI.instance.entityInfoPanel2UI.ClickClose();
         Assert.Empty(GameRender.instance.floorRender.routeOverlayRenderManager.activeOverlays);
 

@@ -227,6 +227,16 @@ public class EntityStationTrainsUI : EntitySubInfoUI
 				tilePath.Clear();
 				overlay.Clear();
 
+				// The path runs over the tracks from this station's docking track to the other
+				// station's platform.
+				TrackPathfinder.CalculateFloorTileLayerTrackRoute( tracks, trainStation.trainStationData.GetPlatformDockingLayerTrack(), ( t.startStation == trainStation ? t.endStation : t.startStation ).trainStationData, 3 );
+				Track lastTrack = null;
+				foreach ( Track track in tracks )
+				{
+					track.GetTrackDirectionLayers( lastTrack, tilePath );
+					lastTrack = track;
+				}
+
 				FloorTileLayer.ConvertListToDirections( tilePath, overlay );
 
 				// The returned id is kept so ClearOverlays can remove this overlay later.
