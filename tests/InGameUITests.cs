@@ -121,6 +121,9 @@ public class InGameUITests
         Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.gameObject.activeSelf);
         Assert.False(ui.entityInfoPanel2UI.summaryUI.gameObject.activeSelf);
         Host.RunFrames(30);
+        // The top-left tech alert counts the idle workshop.
+        Assert.True(ui.topLeftTechAlertUI.gameObject.activeSelf);
+        Assert.Equal("1", ui.topLeftTechAlertUI.mainLbl.text);
 
         // The tech overview, opened for the workshop: a group per workshop age, and a research started there.
         ui.OpenTechResearchOverviewPanel(workshop);
@@ -136,6 +139,8 @@ public class InGameUITests
         // The workshop's open section follows the running project.
         Assert.True(ui.entityInfoPanel2UI.buildingTechResearchUI.progressGrp.gameObject.activeSelf);
         Host.RunFrames(30);
+        // With its one workshop researching, the alert hides.
+        Assert.False(ui.topLeftTechAlertUI.gameObject.activeSelf);
 
         // The first tutorial, started by hand (its map is a scenario file that isn't shipped): its
         // panel opens and its dialogue follows the segments as Next is clicked.

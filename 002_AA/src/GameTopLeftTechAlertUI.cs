@@ -26,7 +26,7 @@ public class GameTopLeftTechAlertUI : BaseMonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void Refresh()
+    public void Refresh()
     {
         int numNotResearching = 0;
         // A Workshop counts when GetActiveResearchProject returns null; three Workshops with one

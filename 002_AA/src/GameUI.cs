@@ -426,6 +426,7 @@ public class GameUI : MonoBehaviour
         {
             gameTimeWidgetUI.Refresh();
             gameTimeWidgetUI.RefreshTick();
+            topLeftTechAlertUI.Refresh();
         }
         if (isScreenshotMode && (Input.GetKeyDown(KeyCode.Escape) || Input.GetMouseButtonDown(1)))
         {
