@@ -115,6 +115,28 @@ public class InGameUITests
         ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
         Assert.False(ui.mapOverviewPanelUI.gameObject.activeSelf);
 
+        // The unrevealed rows' toggles, switched off (as their toggle events do), stay off with no
+        // unknown markers when the overview opens again: deposits, then fishing spots.
+        var resources = ui.mapOverviewPanelUI.naturalResourceSubPanelUI;
+        var waters = ui.mapOverviewPanelUI.waterContentsSubPanelUI;
+        ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
+        Assert.NotEmpty(resources.indicatorHolderTfm.GetComponentsInChildren<MapOverviewUnknownNaturalResourceIndicatorUI>());
+        resources.unrevealedNaturalResourceRowUI.indicatorTgl.isOn = false;
+        resources.unrevealedNaturalResourceRowUI.OnClickIndicatorToggled(false);
+        ui.mapOverviewPanelUI.ClickFishCat(true);
+        Assert.NotEmpty(waters.indicatorHolderTfm.GetComponentsInChildren<MapOverviewUnknownWaterContentIndicatorUI>());
+        waters.unrevealedWaterContentSpotsRowUI.indicatorTgl.isOn = false;
+        waters.unrevealedWaterContentSpotsRowUI.OnClickIndicatorToggled(false);
+        ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
+        ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
+        Assert.False(waters.unrevealedWaterContentSpotsRowUI.indicatorTgl.isOn);
+        Assert.Empty(waters.indicatorHolderTfm.GetComponentsInChildren<MapOverviewUnknownWaterContentIndicatorUI>());
+        ui.mapOverviewPanelUI.ClickResourceCat(true);
+        Assert.False(resources.unrevealedNaturalResourceRowUI.indicatorTgl.isOn);
+        Assert.Empty(resources.indicatorHolderTfm.GetComponentsInChildren<MapOverviewUnknownNaturalResourceIndicatorUI>());
+        ui.ClickTopLeftButton(Button(GameUI.TopLeftPanelType.MAP_OVERVIEW));
+        Assert.False(ui.mapOverviewPanelUI.gameObject.activeSelf);
+
         // Selected, the idle workshop shows its research section.
         ui.SelectEntity(workshop);
         Assert.Equal(EntityInfo2PanelUI.Section.BUILDING_TECH_RESEARCH, ui.entityInfoPanel2UI.currentSection);

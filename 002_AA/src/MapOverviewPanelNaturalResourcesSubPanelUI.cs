@@ -89,7 +89,7 @@ public class MapOverviewPanelNaturalResourcesSubPanelUI : MapOverviewPanelSubPan
 		// DrawIndicators adding _HIDDEN only in that mode.
 		if (Game.instance.mode == Game.Mode.NATIVE)
 		{
-			unrevealedNaturalResourceRowUI.Init(this, NaturalResourceID._HIDDEN, isIndicatorsOn: true);
+			unrevealedNaturalResourceRowUI.Init(this, NaturalResourceID._HIDDEN, isIndicatorsOn: indicatorStatusDict[NaturalResourceID._HIDDEN]);
 		}
 		else
 		{

@@ -106,7 +106,7 @@ public class MapOverviewPanelWaterContentsSubPanelUI : MapOverviewPanelSubPanelU
 
 		if (Game.instance.mode == Game.Mode.PRIVATE)
 		{
-			unrevealedWaterContentSpotsRowUI.Init(this, WaterContentID._HIDDEN, true);
+			unrevealedWaterContentSpotsRowUI.Init(this, WaterContentID._HIDDEN, indicatorStatusDict[WaterContentID._HIDDEN]);
 		}
 		else
 		{
