@@ -308,6 +308,9 @@ public class MultiplayerTests
 
             // Workshop: the map listed once; Official: gone; Workshop again: once.
             choose = SharedGroundTests.WaitForWindow<HostMultiplayerChooseScenarioWindow>();
+            // Reopened on the team map, free-for-all starts with two seats.
+            choose.OnToggleTeamModePvP(true);
+            Assert.Equal(2, ProjectRomeUser.me.multiplayerGameSettings.playerSpecs.Count);
             Assert.True(choose.workshopTgl.gameObject.activeSelf);
             HostMultiplayerChooseScenarioRowUI[] WorkshopRows() => choose.resolutionRowHolder.GetComponentsInChildren<HostMultiplayerChooseScenarioRowUI>();
             choose.OnToggleFilterWorkshop(true);

@@ -411,7 +411,8 @@ public class HostMultiplayerChooseScenarioWindow : ProjectRomeWindow
             currentTeamCount = 1;
             currentTeamPlayerCount = 2;
         }
-        currentPvPPlayerCount = param.multiplayerGameSettings.playerSpecs.Count;
+        // Team settings hold no free-for-all players, so the PvP counter then starts at its minimum.
+        currentPvPPlayerCount = Mathf.Max(MIN_PVP_PLAYER_COUNT, param.multiplayerGameSettings.playerSpecs.Count);
         
         // The filter is picked from what the settings already hold, in this order: generated map,
         // workshop map, user map, otherwise official maps.
