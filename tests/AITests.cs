@@ -112,6 +112,20 @@ public class AITests
             lastBatches[key] = (batch.start, batch.checks.Count);
         }
         Assert.True(carriedOverCount > 0);
+        // A placement that stopped partway down its flags starts again from the end of the list
+        // once its player has lost flags below its count (its road flags and sites destroyed).
+        Assert.Contains(lastBatches.Values, b => b.start - b.checks > 1);
+        foreach (var ai in ais)
+        {
+            foreach (var flag in ai.flags.Where(f => f.building == null).ToList())
+                game.RecordUserCommand(new DestroyFlagUserCommand(flag), ai);
+            foreach (var site in ai.buildingsConstructionDict.Values.SelectMany(b => b).ToList())
+                game.RecordUserCommand(new DestroyBuildingUserCommand(site), ai);
+        }
+        int lossLogCount = TestProgram.log.Count;
+        Host.RunFrames(3000);
+        Assert.Contains(TestProgram.log.Skip(lossLogCount), l => l.StartsWith("#AI2 BUILDING# - checkFlag"));
+        Assert.DoesNotContain(TestProgram.log.Skip(lossLogCount), l => l.Contains("ArgumentOutOfRangeException"));
         foreach (var ai in ais)
         {
             // Its own jobs placed producers of what its stock lacks, its lumberjack among them, and they stand.

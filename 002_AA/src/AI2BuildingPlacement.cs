@@ -11,10 +11,11 @@ public class AI2BuildingPlacement : ISerialisable {
     /// <summary>
     /// Checks the player's flags from the end of the list, at most 10 per call, and stops at the
     /// first successful build. The remaining count is kept in flagCheckCount, which is saved. A
-    /// value of 0 means not started and is reloaded from the flag count.
+    /// value of 0 means not started, and one above the flag count means flags were lost since; either
+    /// is reloaded from the flag count.
     /// </summary>
     public void Process(AI2LogicData logicData) {
-        if (this.flagCheckCount <= 0) {
+        if (this.flagCheckCount <= 0 || this.flagCheckCount > logicData.player.flags.Count) {
             this.flagCheckCount = logicData.player.flags.Count;
         }
         int tries = 10;
