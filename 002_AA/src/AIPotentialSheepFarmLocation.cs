@@ -73,6 +73,19 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
     HashSet<FloorIntVector2> tempPathCoordsHash = new HashSet<FloorIntVector2>(FloorIntVector2IDComparer.instance);
     List<FloorTileLayer> tempResultLayers = new List<FloorTileLayer>();
     HashSet<TerrainCategory> tempTerrainCategoryHash = new HashSet<TerrainCategory>(TerrainCategoryComparer.instance);
+
+    /// <summary>
+    /// Field tiles take the terrain categories of the sheep field's IsTerrainCategory requirement.
+    /// </summary>
+    private void FillFieldTerrainCategories() {
+        Requirement fieldTerrainRequirement = StructureID.Sheep_Field.ToInfo().baseOffsets[0].requirements.Find(_req => _req.type == Requirement.Type.IsTerrainCategory);
+        this.tempTerrainCategoryHash.Clear();
+        if (fieldTerrainRequirement != null) {
+            foreach (int matchId in fieldTerrainRequirement.matchIdHash)
+                this.tempTerrainCategoryHash.Add((TerrainCategory)matchId);
+        }
+    }
+
     /// <summary>
     /// Tries each tile in the 3x3 block around baseCoord (layerCheckAmount 1 gives offsets -1..1)
     /// as the entrance, in every direction. Each valid placement is scored by its field tiles. The
@@ -84,13 +97,7 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
         BuildingInfo buildingInfo = BuildingID.Sheep_Farm.ToInfo();
         // Field cap is the first structure allowance of the level-1 sheep farm.
         int maxFieldAmount = buildingInfo.GetAgeCompInfo<BuildingStructuresDataInfo>(Age.LEVEL_1).structureAllowances[0].amount;
-        // Field tiles take the terrain categories of the sheep field's IsTerrainCategory requirement.
-        Requirement fieldTerrainRequirement = StructureID.Sheep_Field.ToInfo().baseOffsets[0].requirements.Find(_req => _req.type == Requirement.Type.IsTerrainCategory);
-        this.tempTerrainCategoryHash.Clear();
-        if (fieldTerrainRequirement != null) {
-            foreach (int matchId in fieldTerrainRequirement.matchIdHash)
-                this.tempTerrainCategoryHash.Add((TerrainCategory)matchId);
-        }
+        this.FillFieldTerrainCategories();
         int layerCheckAmount = 1;
         bool isFieldAmountReached = false;
         // Both loops also test isFieldAmountReached, so the break below ends the whole scan, not
@@ -210,13 +217,7 @@ public class AIPotentialSheepFarmLocation : ObjectCacheItem, ISerialisable {
 
         BuildingInfo buildingInfo = BuildingID.Sheep_Farm.ToInfo();
         int maxFieldAmount = buildingInfo.GetAgeCompInfo<BuildingStructuresDataInfo>(Age.LEVEL_1).structureAllowances[0].amount;
-        // Field tiles take the terrain categories of the sheep field's IsTerrainCategory requirement.
-        Requirement fieldTerrainRequirement = StructureID.Sheep_Field.ToInfo().baseOffsets[0].requirements.Find(_req => _req.type == Requirement.Type.IsTerrainCategory);
-        this.tempTerrainCategoryHash.Clear();
-        if (fieldTerrainRequirement != null) {
-            foreach (int matchId in fieldTerrainRequirement.matchIdHash)
-                this.tempTerrainCategoryHash.Add((TerrainCategory)matchId);
-        }
+        this.FillFieldTerrainCategories();
         this.tempResultLayers.Clear();
         AI2BuildingPlacementSpec.LimitedReason fieldSearchLimitedReason = AI2BuildingPlacementSpec.LimitedReason._Unset;
         FloorTileLayerPathfinder.CalculatePotentialSheepFieldLayers(this.player, this.player.ai, this.buildingInitialFieldLayer, this.tempTerrainCategoryHash, maxFieldAmount, 30,
